@@ -1,0 +1,654 @@
+using System.Data;
+
+//
+//  Decodes the header of a downloaded character (bitmap or TrueType),
+//  and optionally shows the dot pattern of bitmap characters.
+//
+
+internal sealed class GlyphDataReader
+    {
+    private ParseState mParseState;
+    private ParseOptions mErrorOptions;
+    private DataTable mDiags;
+    private ReadState mDecodeState;
+    private FontType mFontType;
+    private FontSubclass mClass;
+    private byte[] mBuffer;
+    private int mBufferStart;
+    private int mBufferPos;
+    private int mCharLength;
+    private int mCharRemaining;
+    private int mBufferEnd;
+    private int mHeaderLength;
+    private int mGlyphDataLength;
+    private int mGlyphHeight;
+    private int mGlyphWidth;
+    private int mCharDataSize;
+    private int mGlyphMaxHeight;
+    private int mGlyphMaxWidth;
+    private bool mLongDiagFormat;
+    private bool mDecodeResult;
+    private bool mShowGlyph;
+    private bool mBitmap;
+    private bool mTrueType;
+    private Codes.CellStyle mLongDiagOffSet;
+
+    //
+    //  binDataLen  = length of the character data
+    //  buf         = buffer
+    //  fileOffset  = file offset of the buffer start
+    //  bufRem      = bytes remaining in the buffer
+    //  bufOffset   = current position in the buffer
+    //  parseState  = parser state
+    //  options     = parse options
+    //  table       = the diagnostic table
+    //
+    public bool ProcessCharacter(int binDataLen, byte[] buf, int fileOffset, ref int bufRem, ref int bufOffset, ParseState parseState, ParseOptions options, DataTable table)
+        {
+        mDiags = table;
+        mBuffer = buf;
+        mBufferStart = fileOffset;
+        mParseState = parseState;
+        mErrorOptions = options;
+
+        int dataLen;
+        Codes.StreamCommand command = mParseState.GetToken();
+        mBufferPos = mParseState.GetColumn();
+        mLongDiagOffSet = mErrorOptions.GetMode();
+        mLongDiagFormat = mErrorOptions.IsStacked();
+        mErrorOptions.asr(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
+
+        if (command == Codes.StreamCommand.eqOK)
+            {
+            mDecodeState = ReadState.dsReadType;
+            mDecodeResult = true;
+            mCharLength = binDataLen;
+            mCharRemaining = binDataLen;
+            mBufferEnd = fileOffset + bufOffset;
+            mGlyphHeight = -1;
+            mGlyphWidth = -1;
+            }
+        else
+            {
+            command = Codes.StreamCommand.eqOK;
+            mParseState.Reset();
+            }
+
+        //  the two format bytes must be in the buffer
+        if (mDecodeState == ReadState.dsReadType)
+            {
+            if (bufRem < 2)
+                {
+                command = Codes.StreamCommand.eqNeedMoreDataChar;
+                mParseState.BeginToken(command, -bufRem);
+                }
+            else
+                {
+                pReadHandler(ref bufRem, ref bufOffset);
+                }
+            }
+
+        //  the whole character header must be in the buffer
+        if (mDecodeState == ReadState.dsCheckHeader)
+            {
+            if (mHeaderLength > bufRem)
+                {
+                command = Codes.StreamCommand.eqNeedMoreDataChar;
+                mParseState.BeginToken(command, -bufRem);
+                }
+            else
+                {
+                mDecodeState = ReadState.dsBreakdownFH;
+                }
+            }
+
+        if (mDecodeState == ReadState.dsBreakdownFH)
+            {
+            pBreakDownFH(ref bufRem, ref bufOffset);
+            }
+
+        if (mDecodeState == ReadState.dsDownloadFirst && mCharRemaining != 0)
+            {
+            if (mFontType == FontType.Bitmap)
+                {
+                pDownloadBitmap(ref bufRem, ref bufOffset);
+                }
+            else if (mFontType == FontType.TrueType)
+                {
+                pDownloadTrueType(ref bufRem, ref bufOffset);
+                }
+            else
+                {
+                mDecodeState = ReadState.dsUnhandled;
+                }
+            }
+
+        if (mDecodeState == ReadState.dsDownloadBlock && mCharRemaining != 0)
+            {
+            if (mFontType == FontType.Bitmap)
+                {
+                pDownloadBitmapBlock(ref bufRem, ref bufOffset);
+                }
+            else if (mFontType == FontType.TrueType)
+                {
+                pDownloadTrueType(ref bufRem, ref bufOffset);
+                }
+            else
+                {
+                mDecodeState = ReadState.dsUnhandled;
+                }
+            }
+
+        if (mDecodeState == ReadState.dsFinished)
+            {
+            return mDecodeResult;
+            }
+
+        if (mDecodeState == ReadState.dsUnhandled)
+            {
+            mDecodeState = ReadState.dsSkipData;
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
+            }
+
+        //  skip the rest of an unrecognised character; if the length is more
+        //  than the amount in the buffer, the rest is skipped on the next call
+        if (mDecodeState == ReadState.dsSkipData && mCharRemaining != 0)
+            {
+            if (mCharRemaining > bufRem)
+                {
+                command = Codes.StreamCommand.eqNeedMoreDataChar;
+                dataLen = bufRem;
+                mCharRemaining -= bufRem;
+                mParseState.SetTokenOnly(command);
+                }
+            else
+                {
+                command = Codes.StreamCommand.eqOK;
+                mParseState.Reset();
+                dataLen = mCharRemaining;
+                mCharRemaining = 0;
+                }
+
+            if (dataLen != 0)
+                {
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, fileOffset + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
+                bufRem -= dataLen;
+                bufOffset += dataLen;
+                }
+            }
+        return mDecodeResult;
+        }
+
+    //
+    //  reads the format and class bytes
+    //
+    //  bufRem      = bytes remaining in the buffer
+    //  bufOffset   = current position in the buffer
+    //
+    private void pReadHandler(ref int bufRem, ref int bufOffset)
+        {
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
+
+        if (mLongDiagFormat)
+            {
+            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, 2, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+            }
+
+        mFontType = (FontType)mBuffer[bufOffset];
+        mClass = (FontSubclass)mBuffer[bufOffset + 1];
+        mDecodeResult = true;
+
+        string message;
+
+        switch (mFontType)
+            {
+            case FontType.Bitmap:
+                message = StringTable.zy(-207263416);
+                mBitmap = true;
+                mTrueType = false;
+                break;
+            case FontType.TrueType:
+                message = StringTable.zy(-207263304);
+                mBitmap = false;
+                mTrueType = true;
+                break;
+            default:
+                message = mFontType.ToString() + StringTable.zy(-207261559);
+                mBitmap = false;
+                mTrueType = false;
+                mDecodeResult = false;
+                break;
+            }
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
+
+        message = mClass.ToString() + StringTable.zy(-207261559);
+
+        if (mBitmap)
+            {
+            if (mClass == FontSubclass.Bitmap)
+                {
+                message = StringTable.zy(-207263416);
+                mHeaderLength = 8;
+                }
+            else
+                {
+                mDecodeResult = false;
+                }
+            }
+        else if (mTrueType)
+            {
+            if (mClass == FontSubclass.TTFClass0)
+                {
+                message = StringTable.zy(-207263336);
+                mHeaderLength = 4;
+                }
+            else if (mClass == FontSubclass.TTFClass1)
+                {
+                message = StringTable.zy(-207263349);
+                mHeaderLength = 8;
+                }
+            else if (mClass == FontSubclass.TTFClass2)
+                {
+                message = StringTable.zy(-207263237);
+                mHeaderLength = 10;
+                }
+            else
+                {
+                mDecodeResult = false;
+                }
+            }
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
+
+        bufRem -= 2;
+        bufOffset += 2;
+        mCharRemaining -= 2;
+
+        if (mDecodeResult)
+            {
+            mDecodeState = ReadState.dsCheckHeader;
+            return;
+            }
+
+        mDecodeState = ReadState.dsUnhandled;
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
+        }
+
+    //
+    //  displays the character header fields and checks the data size
+    //
+    private void pBreakDownFH(ref int bufRem, ref int bufOffset)
+        {
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
+
+        if (mLongDiagFormat)
+            {
+            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, mHeaderLength, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+            }
+
+        ushort wordValue;
+        uint dataSize;
+        short value;
+
+        if (mFontType == FontType.Bitmap)
+            {
+            value = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
+
+            value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
+
+            mGlyphWidth = (ushort)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
+            ushort bytesPerRow = (ushort)(mGlyphWidth / 8);
+            if (mGlyphWidth % 8 != 0)
+                {
+                bytesPerRow++;
+                }
+
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
+
+            mGlyphHeight = (ushort)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
+
+            dataSize = (uint)(bytesPerRow * mGlyphHeight);
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
+
+            //  the bitmap size must agree with the character length less
+            //  the format bytes and the header
+            if (dataSize != mCharLength - 2 - mHeaderLength)
+                {
+                mDecodeResult = false;
+                mDecodeState = ReadState.dsUnhandled;
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
+                }
+            }
+        else if (mTrueType)
+            {
+            mCharDataSize = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
+            wordValue = (ushort)(mCharDataSize - mHeaderLength);
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
+
+            if (mCharDataSize + 2 != mCharLength)
+                {
+                mDecodeResult = false;
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
+                }
+            else
+                {
+                if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
+                    {
+                    value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
+                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    }
+                if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
+                    {
+                    value = (short)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
+                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    }
+                if (mClass == FontSubclass.TTFClass2)
+                    {
+                    value = (short)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
+                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    }
+
+                wordValue = 0;
+                if (mClass == FontSubclass.TTFClass0)
+                    {
+                    wordValue = (ushort)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
+                    }
+                else if (mClass == FontSubclass.TTFClass1)
+                    {
+                    wordValue = (ushort)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
+                    }
+                else if (mClass == FontSubclass.TTFClass2)
+                    {
+                    wordValue = (ushort)(mBuffer[bufOffset + 8] * 256 + mBuffer[bufOffset + 9]);
+                    }
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
+                }
+            }
+
+        bufRem -= mHeaderLength;
+        bufOffset += mHeaderLength;
+        mCharRemaining -= mHeaderLength;
+        mGlyphDataLength = mCharRemaining;
+
+        if (mDecodeResult)
+            {
+            mDecodeState = ReadState.dsDownloadFirst;
+            return;
+            }
+
+        mDecodeState = ReadState.dsUnhandled;
+        }
+
+    //
+    //  first block of bitmap data; when the glyph is to be shown, the
+    //  whole of its data is wanted in one buffer
+    //
+    private void pDownloadBitmap(ref int bufRem, ref int bufOffset)
+        {
+        Codes.StreamCommand command;
+        int dataLen;
+        bool sizeIssues = false;
+
+        if (mShowGlyph)
+            {
+            if (mGlyphHeight > mGlyphMaxHeight ||
+                    mGlyphWidth > mGlyphMaxWidth ||
+                    mGlyphDataLength > 2048)
+                {
+                sizeIssues = true;
+                }
+            else
+                {
+                sizeIssues = false;
+                }
+            }
+
+        if (mCharRemaining > bufRem)
+            {
+            if (mShowGlyph && !sizeIssues)
+                {
+                command = Codes.StreamCommand.eqContinuation;
+                mParseState.BeginToken(command, -bufRem);
+                bufOffset += bufRem;
+                bufRem = 0;
+                dataLen = 0;
+                }
+            else
+                {
+                mDecodeState = ReadState.dsDownloadBlock;
+                command = Codes.StreamCommand.eqNeedMoreDataChar;
+                dataLen = bufRem;
+                mCharRemaining -= bufRem;
+                mParseState.SetTokenOnly(command);
+                }
+            }
+        else
+            {
+            command = Codes.StreamCommand.eqOK;
+            mParseState.Reset();
+            dataLen = mCharRemaining;
+            mCharRemaining = 0;
+            mDecodeState = ReadState.dsFinished;
+            }
+
+        if (dataLen != 0)
+            {
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+
+            if (mLongDiagFormat)
+                {
+                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                }
+
+            if (mShowGlyph)
+                {
+                pShowGlyph(bufOffset, dataLen, sizeIssues);
+                }
+
+            bufRem -= dataLen;
+            bufOffset += dataLen;
+            }
+        }
+
+    //
+    //  further blocks of bitmap data
+    //
+    private void pDownloadBitmapBlock(ref int bufRem, ref int bufOffset)
+        {
+        Codes.StreamCommand command;
+        int dataLen;
+
+        if (mCharRemaining > bufRem)
+            {
+            command = Codes.StreamCommand.eqNeedMoreDataChar;
+            dataLen = bufRem;
+            mCharRemaining -= bufRem;
+            mParseState.SetTokenOnly(command);
+            }
+        else
+            {
+            command = Codes.StreamCommand.eqOK;
+            mParseState.Reset();
+            dataLen = mCharRemaining;
+            mCharRemaining = 0;
+            mDecodeState = ReadState.dsFinished;
+            }
+
+        if (dataLen != 0)
+            {
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+
+            if (mLongDiagFormat)
+                {
+                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                }
+
+            bufRem -= dataLen;
+            bufOffset += dataLen;
+            }
+        }
+
+    //
+    //  TrueType glyph data
+    //
+    private void pDownloadTrueType(ref int bufRem, ref int bufOffset)
+        {
+        Codes.StreamCommand command;
+        int dataLen;
+
+        if (mCharRemaining > bufRem)
+            {
+            command = Codes.StreamCommand.eqContinuation;
+            dataLen = bufRem;
+            mCharRemaining -= bufRem;
+            mParseState.SetTokenOnly(command);
+            }
+        else
+            {
+            command = Codes.StreamCommand.eqOK;
+            mParseState.Reset();
+            dataLen = mCharRemaining;
+            mCharRemaining = 0;
+            }
+
+        if (dataLen != 0)
+            {
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
+
+            if (mLongDiagFormat)
+                {
+                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                }
+
+            bufRem -= dataLen;
+            bufOffset += dataLen;
+            }
+        }
+
+    //
+    //  shows the dot pattern of a bitmap glyph, one row per line, or
+    //  warns why it can't be shown
+    //
+    //  offset      = position of the glyph data in the buffer
+    //  dataLen     = length of the glyph data
+    //  sizeIssues  = glyph exceeds the display limits
+    //
+    private void pShowGlyph(int offset, int dataLen, bool sizeIssues)
+        {
+        bool firstRow;
+        int bytesPerRow, rowBytes, pos, bits;
+        string row;
+        int count, i, j;
+
+        if (sizeIssues)
+            {
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
+
+            if (mGlyphHeight > mGlyphMaxHeight)
+                {
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
+                }
+
+            if (mGlyphWidth > mGlyphMaxWidth)
+                {
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
+                }
+
+            if (mGlyphDataLength > 2048)
+                {
+                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
+                return;
+                }
+            }
+        else if (mClass == FontSubclass.Bitmap)
+            {
+            bytesPerRow = mGlyphWidth / 8;
+            if (mGlyphWidth - bytesPerRow * 8 != 0)
+                {
+                bytesPerRow++;
+                }
+
+            firstRow = true;
+            pos = offset;
+            count = 0;
+
+            while (count < dataLen)
+                {
+                if (count + bytesPerRow > dataLen)
+                    {
+                    rowBytes = dataLen - count;
+                    }
+                else
+                    {
+                    rowBytes = bytesPerRow;
+                    }
+
+                row = string.Empty;
+
+                for (i = pos; i < pos + rowBytes; i++)
+                    {
+                    bits = mBuffer[i];
+
+                    for (j = 0; j < 8; j++)
+                        {
+                        if ((bits & 128) != 0)
+                            {
+                            row += StringTable.zy(-207263451);
+                            }
+                        else
+                            {
+                            row += StringTable.zy(-207320673);
+                            }
+                        bits <<= 1;
+                        }
+                    }
+
+                if (firstRow)
+                    {
+                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+                    }
+                else
+                    {
+                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
+                    }
+
+                firstRow = false;
+                pos += rowBytes;
+                count += bytesPerRow;
+                }
+            }
+        }
+
+    #region Data-definitions
+    private enum FontSubclass : int
+        {
+        Bitmap = 0,
+        TTFClass0 = 0,
+        TTFClass1 = 1,
+        TTFClass2 = 2
+        }
+
+    private enum FontType : int
+        {
+        Bitmap = 0,
+        TrueType = 1
+        }
+
+    private enum ReadState
+        {
+        dsReadType = 0,
+        dsCheckHeader = 1,
+        dsBreakdownFH = 2,
+        dsDownloadFirst = 3,
+        dsDownloadBlock = 4,
+        dsFinished = 5,
+        dsUnhandled = 6,
+        dsSkipData = 7
+        }
+    #endregion
+    }

@@ -1,0 +1,276 @@
+using System.Data;
+
+//
+//  Decodes the 8-byte header of a download block, passes the following
+//  data on to the binary decoder, or skips the data if the header is
+//  not recognised.
+//
+
+internal sealed class SoftFontDownloader
+    {
+    private ParseOptions mErrorOptions;
+    private BinaryLogDecoder mDecoder;
+    private DataTable mDiags;
+    private DownloadState mDecodeState;
+    private DownloadKind mType;
+    private byte[] mBuffer;
+    private int mBufferStart;
+    private int mBufferPos;
+    private bool mDecodeResult;
+    private bool mWing;
+    private int mFrontFullLength;
+    private int mFrontRemaining;
+    private int mFrontBufferEnd;
+    private int mFrontLength;
+    private int mDataRemaining;
+    private bool mLongDiagFormat;
+    private Codes.CellStyle mLongDiagOffSet;
+
+    public SoftFontDownloader()
+        {
+        mDecoder = new BinaryLogDecoder();
+        }
+
+    //
+    //  binDataLen  = length of the download data
+    //  buf         = buffer
+    //  fileOffset  = file offset of the buffer start
+    //  bufRem      = bytes remaining in the buffer
+    //  bufOffset   = current position in the buffer
+    //  parseState  = parser state
+    //  options     = parse options
+    //  table       = the diagnostic table
+    //
+    public bool ReadFontData(int binDataLen, byte[] buf, int fileOffset, ref int bufRem, ref int bufOffset, ParseState parseState, ParseOptions options, DataTable table)
+        {
+        int dataLen;
+        bool invalidSeq = false;
+
+        mDiags = table;
+        mBuffer = buf;
+        mBufferStart = fileOffset;
+        mBufferPos = parseState.GetColumn();
+        mErrorOptions = options;
+        Codes.StreamCommand command = parseState.GetToken();
+        mLongDiagOffSet = mErrorOptions.GetMode();
+        mLongDiagFormat = mErrorOptions.IsStacked();
+
+        if (command == Codes.StreamCommand.eqOK)
+            {
+            mDecodeState = DownloadState.dsReadType;
+            mDecodeResult = true;
+            mWing = true;
+            mFrontFullLength = binDataLen;
+            mFrontRemaining = binDataLen;
+            mFrontBufferEnd = fileOffset + bufOffset;
+            }
+        else
+            {
+            command = Codes.StreamCommand.eqOK;
+            parseState.Reset();
+            }
+
+        //  the header must be wholly in the buffer
+        if (mDecodeState == DownloadState.dsReadType)
+            {
+            if (bufRem < 8)
+                {
+                command = Codes.StreamCommand.eqNeedMoreDataFB;
+                parseState.BeginToken(command, -bufRem);
+                }
+            else
+                {
+                mDecodeState = DownloadState.dsReadHeader;
+                }
+            }
+
+        if (mDecodeState == DownloadState.dsReadHeader)
+            {
+            pReadType(ref bufRem, ref bufOffset);
+            bufRem -= 8;
+            mFrontRemaining -= 8;
+            bufOffset += 8;
+
+            if (mDecodeResult)
+                {
+                mDecodeState = DownloadState.dsDecodeData;
+                }
+            else
+                {
+                mDecodeState = DownloadState.dsUnhandled;
+                }
+            }
+
+        if (mDecodeState == DownloadState.dsDecodeData)
+            {
+            int level = 0;
+
+            mDecoder.DecodeRecords(mBuffer, mBufferStart, false, mWing, true, ref bufRem, ref bufOffset, ref mDataRemaining, ref mFrontRemaining, ref level, ref invalidSeq, parseState, mErrorOptions, mDiags);
+            mWing = false;
+            }
+
+        if (mDecodeState == DownloadState.dsFinished)
+            {
+            return mDecodeResult;
+            }
+
+        if (mDecodeState == DownloadState.dsUnhandled)
+            {
+            mDecodeState = DownloadState.dsSkipData;
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
+            }
+
+        //  skip the rest of an unrecognised block; if the length is more than
+        //  the amount in the buffer, the rest is skipped on the next call
+        if (mDecodeState == DownloadState.dsSkipData && mFrontRemaining != 0)
+            {
+            if (mFrontRemaining > bufRem)
+                {
+                command = Codes.StreamCommand.eqNeedMoreDataFB;
+                dataLen = bufRem;
+                mFrontRemaining -= bufRem;
+                parseState.SetTokenOnly(command);
+                }
+            else
+                {
+                command = Codes.StreamCommand.eqOK;
+                parseState.Reset();
+                dataLen = mFrontRemaining;
+                mFrontRemaining = 0;
+                }
+
+            if (dataLen != 0)
+                {
+                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, buf, fileOffset, bufOffset, dataLen, StringTable.zy(-207263370), mLongDiagFormat, false, true, mLongDiagOffSet, mBufferPos);
+                bufRem -= dataLen;
+                bufOffset += dataLen;
+                }
+            }
+        return mDecodeResult;
+        }
+
+    //
+    //  displays the 8 header bytes at the current buffer position
+    //
+    //  bufRem      = bytes remaining in the buffer
+    //  bufOffset   = current position in the buffer
+    //
+    private void pReadType(ref int bufRem, ref int bufOffset)
+        {
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
+
+        if (mLongDiagFormat)
+            {
+            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, 8, string.Empty, mLongDiagFormat, false, true, mLongDiagOffSet, mBufferPos);
+            }
+
+        mType = (DownloadKind)mBuffer[bufOffset];
+
+        if (mType == DownloadKind.Download)
+            {
+            mFrontLength = mFrontFullLength - 8;
+            mDataRemaining = mFrontLength;
+            }
+        else
+            {
+            mDecodeResult = false;
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
+            }
+
+        if (!mDecodeResult)
+            {
+            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
+            return;
+            }
+
+        char symSetLetter;
+        int value, symSetNo, letterCode;
+        string message, symSet;
+        FontFormat format;
+
+        if (mType == DownloadKind.Download)
+            {
+            message = StringTable.zy(-207282998);
+            }
+        else
+            {
+            message = mType + StringTable.zy(-207261559);
+            }
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
+
+        value = mBuffer[bufOffset + 1];
+
+        switch (value)
+            {
+            case 0:
+                message = StringTable.zy(-207261009);
+                break;
+            case 1:
+                message = StringTable.zy(-207261027);
+                break;
+            case 2:
+                message = StringTable.zy(-207261056);
+                break;
+            case 3:
+                message = StringTable.zy(-207260946);
+                break;
+            default:
+                message = value + StringTable.zy(-207261559);
+                break;
+            }
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
+
+        //  symbol set: number in the top 11 bits, letter in the low 5 bits
+        value = mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3];
+        symSetNo = value >> 5;
+        letterCode = (value & 31) + 64;
+        symSetLetter = (char)letterCode;
+        symSet = symSetNo.ToString() + symSetLetter;
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
+
+        format = (FontFormat)mBuffer[bufOffset + 4];
+        symSetNo = mBuffer[bufOffset + 5];
+
+        switch (format)
+            {
+            case FontFormat.TrueType:
+                message = StringTable.zy(-207261796);
+                break;
+            case FontFormat.Bitmap:
+                message = StringTable.zy(-207261822);
+                break;
+            default:
+                message = format.ToString() + StringTable.zy(-207261559);
+                break;
+            }
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
+
+        value = mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7];
+        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
+        }
+
+    #region Data-defs
+    private enum DownloadKind : byte
+        {
+        Download = 0
+        }
+
+    private enum FontFormat : byte
+        {
+        TrueType = 1,
+        Bitmap = 254
+        }
+
+    private enum DownloadState
+        {
+        dsReadType = 0,
+        dsReadHeader = 1,
+        dsDecodeData = 2,
+        dsFinished = 3,
+        dsUnhandled = 4,
+        dsSkipData = 5
+        }
+    #endregion
+    }

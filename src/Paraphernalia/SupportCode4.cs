@@ -1,0 +1,242 @@
+using System;
+using System.Windows;
+using Microsoft.Win32;
+
+static class RegistrySettings5
+{
+  static string defaultFolder = 
+    Environment.GetEnvironmentVariable("HOMEDRIVE");
+
+  public static void LoadBasicSettings( ref int fromType,
+                                        ref bool fileExtensionSuffix )
+  {
+    RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software" + "\\" +
+                                                                "PilotEXEUnbound");
+    string keyName = "Data";
+    using (RegistryKey registryKey2 = registryKey.CreateSubKey(keyName)) 
+    {
+      fromType = (int)registryKey2.GetValue("FromType", 0);
+
+      int iFileExtensionSuffix = (int)registryKey2.GetValue("FileExtensionSuffix", 1);
+                                    // The registry is loaded with only
+                                    // integer values....
+      if (iFileExtensionSuffix == 0) 
+        fileExtensionSuffix = false;
+      else
+        fileExtensionSuffix = true;
+    }
+  }
+
+  public static void LoadExtendedSettings( ref int    toType,
+                                           ref bool   multipleSelect,
+                                           ref bool   isSubRoutine,
+                                           ref string targetLocation)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "Options";
+
+    using (RegistryKey registryKey2 = key1.CreateSubKey(name)) 
+    {
+      toType = (int)registryKey2.GetValue("ToType", 0);
+      int value = (int)registryKey2.GetValue("MultipleSelect", 0);
+
+      if (value == 0) 
+        multipleSelect = false;
+      else
+        multipleSelect = true;
+
+      value = (int)registryKey2.GetValue("IsSubRoutine", 0);
+      if (value == 0) 
+        isSubRoutine = false;
+      else
+        isSubRoutine = true;
+
+      targetLocation = (string)registryKey2.GetValue("TargetLocation", defaultFolder + "\\");
+    }
+  }
+
+  public static void LoadFullSettings( ref string source, 
+                                       ref int    directory, 
+                                       ref bool   useDll, 
+                                       ref bool   useSubR, 
+                                       ref bool   useCompress, 
+                                       ref UInt64 dbRecord)
+  {
+                        // Written out last time the app was run
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "AppState";
+
+    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    {
+      source = (string)registryKey2.GetValue("Source", defaultFolder);
+      directory = (int)registryKey2.GetValue("directory", 0);
+      int value = (int)registryKey2.GetValue("UseDll", 1);
+      if (value == 0) 
+        useDll = false;
+      else
+        useDll = true;
+
+      value = (int)registryKey2.GetValue("UseSubR", 0);
+      if (value == 0) 
+        useSubR = false;
+      else
+        useSubR = true;
+
+      value = (int)registryKey2.GetValue("UseCompress", 1);
+      if (value == 0) 
+        useCompress = false;
+      else
+        useCompress = true;
+
+      Int64 value2 = (long)registryKey2.GetValue("DBRecord", -2L);
+      dbRecord = (UInt64)value2;
+    }
+  }
+
+  public static void LoadUserSettings( ref string source, 
+                                       ref int    directory, 
+                                       ref bool   usePdb)
+  {
+                        // Written out last time the app was run
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "FindPackage";
+
+    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    {
+      source = (string)registryKey2.GetValue("Source", defaultFolder);
+      directory = (int)registryKey2.GetValue("directory", 0);
+      int value = (int)registryKey2.GetValue("UsePDB", 1);
+      if (value == 0) 
+        usePdb = false;
+      else
+        usePdb = true;
+    }
+  }
+
+  public static void LoadPathSettings( ref int directory, 
+                                       ref string source)
+  {
+                        // Written out last time the app was run
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "FindBD";
+
+    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    {
+      directory = (int)registryKey2.GetValue("directory", 0);
+      source = (string)registryKey2.GetValue("Source", defaultFolder + "\\Data.dat");
+    }
+  }
+
+  public static void SaveBasicSettings( int fromType, 
+                                        bool fileExtensionSuffix)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "Data";
+
+    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    {
+      registryKey2.SetValue("FromType", fromType, RegistryValueKind.DWord);
+
+      if (fileExtensionSuffix == true)
+        registryKey2.SetValue("FileExtensionSuffix", 1, RegistryValueKind.DWord);
+      else
+        registryKey2.SetValue("FileExtensionSuffix", 0, RegistryValueKind.DWord);
+    }
+  }
+
+  public static void SaveExtendedSettings( int toType, 
+                                           bool multipleSelect, 
+                                           bool isSubRoutine, 
+                                           string targetLocation)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "Options";
+
+    using (RegistryKey key2 = key1.CreateSubKey(name))
+    {
+      key2.SetValue("ToType", toType, RegistryValueKind.DWord);
+      if (multipleSelect == true)
+        key2.SetValue("MultipleSelect", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("MultipleSelect", 0, RegistryValueKind.DWord);
+
+      if (isSubRoutine == true)
+        key2.SetValue("IsSubRoutine", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("IsSubRoutine", 0, RegistryValueKind.DWord);
+
+      if (targetLocation != null)
+        key2.SetValue("TargetLocation", targetLocation, RegistryValueKind.String);
+    }
+  }
+
+  public static void SaveFullSettings( string source, 
+                                       int directory,
+                                       bool useDll,
+                                       bool useSubR,
+                                       bool useCompress,
+                                       UInt64 dbRecord)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "AppState";
+    long value;
+
+    using (RegistryKey key2 = key1.CreateSubKey(name))
+    {
+      if (source != null)
+        key2.SetValue("Source", source, RegistryValueKind.String);
+
+      key2.SetValue("directory", directory, RegistryValueKind.DWord);
+      if (useDll == true)
+        key2.SetValue("UseDll", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("UseDll", 0, RegistryValueKind.DWord);
+
+      if (useSubR == true)
+        key2.SetValue("UseSubR", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("UseSubR", 0, RegistryValueKind.DWord);
+
+      if (useCompress == true)
+        key2.SetValue("UseCompress", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("UseCompress", 0, RegistryValueKind.DWord);
+
+      value = (long)dbRecord;
+      key2.SetValue("DBRecord", value, RegistryValueKind.QWord);
+    }
+  }
+
+  public static void SaveUserSettings( string source, 
+                                       int directory, 
+                                       bool usePdb)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "FindPackage";
+
+    using (RegistryKey key2 = key1.CreateSubKey(name))
+    {
+      if (source != null)
+        key2.SetValue("Source", source, RegistryValueKind.String);
+
+      key2.SetValue("directory", directory, RegistryValueKind.DWord);
+      if (usePdb == true)
+        key2.SetValue("UsePDB", 1, RegistryValueKind.DWord);
+      else
+        key2.SetValue("UsePDB", 0, RegistryValueKind.DWord);
+    }
+  }
+
+  public static void SavePathSettings(int directory, string source)
+  {
+    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    string name = "FindBD";
+
+    using (RegistryKey key2 = key1.CreateSubKey(name))
+    {
+      key2.SetValue("directory", directory, RegistryValueKind.DWord);
+      if (source != null)
+        key2.SetValue("Source", source, RegistryValueKind.String);
+    }
+  }
+}
