@@ -23,7 +23,7 @@ internal sealed class HexDumpDecoder
         column = state.GetColumn() + 1;
         showAllRows = options.IsMarked();
         cellStyle = options.GetMode();
-        options.GetCharOptions(ref encodingMap, ref byteKind, ref substituteChar);
+        options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
         dataLength = hexLength / 2;
 
         ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
@@ -118,7 +118,7 @@ internal sealed class HexDumpDecoder
         column = state.GetColumn() + 1;
         showAllRows = options.IsMarked();
         cellStyle = options.GetMode();
-        options.GetCharOptions(ref encodingMap, ref byteKind, ref substituteChar);
+        options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
 
         ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
         ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));

@@ -27,7 +27,7 @@ internal sealed class PjlStreamParser
         column = this.state.GetColumn();
         bool errorFound = false;
         cellStyle = this.options.GetMode();
-        this.options.GetCharOptions(ref encodingMap, ref byteKind, ref substituteChar);
+        this.options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
         offsetLimit = this.options.GetCols();
         indexedMode = this.options.IsIndexed();
         if (state.HasToken())
@@ -348,8 +348,8 @@ internal sealed class PjlStreamParser
                     language = Codes.LanguageKind.Unknown;
                 }
             }
-            else if ((indexedMode && commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207279955))
-                || (commandName.Length == 6 && commandName.Substring(0, 6) == StringTable.Get(-207279975)))
+            else if (indexedMode && ((commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207279955))
+                || (commandName.Length == 6 && commandName.Substring(0, 6) == StringTable.Get(-207279975))))
             {
                 if (text.Length > 9 && text.Substring(0, 9) == StringTable.Get(-207279990))
                 {

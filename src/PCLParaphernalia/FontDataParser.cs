@@ -70,7 +70,7 @@ internal sealed partial class FontDataParser {
 		this.column = this.parseState.GetColumn();
 		this.cellStyle = this.options.GetMode();
 		this.showBinary = this.options.IsBordered();
-		this.options.asq(ref this.analyse, ref this.maxHeight, ref this.maxWidth);
+		this.options.LoadSpacing(ref this.analyse, ref this.maxHeight, ref this.maxWidth);
 		int chunkLength;
 		if (command == Codes.StreamCommand.None) {
 			this.stage = ParseState.Header;

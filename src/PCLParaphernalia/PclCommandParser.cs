@@ -160,9 +160,9 @@ internal sealed class PclCommandParser
 		bool badSeq = false;
 
 		cellStyle = options.GetMode ();
-		options.GetEncoding ( ref encodingMap, ref byteKind, ref encodingBase );
+		options.LoadModes ( ref encodingMap, ref byteKind, ref encodingBase );
 		maxOffset = options.GetCols ();
-		options.GetFlags ( ref outFontHeader, ref outFontChar, ref outStream, ref outPassThrough,
+		options.LoadSkipFlags ( ref outFontHeader, ref outFontChar, ref outStream, ref outPassThrough,
 						   ref analyseEmbedded, ref showOpPosition, ref showBinaryText, ref verbose );
 		configuredByteOrder = options.GetVariant ();
 

@@ -494,10 +494,10 @@ internal static partial class CodePageWriter
                 }
                 else if (charCode == CharClass.Control || charCode == CharClass.Space)
                 {
-                    charDesc = StringTable.Get(-207258066).Substring(character * 5 + 1, 5);
-                    if (charDesc.Substring(5, 1) == StringTable.Get(-207320673))
+                    charDesc = StringTable.Get(-207258066).Substring(character * 5, 5);
+                    if (charDesc.Substring(4, 1) == StringTable.Get(-207320673))
                     {
-                        result = charDesc.Substring(1, 4);
+                        result = charDesc.Substring(0, 4);
                     }
                     else
                     {

@@ -100,8 +100,8 @@ internal sealed class PclStreamParser
 		baseLevel = state.GetColumn();
 		bool invalidSeqFound = false;
 		cellStyle = parseOptions.GetMode();
-		options.GetCodePageSettings(ref encodingMap, ref byteKind, ref codeByte);
-		options.GetInterpretOptions(ref interpFontHeader, ref interpFontData, ref showMacroData, ref interpBitFields, ref showBinaryText, ref interpTypedField, ref interpColorTable, ref interpCommandLine, ref interpHeaderBytes, ref interpBySubtype, ref interpStatusRecord, ref interpExtendedHeader, ref interpTwoByteRecord, ref interpSmallRecord, ref interpTripleRecord, ref interpCalibrationRecord, ref interpVariableRecord, ref interpEightByteRecord);
+		options.LoadModes(ref encodingMap, ref byteKind, ref codeByte);
+		options.LoadStyleFlagsShort(ref interpFontHeader, ref interpFontData, ref showMacroData, ref interpBitFields, ref showBinaryText, ref interpTypedField, ref interpColorTable, ref interpCommandLine, ref interpHeaderBytes, ref interpBySubtype, ref interpStatusRecord, ref interpExtendedHeader, ref interpTwoByteRecord, ref interpSmallRecord, ref interpTripleRecord, ref interpCalibrationRecord, ref interpVariableRecord, ref interpEightByteRecord);
 		endOffset = options.GetCols();
 		interpEmbeddedPml = options.IsListed();
 		if (state.HasToken())

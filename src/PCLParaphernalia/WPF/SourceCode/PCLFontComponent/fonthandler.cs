@@ -56,7 +56,7 @@ internal sealed class GlyphDataReader
         mBufferPos = mParseState.GetColumn();
         mLongDiagOffSet = mErrorOptions.GetMode();
         mLongDiagFormat = mErrorOptions.IsStacked();
-        mErrorOptions.asr(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
+        mErrorOptions.LoadRightToLeft(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
 
         if (command == Codes.StreamCommand.eqOK)
             {

@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+
+/// <summary>The meanings of the enumerated values of PCL XL attributes.</summary>
+internal static class ValueValidator
+{
+    private static readonly Dictionary<long, string> values = new Dictionary<long, string>
+    {
+        { Key(FontEncoder.OperandCode.PaletteDepth, 0), "e1Bit" },
+        { Key(FontEncoder.OperandCode.PaletteDepth, 1), "e4Bit" },
+        { Key(FontEncoder.OperandCode.PaletteDepth, 2), "e8Bit" },
+        { Key(FontEncoder.OperandCode.ColorSpace, 1), "eGray" },
+        { Key(FontEncoder.OperandCode.ColorSpace, 2), "eRGB" },
+        { Key(FontEncoder.OperandCode.ColorSpace, 6), "eSRGB" },
+        { Key(FontEncoder.OperandCode.NullBrush, 0), "eNullBrush" },
+        { Key(FontEncoder.OperandCode.NullPen, 0), "eNullPen" },
+        { Key(FontEncoder.OperandCode.PrimaryDepth, 0), "e1Bit" },
+        { Key(FontEncoder.OperandCode.PrimaryDepth, 1), "e4Bit" },
+        { Key(FontEncoder.OperandCode.PrimaryDepth, 2), "e8Bit" },
+        { Key(FontEncoder.OperandCode.AllObjectTypes, 0), "eNoTreatment" },
+        { Key(FontEncoder.OperandCode.AllObjectTypes, 1), "eScreenMatch" },
+        { Key(FontEncoder.OperandCode.AllObjectTypes, 2), "eVivid" },
+        { Key(FontEncoder.OperandCode.TextObjects, 0), "eNoTreatment" },
+        { Key(FontEncoder.OperandCode.TextObjects, 1), "eScreenMatch" },
+        { Key(FontEncoder.OperandCode.TextObjects, 2), "eVivid" },
+        { Key(FontEncoder.OperandCode.VectorObjects, 0), "eNoTreatment" },
+        { Key(FontEncoder.OperandCode.VectorObjects, 1), "eScreenMatch" },
+        { Key(FontEncoder.OperandCode.VectorObjects, 2), "eVivid" },
+        { Key(FontEncoder.OperandCode.RasterObjects, 0), "eNoTreatment" },
+        { Key(FontEncoder.OperandCode.RasterObjects, 1), "eScreenMatch" },
+        { Key(FontEncoder.OperandCode.RasterObjects, 2), "eVivid" },
+        { Key(FontEncoder.OperandCode.DeviceMatrix, 0), "eDeviceBest" },
+        { Key(FontEncoder.OperandCode.DitherMatrixDataType, 0), "eUByte" },
+        { Key(FontEncoder.OperandCode.MediaDestination, 0), "eDefaultDestination" },
+        { Key(FontEncoder.OperandCode.MediaDestination, 1), "eFaceDownBin" },
+        { Key(FontEncoder.OperandCode.MediaDestination, 2), "eFaceUpBin" },
+        { Key(FontEncoder.OperandCode.MediaDestination, 3), "eJobOffsetBin" },
+        { Key(FontEncoder.OperandCode.MediaSize, 0), "eLetterPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 1), "eLegalPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 2), "eA4Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 3), "eExecPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 4), "eLedgerPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 5), "eA3Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 6), "eCOM10Envelope" },
+        { Key(FontEncoder.OperandCode.MediaSize, 7), "eMonarchEnvelope" },
+        { Key(FontEncoder.OperandCode.MediaSize, 8), "eC5Envelope" },
+        { Key(FontEncoder.OperandCode.MediaSize, 9), "eDLEnvelope" },
+        { Key(FontEncoder.OperandCode.MediaSize, 10), "eJB4Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 11), "eJB5Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 12), "eB5Envelope" },
+        { Key(FontEncoder.OperandCode.MediaSize, 13), "eB5Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 14), "eJPostcard" },
+        { Key(FontEncoder.OperandCode.MediaSize, 15), "eJDoublePostcard" },
+        { Key(FontEncoder.OperandCode.MediaSize, 16), "eA5Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 17), "eA6Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 18), "eJB6Paper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 19), "eJIS8KPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 20), "eJIS16KPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 21), "eJISExecPaper" },
+        { Key(FontEncoder.OperandCode.MediaSize, 96), "eDefaultPaperSize" },
+        { Key(FontEncoder.OperandCode.MediaSource, 0), "eDefaultSource" },
+        { Key(FontEncoder.OperandCode.MediaSource, 1), "eAutoSelect" },
+        { Key(FontEncoder.OperandCode.MediaSource, 2), "eManualFeed" },
+        { Key(FontEncoder.OperandCode.MediaSource, 3), "eMultiPurposeTray" },
+        { Key(FontEncoder.OperandCode.MediaSource, 4), "eUpperCassette" },
+        { Key(FontEncoder.OperandCode.MediaSource, 5), "eLowerCassette" },
+        { Key(FontEncoder.OperandCode.MediaSource, 6), "eEnvelopeTray" },
+        { Key(FontEncoder.OperandCode.MediaSource, 7), "eThirdCassette" },
+        { Key(FontEncoder.OperandCode.Orientation, 0), "ePortraitOrientation" },
+        { Key(FontEncoder.OperandCode.Orientation, 1), "eLandscapeOrientation" },
+        { Key(FontEncoder.OperandCode.Orientation, 2), "eReversePortrait" },
+        { Key(FontEncoder.OperandCode.Orientation, 3), "eReverseLandscape" },
+        { Key(FontEncoder.OperandCode.Orientation, 4), "eDefaultOrientation" },
+        { Key(FontEncoder.OperandCode.TxMode, 0), "eOpaque" },
+        { Key(FontEncoder.OperandCode.TxMode, 1), "eTransparent" },
+        { Key(FontEncoder.OperandCode.CustomMediaSizeUnits, 0), "eInch" },
+        { Key(FontEncoder.OperandCode.CustomMediaSizeUnits, 1), "eMillimeter" },
+        { Key(FontEncoder.OperandCode.CustomMediaSizeUnits, 2), "eTenthsOfAMillimeter" },
+        { Key(FontEncoder.OperandCode.DitherMatrixDepth, 0), "e1Bit" },
+        { Key(FontEncoder.OperandCode.DitherMatrixDepth, 1), "e4Bit" },
+        { Key(FontEncoder.OperandCode.DitherMatrixDepth, 2), "e8Bit" },
+        { Key(FontEncoder.OperandCode.SimplexPageMode, 0), "eSimplexFrontSide" },
+        { Key(FontEncoder.OperandCode.DuplexPageMode, 0), "eDuplexHorizontalBinding" },
+        { Key(FontEncoder.OperandCode.DuplexPageMode, 1), "eDuplexVerticalBinding" },
+        { Key(FontEncoder.OperandCode.DuplexPageSide, 0), "eFrontMediaSide" },
+        { Key(FontEncoder.OperandCode.DuplexPageSide, 1), "eBackMediaSide" },
+        { Key(FontEncoder.OperandCode.ArcDirection, 0), "eClockWise" },
+        { Key(FontEncoder.OperandCode.ArcDirection, 1), "eCounterClockWise" },
+        { Key(FontEncoder.OperandCode.FillMode, 0), "eNonZeroWinding" },
+        { Key(FontEncoder.OperandCode.FillMode, 1), "eEvenOdd" },
+        { Key(FontEncoder.OperandCode.LineCapStyle, 0), "eButtCap" },
+        { Key(FontEncoder.OperandCode.LineCapStyle, 1), "eRoundCap" },
+        { Key(FontEncoder.OperandCode.LineCapStyle, 2), "eSquareCap" },
+        { Key(FontEncoder.OperandCode.LineCapStyle, 3), "eTriangleCap" },
+        { Key(FontEncoder.OperandCode.LineJoinStyle, 0), "eMiterJoin" },
+        { Key(FontEncoder.OperandCode.LineJoinStyle, 1), "eRoundJoin" },
+        { Key(FontEncoder.OperandCode.LineJoinStyle, 2), "eBevelJoin" },
+        { Key(FontEncoder.OperandCode.LineJoinStyle, 3), "eNoJoin" },
+        { Key(FontEncoder.OperandCode.SolidLine, 0), "eSolidLine" },
+        { Key(FontEncoder.OperandCode.ClipRegion, 0), "eInterior" },
+        { Key(FontEncoder.OperandCode.ClipRegion, 1), "eExterior" },
+        { Key(FontEncoder.OperandCode.ClipMode, 0), "eNonZeroWinding" },
+        { Key(FontEncoder.OperandCode.ClipMode, 1), "eEvenOdd" },
+        { Key(FontEncoder.OperandCode.ColorDepth, 0), "e1Bit" },
+        { Key(FontEncoder.OperandCode.ColorDepth, 1), "e4Bit" },
+        { Key(FontEncoder.OperandCode.ColorDepth, 2), "e8Bit" },
+        { Key(FontEncoder.OperandCode.ColorMapping, 0), "eDirectPixel" },
+        { Key(FontEncoder.OperandCode.ColorMapping, 1), "eIndexedPixel" },
+        { Key(FontEncoder.OperandCode.ColorMapping, 2), "eDirectPlane" },
+        { Key(FontEncoder.OperandCode.CompressMode, 0), "eNoCompression" },
+        { Key(FontEncoder.OperandCode.CompressMode, 1), "eRLECompression" },
+        { Key(FontEncoder.OperandCode.CompressMode, 2), "eJPEGCompression" },
+        { Key(FontEncoder.OperandCode.CompressMode, 3), "eDeltaRowCompression" },
+        { Key(FontEncoder.OperandCode.PatternPersistence, 0), "eTempPattern" },
+        { Key(FontEncoder.OperandCode.PatternPersistence, 1), "ePagePattern" },
+        { Key(FontEncoder.OperandCode.PatternPersistence, 2), "eSessionPattern" },
+        { Key(FontEncoder.OperandCode.ColorTreatment, 0), "eNoTreatment" },
+        { Key(FontEncoder.OperandCode.ColorTreatment, 1), "eScreenMatch" },
+        { Key(FontEncoder.OperandCode.ColorTreatment, 2), "eVivid" },
+        { Key(FontEncoder.OperandCode.DataOrg, 0), "eBinaryHighByteFirst" },
+        { Key(FontEncoder.OperandCode.DataOrg, 1), "eBinaryLowByteFirst" },
+        { Key(FontEncoder.OperandCode.Measure, 0), "eInch" },
+        { Key(FontEncoder.OperandCode.Measure, 1), "eMillimeter" },
+        { Key(FontEncoder.OperandCode.Measure, 2), "eTenthsOfAMillimeter" },
+        { Key(FontEncoder.OperandCode.SourceType, 0), "eDefaultDataSource" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 0), "eNoReporting" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 1), "eBackChannel" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 2), "eErrorPage" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 3), "eBackChAndErrPage" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 4), "eNWBackChannel" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 5), "eNWErrorPage" },
+        { Key(FontEncoder.OperandCode.ErrorReport, 6), "eNWBackChAndErrPage" },
+        { Key(FontEncoder.OperandCode.FontFormat, 0), "eFontFormat0" },
+        { Key(FontEncoder.OperandCode.WritingMode, 0), "eHorizontal" },
+        { Key(FontEncoder.OperandCode.WritingMode, 1), "eVertical" },
+    };
+
+    private static long Key(FontEncoder.OperandCode attribute, uint value)
+    {
+        return ((long)attribute << 32) + value;
+    }
+
+    /// <summary>The meaning of a value of an attribute.</summary>
+    public static bool CheckValue(int level, byte operatorTag, int idLength, byte id1, byte id2,
+        uint value, bool operatorSpecific, ref bool reserved, ref string description)
+    {
+        string name;
+
+        reserved = false;
+        if (idLength == 1 && values.TryGetValue(Key((FontEncoder.OperandCode)id1, value), out name))
+        {
+            description = name;
+            return true;
+        }
+
+        description = string.Empty;
+        return false;
+    }
+}
