@@ -115,6 +115,23 @@ internal static class Command
         FontChar
     }
 
+    /// <summary>Each operator's name (the first of the names that its tag
+    /// has).</summary>
+    private static readonly Dictionary<CommandChar, string> names = BuildNames();
+
+    private static Dictionary<CommandChar, string> BuildNames()
+    {
+        Dictionary<CommandChar, string> result = new Dictionary<CommandChar, string>();
+        foreach (System.Reflection.FieldInfo field in typeof(CommandChar).GetFields(
+            System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+        {
+            CommandChar command = (CommandChar)field.GetValue(null);
+            if (!result.ContainsKey(command))
+                result.Add(command, field.Name);
+        }
+        return result;
+    }
+
     private static readonly HashSet<CommandChar> withData = new HashSet<CommandChar>
     {
         CommandChar.VendorUnique, CommandChar.Comment, CommandChar.EchoComment,
@@ -136,13 +153,12 @@ internal static class Command
         dataKind = OutputWriter.None;
         action = Codes.ActionKind.None;
 
-        if (!System.Enum.IsDefined(typeof(CommandChar), command))
+        if (!names.TryGetValue(command, out description))
         {
             description = "*** unknown operator ***";
             return false;
         }
 
-        description = command.ToString();
         endsSession = command == CommandChar.EndSession;
         hasData = withData.Contains(command);
 

@@ -1,0 +1,68 @@
+using System.Linq;
+using Microsoft.Win32;
+using Xunit;
+
+/// <summary>The analysis driver: languages, blocks, the end of the data,
+/// and the options.</summary>
+public class AnalysisTests
+{
+    private static readonly string Esc = Report.Esc;
+
+    [Fact]
+    public void FollowsTheLanguageThroughTheFile()
+    {
+        byte[] pclxl = Report.Bytes(") HP-PCL XL;2;0\n", new byte[] { 0xc0, 0x00, 0xf8, 0x86, 0x41, 0x42 });
+        byte[] data = Report.Bytes(Esc + "%-12345X@PJL JOB\r\n@PJL ENTER LANGUAGE = PCL\r\n",
+            Esc + "E" + Esc + "&l1O", Esc + "%-12345X@PJL ENTER LANGUAGE = PCLXL\r\n", pclxl,
+            Esc + "%-12345X@PJL EOJ\r\n");
+
+        bool bad;
+        var rows = Report.Analyse(data, out bad);
+
+        Assert.False(bad);
+        Report.HasInOrder(rows, "Language: PJL", "@PJL JOB", "Language: PCL", "Printer reset",
+            "Orientation: landscape", "Language: PJL", "Language: PCLXL", "eInch", "Measure",
+            "BeginSession", "EndSession", "Language: PCL", "Universal Exit Language", "Language: PJL", "@PJL EOJ");
+        Assert.DoesNotContain(rows, row => row.Contains("unknown") || row.Contains("Error"));
+    }
+
+    [Fact]
+    public void JoinsASequenceSplitAcrossTwoBlocks()
+    {
+        byte[] data = Report.Bytes(new string('A', 16380), Esc + "&l26a1O");
+
+        var rows = Report.Analyse(data);
+
+        Assert.Contains("0x00003ffc|PCL Parameterised|<Esc>&l26a|Page size: 26", rows);
+        Assert.Contains("0x00004002||       1O|Orientation: landscape", rows);
+    }
+
+    [Fact]
+    public void ReportsAFileThatEndsInsideASequence()
+    {
+        bool bad;
+        var rows = Report.Analyse(Report.Bytes(Esc + "&l26a1"), out bad);
+
+        Assert.True(bad);
+        Assert.Contains(rows, row => row.Contains("End of data within PclComplex"));
+    }
+
+    [Fact]
+    public void OptionsSurviveASave()
+    {
+        ParseOptions options = new ParseOptions();
+        options.StoreFontType(Codes.CellStyle.Decimal, false);
+        options.StoreTailFlags(false, true, true);
+        options.SaveState();
+
+        ParseOptions loaded = new ParseOptions();
+        bool listed = true, indexed = false, marked = false;
+        loaded.LoadTailFlags(ref listed, ref indexed, ref marked);
+        Assert.Equal(Codes.CellStyle.Decimal, loaded.GetMode());
+        Assert.False(loaded.IsEnabled());
+        Assert.Equal(new[] { false, true, true }, new[] { listed, indexed, marked });
+
+        Registry.CurrentUser.DeleteSubKeyTree(StringTable.Get(-207333890) + "\\PrnAnalyse");
+        Assert.Equal(Codes.CellStyle.Hexadecimal, new ParseOptions().GetMode());
+    }
+}
