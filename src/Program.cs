@@ -9,7 +9,10 @@ internal static class Program
         "PCL Paraphernalia: tools for printer languages\n" +
         "usage: PCLParaphernalia <command> [arguments]\n" +
         "  analyse <print file> [hex|decimal]\n" +
-        "  send <print file> [printer address] [port]\n";
+        "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
+        "  send <print file> [printer address] [port]\n" +
+        "  traymap <output file> [paper] [type] [orientation] [macro|inline] [trays, as 1,4,5 or none]\n" +
+        "paper, type and orientation are indexes into their tables (printarea lists them)\n";
 
     [STAThread]
     static int Main(string[] args)
@@ -19,7 +22,9 @@ internal static class Program
         switch (command)
         {
             case "analyse": return Analyse(args);
+            case "printarea": return PrintArea(args);
             case "send": return Send(args);
+            case "traymap": return TrayMap(args);
         }
 
         Console.Error.Write(Usage);
@@ -34,6 +39,123 @@ internal static class Program
     private static int Arg(string[] args, int index, int value)
     {
         return args.Length > index ? int.Parse(args[index]) : value;
+    }
+
+    /// <summary>A flag given as one of two words.</summary>
+    private static bool Arg(string[] args, int index, bool value, string yes, string no)
+    {
+        if (args.Length <= index)
+            return value;
+        if (args[index] != yes && args[index] != no)
+            throw new ArgumentException("'" + args[index] + "' is neither " + yes + " nor " + no);
+        return args[index] == yes;
+    }
+
+    private static string Tables()
+    {
+        string text = "paper:";
+        for (int i = 0; i < PaperTable.GetCount(); i++)
+            text += " " + i + "=" + PaperTable.GetCode(i);
+        text += "\ntype:";
+        for (int i = 0; i < KindTable.GetCount(); i++)
+            text += " " + i + "=" + KindTable.GetName(i);
+        text += "\norientation:";
+        for (int i = 0; i < FontMetrics.GetCount(); i++)
+            text += " " + i + "=" + FontMetrics.tl(i);
+        return text;
+    }
+
+    private static string Page(int paper, int type, int orientation)
+    {
+        return PaperTable.GetCode(paper) + ", " + KindTable.GetName(type) + ", " + FontMetrics.tl(orientation);
+    }
+
+    /// <summary>printarea: writes a page that shows the printable area and
+    /// the logical page, with the print area tool's saved settings.</summary>
+    private static int PrintArea(string[] args)
+    {
+        string language = Arg(args, 1, string.Empty);
+        if (language != "pcl")
+            return Fail("printarea: the language must be pcl\n" + Tables());
+        if (args.Length < 3)
+            return Fail("printarea: no output file given\n" + Tables());
+
+        int paper = 0, type = 0, orientation = 0, plex = 0;
+        bool macro = true;
+        PrinterSettings.LoadEntry(language, ref paper, ref type, ref orientation, ref plex, ref macro);
+        paper = Arg(args, 3, paper);
+        type = Arg(args, 4, type);
+        orientation = Arg(args, 5, orientation);
+        macro = Arg(args, 6, macro, "macro", "inline");
+        if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
+            return Fail("printarea: an index is past the end of its table\n" + Tables());
+
+        PrinterSettings.SaveNumber(0);
+        PrinterSettings.SaveName(args[2]);
+        PrinterSettings.SaveEntry(language, paper, type, orientation, plex, macro);
+
+        using (BinaryWriter writer = new BinaryWriter(File.Create(args[2])))
+        {
+            LabelPrinter.WriteLabel(writer, paper, type, orientation, Path.GetFileName(args[2]), macro);
+        }
+        Console.WriteLine("wrote " + args[2] + ": PCL print area page, " + Page(paper, type, orientation) +
+            ", template " + (macro ? "as a macro" : "inline"));
+        return 0;
+    }
+
+    /// <summary>traymap: writes a page from each chosen tray, with the tray
+    /// map tool's saved settings.</summary>
+    private static int TrayMap(string[] args)
+    {
+        if (args.Length < 2)
+            return Fail("traymap: no output file given\n" + Tables());
+
+        int paper = 0, type = 0, orientation = 0, plex = 0;
+        bool macro = true;
+        bool[] trays = new bool[bb.ue() + 1];
+        RegistrySettings2.LoadSettings("PCL", ref paper, ref type, ref orientation, ref plex, ref macro, bb.ue(), ref trays);
+        paper = Arg(args, 2, paper);
+        type = Arg(args, 3, type);
+        orientation = Arg(args, 4, orientation);
+        macro = Arg(args, 5, macro, "macro", "inline");
+        if (args.Length > 6)
+        {
+            trays = new bool[bb.ue() + 1];
+            if (args[6] != "none")
+            {
+                foreach (string tray in args[6].Split(','))
+                {
+                    int id = int.Parse(tray);
+                    if (id < 0 || id > bb.ue())
+                        return Fail("traymap: tray " + id + " is not between 0 and " + bb.ue());
+                    trays[id] = true;
+                }
+            }
+        }
+        if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
+            return Fail("traymap: an index is past the end of its table\n" + Tables());
+
+        RegistrySettings2.SaveSettings("PCL", paper, type, orientation, plex, macro, bb.ue(), trays);
+        RegistrySettings2.SaveUserValue(Path.GetDirectoryName(Path.GetFullPath(args[1])));
+
+        int count = 0;
+        string chosen = string.Empty;
+        for (int i = 0; i <= bb.ue(); i++)
+        {
+            if (trays[i])
+            {
+                count++;
+                chosen += (chosen.Length == 0 ? string.Empty : ",") + i;
+            }
+        }
+
+        using (BinaryWriter writer = new BinaryWriter(File.Create(args[1])))
+        {
+            BinaryTableWriter.WriteTable(writer, count, paper, type, orientation, macro, trays);
+        }
+        Console.WriteLine("wrote " + args[1] + ": PCL tray map, " + Page(paper, type, orientation) + ", trays " +
+            (count == 0 ? "none" : chosen) + ", frame " + (macro ? "as a macro" : "inline"));
+        return 0;
     }
 
     /// <summary>analyse: reports what each sequence, command or operator

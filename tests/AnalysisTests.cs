@@ -33,7 +33,7 @@ public class AnalysisTests
 
         var rows = Report.Analyse(data);
 
-        Assert.Contains("0x00003ffc|PCL Parameterised|<Esc>&l26a|Page size: 26", rows);
+        Assert.Contains("0x00003ffc|PCL Parameterised|<Esc>&l26a|Page size: A4", rows);
         Assert.Contains("0x00004002||       1O|Orientation: landscape", rows);
     }
 
