@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 
 /// <summary>The program's start: one command a tool.</summary>
 internal static class Program
@@ -9,7 +10,10 @@ internal static class Program
         "PCL Paraphernalia: tools for printer languages\n" +
         "usage: PCLParaphernalia <command> [arguments]\n" +
         "  analyse <print file> [hex|decimal]\n" +
+        "  fontsample <output file> [font name] [symbol set] [size] [paper] [type] [orientation] [stream|inline]\n" +
+        "             [controls|nocontrols] [download font file|none]\n" +
         "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
+        "  printarea pclxl <output file> [paper] [type] [orientation] [stream|inline]\n" +
         "  send <print file> [printer address] [port]\n" +
         "  traymap <output file> [paper] [type] [orientation] [macro|inline] [trays, as 1,4,5 or none]\n" +
         "paper, type and orientation are indexes into their tables (printarea lists them)\n";
@@ -22,6 +26,7 @@ internal static class Program
         switch (command)
         {
             case "analyse": return Analyse(args);
+            case "fontsample": return FontSample(args);
             case "printarea": return PrintArea(args);
             case "send": return Send(args);
             case "traymap": return TrayMap(args);
@@ -75,8 +80,8 @@ internal static class Program
     private static int PrintArea(string[] args)
     {
         string language = Arg(args, 1, string.Empty);
-        if (language != "pcl")
-            return Fail("printarea: the language must be pcl\n" + Tables());
+        if (language != "pcl" && language != "pclxl")
+            return Fail("printarea: the language must be pcl or pclxl\n" + Tables());
         if (args.Length < 3)
             return Fail("printarea: no output file given\n" + Tables());
 
@@ -86,20 +91,86 @@ internal static class Program
         paper = Arg(args, 3, paper);
         type = Arg(args, 4, type);
         orientation = Arg(args, 5, orientation);
-        macro = Arg(args, 6, macro, "macro", "inline");
+        macro = Arg(args, 6, macro, language == "pcl" ? "macro" : "stream", "inline");
         if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
             return Fail("printarea: an index is past the end of its table\n" + Tables());
 
-        PrinterSettings.SaveNumber(0);
+        PrinterSettings.SaveNumber(language == "pcl" ? 0 : 1);
         PrinterSettings.SaveName(args[2]);
         PrinterSettings.SaveEntry(language, paper, type, orientation, plex, macro);
 
         using (BinaryWriter writer = new BinaryWriter(File.Create(args[2])))
         {
-            LabelPrinter.WriteLabel(writer, paper, type, orientation, Path.GetFileName(args[2]), macro);
+            if (language == "pcl")
+                LabelPrinter.WriteLabel(writer, paper, type, orientation, Path.GetFileName(args[2]), macro);
+            else
+                PrintLayout.WriteLabelPage(writer, paper, type, orientation, Path.GetFileName(args[2]), macro);
         }
-        Console.WriteLine("wrote " + args[2] + ": PCL print area page, " + Page(paper, type, orientation) +
-            ", template " + (macro ? "as a macro" : "inline"));
+        Console.WriteLine("wrote " + args[2] + ": " + (language == "pcl" ? "PCL" : "PCL XL") + " print area page, " +
+            Page(paper, type, orientation) + ", template " + (macro ? (language == "pcl" ? "as a macro" : "as a stream") : "inline"));
+        return 0;
+    }
+
+    /// <summary>fontsample: writes a PCL XL page with a grid of the
+    /// characters of a font, with the font sample tool's saved settings.</summary>
+    private static int FontSample(string[] args)
+    {
+        if (args.Length < 2)
+            return Fail("fontsample: no output file given\n" + Tables());
+
+        string fontName = null, download = null;
+        double pointSize = 0, pitch = 0;
+        int charOffset = 0, paper = 0, type = 0, orientation = 0, unused = 0, wait = 0;
+        ushort symbolSet = 0, length = 0;
+        bool asStream = true, controls = false;
+        bf.ca variant = bf.ca.Regular;
+        AppSettingsRegistry.LoadServerEndpoint(ref fontName, ref pointSize, ref charOffset, ref symbolSet);
+        AppSettingsRegistry.LoadProfile("PCLXL", ref paper, ref type, ref orientation, ref unused, ref asStream, ref controls);
+        AppSettingsRegistry.LoadDeviceState(ref unused, ref variant, ref pitch, ref pitch, ref wait, ref length, ref download);
+
+        fontName = Arg(args, 2, fontName);
+        if (args.Length > 3)
+            symbolSet = args[3].All(char.IsDigit) ? ushort.Parse(args[3]) : RecordStreamWriter.SymbolSetNameToId(args[3]);
+        pointSize = args.Length > 4 ? double.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture) : pointSize;
+        paper = Arg(args, 5, paper);
+        type = Arg(args, 6, type);
+        orientation = Arg(args, 7, orientation);
+        asStream = Arg(args, 8, asStream, "stream", "inline");
+        controls = Arg(args, 9, controls, "controls", "nocontrols");
+        download = Arg(args, 10, download);
+        if (fontName.Length == 0 || fontName.Length > 16)
+            return Fail("fontsample: a font name has 1 to 16 characters");
+        if (symbolSet == 65535)
+            return Fail("fontsample: the symbol set is not a number and a letter (A-W), such as 19U");
+        if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
+            return Fail("fontsample: an index is past the end of its table\n" + Tables());
+        if (args.Length <= 10 && !File.Exists(download))
+            download = "none";
+        bool downloadFont = download != "none";
+        if (downloadFont && !File.Exists(download))
+            return Fail("fontsample: no such font file: " + download);
+
+        AppSettingsRegistry.SaveDataRootPath(args[1]);
+        AppSettingsRegistry.SaveServerEndpoint(fontName, pointSize, charOffset, symbolSet);
+        AppSettingsRegistry.SaveProfile("PCLXL", paper, type, orientation, unused, asStream, controls);
+        AppSettingsRegistry.SaveDeviceState(unused, variant, pitch, pitch, wait, length, download);
+
+        string symbolSetName = (symbolSet / 32) + ((char)(symbolSet % 32 + 64)).ToString();
+        int result = Run(() =>
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(args[1])))
+            {
+                RecordStreamWriter.WriteSectionWithFlags(writer, paper, type, orientation, asStream, controls, fontName,
+                    "PCL XL font sample", symbolSet, fontName, symbolSetName, charOffset, pointSize, downloadFont, downloadFont,
+                    downloadFont ? download : string.Empty);
+            }
+            return 0;
+        });
+        if (result != 0)
+            return result;
+        Console.WriteLine("wrote " + args[1] + ": PCL XL font sample of " + fontName + ", symbol set " + symbolSetName +
+            ", " + pointSize + " point, " + Page(paper, type, orientation) + ", form " + (asStream ? "as a stream" : "inline") +
+            (controls ? ", with the control code rows" : string.Empty));
         return 0;
     }
 

@@ -446,12 +446,13 @@ internal static class OperatorEncoder
 		string text = "\x1B" + "%-12345X@PJL JOB NAME = \"";
 		writer.Write(text.ToCharArray(), 0, text.Length);
 
-		if (jobName != string.Empty) {
-			text = jobName + "\"\x0A"; // Newline
-			writer.Write(text.ToCharArray(), 0, text.Length);
-		}
+		text = jobName + "\"\x0A"; // Newline
+		writer.Write(text.ToCharArray(), 0, text.Length);
 
-		text = "\x1B" + "%-12345X@PJL ENTER LANGUAGE = PCL\x0A"; // Newline
+		text = "\x1B" + "%-12345X@PJL ENTER LANGUAGE = PCLXL\x0A"; // Newline
+		writer.Write(text.ToCharArray(), 0, text.Length);
+
+		text = ") HP-PCL XL;2;0;PCL Paraphernalia\x0A";
 		writer.Write(text.ToCharArray(), 0, text.Length);
 
 		int pos = 0;

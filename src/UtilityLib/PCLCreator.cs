@@ -93,7 +93,7 @@ internal static class PrintLayout
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.SetCursor);
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.EndPoint, endX, endY);
-        OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.PaintPath);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.NewPath);
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
@@ -107,7 +107,7 @@ internal static class PrintLayout
             OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
             OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.SetCursorRel);
             OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.EndPoint, endX, endY);
-            OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LinePath);
+            OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LineRelPath);
             if (i == 0)
             {
                 pointY = -120;
@@ -123,7 +123,7 @@ internal static class PrintLayout
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.SetCursor);
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.EndPoint, endX, endY);
-        OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.PaintPath);
         OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.NewPath);
         OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
@@ -137,7 +137,7 @@ internal static class PrintLayout
             OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.Point, pointX, pointY);
             OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.SetCursorRel);
             OperatorEncoder.AppendShortPairOperand(ref fhAux3, ref irAux, FontEncoder.OperandCode.EndPoint, endX, endY);
-            OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LinePath);
+            OperatorEncoder.AppendCommand(ref fhAux3, ref irAux, Command.CommandChar.LineRelPath);
             if (j == 0)
             {
                 pointX = -120;
@@ -345,7 +345,6 @@ internal static class PrintLayout
         OperatorEncoder.AppendCommand(ref fhAux1, ref irAux, Command.CommandChar.SetBrushSource);
         OperatorEncoder.AppendFourUShortOperands(ref fhAux1, ref irAux, FontEncoder.OperandCode.BoundingBox, (ushort)currX, (ushort)currY, (ushort)(currX + 200), (ushort)(currY + 200));
         OperatorEncoder.AppendCommand(ref fhAux1, ref irAux, Command.CommandChar.Rectangle);
-        OperatorEncoder.AppendCommand(ref fhAux1, ref irAux, Command.CommandChar.PopGS);
         currX = (short)(nuX + 280);
         currY = nuY;
         OperatorEncoder.AppendByteOperand(ref fhAux1, ref irAux, FontEncoder.OperandCode.GrayLevel, 255);

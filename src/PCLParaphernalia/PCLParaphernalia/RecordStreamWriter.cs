@@ -4,7 +4,7 @@ using CommandChar = Command.CommandChar;
 using OperandCode = FontEncoder.OperandCode;
 
 static class RecordStreamWriter {
-    private static ushort SymbolSetNameToId(string name) {
+    internal static ushort SymbolSetNameToId(string name) {
         // convert symbol set name (number + letter) to its numeric identifier
         bool valid = true;
         ushort number = 0;
@@ -39,7 +39,7 @@ static class RecordStreamWriter {
             WriteGridOverlay(writer, true);
         }
         if (downloadFont) {
-            StringEncoder.zk(writer, fontFilename);
+            FontFileReader2.ExportFontData(writer, fontFilename);
         }
         WritePage(writer, indxPaperSize, indxPaperType, indxOrientation, formAsStream, showControlRows, fontTitle, fontDesc, symSetId, fontName, symSetName, charOffset, pointSize, downloadFont, fontFilename);
         WriteJobTrailer(writer, formAsStream, downloadFont, removeFont, fontName);
@@ -81,13 +81,13 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)0, (short)250);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)3600, (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)4000);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-3600), (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-4000));
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
@@ -98,13 +98,13 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)200, (short)0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)3200, (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)4500);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-3200), (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-4500));
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
@@ -118,9 +118,9 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, (byte)1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ArcPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)200, (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-250));
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
@@ -136,9 +136,9 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, (byte)1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ArcPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-200), (short)0);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)250);
-        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+        OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
@@ -159,7 +159,7 @@ static class RecordStreamWriter {
             OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, posX, posY);
             OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
             OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, deltaX, deltaY);
-            OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+            OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
             if (line == 1) {
                 posX = -3600;
                 posY = 250;
@@ -180,7 +180,7 @@ static class RecordStreamWriter {
             OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, posX, posY);
             OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
             OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, deltaX, deltaY);
-            OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LinePath);
+            OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
             if (line == 1) {
                 posX = 200;
                 posY = -4500;
