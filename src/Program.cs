@@ -9,7 +9,7 @@ internal static class Program
     private const string Usage =
         "PCL Paraphernalia: tools for printer languages\n" +
         "usage: PCLParaphernalia <command> [arguments]\n" +
-        "  analyse <print file> [hex|decimal]\n" +
+        "  analyse <print file> [hex|decimal] [counts|nocounts] [export]\n" +
         "  fontsample <output file> [font name] [symbol set] [size] [paper] [type] [orientation] [stream|inline]\n" +
         "             [controls|nocontrols] [download font file|none]\n" +
         "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
@@ -239,13 +239,21 @@ internal static class Program
             return Fail("analyse: no such file: " + args[1]);
 
         ParseOptions options = new ParseOptions();
+        Codes.ParseKind order = Codes.ParseKind.ByName;
+        bool counts = false, byLevel = false, export = false;
+        options.LoadScriptMode(ref order, ref counts, ref byLevel);
         for (int i = 2; i < args.Length; i++)
         {
             if (args[i] == "hex" || args[i] == "decimal")
                 options.StoreFontType(args[i] == "hex" ? Codes.CellStyle.Hexadecimal : Codes.CellStyle.Decimal, options.IsEnabled());
+            else if (args[i] == "counts" || args[i] == "nocounts")
+                counts = args[i] == "counts";
+            else if (args[i] == "export")
+                export = true;
             else
                 return Fail("analyse: unknown option: " + args[i]);
         }
+        options.StoreScriptMode(order, counts, byLevel);
 
         DataTable table = ReportWriter.NewTable(false);
         bool bad;
@@ -261,7 +269,26 @@ internal static class Program
         foreach (DataRow row in table.Rows)
             Console.WriteLine(Columns(row.ItemArray));
         Console.WriteLine(table.Rows.Count + " rows; " + (bad ? "the file holds errors" : "no errors"));
-        return 0;
+
+        DataTable countTable = AnalysisCounts.GetTable(order, byLevel);
+        if (counts)
+        {
+            Console.WriteLine("counts (level, item, count):");
+            foreach (DataRow row in countTable.Rows)
+                Console.WriteLine(Columns(row.ItemArray));
+        }
+
+        if (!export)
+            return 0;
+        long size = new FileInfo(args[1]).Length;
+        Console.WriteLine("exporting the report" + (counts ? " and the counts" : string.Empty));
+        return Run(() =>
+        {
+            ReportExporter2.Save(PCLParaphernalia.ToolPrnAnalyse.ic.PC, table, args[1], size);
+            if (counts)
+                ReportExporter2.Save(PCLParaphernalia.ToolPrnAnalyse.ic.PU, countTable, args[1], size);
+            return 0;
+        });
     }
 
     private static string Columns(object[] values)

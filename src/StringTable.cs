@@ -805,6 +805,10 @@ internal static class StringTable
         { -207297759, " bytes, not " },
         { -207297566, " is after the last block number " },
         { -207297945, " blocks" },
+
+        // Text and report export
+        { -207238353, "Text files (*.txt)|*.txt|All files (*.*)|*.*" },
+        { -207238380, "txt" },
     };
 
     public static string GetString(int id)

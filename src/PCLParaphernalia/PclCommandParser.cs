@@ -377,7 +377,7 @@ internal sealed class PclCommandParser
 			}
 			else if ( IsWhitespace ( crntByte ) )
 			{
-				if ( inDataSeq )
+				if ( inDataSeq || inAttrList )
 				{
 					bufOffset = bufOffset + 1;
 					bufRem = bufRem - 1;

@@ -1,0 +1,12 @@
+using System.IO;
+
+/// <summary>File path helpers.</summary>
+internal static class gq
+{
+    /// <summary>Splits a path into its folder and its file name.</summary>
+    public static void axa(string path, ref string folder, ref string file)
+    {
+        folder = Path.GetDirectoryName(path) ?? string.Empty;
+        file = Path.GetFileName(path);
+    }
+}

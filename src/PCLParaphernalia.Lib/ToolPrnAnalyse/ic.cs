@@ -1,0 +1,12 @@
+namespace PCLParaphernalia.ToolPrnAnalyse
+{
+    /// <summary>The layouts in which ReportExporter2 writes a table: the
+    /// report (offset, type, sequence, description), the counts (level,
+    /// item, count), and a five-column layout.</summary>
+    public enum ic
+    {
+        PC,
+        PU,
+        PS
+    }
+}
