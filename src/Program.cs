@@ -9,11 +9,13 @@ internal static class Program
     private const string Usage =
         "PCL Paraphernalia: tools for printer languages\n" +
         "usage: PCLParaphernalia <command> [arguments]\n" +
-        "  analyse <print file> [hex|decimal] [counts|nocounts] [export]\n" +
+        "  analyse <print file> [hex|decimal] [counts|nocounts] [export] [pcl|pjl|pclxl|hpgl2 (the language it starts in)]\n" +
         "  fontsample <output file> [font name] [symbol set] [size] [paper] [type] [orientation] [stream|inline]\n" +
         "             [controls|nocontrols] [download font file|none]\n" +
         "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
         "  printarea pclxl <output file> [paper] [type] [orientation] [stream|inline]\n" +
+        "  readback pcl <entity> <location> [printer address] [port]\n" +
+        "  readback pjl <info|inquire|dinquire> <category or variable> [printer address] [port]\n" +
         "  send <print file> [printer address] [port]\n" +
         "  traymap <output file> [paper] [type] [orientation] [macro|inline] [trays, as 1,4,5 or none]\n" +
         "paper, type and orientation are indexes into their tables (printarea lists them)\n";
@@ -28,6 +30,7 @@ internal static class Program
             case "analyse": return Analyse(args);
             case "fontsample": return FontSample(args);
             case "printarea": return PrintArea(args);
+            case "readback": return Readback(args);
             case "send": return Send(args);
             case "traymap": return TrayMap(args);
         }
@@ -250,6 +253,8 @@ internal static class Program
                 counts = args[i] == "counts";
             else if (args[i] == "export")
                 export = true;
+            else if (args[i] == "pcl" || args[i] == "pjl" || args[i] == "pclxl" || args[i] == "hpgl2")
+                StartIn(options, (Codes.LanguageKind)Enum.Parse(typeof(Codes.LanguageKind), args[i], true));
             else
                 return Fail("analyse: unknown option: " + args[i]);
         }
@@ -291,6 +296,16 @@ internal static class Program
         });
     }
 
+    private static void StartIn(ParseOptions options, Codes.LanguageKind start)
+    {
+        Codes.LanguageKind language = Codes.LanguageKind.PCL;
+        Codes.ByteOrder byteOrder = Codes.ByteOrder.None;
+        Codes.CellStyle style = Codes.CellStyle.Hexadecimal;
+        int startOffset = 0, endOffset = -1, currentOffset = 0;
+        options.LoadFormat(ref language, ref byteOrder, ref style, ref startOffset, ref endOffset, ref currentOffset);
+        options.StoreFormat(start, byteOrder, style, startOffset, endOffset);
+    }
+
     private static string Columns(object[] values)
     {
         int[] widths = { 12, 24, 20 };
@@ -298,6 +313,91 @@ internal static class Program
         for (int i = 0; i < values.Length; i++)
             line += i < widths.Length ? values[i].ToString().PadRight(widths[i]) + " " : values[i].ToString();
         return line.TrimEnd();
+    }
+
+    private static string ReadbackTables()
+    {
+        string text = "pcl entity:";
+        for (int i = 0; i < ItemCatalog.to(); i++)
+            text += " " + i + "=" + ItemCatalog.GetName(i);
+        text += "\npcl location:";
+        for (int i = 0; i < TextFormatter.GetCount(); i++)
+            text += " " + i + "=" + TextFormatter.GetName(i);
+        text += "\npjl info category:";
+        for (int i = 0; i < LookupTable.GetEntryCount(); i++)
+            text += " " + i + "=" + LookupTable.GetEntryName(i);
+        text += "\npjl variable:";
+        for (int i = 0; i < eh.adc(); i++)
+            text += " " + i + "=" + eh.adc(i);
+        return text;
+    }
+
+    /// <summary>readback: writes a PCL or PJL status readback request,
+    /// sends it to the printer and prints the reply, with the readback
+    /// tool's saved settings.</summary>
+    private static int Readback(string[] args)
+    {
+        string language = Arg(args, 1, string.Empty);
+        if ((language != "pcl" && language != "pjl") || args.Length < 4)
+            return Fail("readback: give pcl <entity> <location> or pjl <command> <category or variable>\n" + ReadbackTables());
+
+        int languageIndex = 0, entity = 0, location = 0, command = 0, category = 0, variable = 0, targetIndex = 0, port = 0;
+        string requestFile = null, address = null;
+        AppSettings.LoadIntAndText(ref languageIndex, ref requestFile);
+        AppSettings.LoadIntPair(ref entity, ref location);
+        AppSettings.LoadIntTriple(ref command, ref category, ref variable);
+        RegistrySettings4.LoadIndex(ref targetIndex);
+        RegistrySettings4.LoadEndpoint(ref address, ref port);
+        address = Arg(args, 4, address);
+        port = Arg(args, 5, port);
+
+        MemoryStream request = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(request);
+        if (language == "pcl")
+        {
+            languageIndex = 0;
+            entity = int.Parse(args[2]);
+            location = int.Parse(args[3]);
+            if (entity >= ItemCatalog.to() || location >= TextFormatter.GetCount())
+                return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
+            TextLineWriter.WriteLine(writer, entity, location);
+        }
+        else
+        {
+            languageIndex = 1;
+            TextHelper.ec kind;
+            if (!Enum.TryParse(args[2], true, out kind) || kind == TextHelper.ec.None)
+                return Fail("readback: the PJL command must be info, inquire or dinquire");
+            command = (int)kind;
+            if (kind == TextHelper.ec.Info)
+                category = int.Parse(args[3]);
+            else
+                variable = int.Parse(args[3]);
+            if (category >= LookupTable.GetEntryCount() || variable >= eh.adc())
+                return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
+            LabelWriter.WriteEntryLine(writer, kind, category, variable);
+        }
+        writer.Flush();
+
+        AppSettings.SaveIntAndText(languageIndex, requestFile);
+        AppSettings.SaveIntPair(entity, location);
+        AppSettings.SaveIntTriple(command, category, variable);
+        RegistrySettings4.SaveEndpoint(targetIndex, address, port);
+
+        byte[] bytes = request.ToArray();
+        File.WriteAllBytes(requestFile, bytes);
+        Console.WriteLine("request (" + bytes.Length + " bytes, written to " + requestFile + "): " +
+            string.Concat(bytes.Select(b => b < 0x20 || b > 0x7e ? "<" + b.ToString("X2") + ">" : ((char)b).ToString())));
+        Console.WriteLine("sending it to " + address + ":" + port);
+
+        byte[] reply = new byte[65536];
+        int replyLength = 0;
+        request.Position = 0;
+        int result = Run(() => SocketHelper.SendAndReceive(new BinaryReader(request), address, port, reply.Length,
+            ref reply, ref replyLength, language == "pjl"));
+        if (result == 0)
+            Console.WriteLine("reply (" + replyLength + " bytes):\n" + System.Text.Encoding.ASCII.GetString(reply, 0, replyLength));
+        return result;
     }
 
     /// <summary>send: sends a print file to the target printer.</summary>

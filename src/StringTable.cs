@@ -809,6 +809,28 @@ internal static class StringTable
         // Text and report export
         { -207238353, "Text files (*.txt)|*.txt|All files (*.*)|*.*" },
         { -207238380, "txt" },
+
+        // Status readback: PCL and PJL requests
+        { -207251765, "\u001B*s" },
+        { -207251775, "M" },
+        { -207255239, "t0u" },
+        { -207322369, "I" },
+        { -207255499, "@PJL " },
+        { -207255430, "\r\n" },
+        { -207255448, "" },
+        { -207255457, "LPARM:PCL " },
+        { -207255486, "LPARM:POSTSCRIPT " },
+        { -207271508, "ID" },
+        { -207271515, "CONFIG" },
+        { -207271530, "FILESYS" },
+        { -207271552, "MEMORY" },
+        { -207271426, "PAGECOUNT" },
+        { -207271445, "STATUS" },
+        { -207271461, "VARIABLES" },
+        { -207271478, "USTATUS" },
+        { -207271481, "LOG" },
+        { -207271882, "PRODINFO" },
+        { -207271898, "SUPPLIES" },
     };
 
     public static string GetString(int id)

@@ -1,8 +1,36 @@
 using System.Collections.Generic;
 
-/// <summary>The PJL commands.</summary>
+/// <summary>The PJL commands, and those that a status readback sends.</summary>
 internal static class TextHelper
 {
+    /// <summary>The readback commands; None writes nothing.</summary>
+    public enum ec
+    {
+        None,
+        Info,
+        Inquire,
+        Dinquire
+    }
+
+    /// <summary>What a readback command is followed by: an INFO category,
+    /// or a variable.</summary>
+    public enum ed
+    {
+        Indexed,
+        Variable
+    }
+
+    public static ed bmd(ec command)
+    {
+        return command == ec.Info ? ed.Indexed : ed.Variable;
+    }
+
+    /// <summary>The command's name.</summary>
+    public static string abk(ec command)
+    {
+        return command.ToString().ToUpperInvariant();
+    }
+
     /// <summary>The name under which the command-less line "@PJL" is kept.</summary>
     public const string NullCommand = "";
 

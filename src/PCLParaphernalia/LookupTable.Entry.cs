@@ -1,0 +1,30 @@
+internal static partial class LookupTable
+{
+    public enum EntryKind
+    {
+        None
+    }
+
+    /// <summary>A PJL INFO category.</summary>
+    private sealed class TableEntry
+    {
+        private readonly EntryKind kind;
+        private readonly string name;
+
+        public TableEntry(EntryKind kind, string name)
+        {
+            this.kind = kind;
+            this.name = name;
+        }
+
+        public string abq()
+        {
+            return name;
+        }
+
+        public EntryKind bmf()
+        {
+            return kind;
+        }
+    }
+}
