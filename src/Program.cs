@@ -17,6 +17,7 @@ internal static class Program
         "  readback pcl <entity> <location> [printer address] [port]\n" +
         "  readback pjl <info|inquire|dinquire> <category or variable> [printer address] [port]\n" +
         "  send <print file> [printer address] [port]\n" +
+        "  symset <output file> <symbol set, as 19U or its number> [first code] [last code] [donor symbol set file|none] [hex|decimal]\n" +
         "  traymap <output file> [paper] [type] [orientation] [macro|inline] [trays, as 1,4,5 or none]\n" +
         "paper, type and orientation are indexes into their tables (printarea lists them)\n";
 
@@ -32,6 +33,7 @@ internal static class Program
             case "printarea": return PrintArea(args);
             case "readback": return Readback(args);
             case "send": return Send(args);
+            case "symset": return SymbolSet(args);
             case "traymap": return TrayMap(args);
         }
 
@@ -175,6 +177,59 @@ internal static class Program
             ", " + pointSize + " point, " + Page(paper, type, orientation) + ", form " + (asStream ? "as a stream" : "inline") +
             (controls ? ", with the control code rows" : string.Empty));
         return 0;
+    }
+
+    /// <summary>symset: builds a PCL symbol set file (its map from a donor
+    /// symbol set file, or each code to itself) and its report, with the
+    /// symbol set tool's saved settings.</summary>
+    private static int SymbolSet(string[] args)
+    {
+        if (args.Length < 3)
+            return Fail("symset: give the output file and the symbol set");
+
+        int firstCode = 0;
+        bool hex = false, bound = true, invisible = true, use = false, range = true, rangeDefault = false;
+        string donor = null, outputFile = null;
+        ulong flags = 1, lastCode = 255;
+        RegistrySettings3.LoadSettings(ref firstCode, ref hex, ref donor);
+        RegistrySettings3.LoadFlags(ref bound, ref invisible, ref use, ref range, ref rangeDefault, ref flags, ref lastCode, ref outputFile);
+
+        outputFile = args[1];
+        ushort setId = args[2].All(char.IsDigit) ? ushort.Parse(args[2]) : RecordStreamWriter.SymbolSetNameToId(args[2]);
+        firstCode = Arg(args, 3, firstCode);
+        lastCode = args.Length > 4 ? ulong.Parse(args[4]) : lastCode == 0 ? 255 : lastCode;
+        donor = Arg(args, 5, donor);
+        hex = Arg(args, 6, hex, "hex", "decimal");
+        if (setId == 65535)
+            return Fail("symset: the symbol set is not a number and a letter (A-W), such as 19U");
+        if (firstCode < 0 || (int)lastCode > 255 || firstCode > (int)lastCode)
+            return Fail("symset: the codes must run from first to last within 0 to 255");
+        if (args.Length <= 5 && !File.Exists(donor))
+            donor = "none";
+        if (donor != "none" && !File.Exists(donor))
+            return Fail("symset: no such donor symbol set file: " + donor);
+
+        RegistrySettings3.SaveSettings(firstCode, hex, donor);
+        RegistrySettings3.SaveFlags(bound, invisible, use, range, rangeDefault, flags, lastCode, outputFile);
+
+        ushort[] map = new ushort[256];
+        for (int code = 0; code < 256; code++)
+            map[code] = (ushort)code;
+        ushort first = (ushort)firstCode, last = (ushort)lastCode, count = (ushort)(last - first + 1);
+
+        Console.WriteLine("symbol set " + RecordStreamWriter.SymbolSetIdToName(setId) + " (" + setId + "), codes " +
+            first + " to " + last + ", mapped " + (donor == "none" ? "each to itself" : "as in " + donor));
+        return Run(() =>
+        {
+            ushort byteIndex = 0;
+            if (donor != "none" && !FontFileReader2.LoadFontFile(donor, ref byteIndex, ref map))
+                return Fail("symset: the donor symbol set file could not be read");
+            if (!new FontFileWriter().WriteFont(ref outputFile, bound, invisible, setId, first, last, flags, map))
+                return Fail("symset: the symbol set file could not be written");
+            TextReportWriter.Export(outputFile, setId, map, first, last, count, flags, bound, invisible, hex);
+            Console.WriteLine("wrote " + outputFile + " and its report");
+            return 0;
+        });
     }
 
     /// <summary>traymap: writes a page from each chosen tray, with the tray

@@ -164,6 +164,13 @@ internal static class SequenceTable
         E("*c", 'B', any, "Rectangle height: # dots");
         E("*c", 'D', any, "Font ID: #");
         E("*c", 'E', any, "Character code: #");
+        E("*c", 'F', 0, "Font control: delete all fonts");
+        E("*c", 'F', 1, "Font control: delete temporary fonts");
+        E("*c", 'F', 2, "Font control: delete the current font");
+        E("*c", 'F', 3, "Font control: delete the current character");
+        E("*c", 'F', 4, "Font control: make the current font temporary");
+        E("*c", 'F', 5, "Font control: make the current font permanent");
+        E("*c", 'F', 6, "Font control: copy the current font");
         E("*c", 'F', any, "Font control: #");
         E("*c", 'G', any, "Area fill ID: #");
         E("*c", 'H', any, "Rectangle width: # decipoints");
@@ -177,6 +184,11 @@ internal static class SequenceTable
         E("*c", 'P', 5, "Fill rectangle: current pattern");
         E("*c", 'Q', any, "Pattern control: #");
         E("*c", 'R', any, "Symbol set ID code: #");
+        E("*c", 'S', 0, "Symbol set control: delete all symbol sets");
+        E("*c", 'S', 1, "Symbol set control: delete temporary symbol sets");
+        E("*c", 'S', 2, "Symbol set control: delete the current symbol set");
+        E("*c", 'S', 4, "Symbol set control: make the current symbol set temporary");
+        E("*c", 'S', 5, "Symbol set control: make the current symbol set permanent");
         E("*c", 'S', any, "Symbol set control: #");
         E("*c", 'T', any, "Picture frame anchor point: #");
         E("*c", 'V', any, "Rectangle height: # decipoints");

@@ -144,6 +144,25 @@ internal static class BinaryFormat
         Write(writer, Esc + "&a" + degrees + "P");
     }
 
+    /// <summary>Symbol set ID code: the id that the next definition gets.</summary>
+    public static void vj(BinaryWriter writer, ushort symbolSetId)
+    {
+        Write(writer, Esc + "*c" + symbolSetId + "R");
+    }
+
+    /// <summary>Define symbol set: the sequence that its data follows.</summary>
+    public static void vk(BinaryWriter writer, ushort length)
+    {
+        Write(writer, Esc + "(f" + length + "W");
+    }
+
+    /// <summary>Symbol set control: make the current symbol set permanent
+    /// (or temporary).</summary>
+    public static void vh(BinaryWriter writer, bool permanent)
+    {
+        Write(writer, Esc + "*c" + (permanent ? 5 : 4) + "S");
+    }
+
     /// <summary>End of the page.</summary>
     public static void ve(BinaryWriter writer)
     {

@@ -75,7 +75,7 @@ static void WriteHeader(String fp,
    out_writer.WriteLine(StringTable.zy(-207232760));
    sb.Clear();
 
-   sb.Append(StringTable.zy(-207257249).ToString().PadRight(21, ' ') + space + set_id.ToString() + StringTable.zy(-207275155) + KeyTable.bkv(set_id).ToString() + StringTable.zy(-207257158));
+   sb.Append(StringTable.zy(-207257249).ToString().PadRight(21, ' ') + space + set_id.ToString() + StringTable.zy(-207275155) + RecordStreamWriter.SymbolSetIdToName(set_id).ToString() + StringTable.zy(-207257158));
    out_writer.Write(sb);
    sb.Clear();
 

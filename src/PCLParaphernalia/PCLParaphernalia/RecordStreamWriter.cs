@@ -449,7 +449,7 @@ static class RecordStreamWriter {
         writer.Write(buf, 0, bufLen);
     }
 
-    private static string SymbolSetIdToName(ushort id) {
+    internal static string SymbolSetIdToName(ushort id) {
         // convert numeric symbol set identifier to its name (number + letter)
         bool valid = true;
         ushort number = 0;
