@@ -17,6 +17,7 @@ internal static class Program
         "  readback pcl <entity> <location> [printer address] [port]\n" +
         "  readback pjl <info|inquire|dinquire> <category or variable> [printer address] [port]\n" +
         "  send <print file> [printer address] [port]\n" +
+        "  softfont <TrueType file> <output file> [symbol set] [15|16 (format)] [bound|unbound] [text|symbol] [panose|nopanose]\n" +
         "  symset <output file> <symbol set, as 19U or its number> [first code] [last code] [donor symbol set file|none] [hex|decimal]\n" +
         "  traymap <output file> [paper] [type] [orientation] [macro|inline] [trays, as 1,4,5 or none]\n" +
         "paper, type and orientation are indexes into their tables (printarea lists them)\n";
@@ -33,6 +34,7 @@ internal static class Program
             case "printarea": return PrintArea(args);
             case "readback": return Readback(args);
             case "send": return Send(args);
+            case "softfont": return SoftFont(args);
             case "symset": return SymbolSet(args);
             case "traymap": return TrayMap(args);
         }
@@ -177,6 +179,80 @@ internal static class Program
             ", " + pointSize + " point, " + Page(paper, type, orientation) + ", form " + (asStream ? "as a stream" : "inline") +
             (controls ? ", with the control code rows" : string.Empty));
         return 0;
+    }
+
+    /// <summary>softfont: builds a PCL TrueType soft font from a TrueType
+    /// font, prints its character log and exports its report, with the soft
+    /// font tool's saved settings.</summary>
+    private static int SoftFont(string[] args)
+    {
+        if (args.Length < 3)
+            return Fail("softfont: give the TrueType file and the output file");
+
+        string fontFile = null, outputFile = null, unused = null;
+        int symbolSet = 0, format = 0, typeface = 0, directory = 0;
+        bool bound = true, symbolCodes = false, typoMetrics = true, panose = true, usePdb = true;
+        ulong complement = 0;
+        RegistrySettings5.LoadFullSettings(ref fontFile, ref symbolSet, ref bound, ref symbolCodes, ref typoMetrics, ref complement);
+        RegistrySettings5.LoadBasicSettings(ref format, ref panose);
+        RegistrySettings5.LoadUserSettings(ref unused, ref typeface, ref usePdb);
+        RegistrySettings5.LoadPathSettings(ref directory, ref outputFile);
+
+        fontFile = args[1];
+        outputFile = args[2];
+        if (args.Length > 3)
+            symbolSet = args[3].All(char.IsDigit) ? int.Parse(args[3]) : RecordStreamWriter.SymbolSetNameToId(args[3]);
+        if (args.Length > 4)
+            format = args[4] == "16" ? 1 : args[4] == "15" ? 0 : -1;
+        bound = Arg(args, 5, bound, "bound", "unbound");
+        symbolCodes = Arg(args, 6, symbolCodes, "symbol", "text");
+        panose = Arg(args, 7, panose, "panose", "nopanose");
+        if (format < 0)
+            return Fail("softfont: the format is 15 or 16");
+        if (symbolSet == 65535)
+            return Fail("softfont: the symbol set is not a number and a letter (A-W), such as 19U");
+        if (!File.Exists(fontFile))
+            return Fail("softfont: no such file: " + fontFile);
+
+        DumpFileReader reader = new DumpFileReader();
+        if (!reader.Open(fontFile, (ushort)symbolSet, symbolCodes))
+            return Fail("softfont: " + fontFile + " is not a TrueType font");
+
+        RegistrySettings5.SaveFullSettings(fontFile, symbolSet, bound, symbolCodes, typoMetrics, complement);
+        RegistrySettings5.SaveBasicSettings(format, panose);
+        RegistrySettings5.SavePathSettings(directory, outputFile);
+
+        ushort rangeEnd = 0, firstCode = 0, lastCode = 0, idLimit = 0, reserved = 0, scale = 0;
+        bool hasDefault = false;
+        reader.GetCounters(ref rangeEnd, ref firstCode, ref lastCode, ref idLimit, ref reserved, ref scale, ref hasDefault);
+        int codeCount = bound ? 256 : rangeEnd + 1;
+        Console.WriteLine("font " + reader.FontName() + ": " + (idLimit + 1) + " glyphs, " + scale + " units per em, codes " +
+            firstCode + " to " + lastCode + " in symbol set " + RecordStreamWriter.SymbolSetIdToName((ushort)symbolSet));
+
+        DataTable log = DataTableRowBuilder.NewTable();
+        DataTable details = new DataTable();
+        details.Columns.Add("Item", typeof(string));
+        details.Columns.Add("Value", typeof(string));
+        details.Rows.Add("Font", reader.FontName());
+        details.Rows.Add("Symbol set", RecordStreamWriter.SymbolSetIdToName((ushort)symbolSet));
+        details.Rows.Add("Format", format == 1 ? "16" : "15");
+
+        int result = Run(() =>
+        {
+            bool warnings = false;
+            string output = outputFile;
+            bool written = new RecordFileWriter(log, reader).Export(ref output, symbolCodes, format == 1, typoMetrics,
+                !bound, panose, false, codeCount, (ushort)symbolSet, (ushort)typeface, complement, new byte[0], ref warnings);
+            foreach (DataRow row in log.Rows)
+                Console.WriteLine(string.Join(" ", row.ItemArray));
+            if (!written)
+                return Fail("softfont: the soft font could not be written");
+            Console.WriteLine("wrote " + output + (warnings ? ", with codes that have no glyph" : string.Empty));
+            ReportExporter3.ExportTables(details, log, output, fontFile, output + "_report");
+            return 0;
+        });
+        reader.CloseStreams();
+        return result;
     }
 
     /// <summary>symset: builds a PCL symbol set file (its map from a donor

@@ -898,6 +898,13 @@ internal static class StringTable
         { -207253522, "The symbol set file could not be written" },
         { -207253567, "PCL files (*.pcl)|*.pcl|All files (*.*)|*.*" },
         { -207253975, "pcl" },
+
+        // Soft fonts
+        { -207229680, "The component glyph " },
+        { -207229578, " is past the last glyph of the font, " },
+        { -207229605, "The font header would be " },
+        { -207229632, " bytes, more than a format 15 font header can hold" },
+        { -207229549, "The font header is too large" },
     };
 
     public static string GetString(int id)

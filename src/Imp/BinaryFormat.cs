@@ -163,6 +163,24 @@ internal static class BinaryFormat
         Write(writer, Esc + "*c" + (permanent ? 5 : 4) + "S");
     }
 
+    /// <summary>Font header: the sequence that the header's data follows.</summary>
+    public static void Write_UInt32(BinaryWriter writer, uint length)
+    {
+        Write(writer, Esc + ")s" + length + "W");
+    }
+
+    /// <summary>Character code: the code that the next character gets.</summary>
+    public static void WriteCharCode(BinaryWriter writer, ushort code)
+    {
+        Write(writer, Esc + "*c" + code + "E");
+    }
+
+    /// <summary>Character data: the sequence that a character's data follows.</summary>
+    public static void Write_UInt16(BinaryWriter writer, ushort length)
+    {
+        Write(writer, Esc + "(s" + length + "W");
+    }
+
     /// <summary>End of the page.</summary>
     public static void ve(BinaryWriter writer)
     {

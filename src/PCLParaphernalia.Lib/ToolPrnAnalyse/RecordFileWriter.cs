@@ -203,7 +203,7 @@ internal sealed class RecordFileWriter {
 
         blockLength = (ushort)(8 + dataLength + 2);
 
-        BinaryFormat.Write_UInt32(this.binaryWriter, code);
+        BinaryFormat.WriteCharCode(this.binaryWriter, code);
         BinaryFormat.Write_UInt16(this.binaryWriter, blockLength);
 
         descriptor[0] = 15;
