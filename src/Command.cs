@@ -132,6 +132,14 @@ internal static class Command
         return result;
     }
 
+    /// <summary>The operators that an overlay leaves out, with their
+    /// attributes.</summary>
+    private static readonly HashSet<CommandChar> removed = new HashSet<CommandChar>
+    {
+        CommandChar.BeginSession, CommandChar.EndSession, CommandChar.OpenDataSource,
+        CommandChar.CloseDataSource, CommandChar.BeginPage, CommandChar.EndPage
+    };
+
     private static readonly HashSet<CommandChar> withData = new HashSet<CommandChar>
     {
         CommandChar.VendorUnique, CommandChar.Comment, CommandChar.EchoComment,
@@ -161,6 +169,8 @@ internal static class Command
 
         endsSession = command == CommandChar.EndSession;
         hasData = withData.Contains(command);
+        if (removed.Contains(command))
+            action = Codes.ActionKind.Replace;
 
         if (command == CommandChar.PassThrough)
             dataKind = OutputWriter.PassThrough;

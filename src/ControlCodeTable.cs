@@ -28,6 +28,8 @@ internal static class ControlCodeTable
 
         mnemonic = entry[0];
         description = entry[1];
+        if (code == 0x0c)
+            action = Codes.ActionKind.Replace;
         return true;
     }
 }

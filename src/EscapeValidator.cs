@@ -28,6 +28,8 @@ internal static class EscapeValidator
         }
 
         flagWarn = seqChar == 'z';     // prints a page of its own
+        if (seqChar == 'E')
+            action = Codes.ActionKind.Replace;
         return true;
     }
 }

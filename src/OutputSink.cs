@@ -30,6 +30,9 @@ internal sealed class OutputSink
     private ParseOptions options;
     private DataTable table;
     private bool firstPclxlCall;
+    private Stream overlayInput;
+    private BinaryReader overlayReader;
+    private BinaryWriter overlayWriter;
 
     public OutputSink(OutputMode mode) : this(mode, 0)
     {
@@ -63,6 +66,63 @@ internal sealed class OutputSink
         this.table = table;
         ParseState state = new ParseState(this, level, 0, Command.OutputWriter.None);
         return Run(input, startOffset, 0, language, state);
+    }
+
+    /// <summary>Makes an overlay of a print file: a PCL macro (with its id,
+    /// the cursor pushed and popped) or a PCL XL stream (with its name, the
+    /// graphics state pushed and popped). The analysis runs in overlay mode:
+    /// at each breakpoint that the parsers leave, the bytes before it are
+    /// copied and what it marks is left out; the overlay ends where the
+    /// page does. Returns whether anything in the file was bad.</summary>
+    public bool MakeOverlay(Stream input, ParseOptions options, DataTable table, BinaryWriter writer,
+        bool pclxl, bool encapsulate, bool restore, int macroId, string streamName)
+    {
+        this.options = options;
+        this.table = table;
+        CodePageWriter.SetMode(mode);
+        ReportWriter.SetMacroLevel(true, 0);
+        AnalysisCounts.Reset();
+
+        overlayInput = input;
+        overlayReader = new BinaryReader(input);
+        overlayWriter = writer;
+
+        ParseState state = new ParseState(this, level, 0, Command.OutputWriter.None);
+        state.SetReversed(pclxl);
+        state.SetLocked(pclxl && encapsulate);
+        state.SetWrapped(pclxl && restore);
+
+        if (pclxl)
+            pclxlParser.WriteStringRecord(writer, encapsulate, streamName, table);
+        else
+            RecordSerializer.WriteSettingsBlock(pclParser, table, writer, encapsulate, restore, macroId);
+
+        bool bad = Run(input, 0, 0, Codes.LanguageKind.PCL, state);
+
+        if (state.GetTerminator() != Codes.MessageKind.Terminate)
+        {
+            state.SetPosition(input.Length);
+            state.SetStart(-1);
+            state.SetEscape(Codes.ActionKind.Dye);
+            RecordSerializer.CopyRangeToWriter(state, input, overlayReader, writer);
+        }
+
+        if (pclxl)
+            pclxlParser.WriteBoolRecord(writer, restore, encapsulate, table);
+        else
+            RecordSerializer.WriteFieldHeaders(pclParser, table, writer, encapsulate, restore);
+        return bad;
+    }
+
+    /// <summary>At a breakpoint, copies the bytes before it to the overlay;
+    /// returns whether the overlay has ended.</summary>
+    private bool Breakpoint(ParseState state)
+    {
+        if (overlayWriter == null || state.GetEscape() == Codes.ActionKind.None)
+            return false;
+
+        bool stop = RecordSerializer.CopyRangeToWriter(state, overlayInput, overlayReader, overlayWriter);
+        return stop || state.GetTerminator() == Codes.MessageKind.Terminate;
     }
 
     /// <summary>Collects embedded data for a later CloseSection.</summary>
@@ -152,6 +212,8 @@ internal sealed class OutputSink
 
                 if (language != before)
                     SwitchLanguage(before, language);
+                if (Breakpoint(state))
+                    endReached = true;
 
                 if (bufOffset == offsetBefore && language == before && state.GetToken() == tokenBefore && !state.IsPending())
                     stalls++;
@@ -176,6 +238,11 @@ internal sealed class OutputSink
             int repeat = state.GetRepeat();
             long next = repeat <= 0 ? position + blockLen + repeat : repeat - baseOffset;
 
+            if (next >= length)
+            {
+                state.Reset();
+                break;
+            }
             if (last)
                 break;
 

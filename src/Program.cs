@@ -12,6 +12,7 @@ internal static class Program
         "  analyse <print file> [hex|decimal] [counts|nocounts] [export] [pcl|pjl|pclxl|hpgl2 (the language it starts in)]\n" +
         "  fontsample <output file> [font name] [symbol set] [size] [paper] [type] [orientation] [stream|inline]\n" +
         "             [controls|nocontrols] [download font file|none]\n" +
+        "  overlay <print file> <overlay file> [macro id or stream name] [export]\n" +
         "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
         "  printarea pclxl <output file> [paper] [type] [orientation] [stream|inline]\n" +
         "  readback pcl <entity> <location> [printer address] [port]\n" +
@@ -31,6 +32,7 @@ internal static class Program
         {
             case "analyse": return Analyse(args);
             case "fontsample": return FontSample(args);
+            case "overlay": return Overlay(args);
             case "printarea": return PrintArea(args);
             case "readback": return Readback(args);
             case "send": return Send(args);
@@ -61,6 +63,65 @@ internal static class Program
         if (args[index] != yes && args[index] != no)
             throw new ArgumentException("'" + args[index] + "' is neither " + yes + " nor " + no);
         return args[index] == yes;
+    }
+
+    /// <summary>overlay: makes a PCL macro or a PCL XL stream from a print
+    /// file (its kind follows the file's language), with the overlay tool's
+    /// saved settings, and prints its report.</summary>
+    private static int Overlay(string[] args)
+    {
+        if (args.Length < 3)
+            return Fail("overlay: give the print file and the overlay file");
+        if (!File.Exists(args[1]))
+            return Fail("overlay: no such file: " + args[1]);
+
+        string printFile = null, overlayFile = null, streamName = null;
+        bool encapsulate = true, restore = true, export = args.Length > 4 && args[4] == "export";
+        int macroId = 0;
+        bool pclxl = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(args[1])).Contains(") HP-PCL XL;");
+
+        UserSettings.LoadValue(ref printFile);
+        if (pclxl)
+            UserSettings.LoadTextOptions(ref overlayFile, ref encapsulate, ref restore, ref streamName);
+        else
+            UserSettings.LoadOptions(ref overlayFile, ref encapsulate, ref restore, ref macroId);
+        printFile = args[1];
+        overlayFile = args[2];
+        if (pclxl)
+            streamName = Arg(args, 3, streamName);
+        else
+            macroId = Arg(args, 3, macroId);
+        if (pclxl && streamName.Length == 0)
+            return Fail("overlay: the stream name is empty");
+
+        UserSettings.SaveValue(printFile);
+        if (pclxl)
+            UserSettings.SaveTextOptions(overlayFile, encapsulate, restore, streamName);
+        else
+            UserSettings.SaveOptions(overlayFile, encapsulate, restore, macroId);
+
+        Console.WriteLine("making a " + (pclxl ? "PCL XL stream '" + streamName + "'" : "PCL macro " + macroId) +
+            " from " + printFile + " into " + overlayFile);
+        DataTable table = ReportWriter.NewTable(true);
+        int result = Run(() =>
+        {
+            using (FileStream input = File.OpenRead(printFile))
+            using (BinaryWriter writer = new BinaryWriter(File.Create(overlayFile)))
+            {
+                new OutputSink(OutputSink.OutputMode.Analysis).MakeOverlay(input, new ParseOptions(), table, writer,
+                    pclxl, encapsulate, restore, macroId, streamName);
+            }
+            return 0;
+        });
+        foreach (DataRow row in table.Rows)
+            Console.WriteLine(Columns(row.ItemArray.Skip(1).ToArray()) + (row[0].ToString().Length == 0 ? string.Empty : "  [" + row[0] + "]"));
+        if (result != 0 || !export)
+            return result;
+        return Run(() =>
+        {
+            ReportExporter.ExportTable(table, printFile, overlayFile);
+            return 0;
+        });
     }
 
     private static string Tables()

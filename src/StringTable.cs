@@ -364,9 +364,9 @@ internal static class StringTable
         { -207268905, "restore the graphics state" },
         { -207277515, "EndStream" },
         { -207268989, "end of the stream" },
-        { -207279870, "PopGS" },
-        { -207276352, "within the stream" },
-        { -207268449, "replaces the operator" },
+        { -207279870, "Copy" },
+        { -207276352, "the data before the operator, in a ReadStream" },
+        { -207268449, "the data before the operator, as it is" },
 
         // Analysis: PCL font header
         { -207263513, "The descriptor size (" },
@@ -905,6 +905,18 @@ internal static class StringTable
         { -207229605, "The font header would be " },
         { -207229632, " bytes, more than a format 15 font header can hold" },
         { -207229549, "The font header is too large" },
+
+        // Overlay report
+        { -207272579, "Action" },
+        { -207235529, "Offset" },
+        { -207235552, "Type" },
+        { -207235553, "Sequence" },
+        { -207235570, "Description" },
+        { -207238979, "PCL Paraphernalia: overlay report\r\n\r\n" },
+        { -207239020, "Date and time:  " },
+        { -207238919, "Print file:     " },
+        { -207238942, "                " },
+        { -207238953, "Overlay file:   " },
     };
 
     public static string GetString(int id)

@@ -300,6 +300,7 @@ internal static partial class CodePageWriter
                             pclBuffer.SetEscape(action);
                             escapeFound = RecordSerializer.ApplyRowChanges(false, true, -1, curPos, 1, end, pclBuffer, pcl, command);
                             action = pclBuffer.GetEscape();
+                            tipo = pclBuffer.GetTerminator();
                             if (action == Codes.ActionKind.Handled)
                             {
                                 tipo = Codes.MessageKind.None;

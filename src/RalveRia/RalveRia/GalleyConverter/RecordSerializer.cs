@@ -927,12 +927,12 @@ static class RecordSerializer
             WriteSequence(parser, writer, 0x26, 0x66, 0x59, id.ToString(), kind);
             kind = Codes.TagKind.HideMiddle;
 
-            WriteSequence(parser, writer, 0x26, 0x66, 0x58, "16", kind);
+            WriteSequence(parser, writer, 0x26, 0x66, 0x58, "0", kind);
         }
 
         if (writeCursor)
         {
-            WriteSequence(parser, writer, 0x26, 0x66, 0x53, "16", kind);
+            WriteSequence(parser, writer, 0x26, 0x66, 0x53, "0", kind);
         }
     }
 
@@ -1013,14 +1013,14 @@ static class RecordSerializer
 
         if (writeCursor == true)
         {
-            WriteSequence(parser, writer, 0x26, 0x66, 0x53, "17", kind);
+            WriteSequence(parser, writer, 0x26, 0x66, 0x53, "1", kind);
             kind = Codes.TagKind.HideMiddle;
         }
 
 
         if (writeBlock)
         {
-            WriteSequence(parser, writer, 0x26, 0x66, 0x58, "17", kind);
+            WriteSequence(parser, writer, 0x26, 0x66, 0x58, "1", kind);
         }
     }
 }
