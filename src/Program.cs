@@ -75,17 +75,15 @@ internal static class Program
         if (!File.Exists(args[1]))
             return Fail("overlay: no such file: " + args[1]);
 
-        string printFile = null, overlayFile = null, streamName = null;
+        string printFile = args[1], overlayFile = null, streamName = null;
         bool encapsulate = true, restore = true, export = args.Length > 4 && args[4] == "export";
         int macroId = 0;
         bool pclxl = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(args[1])).Contains(") HP-PCL XL;");
 
-        UserSettings.LoadValue(ref printFile);
         if (pclxl)
             UserSettings.LoadTextOptions(ref overlayFile, ref encapsulate, ref restore, ref streamName);
         else
             UserSettings.LoadOptions(ref overlayFile, ref encapsulate, ref restore, ref macroId);
-        printFile = args[1];
         overlayFile = args[2];
         if (pclxl)
             streamName = Arg(args, 3, streamName);
@@ -223,7 +221,7 @@ internal static class Program
         AppSettingsRegistry.SaveProfile("PCLXL", paper, type, orientation, unused, asStream, controls);
         AppSettingsRegistry.SaveDeviceState(unused, variant, pitch, pitch, wait, length, download);
 
-        string symbolSetName = (symbolSet / 32) + ((char)(symbolSet % 32 + 64)).ToString();
+        string symbolSetName = RecordStreamWriter.SymbolSetIdToName(symbolSet);
         int result = Run(() =>
         {
             using (BinaryWriter writer = new BinaryWriter(File.Create(args[1])))

@@ -206,7 +206,7 @@ internal sealed class CommandDecoder
             int first = Word(6), last = Word(8);
             string[] types = { "7-bit (33-126)", "7-bit (32-127)", "8-bit (33-126, 160-255)", "8-bit (0-255)" };
             Field(0, 2, "Header size", header + " bytes");
-            Field(2, 2, "Symbol set", id + " = " + (id >> 5) + (char)((id & 31) + 64));
+            Field(2, 2, "Symbol set", id + " = " + RecordStreamWriter.SymbolSetIdToName((ushort)id));
             Field(4, 1, "Format", format + (format == 1 ? ": MSL" : format == 3 ? ": Unicode" : " (unknown)"));
             Field(5, 1, "Type", type + (type < types.Length ? ": " + types[type] : " (unknown)"));
             Field(6, 2, "First code", first.ToString());
