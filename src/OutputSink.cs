@@ -243,7 +243,7 @@ internal sealed class OutputSink
                 state.Reset();
                 break;
             }
-            if (last)
+            if (last && repeat <= 0)
                 break;
 
             if (next <= position)

@@ -91,4 +91,19 @@ public class OverlayTests
             "Remove|0x0000003a|PCL XL Operator|0x41|BeginSession", "|0x0000004b|PCL XL Operator|0x6B|SetCursor",
             "Remove|0x0000004c|PCL XL Operator|0x44|EndPage", "Terminate|0x0000004e|PCL Parameterised|<Esc>%-12345X");
     }
+
+    /// <summary>The driver's own loop in overlay mode (with no overlay
+    /// file, as MakeOverlay's copy names WPF): a breakpoint in the file's
+    /// only block is resumed after, not taken for the end of the data.</summary>
+    [Fact]
+    public void DriverResumesAfterEachBreakpointOfTheOverlay()
+    {
+        DataTable table = ReportWriter.NewTable(true);
+        bool bad = new OutputSink(OutputSink.OutputMode.Analysis).Analyse(new System.IO.MemoryStream(
+            Report.Bytes(Esc + "E" + Esc + "&l0H" + Esc + "(s1p12v3b4148TText\f" + Esc + "E")), new ParseOptions(), table);
+
+        Report.HasInOrder(Rows(table), "Remove|0x00000000|PCL Simple|<Esc>E", "Remove|0x00000002|PCL Parameterised|<Esc>&l0H",
+            "|0x00000007|PCL Parameterised|<Esc>(s1p", "|0x00000016|Text||Text", "Terminate|0x0000001a|PCL Control Code|<FF>");
+        Assert.False(bad);
+    }
 }
