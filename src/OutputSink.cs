@@ -50,7 +50,8 @@ internal sealed class OutputSink
 
     /// <summary>Analyses a print file into the report table, from the
     /// start offset and language that the options hold; returns whether
-    /// anything in it was bad.</summary>
+    /// anything in it was bad: an error row counts too, as not every
+    /// decoder's flag (nor a nested analysis's) comes back up.</summary>
     public bool Analyse(Stream input, ParseOptions options, DataTable table)
     {
         Codes.LanguageKind language = Codes.LanguageKind.PCL;
@@ -65,7 +66,7 @@ internal sealed class OutputSink
         this.options = options;
         this.table = table;
         ParseState state = new ParseState(this, level, 0, Command.OutputWriter.None);
-        return Run(input, startOffset, 0, language, state);
+        return Run(input, startOffset, 0, language, state) | table.Select("Type = '" + StringTable.Get(-207259271) + "'").Length > 0;
     }
 
     /// <summary>Makes an overlay of a print file: a PCL macro (with its id,

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -28,17 +29,25 @@ internal static class Program
     {
         string command = args.Length > 0 ? args[0] : string.Empty;
 
-        switch (command)
+        try
         {
-            case "analyse": return Analyse(args);
-            case "fontsample": return FontSample(args);
-            case "overlay": return Overlay(args);
-            case "printarea": return PrintArea(args);
-            case "readback": return Readback(args);
-            case "send": return Send(args);
-            case "softfont": return SoftFont(args);
-            case "symset": return SymbolSet(args);
-            case "traymap": return TrayMap(args);
+            switch (command)
+            {
+                case "analyse": return Analyse(args);
+                case "fontsample": return FontSample(args);
+                case "overlay": return Overlay(args);
+                case "printarea": return PrintArea(args);
+                case "readback": return Readback(args);
+                case "send": return Send(args);
+                case "softfont": return SoftFont(args);
+                case "symset": return SymbolSet(args);
+                case "traymap": return TrayMap(args);
+            }
+        }
+        catch (FormatException e)
+        {
+            return Fail(command + ": " + e.Message + (command == "readback" ? "\n" + ReadbackTables()
+                : command == "printarea" || command == "traymap" || command == "fontsample" ? "\n" + Tables() : string.Empty));
         }
 
         Console.Error.Write(Usage);
@@ -52,7 +61,17 @@ internal static class Program
 
     private static int Arg(string[] args, int index, int value)
     {
-        return args.Length > index ? int.Parse(args[index]) : value;
+        return args.Length > index ? Number(args[index]) : value;
+    }
+
+    /// <summary>A whole number given as an argument, up to the largest that
+    /// the argument takes.</summary>
+    private static int Number(string text, int largest = int.MaxValue)
+    {
+        int value;
+        if (!int.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out value) || value > largest)
+            throw new FormatException("'" + text + "' is not a whole number" + (largest < int.MaxValue ? " up to " + largest : string.Empty));
+        return value;
     }
 
     /// <summary>A flag given as one of two words.</summary>
@@ -61,7 +80,7 @@ internal static class Program
         if (args.Length <= index)
             return value;
         if (args[index] != yes && args[index] != no)
-            throw new ArgumentException("'" + args[index] + "' is neither " + yes + " nor " + no);
+            throw new FormatException("'" + args[index] + "' is neither " + yes + " nor " + no);
         return args[index] == yes;
     }
 
@@ -196,8 +215,9 @@ internal static class Program
 
         fontName = Arg(args, 2, fontName);
         if (args.Length > 3)
-            symbolSet = args[3].All(char.IsDigit) ? ushort.Parse(args[3]) : RecordStreamWriter.SymbolSetNameToId(args[3]);
-        pointSize = args.Length > 4 ? double.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture) : pointSize;
+            symbolSet = args[3].All(char.IsDigit) ? (ushort)Number(args[3], ushort.MaxValue) : RecordStreamWriter.SymbolSetNameToId(args[3]);
+        if (args.Length > 4 && !double.TryParse(args[4], NumberStyles.Float, CultureInfo.InvariantCulture, out pointSize))
+            throw new FormatException("'" + args[4] + "' is not a point size");
         paper = Arg(args, 5, paper);
         type = Arg(args, 6, type);
         orientation = Arg(args, 7, orientation);
@@ -260,7 +280,7 @@ internal static class Program
         fontFile = args[1];
         outputFile = args[2];
         if (args.Length > 3)
-            symbolSet = args[3].All(char.IsDigit) ? int.Parse(args[3]) : RecordStreamWriter.SymbolSetNameToId(args[3]);
+            symbolSet = args[3].All(char.IsDigit) ? Number(args[3], ushort.MaxValue) : RecordStreamWriter.SymbolSetNameToId(args[3]);
         if (args.Length > 4)
             format = args[4] == "16" ? 1 : args[4] == "15" ? 0 : -1;
         bound = Arg(args, 5, bound, "bound", "unbound");
@@ -330,9 +350,9 @@ internal static class Program
         RegistrySettings3.LoadFlags(ref bound, ref invisible, ref use, ref range, ref rangeDefault, ref flags, ref lastCode, ref outputFile);
 
         outputFile = args[1];
-        ushort setId = args[2].All(char.IsDigit) ? ushort.Parse(args[2]) : RecordStreamWriter.SymbolSetNameToId(args[2]);
+        ushort setId = args[2].All(char.IsDigit) ? (ushort)Number(args[2], ushort.MaxValue) : RecordStreamWriter.SymbolSetNameToId(args[2]);
         firstCode = Arg(args, 3, firstCode);
-        lastCode = args.Length > 4 ? ulong.Parse(args[4]) : lastCode == 0 ? 255 : lastCode;
+        lastCode = args.Length > 4 ? (ulong)Number(args[4]) : lastCode == 0 ? 255 : lastCode;
         donor = Arg(args, 5, donor);
         hex = Arg(args, 6, hex, "hex", "decimal");
         if (setId == 65535)
@@ -389,7 +409,7 @@ internal static class Program
             {
                 foreach (string tray in args[6].Split(','))
                 {
-                    int id = int.Parse(tray);
+                    int id = Number(tray);
                     if (id < 0 || id > bb.ue())
                         return Fail("traymap: tray " + id + " is not between 0 and " + bb.ue());
                     trays[id] = true;
@@ -546,8 +566,8 @@ internal static class Program
         if (language == "pcl")
         {
             languageIndex = 0;
-            entity = int.Parse(args[2]);
-            location = int.Parse(args[3]);
+            entity = Number(args[2]);
+            location = Number(args[3]);
             if (entity >= ItemCatalog.to() || location >= TextFormatter.GetCount())
                 return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
             TextLineWriter.WriteLine(writer, entity, location);
@@ -560,9 +580,9 @@ internal static class Program
                 return Fail("readback: the PJL command must be info, inquire or dinquire");
             command = (int)kind;
             if (kind == TextHelper.ec.Info)
-                category = int.Parse(args[3]);
+                category = Number(args[3]);
             else
-                variable = int.Parse(args[3]);
+                variable = Number(args[3]);
             if (category >= LookupTable.GetEntryCount() || variable >= eh.adc())
                 return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
             LabelWriter.WriteEntryLine(writer, kind, category, variable);

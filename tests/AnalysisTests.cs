@@ -38,13 +38,18 @@ public class AnalysisTests
     }
 
     [Fact]
-    public void ReportsAFileThatEndsInsideASequence()
+    public void ReportsAFileThatEndsInsideASequenceOrItsData()
     {
         bool bad;
         var rows = Report.Analyse(Report.Bytes(Esc + "&l26a1"), out bad);
 
         Assert.True(bad);
         Assert.Contains(rows, row => row.Contains("End of data within PclComplex"));
+
+        rows = Report.Analyse(Report.Bytes(Esc + "E" + Esc + "*b10Wab"), out bad);
+
+        Assert.True(bad);
+        Assert.Contains(rows, row => row.Contains("The data ends after 2 of its 10 bytes"));
     }
 
     [Fact]

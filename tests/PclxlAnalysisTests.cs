@@ -86,7 +86,7 @@ public class PclxlAnalysisTests
     }
 
     [Fact]
-    public void ReportsABadStreamHeaderAndAnUnknownTag()
+    public void ReportsBadHeadersAndAnUnknownTag()
     {
         bool bad;
         var rows = Report.Analyse(Report.Bytes(Esc + "%-12345X@PJL ENTER LANGUAGE = PCLXL\r\n",
@@ -95,5 +95,12 @@ public class PclxlAnalysisTests
         Assert.True(bad);
         Report.HasInOrder(rows, "PCL XL Binding|0x2A|*** unknown ***", "Little-endian binding is assumed",
             "BeginSession", "PCLXL|0xFF|*** unknown tag ***", "EndSession");
+
+        byte[] fontHeader = { 0, 0, 0x01, 0x15, 1, 0, 0, 1, 0x41, 0x50, 0, 0, 0, 100, 1, 2, 3, 4 };
+        rows = Report.Analyse(Job(Text("F1", 0xa8), UByte(0, 0xa9), new byte[] { 0x4f }, UInt16(fontHeader.Length, 0xa7),
+            new byte[] { 0x50 }, Embedded(fontHeader), new byte[] { 0x51 }), out bad);
+
+        Assert.True(bad);
+        Report.HasInOrder(rows, "Embedded FontHeader data", "The segment size (100) runs past the end of the header", "EndFontHeader");
     }
 }
