@@ -16,8 +16,8 @@ internal static class Program
         "  overlay <print file> <overlay file> [macro id or stream name] [export]\n" +
         "  printarea pcl <output file> [paper] [type] [orientation] [macro|inline]\n" +
         "  printarea pclxl <output file> [paper] [type] [orientation] [stream|inline]\n" +
-        "  readback pcl <entity> <location> [printer address] [port]\n" +
-        "  readback pjl <info|inquire|dinquire> <category or variable> [printer address] [port]\n" +
+        "  readback pcl <entity> <location> [printer address] [port] [save]\n" +
+        "  readback pjl <info|inquire|dinquire> <category or variable> [printer address] [port] [save]\n" +
         "  send <print file> [printer address] [port]\n" +
         "  softfont <TrueType file> <output file> [symbol set] [15|16 (format)] [bound|unbound] [text|symbol] [panose|nopanose]\n" +
         "  symset <output file> <symbol set, as 19U or its number> [first code] [last code] [donor symbol set file|none] [hex|decimal]\n" +
@@ -543,8 +543,8 @@ internal static class Program
     }
 
     /// <summary>readback: writes a PCL or PJL status readback request,
-    /// sends it to the printer and prints the reply, with the readback
-    /// tool's saved settings.</summary>
+    /// sends it to the printer and prints the reply (and saves it to the
+    /// report file), with the readback tool's saved settings.</summary>
     private static int Readback(string[] args)
     {
         string language = Arg(args, 1, string.Empty);
@@ -552,7 +552,8 @@ internal static class Program
             return Fail("readback: give pcl <entity> <location> or pjl <command> <category or variable>\n" + ReadbackTables());
 
         int languageIndex = 0, entity = 0, location = 0, command = 0, category = 0, variable = 0, targetIndex = 0, port = 0;
-        string requestFile = null, address = null;
+        string requestFile = null, address = null, reportFile = null;
+        bool save = args.Length > 6 && args[6] == "save";
         AppSettings.LoadIntAndText(ref languageIndex, ref requestFile);
         AppSettings.LoadIntPair(ref entity, ref location);
         AppSettings.LoadIntTriple(ref command, ref category, ref variable);
@@ -607,7 +608,19 @@ internal static class Program
             ref reply, ref replyLength, language == "pjl"));
         if (result == 0)
             Console.WriteLine("reply (" + replyLength + " bytes):\n" + System.Text.Encoding.ASCII.GetString(reply, 0, replyLength));
-        return result;
+        if (result != 0 || !save)
+            return result;
+
+        AppSettings.LoadValue(ref reportFile);
+        return Run(() =>
+        {
+            System.Windows.Controls.TextBox box = new System.Windows.Controls.TextBox();
+            box.Text = System.Text.Encoding.ASCII.GetString(reply, 0, replyLength);
+            TextBoxExporter.Save(box, ref reportFile);
+            AppSettings.SaveValue(reportFile);
+            Console.WriteLine("saved the reply to " + reportFile);
+            return 0;
+        });
     }
 
     /// <summary>send: sends a print file to the target printer.</summary>
