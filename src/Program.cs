@@ -357,7 +357,7 @@ internal static class Program
         hex = Arg(args, 6, hex, "hex", "decimal");
         if (setId == 65535)
             return Fail("symset: the symbol set is not a number and a letter (A-W), such as 19U");
-        if (firstCode < 0 || (int)lastCode > 255 || firstCode > (int)lastCode)
+        if ((int)lastCode > 255 || firstCode > (int)lastCode)
             return Fail("symset: the codes must run from first to last within 0 to 255");
         if (args.Length <= 5 && !File.Exists(donor))
             donor = "none";
@@ -410,7 +410,7 @@ internal static class Program
                 foreach (string tray in args[6].Split(','))
                 {
                     int id = Number(tray);
-                    if (id < 0 || id > bb.ue())
+                    if (id > bb.ue())
                         return Fail("traymap: tray " + id + " is not between 0 and " + bb.ue());
                     trays[id] = true;
                 }
@@ -606,16 +606,18 @@ internal static class Program
         request.Position = 0;
         int result = Run(() => SocketHelper.SendAndReceive(new BinaryReader(request), address, port, reply.Length,
             ref reply, ref replyLength, language == "pjl"));
-        if (result == 0)
-            Console.WriteLine("reply (" + replyLength + " bytes):\n" + System.Text.Encoding.ASCII.GetString(reply, 0, replyLength));
-        if (result != 0 || !save)
+        if (result != 0)
             return result;
+        string replyText = System.Text.Encoding.ASCII.GetString(reply, 0, replyLength);
+        Console.WriteLine("reply (" + replyLength + " bytes):\n" + replyText);
+        if (!save)
+            return 0;
 
         AppSettings.LoadValue(ref reportFile);
         return Run(() =>
         {
             System.Windows.Controls.TextBox box = new System.Windows.Controls.TextBox();
-            box.Text = System.Text.Encoding.ASCII.GetString(reply, 0, replyLength);
+            box.Text = replyText;
             TextBoxExporter.Save(box, ref reportFile);
             AppSettings.SaveValue(reportFile);
             Console.WriteLine("saved the reply to " + reportFile);
