@@ -38,6 +38,18 @@ public class AnalysisTests
     }
 
     [Fact]
+    public void ShowsEachLineOfTextAtItsOwnOffset()
+    {
+        byte[] data = Report.Bytes(Esc + "%-12345X@PJL ENTER LANGUAGE=POSTSCRIPT\r\n%!PS\nshowpage\n",
+            Esc + "EAB\rCD");
+
+        var rows = Report.Analyse(data);
+
+        Report.HasInOrder(rows, "0x00000029|PostScript||%!PS", "0x0000002e|PostScript||showpage",
+            "0x00000039|Text||AB", "0x0000003b|PCL Control Code|<CR>", "0x0000003c|Text||CD");
+    }
+
+    [Fact]
     public void ReportsAFileThatEndsInsideASequenceOrItsData()
     {
         bool bad;

@@ -321,7 +321,8 @@ internal static partial class CodePageWriter
                     }
 
                     curLine = System.String.Empty;
-                    curStart = curPos;
+                    curStart = curPos + 1;
+                    isLineFeed = false;
                 }
                 else if (curLine.Length >= 52)	//Line too long.. Split it to be able to read it.
                 {
@@ -350,7 +351,7 @@ internal static partial class CodePageWriter
                     }
 
                     curLine = System.String.Empty;
-                    curStart = curPos;
+                    curStart = curPos + 1;
                 }
 
                 if (!isEsc)
