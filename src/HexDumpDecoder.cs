@@ -183,7 +183,7 @@ internal sealed class HexDumpDecoder
                     }
                     else
                     {
-                        if (typeCode == 4)
+                        if (typeCode == 4 && valueLength >= 2)
                         {
                             size = 2;
                             WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.Get(-207279220), string.Empty);
@@ -248,7 +248,7 @@ internal sealed class HexDumpDecoder
                     }
                     else if (valueLength != 0)
                     {
-                        if (typeCode == 4)
+                        if (typeCode == 4 && valueLength >= 2)
                         {
                             size = 2;
                             WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.Get(-207279220), string.Empty);

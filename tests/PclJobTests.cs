@@ -15,6 +15,7 @@ public class PclJobTests
     [Theory]
     [InlineData(0, 0, "Page size: Letter", "Orientation: portrait", "215.9 mm = 8.50 inches")]
     [InlineData(2, 1, "Page size: A4", "Orientation: landscape", "296.9 mm = 11.69 inches")]
+    [InlineData(14, 0, "Page size: double Japanese postcard", "Orientation: portrait", "148.0 mm = 5.83 inches")]
     public void WritesAPrintAreaPage(int paper, int orientation, string size, string orient, string width)
     {
         byte[] job = Write(writer => LabelPrinter.WriteLabel(writer, paper, 3, orientation, "Area", true));
@@ -25,7 +26,7 @@ public class PclJobTests
         Assert.False(bad);
         Report.HasInOrder(rows, "@PJL JOB| NAME = \"Area\"", "Macro control: start definition", "Fill rectangle: solid black",
             "Paper size:", "Macro control: stop definition", size, "\"Letterhead\"", orient, "Macro control: call",
-            width, "|Area", "Form feed", "Macro control: delete macro ID", "@PJL EOJ");
+            width, " mm = ", "|Area", "Form feed", "Macro control: delete macro ID", "@PJL EOJ");
         Assert.DoesNotContain(rows, row => row.Contains("unknown"));
     }
 

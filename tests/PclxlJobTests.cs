@@ -48,6 +48,16 @@ public class PclxlJobTests
     }
 
     [Fact]
+    public void WritesTextAtALargePointSizeWithItsWholeAdvances()
+    {
+        byte[] run = Write(writer => OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.RegularGlyphWidths, 72, 0, 0, "AA"));
+
+        var rows = Report.Analyse(Report.Bytes(Report.Esc + "%-12345X@PJL ENTER LANGUAGE = PCLXL\r\n", ") HP-PCL XL;2;0\n", run));
+
+        Report.HasInOrder(rows, "\"AA\"", "TextData", "( 400 400 )", "XSpacingData", "Text");
+    }
+
+    [Fact]
     public void WritesAFontSampleFormAsAStream()
     {
         byte[] job = Write(writer => RecordStreamWriter.WriteSectionWithFlags(writer, 2, 0, 1, true, true,

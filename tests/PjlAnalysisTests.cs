@@ -33,6 +33,21 @@ public class PjlAnalysisTests
     }
 
     [Fact]
+    public void ReadsAPmlStringTooShortForItsSymbolSet()
+    {
+        string request = "00" + "0005" + "0101030601" + "1000" + "0005" + "0101030602";
+        string reply = "80" + "00" + "0005" + "0101030601" + "1001" + "41";
+
+        bool bad;
+        var rows = Report.Analyse(Report.Bytes(Esc + "%-12345X" + Line(request) + Line(reply)), out bad);
+
+        Assert.False(bad);
+        Assert.DoesNotContain(rows, row => row.Contains("PML Symbol Set"));
+        Report.HasInOrder(rows, "PML Type|0x1000|type: string, length 0", "PML Value|0x010103...|1.1.3.6.2",
+            "PML Type|0x1001|type: string, length 1", "PML Value|0x41|A");
+    }
+
+    [Fact]
     public void ReportsAPmlItemOfABadLength()
     {
         bool bad;

@@ -700,7 +700,7 @@ internal sealed class BinaryLogDecoder
 
         ShowSegmentHeader(StringTable.Get(-207285184), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
-        ushort pairCount = (ushort)((segSize - 4) / 4);
+        ushort pairCount = (ushort)(System.Math.Max(segSize - 4, 0) / 4);
         ushort value;
 
         for (int i = 0; i < pairCount; i++)
@@ -717,6 +717,7 @@ internal sealed class BinaryLogDecoder
         int endPos = pairCount * 4;
 
         blockLen = hddrSize + endPos + 4;
+        fixedLen = endPos + 4;
 
         value = ReadUInt16(dataOffset + endPos);
         AddField(offset + endPos, StringTable.Get(-207285109), Hex16(value));
@@ -752,7 +753,7 @@ internal sealed class BinaryLogDecoder
         hddrRem -= blockLen;
         hddrDataRem -= blockLen;
 
-        if (segSize - blockLen > hddrRem)
+        if (segSize - fixedLen > hddrRem)
         {
             ReportError(StringTable.Get(-207282482) + segSize + StringTable.Get(-207285965), StringTable.Get(-207285977) + hddrRem + StringTable.Get(-207285995), StringTable.Get(-207261493));
             _segRem = hddrRem;

@@ -337,7 +337,7 @@ internal sealed partial class FontDataParser {
 			ReportWriter.acy(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260244), string.Empty, offset.ToString() + StringTable.zy(-207260257));
 			rasterSize = (uint)(rowBytes * this.rasterHeight);
 			ReportWriter.acy(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, rasterSize.ToString() + StringTable.zy(-207260181) + this.rasterHeight + StringTable.zy(-207260205) + rowBytes + StringTable.zy(-207260221));
-			if (rasterSize != this.totalLength - 2 - this.descriptorSize) {
+			if (this.glyphFormat == GlyphFormat.Bitmap && rasterSize != this.totalLength - 2 - this.descriptorSize) {
 				this.valid = false;
 				this.stage = ParseState.Halt;
 				ReportWriter.acy(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + rasterSize + StringTable.zy(-207261311));
@@ -430,6 +430,7 @@ internal sealed partial class FontDataParser {
 			short count = (short)(this.buffer[bufOffset] * 256 + this.buffer[bufOffset + 1]);
 			ReportWriter.acy(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259760), string.Empty, count.ToString() + StringTable.zy(-207259649));
 			byte value = this.buffer[bufOffset + 2];
+			this.blockSize = (ushort)(value * 6);
 			ReportWriter.acy(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259677), string.Empty, value.ToString());
 		}
 		command = Codes.StreamCommand.None;

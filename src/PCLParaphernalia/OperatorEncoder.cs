@@ -570,7 +570,7 @@ internal static class OperatorEncoder
 
 	public static void WriteGlyphRun(BinaryWriter writer, bool inStream, short[] widths, float pointSize, short x, short y, string text)
 	{
-		byte[] buffer = new byte[512];
+		byte[] buffer = new byte[1024];
 		int pos = 0;
 
 		short length;
@@ -587,7 +587,7 @@ internal static class OperatorEncoder
 		AppendShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.Point, x, y);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.SetCursor);
 		AppendStringOperand(ref buffer, ref pos, FontEncoder.OperandCode.TextData, text);
-		AppendTaggedShortArray(ref buffer, ref pos, FontEncoder.OperandCode.XSpacingData, length, advances);
+		AppendShortArrayOperand(ref buffer, ref pos, FontEncoder.OperandCode.XSpacingData, length, advances);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.Text);
 
 		FlushBuffer(writer, inStream, buffer, ref pos);

@@ -36,7 +36,7 @@ internal static class PaperTable
         new Paper("JIS B5", 45, 11, 4299, 6071),
         new Paper("B5 Envelope", 100, 12, 4157, 5906),
         new Paper("Japanese Postcard", 71, 14, 2362, 3496),
-        new Paper("Double Japanese Postcard", 72, 15, 4724, 3496),
+        new Paper("Double Japanese Postcard", 72, 15, 3496, 4724),
         new Paper("A5", 25, 16, 3496, 4960),
         new Paper("A6", 24, 17, 2480, 3496)
     };

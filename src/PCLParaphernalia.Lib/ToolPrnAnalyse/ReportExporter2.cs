@@ -140,7 +140,7 @@ internal static class ReportExporter2 {
         string headerline=string.Empty;
         string file;
         if (tableformat == ic.PU) {
-    		headerline="Unsupported Attributes"+"Report\nFilename: ";
+    		headerline="Unsupported Attributes "+"Report\nFilename: ";
        		requiredcolumns=67;
         } else if (tableformat==ic.PC) {
     		headerline="HPGL\\2-PCL\\PML"+" Page Details\nFilename: ";
@@ -198,7 +198,7 @@ internal static class ReportExporter2 {
             outputfilenamepart = outputfilename.Substring(p + 1,l-p-1);
         }
         Microsoft.Win32.SaveFileDialog SaveFileDialog1 = new Microsoft.Win32.SaveFileDialog();
-        SaveFileDialog1.Filter = "Data\\Report Files (*.csv|*.txt)";
+        SaveFileDialog1.Filter = "Data\\Report Files (*.csv;*.txt)|*.csv;*.txt";
         SaveFileDialog1.DefaultExt = "csv";
         SaveFileDialog1.RestoreDirectory = true;
         SaveFileDialog1.InitialDirectory = path;

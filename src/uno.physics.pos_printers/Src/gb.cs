@@ -120,9 +120,9 @@ internal sealed class TextStreamDecoder
 
             for (int i = bufPosition; i < bufPosition + bufRemaining; i++)
             {
-                if (buffer[i] == 59)
+                if (buffer[i] == 59 || buffer[i] == 27)
                 {
-                    terminatorPos = i;
+                    terminatorPos = buffer[i] == 59 ? i : i - 1;
                     break;
                 }
             }
@@ -130,13 +130,15 @@ internal sealed class TextStreamDecoder
             if (terminatorPos == -1)
             {
                 OutputSequence(ref bufPosition, bufRemaining, 0, true, true, true, string.Empty);
+                bufPosition = bufPosition + bufRemaining;
                 bufRemaining = 0;
             }
             else
             {
                 int seqLength = terminatorPos - bufPosition + 1;
 
-                OutputSequence(ref bufPosition, seqLength, 0, true, false, true, string.Empty);
+                if (seqLength != 0)
+                    OutputSequence(ref bufPosition, seqLength, 0, true, false, true, string.Empty);
                 bufRemaining = bufRemaining - seqLength;
                 bufPosition = bufPosition + seqLength;
 

@@ -445,7 +445,7 @@ internal sealed partial class FontHeaderParser
 						
 						_copyrightRemaining = _copyrightSize;
 					}
-					if (_descriptorSize + _segmentSize + _copyrightSize + 2 != _totalSize)
+					if (_copyrightSize < 0)
 					{
 						_valid = false;
 						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207262754));
@@ -1353,7 +1353,7 @@ internal sealed partial class FontHeaderParser
 		}
 		if (_isIntellifont && _descriptorSize > 76)
 		{
-			value = _buffer[bufOffset + 76];
+			value = (short)(_buffer[bufOffset + 76] * 256 + _buffer[bufOffset + 77]);
 			number = value / 32768f;
 			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283019), StringTable.Get(-207283047), number.ToString(StringTable.Get(-207283064)));
 		}

@@ -1268,7 +1268,7 @@ internal sealed class PclStreamParser
 				binLen = 0;
 				continuation = parseState.HasToken();
 			}
-			else if (interpret && seqMode == Codes.LineMode.CommandLine && interpEmbeddedPml)
+			else if (interpret && seqMode == Codes.LineMode.CommandLine && interpEmbeddedPml && bufRem >= 4 && ascii.GetString(buffer, bufOffset, 4) == "PML ")
 			{
 				decodeOK = commandDecoder.DecodeEmbeddedPml(binLen, fileOffset, buffer, ref bufRem, ref bufOffset, parseState, options, reportTable);
 				if (!decodeOK)
