@@ -97,15 +97,21 @@ internal static class SocketHelper
                     {
                         finished = true;                    // connection closed or buffer full
                     }
-                    else if (buffer[received - 1] == 12)
+                    else
                     {
-                        if (!formFeedSeen)
+                        for (int i = received - chunkLength; i < received && !finished; i++)
                         {
-                            formFeedSeen = true;
-                        }
-                        else
-                        {
-                            finished = true;
+                            if (buffer[i] == 12)
+                            {
+                                if (!formFeedSeen)
+                                {
+                                    formFeedSeen = true;
+                                }
+                                else
+                                {
+                                    finished = true;
+                                }
+                            }
                         }
                     }
                 }

@@ -28,4 +28,10 @@ public class SymbolSetTests
             "Last code|0x0043|67", "Character requirements|index|Unicode symbol index", "Code 65|0x0041|65",
             "Code 66|0xFFFF|not mapped", "Code 67|0x20AC|8364", "<Esc>*c5S|Symbol set control: make the current symbol set permanent");
     }
+
+    [Fact]
+    public void TakesASymbolSetNameOnlyAsANumberAndALetter()
+    {
+        Assert.Equal(65535, RecordStreamWriter.SymbolSetNameToId("1xU"));
+    }
 }

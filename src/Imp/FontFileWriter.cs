@@ -30,6 +30,8 @@ public Boolean WriteFont(ref String fp_fn, Boolean bound_flag, Boolean invis_fla
       MessageBox.Show(e.ToString(), StringTable.zy(-207253612), MessageBoxButton.OK, MessageBoxImage.Error);
      }
 
+   return_value = return_value && bin_writer != null;   // false when the save dialog was cancelled
+
    if (return_value)
    {
      try
@@ -117,10 +119,10 @@ public void OpenFile(ref String file_path, ref BinaryWriter bin_w,
      {// Set the file path to use.
       file_path = save_dialog.FileName;
       filename = file_path;
-     }
 
-   // - Open file as stream -
-   new_file_stream = File.Create(filename);
+      // - Open file as stream -
+      new_file_stream = File.Create(filename);
+     }
 
    // - Create BinaryWriter -
    if (new_file_stream != null)

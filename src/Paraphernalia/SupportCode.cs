@@ -135,6 +135,8 @@ static class FontFileReader2
         bynum = unchecked((UInt16)counter);
         offset = n;
       }
+      else
+        result = false;
     }
 
     return result;

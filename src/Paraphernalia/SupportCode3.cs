@@ -155,10 +155,10 @@ static class ReportExporter3
     string gap = "".PadRight(2, ' ');
 
     banner = "".PadLeft(55, '*');
-    writer.Write(banner);
+    writer.WriteLine(banner);
     line = "".PadLeft(21, ' ').ToString() + gap + 
            DateTime.Now.ToString() + "".PadRight(8, ' ');
-    writer.Write(line);
+    writer.WriteLine(line);
     WriteField("", title);
     WriteField("Output filename", outputName);
     WriteField("DLL name", dllName);
@@ -205,7 +205,7 @@ static class ReportExporter3
         caption = label;
       else
         caption = "";
-      writer.Write(caption.ToString().PadRight(21, ' ') +
+      writer.WriteLine(caption.ToString().PadRight(21, ' ') +
                    gap + text.Substring(pos, width) +
                    "".PadRight(8, ' '));
       pos += width;
@@ -217,7 +217,7 @@ static class ReportExporter3
         caption = label;
       else
         caption = "";
-      writer.Write(caption.ToString().PadRight(21, ' ') +
+      writer.WriteLine(caption.ToString().PadRight(21, ' ') +
                    gap + text.Substring(pos, length - pos) +
                    "".PadRight(8, ' '));
     }

@@ -82,7 +82,7 @@ internal sealed class RecordFileWriter {
 
             try {
 
-                WriteHeader(format16,
+                returned_result = WriteHeader(format16,
                             configOption,
                             hasDefaultEntry,
                             unbound,
@@ -97,11 +97,11 @@ internal sealed class RecordFileWriter {
                             extraValue,
                             extraData);
 
-                if (hasDefaultEntry) {
+                if (returned_result && hasDefaultEntry) {
                     WriteEntry((ushort)65535, (ushort)0, (ushort)0, (ushort)0, idLimit);
                 }
 
-                WriteEntries(idLimit, codeCount, unbound);
+                if (returned_result) { WriteEntries(idLimit, codeCount, unbound); }
 
                 this.binaryWriter.Close();
                 this.outputStream.Close();

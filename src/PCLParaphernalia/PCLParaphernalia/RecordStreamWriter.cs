@@ -14,7 +14,7 @@ static class RecordStreamWriter {
             valid = false;
         }
         if (valid) {
-            number = Convert.ToUInt16(name.Substring(0, len - 1));
+            valid = ushort.TryParse(name.Substring(0, len - 1), System.Globalization.NumberStyles.None, null, out number);
             if ((number < 0) || (number > 2047)) {
                 valid = false;
             }
