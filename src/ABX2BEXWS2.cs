@@ -17,6 +17,7 @@ internal static class AppSettings
             fileName = (string)subKey.GetValue(StringTable.zy(-207234683),
                 (defaultFolder + StringTable.zy(-207255278)));
         }
+        rootKey.Close();
     }
 
     public static void LoadIntAndText(ref int number, ref string text)
@@ -31,6 +32,7 @@ internal static class AppSettings
             text = (string)subKey.GetValue(StringTable.zy(-207240003),
                 (defaultFolder + StringTable.zy(-207255180)));
         }
+        rootKey.Close();
     }
 
     public static void LoadIntPair(ref int first, ref int second)
@@ -44,6 +46,7 @@ internal static class AppSettings
             first = (int)subKey.GetValue(StringTable.zy(-207255114), 0);
             second = (int)subKey.GetValue(StringTable.zy(-207255141), 0);
         }
+        rootKey.Close();
     }
 
     public static void LoadIntTriple(ref int first, ref int second, ref int third)
@@ -58,6 +61,7 @@ internal static class AppSettings
             second = (int)subKey.GetValue(StringTable.zy(-207255088), 0);
             third = (int)subKey.GetValue(StringTable.zy(-207255098), 0);
         }
+        rootKey.Close();
     }
 
     public static void SaveValue(string fileName)
@@ -74,6 +78,7 @@ internal static class AppSettings
                         RegistryValueKind.String);
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveIntAndText(int number, string text)
@@ -93,6 +98,7 @@ internal static class AppSettings
                         RegistryValueKind.String);
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveIntPair(int first, int second)
@@ -108,6 +114,7 @@ internal static class AppSettings
             subKey.SetValue(StringTable.zy(-207255141), second,
                     RegistryValueKind.DWord);
         }
+        rootKey.Close();
     }
 
     public static void SaveIntTriple(int first, int second, int third)
@@ -125,5 +132,6 @@ internal static class AppSettings
             subKey.SetValue(StringTable.zy(-207255098), third,
                     RegistryValueKind.DWord);
         }
+        rootKey.Close();
     }
 }

@@ -13,8 +13,8 @@ internal static class SettingsStore
 
     private static RegistryKey OpenKey(string name)
     {
-        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
-        return rootKey.CreateSubKey(name == null ? KeyName : KeyName + "\\" + name);
+        using (RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890)))
+            return rootKey.CreateSubKey(name == null ? KeyName : KeyName + "\\" + name);
     }
 
     private static bool GetFlag(RegistryKey key, string name, int defaultValue)

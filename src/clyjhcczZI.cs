@@ -17,6 +17,7 @@ internal static class PrinterSettings
             fileName = (string)subKey.GetValue(StringTable.zy(-207234683),
                 (defaultFolder + StringTable.zy(-207240404)));
         }
+        rootKey.Close();
     }
 
     public static void LoadNumber(ref int number)
@@ -29,6 +30,7 @@ internal static class PrinterSettings
         {
             number = (int)subKey.GetValue(StringTable.zy(-207234615), 0);
         }
+        rootKey.Close();
     }
 
     public static void LoadEntry(string name, ref int valueA, ref int valueB, 
@@ -57,6 +59,7 @@ internal static class PrinterSettings
                 enabled = true;
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveName(string fileName)
@@ -73,6 +76,7 @@ internal static class PrinterSettings
                         RegistryValueKind.String);
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveNumber(int number)
@@ -86,6 +90,7 @@ internal static class PrinterSettings
             subKey.SetValue(StringTable.zy(-207234615), number, 
                     RegistryValueKind.DWord);
         }
+        rootKey.Close();
     }
 
     public static void SaveEntry(string name, int valueA, int valueB, 
@@ -117,5 +122,6 @@ internal static class PrinterSettings
                         RegistryValueKind.DWord);
             }
         }
+        rootKey.Close();
     }
 }

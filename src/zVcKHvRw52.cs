@@ -17,6 +17,7 @@ internal static class UserSettings
             fileName = (string)subKey.GetValue(StringTable.zy(-207238909), 
                     (defaultFolder + StringTable.zy(-207238793)));
         }
+        rootKey.Close();
     }
 
     public static void LoadOptions(ref string fileName, 
@@ -57,6 +58,7 @@ internal static class UserSettings
                 optionA = true;
             }
         }
+        rootKey.Close();
     }
 
     public static void LoadTextOptions(ref string fileName,
@@ -98,6 +100,7 @@ internal static class UserSettings
                 optionA = true;
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveValue(string fileName)
@@ -114,6 +117,7 @@ internal static class UserSettings
                         RegistryValueKind.String);
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveOptions(string fileName,
@@ -158,6 +162,7 @@ internal static class UserSettings
                     RegistryValueKind.DWord);
             }
         }
+        rootKey.Close();
     }
 
     public static void SaveTextOptions(string fileName,
@@ -205,5 +210,6 @@ internal static class UserSettings
                         RegistryValueKind.String);
             }
         }
+        rootKey.Close();
     }
 }

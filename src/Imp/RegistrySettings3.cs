@@ -43,6 +43,7 @@ public static void LoadSettings(ref Int32 i_mode, ref Boolean browse_nav, ref St
       if (reg_key != null)
          reg_key.Dispose();
      }
+   reg_key_user.Close();
 
    return;
   }
@@ -113,6 +114,7 @@ public static void LoadFlags(ref Boolean user_c,
       if (reg_key != null)
          reg_key.Dispose();
      }
+   reg_key_user.Close();
 
    return;
   }
@@ -137,6 +139,7 @@ public static void SaveSettings(Int32 i_mode, Boolean browse_nav, String seli_fo
       if (seli_folder != null)
          reg_key.SetValue(StringTable.zy(-207254013), seli_folder, RegistryValueKind.String);
      }
+   reg_key_user.Close();
 
    return;
   }
@@ -198,6 +201,7 @@ public static void SaveFlags(Boolean user_c,
       if (sele_folder != null)
          reg_key.SetValue(StringTable.zy(-207253809), sele_folder, RegistryValueKind.String);
      }
+   reg_key_user.Close();
 
    return;
   }

@@ -25,6 +25,7 @@ static class RegistrySettings5
       else
         fileExtensionSuffix = true;
     }
+    registryKey.Close();
   }
 
   public static void LoadExtendedSettings( ref int    toType,
@@ -53,6 +54,7 @@ static class RegistrySettings5
 
       targetLocation = (string)registryKey2.GetValue("TargetLocation", defaultFolder + "\\");
     }
+    key1.Close();
   }
 
   public static void LoadFullSettings( ref string source, 
@@ -91,6 +93,7 @@ static class RegistrySettings5
       Int64 value2 = (long)registryKey2.GetValue("DBRecord", -2L);
       dbRecord = (UInt64)value2;
     }
+    key1.Close();
   }
 
   public static void LoadUserSettings( ref string source, 
@@ -111,6 +114,7 @@ static class RegistrySettings5
       else
         usePdb = true;
     }
+    key1.Close();
   }
 
   public static void LoadPathSettings( ref int directory, 
@@ -125,6 +129,7 @@ static class RegistrySettings5
       directory = (int)registryKey2.GetValue("directory", 0);
       source = (string)registryKey2.GetValue("Source", defaultFolder + "\\Data.dat");
     }
+    key1.Close();
   }
 
   public static void SaveBasicSettings( int fromType, 
@@ -142,6 +147,7 @@ static class RegistrySettings5
       else
         registryKey2.SetValue("FileExtensionSuffix", 0, RegistryValueKind.DWord);
     }
+    key1.Close();
   }
 
   public static void SaveExtendedSettings( int toType, 
@@ -168,6 +174,7 @@ static class RegistrySettings5
       if (targetLocation != null)
         key2.SetValue("TargetLocation", targetLocation, RegistryValueKind.String);
     }
+    key1.Close();
   }
 
   public static void SaveFullSettings( string source, 
@@ -205,6 +212,7 @@ static class RegistrySettings5
       value = (long)dbRecord;
       key2.SetValue("DBRecord", value, RegistryValueKind.QWord);
     }
+    key1.Close();
   }
 
   public static void SaveUserSettings( string source, 
@@ -225,6 +233,7 @@ static class RegistrySettings5
       else
         key2.SetValue("UsePDB", 0, RegistryValueKind.DWord);
     }
+    key1.Close();
   }
 
   public static void SavePathSettings(int directory, string source)
@@ -238,5 +247,6 @@ static class RegistrySettings5
       if (source != null)
         key2.SetValue("Source", source, RegistryValueKind.String);
     }
+    key1.Close();
   }
 }

@@ -17,6 +17,7 @@ internal static class RegistrySettings
             numPageSize = (int)key.GetValue(StringTable.zy(-207240114), 0);
             strPageSizeText = (string)key.GetValue(StringTable.zy(-207240003), strArgument + StringTable.zy(-207240030));
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Loads a group of five flags; a missing flag counts as
@@ -33,6 +34,7 @@ internal static class RegistrySettings
             if ((int)key.GetValue(StringTable.zy(-207239372), 1) == 0) blnLAlt = false; else blnLAlt = true;
             if ((int)key.GetValue(StringTable.zy(-207239394), 1) == 0) blnShift = false; else blnShift = true;
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Loads a group of seven flags; a missing flag counts as
@@ -51,6 +53,7 @@ internal static class RegistrySettings
             if ((int)key.GetValue(StringTable.zy(-207239184), 1) == 0) blnOption6 = false; else blnOption6 = true;
             if ((int)key.GetValue(StringTable.zy(-207239208), 1) == 0) blnOption7 = false; else blnOption7 = true;
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Loads a group of three flags; a missing flag counts as
@@ -65,6 +68,7 @@ internal static class RegistrySettings
             if ((int)key.GetValue(StringTable.zy(-207239638), 1) == 0) blnOption2 = false; else blnOption2 = true;
             if ((int)key.GetValue(StringTable.zy(-207239650), 1) == 0) blnOption3 = false; else blnOption3 = true;
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Loads a single flag; a missing flag counts as set.</summary>
@@ -76,6 +80,7 @@ internal static class RegistrySettings
         {
             if ((int)key.GetValue(StringTable.zy(-207239569), 1) == 0) usepcl6 = false; else usepcl6 = true;
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Stores an index and, when given, its text.</summary>
@@ -91,6 +96,7 @@ internal static class RegistrySettings
                 key.SetValue(StringTable.zy(-207240003), strPageSizeText, Microsoft.Win32.RegistryValueKind.String);
             }
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Stores a group of five flags.</summary>
@@ -111,6 +117,7 @@ internal static class RegistrySettings
             if (blnShift == true) key.SetValue(StringTable.zy(-207239394), 1, Microsoft.Win32.RegistryValueKind.DWord);
             else key.SetValue(StringTable.zy(-207239394), 0, Microsoft.Win32.RegistryValueKind.DWord);
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Stores a group of seven flags.</summary>
@@ -135,6 +142,7 @@ internal static class RegistrySettings
             if (blnOption7 == true) key.SetValue(StringTable.zy(-207239208), 1, Microsoft.Win32.RegistryValueKind.DWord);
             else key.SetValue(StringTable.zy(-207239208), 0, Microsoft.Win32.RegistryValueKind.DWord);
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Stores a group of three flags.</summary>
@@ -151,6 +159,7 @@ internal static class RegistrySettings
             if (blnOption3 == true) key.SetValue(StringTable.zy(-207239650), 1, Microsoft.Win32.RegistryValueKind.DWord);
             else key.SetValue(StringTable.zy(-207239650), 0, Microsoft.Win32.RegistryValueKind.DWord);
         }
+        RegistryKey.Close();
     }
 
     /// <summary>Stores a single flag.</summary>
@@ -169,5 +178,6 @@ internal static class RegistrySettings
                 key.SetValue(StringTable.zy(-207239569), 0, Microsoft.Win32.RegistryValueKind.DWord);
             }
         }
+        RegistryKey.Close();
     }
 }

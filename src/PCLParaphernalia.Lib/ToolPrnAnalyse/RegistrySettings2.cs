@@ -53,6 +53,7 @@ internal static class RegistrySettings2 {
                 }
             }                               
         }
+        newkey.Close();
     }
 
     /// <summary>Store last path used</summary>
@@ -106,5 +107,6 @@ internal static class RegistrySettings2 {
             }
             supplieskey.SetValue("supplystartcheck", supplystartcheck, Microsoft.Win32.RegistryValueKind.Binary);
         }
+        newkey.Close();
     }
 }

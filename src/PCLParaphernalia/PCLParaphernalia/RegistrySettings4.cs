@@ -10,6 +10,7 @@ static class RegistrySettings4 {
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
             index = (int)subKey.GetValue(StringTable.zy(-207278930), 0);
         }
+        rootKey.Close();
     }
 
     public static void LoadEndpoint(ref string name, ref int value) {
@@ -19,6 +20,7 @@ static class RegistrySettings4 {
             name = (string)subKey.GetValue(StringTable.zy(-207278972), StringTable.zy(-207278860));
             value = (int)subKey.GetValue(StringTable.zy(-207278885), 9100);
         }
+        rootKey.Close();
     }
 
     public static void SaveIndex(int index) {
@@ -27,6 +29,7 @@ static class RegistrySettings4 {
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
             subKey.SetValue(StringTable.zy(-207278930), index, RegistryValueKind.DWord);
         }
+        rootKey.Close();
     }
 
     public static void SaveEndpoint(int index, string name, int value) {
@@ -40,5 +43,6 @@ static class RegistrySettings4 {
             subKey.SetValue(StringTable.zy(-207278972), name, RegistryValueKind.String);
             subKey.SetValue(StringTable.zy(-207278885), value, RegistryValueKind.DWord);
         }
+        rootKey.Close();
     }
 }

@@ -8,6 +8,7 @@ internal static class LayoutSettingsRegistry {
 
         string key_name1 = StringTable.zy(-207235980);
         using ( var key = root.CreateSubKey(key_name1) ) { name = (string)key.GetValue(StringTable.zy(-207234683), PCLParaphernalia + StringTable.zy(-207236004)); }
+        root.Close();
     }
 
     public static void LoadLayoutMetrics(
@@ -31,6 +32,7 @@ internal static class LayoutSettingsRegistry {
             scale_y = (int)key.GetValue(StringTable.zy(-207235871), 100);
             offset = (int)key.GetValue(StringTable.zy(-207235886), 0);
         }
+        root.Close();
     }
 
     public static void LoadNamedMetrics(
@@ -47,6 +49,7 @@ internal static class LayoutSettingsRegistry {
             xStart = (int)key.GetValue(StringTable.zy(-207235051), 0);
             xEnd = (int)key.GetValue(StringTable.zy(-207234951), 0);
         }
+        root.Close();
     }
 
     public static void SaveLayoutDataRootPath( string name ) {
@@ -56,6 +59,7 @@ internal static class LayoutSettingsRegistry {
         using ( var key = root.CreateSubKey(key_name1) ) {
             if ( name != null ) { key.SetValue(StringTable.zy(-207234683), name, RegistryValueKind.String); }
         }
+        root.Close();
     }
 
     public static void SaveLayoutMetrics(
@@ -79,6 +83,7 @@ internal static class LayoutSettingsRegistry {
             key.SetValue(StringTable.zy(-207235871), scale_y, RegistryValueKind.DWord);
             key.SetValue(StringTable.zy(-207235886), offset, RegistryValueKind.DWord);
         }
+        root.Close();
     }
 
     public static void SaveNamedMetrics(
@@ -95,5 +100,6 @@ internal static class LayoutSettingsRegistry {
             key.SetValue(StringTable.zy(-207235051), xStart, RegistryValueKind.DWord);
             key.SetValue(StringTable.zy(-207234951), xEnd, RegistryValueKind.DWord);
         }
+        root.Close();
     }
 }

@@ -8,6 +8,7 @@ internal static class AppSettingsRegistry {
 
         string key_name1 = StringTable.zy(-207234670);
         using ( var key = root.CreateSubKey(key_name1) ) { name = (string)key.GetValue(StringTable.zy(-207234683), PCLParaphernalia + StringTable.zy(-207234581)); }
+        root.Close();
     }
 
     public static void LoadIntValue( ref int duration ) {
@@ -15,6 +16,7 @@ internal static class AppSettingsRegistry {
 
         string key_name1 = StringTable.zy(-207234670);
         using ( var key = root.CreateSubKey(key_name1) ) { duration = (int)key.GetValue(StringTable.zy(-207234615), 0); }
+        root.Close();
     }
 
     public static void LoadProfile(
@@ -41,6 +43,7 @@ internal static class AppSettingsRegistry {
             xxx = (int)key.GetValue(StringTable.zy(-207235002), 0);
             if ( 0 == xxx ) { do_uv_vert = false; } else { do_uv_vert = true; }
         }
+        root.Close();
     }
 
     public static void LoadGlobalOptions(
@@ -81,6 +84,7 @@ internal static class AppSettingsRegistry {
             headwidth_px = (ushort)xxx;
             bandit_settings_path = (string)key.GetValue(StringTable.zy(-207234179), PCLParaphernalia + StringTable.zy(-207234202));
         }
+        root.Close();
     }
 
     public static void LoadSessionOptions(
@@ -115,6 +119,7 @@ internal static class AppSettingsRegistry {
             trout_len_baud = (ushort)xxx;
             log_name = (string)key.GetValue(StringTable.zy(-207234179), PCLParaphernalia + StringTable.zy(-207234202));
         }
+        root.Close();
     }
 
     public static void LoadDeviceState(
@@ -142,6 +147,7 @@ internal static class AppSettingsRegistry {
             length = (ushort)xxx;
             path = (string)key.GetValue(StringTable.zy(-207234179), PCLParaphernalia + StringTable.zy(-207234202));
         }
+        root.Close();
     }
 
     public static void LoadServerEndpoint(
@@ -161,6 +167,7 @@ internal static class AppSettingsRegistry {
             xxx = (int)key.GetValue(StringTable.zy(-207234290), 14);
             length = (ushort)xxx;
         }
+        root.Close();
     }
 
     public static void LoadConnectionInfo(
@@ -183,6 +190,7 @@ internal static class AppSettingsRegistry {
             xxx = (int)key.GetValue(StringTable.zy(-207234290), 14);
             length = (ushort)xxx;
         }
+        root.Close();
     }
 
     public static void LoadDeviceSummary(
@@ -205,6 +213,7 @@ internal static class AppSettingsRegistry {
             xxx = (int)key.GetValue(StringTable.zy(-207234290), 14);
             length = (ushort)xxx;
         }
+        root.Close();
     }
 
     public static void SaveDataRootPath( string name ) {
@@ -214,6 +223,7 @@ internal static class AppSettingsRegistry {
         using ( var key = root.CreateSubKey(key_name1) ) {
             if ( name != null ) { key.SetValue(StringTable.zy(-207234683), name, RegistryValueKind.String); }
         }
+        root.Close();
     }
 
     public static void SaveIntValue( int duration ) {
@@ -221,6 +231,7 @@ internal static class AppSettingsRegistry {
 
         string key_name1 = StringTable.zy(-207234670);
         using ( var key = root.CreateSubKey(key_name1) ) { key.SetValue(StringTable.zy(-207234615), duration, RegistryValueKind.DWord); }
+        root.Close();
     }
 
     public static void SaveProfile(
@@ -243,6 +254,7 @@ internal static class AppSettingsRegistry {
             if ( move_rel_vert ) { key.SetValue(StringTable.zy(-207234980), 1, RegistryValueKind.DWord); } else { key.SetValue(StringTable.zy(-207234980), 0, RegistryValueKind.DWord); }
             if ( do_uv_vert ) { key.SetValue(StringTable.zy(-207235002), 1, RegistryValueKind.DWord); } else { key.SetValue(StringTable.zy(-207235002), 0, RegistryValueKind.DWord); }
         }
+        root.Close();
     }
 
     public static void SaveGlobalOptions(
@@ -273,6 +285,7 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234290), headwidth_px, RegistryValueKind.DWord);
             if ( bandit_settings_path != null ) { key.SetValue(StringTable.zy(-207234179), bandit_settings_path, RegistryValueKind.String); }
         }
+        root.Close();
     }
 
     public static void SaveSessionOptions(
@@ -299,6 +312,7 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234290), trout_len_baud, RegistryValueKind.DWord);
             if ( log_name != null ) { key.SetValue(StringTable.zy(-207234179), log_name, RegistryValueKind.String); }
         }
+        root.Close();
     }
 
     public static void SaveDeviceState(
@@ -321,6 +335,7 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234290), length, RegistryValueKind.DWord);
             if ( path != null ) { key.SetValue(StringTable.zy(-207234179), path, RegistryValueKind.String); }
         }
+        root.Close();
     }
 
     public static void SaveServerEndpoint(
@@ -337,6 +352,7 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234279), wait_ms, RegistryValueKind.DWord);
             key.SetValue(StringTable.zy(-207234290), length, RegistryValueKind.DWord);
         }
+        root.Close();
     }
 
     public static void SaveConnectionInfo(
@@ -355,6 +371,7 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234279), wait_ms, RegistryValueKind.DWord);
             key.SetValue(StringTable.zy(-207234290), length, RegistryValueKind.DWord);
         }
+        root.Close();
     }
 
     public static void SaveDeviceSummary(
@@ -373,5 +390,6 @@ internal static class AppSettingsRegistry {
             key.SetValue(StringTable.zy(-207234279), wait_ms, RegistryValueKind.DWord);
             key.SetValue(StringTable.zy(-207234290), length, RegistryValueKind.DWord);
         }
+        root.Close();
     }
 }
