@@ -7,7 +7,7 @@ using PCLParaphernalia.ToolPrnAnalyse;
 /// <summary>
 /// Handles writing a datatable to an output file as tabulated text.
 /// </summary>
-internal static class ReportExporter2 {
+internal static class AnalysisReportExporter {
 	static Stream outputStream;
 	static StreamWriter outputWriter;
     
@@ -16,22 +16,22 @@ internal static class ReportExporter2 {
     /// <param name="dt">Data to be output</param>
     /// <param name="outputfilename">Name of output file</param>
     /// <param name="filesize">File size in bytes</param>
-    public static void Save(ic tableformat,DataTable dt,string outputfilename,long filesize) {
-        if (tableformat == ic.PC) {
+    public static void Save(ReportTableFormat tableformat,DataTable dt,string outputfilename,long filesize) {
+        if (tableformat == ReportTableFormat.PC) {
             if (CreateOutputFileBox(outputfilename + "_1(PC)_original_pages.csv")) {
                 WriteHeader(tableformat,dt,outputfilename,filesize);
                 WriteOutput_byPages(dt);
                 WriteFooter();
                 return;
             }
-        } else if (tableformat == ic.PU) {
+        } else if (tableformat == ReportTableFormat.PU) {
             if (CreateOutputFileBox(outputfilename + "_1(UN)_unsupported.pml")) {
                 WriteHeader(tableformat,dt,outputfilename,filesize);
                 WriteOutput_unsupported(dt);
                 WriteFooter();
                 return;
             }
-        } else if (tableformat==ic.PS) {
+        } else if (tableformat==ReportTableFormat.PS) {
             if (CreateOutputFileBox(outputfilename + "_1(SP)_state.pml")) {
                 WriteHeader(tableformat,dt,outputfilename,filesize);
                 WriteOutput_State(dt);
@@ -134,46 +134,43 @@ internal static class ReportExporter2 {
     /// <summary>
     /// Writes the header to the output file 
     /// </summary>
-    private static void WriteHeader(ic tableformat,DataTable dt,string outputfilename,long filesize) {
+    private static void WriteHeader(ReportTableFormat tableformat,DataTable dt,string outputfilename,long filesize) {
         int requiredcolumns=0;
         bool firstrow=false;
         string headerline=string.Empty;
-        string file;
-        if (tableformat == ic.PU) {
+        if (tableformat == ReportTableFormat.PU) {
     		headerline="Unsupported Attributes "+"Report\nFilename: ";
        		requiredcolumns=67;
-        } else if (tableformat==ic.PC) {
+        } else if (tableformat==ReportTableFormat.PC) {
     		headerline="HPGL\\2-PCL\\PML"+" Page Details\nFilename: ";
        		requiredcolumns=96;
-        } else if (tableformat==ic.PS) {
+        } else if (tableformat==ReportTableFormat.PS) {
     		headerline="HPGL\\2-PCL\\PML "+"State Commands\nFilename: ";
        		requiredcolumns=91;
         }
         outputWriter.Write(headerline);
-	   	file="Extracted From file:" + DateTime.Now.ToString()+ "\n";
-        outputWriter.Write(file);
+        outputWriter.Write("Extracted From file:" + DateTime.Now.ToString()+ "\n");
 		firstrow=true;
-		string filenameqt=outputfilename;
-   		int filenamel=filenameqt.Length;
+   		int fileNameLength=outputfilename.Length;
 	    int k=0;
-	    string padf;
-	    while ((k + requiredcolumns) < filenamel) {
+	    string prefix;
+	    while ((k + requiredcolumns) < fileNameLength) {
 	        if (firstrow) {
-        		padf="Output to file:";
+        		prefix="Output to file:";
 	        } else {
-        		padf="                             ";
+        		prefix="                             ";
 	        }
-	        outputWriter.Write(padf+filenameqt.Substring(k,requiredcolumns)+"\n");
+	        outputWriter.Write(prefix+outputfilename.Substring(k,requiredcolumns)+"\n");
 	        k+=requiredcolumns;
 	        firstrow=false;
 	    }
-	    if (k<=filenamel) {
+	    if (k<=fileNameLength) {
 	        if (firstrow) {
-        		padf="Output to file:";
+        		prefix="Output to file:";
 	        } else {
-        		padf="                             ";
+        		prefix="                             ";
 	        }
-	        outputWriter.Write(padf+filenameqt.Substring(k,filenamel-k)+"\n");
+	        outputWriter.Write(prefix+outputfilename.Substring(k,fileNameLength-k)+"\n");
 	    }
 	    outputWriter.Write("Input File Size " + filesize.ToString()+" bytes"+"\n");
 	    outputWriter.Write("   Read: "+dt.Rows.Count+" pages.\n");
@@ -186,7 +183,7 @@ internal static class ReportExporter2 {
     /// <param name="outputfilename">Full path name and extension of file to create</param>
     /// <returns>true if file was created, false if it was not created</returns>
     private static bool CreateOutputFileBox(string outputfilename) {
-        bool ecfile = false;
+        bool created = false;
         string path; string outputfilenamepart;
         int p = outputfilename.LastIndexOf("\\");
         if (p <= 0) {
@@ -209,13 +206,13 @@ internal static class ReportExporter2 {
             outputfilename = SaveFileDialog1.FileName;
             outputfilenamepart = outputfilename;
 
-            ReportExporter2.outputStream = File.Create(outputfilenamepart);
+            AnalysisReportExporter.outputStream = File.Create(outputfilenamepart);
 
-            if (ReportExporter2.outputStream != null) {
-			    ReportExporter2.outputWriter = new StreamWriter(ReportExporter2.outputStream);
-                ecfile = true;
+            if (AnalysisReportExporter.outputStream != null) {
+			    AnalysisReportExporter.outputWriter = new StreamWriter(AnalysisReportExporter.outputStream);
+                created = true;
             }
         }
-        return ecfile;
+        return created;
     }
 }

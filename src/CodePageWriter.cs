@@ -11,18 +11,18 @@ internal static partial class CodePageWriter
         outputMode = printerEmulation;
     }
 
-    static public void WriteBinaryData(System.Data.DataTable pcl, Codes.MessageKind tipo, byte[] buffer, int recNo, int tag, int totalCount, string shortDesc, bool split, bool isBitmap, bool isFont, Codes.CellStyle command, int recordLength)
+    static public void WriteBinaryData(System.Data.DataTable table, Codes.MessageKind kind, byte[] buffer, int fileOffset, int bufOffset, int length, string type, bool showBinary, bool isBitmap, bool isFont, Codes.CellStyle offsetFormat, int level)
     {
 
-        if (!split)
+        if (!showBinary)
         {
             if (isFont)
             {
-                ReportWriter.AddRow(pcl, tipo, command, (recNo + tag), recordLength, shortDesc, string.Concat(StringTable.Get(-207257675), totalCount, StringTable.Get(-207257694)), System.String.Empty);
+                ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + bufOffset), level, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), System.String.Empty);
             }
             else
             {
-                ReportWriter.AddRow(pcl, tipo, System.String.Empty, shortDesc, string.Concat(StringTable.Get(-207257675), totalCount, StringTable.Get(-207257694)), System.String.Empty);
+                ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), System.String.Empty);
             }
         }
         else
@@ -38,80 +38,78 @@ internal static partial class CodePageWriter
             }
 
             bool firstRecord = true;
-            int recLength = tag;
+            int offset = bufOffset;
 
-            for (int records = 0; records < totalCount; records += 16)
+            for (int done = 0; done < length; done += 16)
             {
-                int reclen;
-                if (records + 16 > totalCount)
+                int chunkLength;
+                if (done + 16 > length)
                 {
-                    reclen = totalCount - records;
+                    chunkLength = length - done;
                 }
                 else
                 {
-                    reclen = 16;
+                    chunkLength = 16;
                 }
 
                 if (firstRecord)
                 {
                     if (isFont)
                     {
-                        ReportWriter.AddRow(pcl, tipo, command, (recNo + recLength), recordLength, shortDesc, string.Concat(StringTable.Get(-207257675), totalCount, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, recLength, reclen) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
                     }
                     else
                     {
-                        ReportWriter.AddRow(pcl, tipo, System.String.Empty, shortDesc, string.Concat(StringTable.Get(-207257675), totalCount, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, recLength, reclen) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
                     }
                 }
                 else
                 {
                     if (isFont)
                     {
-                        ReportWriter.AddRow(pcl, tipo, command, (recNo + recLength), recordLength, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, recLength, reclen) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
                     }
                     else
                     {
-                        ReportWriter.AddRow(pcl, tipo, System.String.Empty, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, recLength, reclen) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, System.String.Empty, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
                     }
                 }
 
                 firstRecord = false;
 
-                recLength += reclen;
+                offset += chunkLength;
             }
         }
     }
 
-    static public string DecodeByte(byte character, Codes.ByteKind type, byte follow, Codes.EncodingMap printer)
+    static public string DecodeByte(byte character, Codes.ByteKind byteKind, byte substitute, Codes.EncodingMap encodingMap)
     {
-        int c = character;
-        return DecodeCharacter(c, type, follow, printer);
+        return DecodeCharacter(character, byteKind, substitute, encodingMap);
     }
 
-    static public string DecodeDoubleByte(byte character, byte follow, bool swap, Codes.ByteKind type, byte followType, Codes.EncodingMap printer)
+    static public string DecodeDoubleByte(byte first, byte second, bool firstIsHigh, Codes.ByteKind byteKind, byte substitute, Codes.EncodingMap encodingMap)
     {
-        byte len1;
-        byte len2;
-        if (swap)
+        byte high;
+        byte low;
+        if (firstIsHigh)
         {
-            len1 = character;
-            len2 = follow;
+            high = first;
+            low = second;
         }
         else
         {
-            len1 = follow;
-            len2 = character;
+            high = second;
+            low = first;
         }
-        int c = len1 * 256 + len2;
-        return DecodeCharacter(c, type, followType, printer);
+        return DecodeCharacter(high * 256 + low, byteKind, substitute, encodingMap);
     }
 
-    static public bool WriteSequenceRun(System.Data.DataTable pcl, Codes.MessageKind tipo, ParseState pclBuffer, Codes.LanguageKind printerType, byte[] buffer, int end, int recStart, ref int pclPos, ref int contRecStart, ref bool contAdded, bool split, bool em, bool lineFeeds, byte escape, string escChar, int fontStartPos, Codes.ByteKind switchFontChar, byte followFontChar, Codes.EncodingMap printer, Codes.CellStyle command, int recordLength)
+    static public bool WriteSequenceRun(System.Data.DataTable table, Codes.MessageKind kind, ParseState state, Codes.LanguageKind language, byte[] buffer, int fileOffset, int runLength, ref int bufRem, ref int bufOffset, ref bool continuation, bool withOffsets, bool ignoreFirstEscape, bool textOnly, byte terminator, string type, int textParsingMethod, Codes.ByteKind byteKind, byte substitute, Codes.EncodingMap encodingMap, Codes.CellStyle offsetFormat, int level)
     {
         bool escapeFound = false;
-        string esc = System.String.Empty;
+        string charText = System.String.Empty;
         string curLine = System.String.Empty;
-        int dbPos, leftover, curPos, curStart;
+        int remaining, leftover, curPos, curStart;
         bool isEsc = false;
         bool isLineFeed = false;
         bool isFirst = true;
@@ -122,36 +120,36 @@ internal static partial class CodePageWriter
         string codeDesc = System.String.Empty;
         string codeName = System.String.Empty;
 
-        contAdded = false;
-        curPos = contRecStart;
+        continuation = false;
+        curPos = bufOffset;
         curStart = curPos;
-        leftover = pclPos - recStart;
+        leftover = bufRem - runLength;
         if (leftover > 0)
         {
-            dbPos = recStart;
+            remaining = runLength;
         }
         else
         {
-            dbPos = pclPos;
+            remaining = bufRem;
             leftover = 0;
         }
 
-        while (!isEsc && !escapeFound && !contAdded && dbPos > 0)
+        while (!isEsc && !escapeFound && !continuation && remaining > 0)
         {
-            bool skipEscape = isFirst && em;
+            bool skipEscape = isFirst && ignoreFirstEscape;
 
             byte thisByte = buffer[curPos];
             bool isLeadByte = false;
             bool isMultiByte = false;
 
-            if (fontStartPos == 21)
+            if (textParsingMethod == 21)
             {
                 if (thisByte >= 33)
                 {
                     isLeadByte = true;
                 }
             }
-            else if (fontStartPos == 31)
+            else if (textParsingMethod == 31)
             {
                 if (thisByte >= 129 && thisByte <= 159)
                 {
@@ -162,87 +160,87 @@ internal static partial class CodePageWriter
                     isLeadByte = true;
                 }
             }
-            else if (fontStartPos == 38)
+            else if (textParsingMethod == 38)
             {
                 if (thisByte >= 128)
                 {
                     isLeadByte = true;
                 }
             }
-            else if (fontStartPos == 83 && thisByte >= 128)
+            else if (textParsingMethod == 83 && thisByte >= 128)
             {
                 isMultiByte = true;
             }
 
             if (isLeadByte)
             {
-                if (dbPos == 1)  //End Of record
+                if (remaining == 1)  //End Of record
                 {
-                    contAdded = true;
+                    continuation = true;
                 }
                 else
                 {
                     curPos += 1;
-                    dbPos -= 1;
+                    remaining -= 1;
                     byte nextByte = buffer[curPos];
-                    esc = DecodeDoubleByte(thisByte, nextByte, true, switchFontChar, followFontChar, printer);
-                    curLine += esc;
+                    charText = DecodeDoubleByte(thisByte, nextByte, true, byteKind, substitute, encodingMap);
+                    curLine += charText;
                 }
             }
             else if (isMultiByte)
             {
                 int len = MultiByteTable.TrailByteCounts[thisByte] + 1; //length needed.
 
-                if (len > dbPos)
+                if (len > remaining)
                 {
-                    contAdded = true;	//End of var length record.
+                    continuation = true;	//End of var length record.
                 }
                 else
                 {
-                    int len2 = 0;
+                    int code = 0;
                     MultiByteTable.DecodeStatus status;
-                    byte[] sa = new byte[len];
+                    byte[] bytes = new byte[len];
 
                     for (int i = 0; i < len; i++)
                     {
-                        sa[i] = buffer[curPos + i];
+                        bytes[i] = buffer[curPos + i];
                     }
-                    status = MultiByteTable.Decode(sa, len, ref len2);
+                    status = MultiByteTable.Decode(bytes, len, ref code);
 
                     if (status == MultiByteTable.DecodeStatus.Ok)
                     {
-                        esc = string.Concat(StringTable.Get(-207257722), len2.ToString(StringTable.Get(-207257604)), StringTable.Get(-207257714));
+                        charText = string.Concat(StringTable.Get(-207257722), code.ToString(StringTable.Get(-207257604)), StringTable.Get(-207257714));
                     }
                     else
                     {
-                        esc = StringTable.Get(-207257611);
+                        charText = StringTable.Get(-207257611);
                     }
 
-                    curLine += esc;
+                    curLine += charText;
                     curPos += len - 1;
-                    dbPos -= len - 1;
+                    remaining -= len - 1;
                 }
             }
             else
             {
-                if (thisByte == escape && !skipEscape)
+                if (thisByte == terminator && !skipEscape)
                 {
                     escapeFound = true;
                 }
 
-                if (!lineFeeds)
+                if (!textOnly)
                 {
                     if (thisByte == 27 && !skipEscape)
                     {
                         isEsc = true;
                     }
-                    else if (printerType == Codes.LanguageKind.PCL)
+                    else if (language == Codes.LanguageKind.PCL)
                     {
-                        codeFound = ControlCodeTable.LookupCode(recordLength, thisByte, ref codeFlag, ref codeName, ref action, ref codeDesc);
+                        codeFound = ControlCodeTable.LookupCode(level, thisByte, ref codeFlag, ref codeName, ref action, ref codeDesc);
                     }
-                    else if (printerType == Codes.LanguageKind.HPGL2)
+                    else if (language == Codes.LanguageKind.HPGL2)
                     {
-                        codeFound = ControlCodeTable.LookupCode(recordLength, thisByte, ref codeFlag, ref codeName, ref action, ref codeDesc);
+                        codeFound = ControlCodeTable.LookupCode(level, thisByte, ref codeFlag, ref codeName, ref action, ref codeDesc);
                         if (codeFound)
                         {
                             escapeFound = true;
@@ -257,12 +255,12 @@ internal static partial class CodePageWriter
 
                 if (!codeFound && !isEsc && !isLineFeed)
                 {
-                    esc = DecodeByte(thisByte, switchFontChar, followFontChar, printer);
-                    curLine += esc;
+                    charText = DecodeByte(thisByte, byteKind, substitute, encodingMap);
+                    curLine += charText;
                 }
             }
 
-            if (!contAdded)
+            if (!continuation)
             {
                 if (isLineFeed || codeFound || isEsc)
                 {
@@ -270,24 +268,24 @@ internal static partial class CodePageWriter
                     {
                         if (!continued)
                         {
-                            if (split)
+                            if (withOffsets)
                             {
-                                ReportWriter.AddRow(pcl, Codes.MessageKind.None, command, end + curStart, recordLength, escChar, System.String.Empty, curLine);
+                                ReportWriter.AddRow(table, Codes.MessageKind.None, offsetFormat, fileOffset + curStart, level, type, System.String.Empty, curLine);
                             }
                             else
                             {
-                                ReportWriter.AddRow(pcl, Codes.MessageKind.None, System.String.Empty, escChar, System.String.Empty, curLine);
+                                ReportWriter.AddRow(table, Codes.MessageKind.None, System.String.Empty, type, System.String.Empty, curLine);
                             }
                         }
                         else
                         {
-                            if (split)
+                            if (withOffsets)
                             {
-                                ReportWriter.AddRow(pcl, Codes.MessageKind.None, command, end + curStart, recordLength, System.String.Empty, System.String.Empty, curLine);
+                                ReportWriter.AddRow(table, Codes.MessageKind.None, offsetFormat, fileOffset + curStart, level, System.String.Empty, System.String.Empty, curLine);
                             }
                             else
                             {
-                                ReportWriter.AddRow(pcl, Codes.MessageKind.None, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
+                                ReportWriter.AddRow(table, Codes.MessageKind.None, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
                             }
                         }
                         continued = false;
@@ -297,25 +295,25 @@ internal static partial class CodePageWriter
                     {
                         if (outputMode == OutputSink.OutputMode.Interpret && action != Codes.ActionKind.None)
                         {
-                            pclBuffer.SetEscape(action);
-                            escapeFound = RecordSerializer.ApplyRowChanges(false, true, -1, curPos, 1, end, pclBuffer, pcl, command);
-                            action = pclBuffer.GetEscape();
-                            tipo = pclBuffer.GetTerminator();
+                            state.SetEscape(action);
+                            escapeFound = RecordSerializer.ApplyRowChanges(false, true, -1, curPos, 1, fileOffset, state, table, offsetFormat);
+                            action = state.GetEscape();
+                            kind = state.GetTerminator();
                             if (action == Codes.ActionKind.Handled)
                             {
-                                tipo = Codes.MessageKind.None;
+                                kind = Codes.MessageKind.None;
                             }
-                            pclBuffer.SetEscape(action);
+                            state.SetEscape(action);
                         }
                         codeFound = false;
                         isLineFeed = false;
-                        if (split)
+                        if (withOffsets)
                         {
-                            ReportWriter.AddRow(pcl, tipo, command, end + curPos, recordLength, StringTable.Get(-207257633), codeName, codeDesc);
+                            ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curPos, level, StringTable.Get(-207257633), codeName, codeDesc);
                         }
                         else
                         {
-                            ReportWriter.AddRow(pcl, tipo, System.String.Empty, StringTable.Get(-207257633), codeName, codeDesc);
+                            ReportWriter.AddRow(table, kind, System.String.Empty, StringTable.Get(-207257633), codeName, codeDesc);
                         }
                         continued = false;
                     }
@@ -328,25 +326,25 @@ internal static partial class CodePageWriter
                 {
                     if (!continued)
                     {
-                        if (split)
+                        if (withOffsets)
                         {
-                            ReportWriter.AddRow(pcl, tipo, command, end + curStart, recordLength, escChar, System.String.Empty, curLine);
+                            ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curStart, level, type, System.String.Empty, curLine);
                         }
                         else
                         {
-                            ReportWriter.AddRow(pcl, Codes.MessageKind.None, System.String.Empty, escChar, System.String.Empty, curLine);
+                            ReportWriter.AddRow(table, Codes.MessageKind.None, System.String.Empty, type, System.String.Empty, curLine);
                         }
                         continued = true;
                     }
                     else
                     {
-                        if (split)
+                        if (withOffsets)
                         {
-                            ReportWriter.AddRow(pcl, tipo, command, end + curStart, recordLength, System.String.Empty, System.String.Empty, curLine);
+                            ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curStart, level, System.String.Empty, System.String.Empty, curLine);
                         }
                         else
                         {
-                            ReportWriter.AddRow(pcl, tipo, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
+                            ReportWriter.AddRow(table, kind, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
                         }
                     }
 
@@ -357,7 +355,7 @@ internal static partial class CodePageWriter
                 if (!isEsc)
                 {
                     curPos += 1;
-                    dbPos -= 1;
+                    remaining -= 1;
                 }
 
                 isFirst = false;
@@ -368,86 +366,86 @@ internal static partial class CodePageWriter
         {
             if (!continued)
             {
-                if (split)
+                if (withOffsets)
                 {
-                    ReportWriter.AddRow(pcl, tipo, command, end + curStart, recordLength, escChar, System.String.Empty, curLine);
+                    ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curStart, level, type, System.String.Empty, curLine);
                 }
                 else
                 {
-                    ReportWriter.AddRow(pcl, tipo, System.String.Empty, escChar, System.String.Empty, curLine);
+                    ReportWriter.AddRow(table, kind, System.String.Empty, type, System.String.Empty, curLine);
                 }
             }
             else
             {
-                if (split)
+                if (withOffsets)
                 {
-                    ReportWriter.AddRow(pcl, tipo, command, end + curStart, recordLength, System.String.Empty, System.String.Empty, curLine);
+                    ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curStart, level, System.String.Empty, System.String.Empty, curLine);
                 }
                 else
                 {
-                    ReportWriter.AddRow(pcl, tipo, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
+                    ReportWriter.AddRow(table, kind, System.String.Empty, System.String.Empty, System.String.Empty, curLine);
                 }
             }
         }
-        contRecStart = curPos;
-        pclPos = dbPos + leftover;
+        bufOffset = curPos;
+        bufRem = remaining + leftover;
         return escapeFound;
     }
 
-    static string DecodeCharacter(int character, Codes.ByteKind type, byte follow, Codes.EncodingMap printer)
+    static string DecodeCharacter(int character, Codes.ByteKind byteKind, byte substitute, Codes.EncodingMap encodingMap)
     {
         string result = System.String.Empty;
-        byte len1 = (byte)((character >> 8) & 0xFF); //first char
-        byte len2 = (byte)((character & 0xFF));	//sec char
+        byte high = (byte)((character >> 8) & 0xFF); //first char
+        byte low = (byte)((character & 0xFF));	//sec char
 
-        CharClass charCode;
+        CharClass charClass;
 
         if (character > 0xff)
         {
-            charCode = CharClass.DoubleByte;
+            charClass = CharClass.DoubleByte;
         }
         else if (character == 32)
         {
-            charCode = CharClass.Space;
+            charClass = CharClass.Space;
         }
         else if (character == 127)
         {
-            charCode = CharClass.Delete;
+            charClass = CharClass.Delete;
         }
         else if (character < 33)
         {
-            charCode = CharClass.Control;
+            charClass = CharClass.Control;
         }
-        else if (printer == Codes.EncodingMap.SevenBit && character >= 128)
+        else if (encodingMap == Codes.EncodingMap.SevenBit && character >= 128)
         {
-            charCode = CharClass.Undefined;
+            charClass = CharClass.Undefined;
         }
-        else if (printer == Codes.EncodingMap.EightBit && character >= 160)
+        else if (encodingMap == Codes.EncodingMap.EightBit && character >= 160)
         {
-            charCode = CharClass.Printable;
+            charClass = CharClass.Printable;
         }
-        else if (printer == Codes.EncodingMap.EightBit && character >= 128)
+        else if (encodingMap == Codes.EncodingMap.EightBit && character >= 128)
         {
-            charCode = CharClass.HighControl;
+            charClass = CharClass.HighControl;
         }
         else
         {
-            charCode = CharClass.Printable;
+            charClass = CharClass.Printable;
         }
 
         string charDesc;
-        switch (type)
+        switch (byteKind)
         {
             case Codes.ByteKind.Mnemonic:
-                if (charCode == CharClass.DoubleByte)
+                if (charClass == CharClass.DoubleByte)
                 {
                     result = (StringTable.Get(-207257658));
                 }
-                else if (charCode == CharClass.Delete)
+                else if (charClass == CharClass.Delete)
                 {
                     result = (StringTable.Get(-207258062));
                 }
-                else if (charCode == CharClass.Control)
+                else if (charClass == CharClass.Control)
                 {
                     charDesc = StringTable.Get(-207258066).Substring(character * 5, 5);
                     if (charDesc.Substring(4, 1) == StringTable.Get(-207320673))
@@ -459,11 +457,11 @@ internal static partial class CodePageWriter
                         result = charDesc;
                     }
                 }
-                else if (charCode == CharClass.Undefined)
+                else if (charClass == CharClass.Undefined)
                 {
                     result = (StringTable.Get(-207257862));
                 }
-                else if (charCode == CharClass.HighControl)
+                else if (charClass == CharClass.HighControl)
                 {
                     charDesc = StringTable.Get(-207257866).Substring((character - 128) * 6, 6);
                     if (charDesc.Substring(4, 2) == StringTable.Get(-207321916))
@@ -481,20 +479,20 @@ internal static partial class CodePageWriter
                 }
                 else
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 break;
 
             case Codes.ByteKind.MnemonicWithSpace:
-                if (charCode == CharClass.DoubleByte)
+                if (charClass == CharClass.DoubleByte)
                 {
                     result = (StringTable.Get(-207257658));
                 }
-                else if (charCode == CharClass.Delete)
+                else if (charClass == CharClass.Delete)
                 {
                     result = (StringTable.Get(-207258062));
                 }
-                else if (charCode == CharClass.Control || charCode == CharClass.Space)
+                else if (charClass == CharClass.Control || charClass == CharClass.Space)
                 {
                     charDesc = StringTable.Get(-207258066).Substring(character * 5, 5);
                     if (charDesc.Substring(4, 1) == StringTable.Get(-207320673))
@@ -506,11 +504,11 @@ internal static partial class CodePageWriter
                         result = charDesc;
                     }
                 }
-                else if (charCode == CharClass.Undefined)
+                else if (charClass == CharClass.Undefined)
                 {
                     result = (StringTable.Get(-207257862));
                 }
-                else if (charCode == CharClass.HighControl)
+                else if (charClass == CharClass.HighControl)
                 {
                     charDesc = StringTable.Get(-207257866).Substring((character - 128) * 6, 6);
                     if (charDesc.Substring(4, 2) == StringTable.Get(-207321916))
@@ -528,29 +526,29 @@ internal static partial class CodePageWriter
                 }
                 else
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 break;
 
             case Codes.ByteKind.Hex:
-                if (charCode == CharClass.DoubleByte)
+                if (charClass == CharClass.DoubleByte)
                 {
-                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(len1) + ReportWriter.ToHex(len2) + StringTable.Get(-207257714));
+                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(high) + ReportWriter.ToHex(low) + StringTable.Get(-207257714));
                 }
-                else if (charCode == CharClass.Space || charCode == CharClass.Printable)
+                else if (charClass == CharClass.Space || charClass == CharClass.Printable)
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 else
                 {
-                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(len2) + StringTable.Get(-207257714));
+                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(low) + StringTable.Get(-207257714));
                 }
                 break;
 
             case Codes.ByteKind.Substitute:
-                if (charCode == CharClass.Space || charCode == CharClass.Printable)
+                if (charClass == CharClass.Space || charClass == CharClass.Printable)
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 else
                 {
@@ -559,9 +557,9 @@ internal static partial class CodePageWriter
                 break;
 
             case Codes.ByteKind.Blank:
-                if (charCode == CharClass.Space || charCode == CharClass.Printable)
+                if (charClass == CharClass.Space || charClass == CharClass.Printable)
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 else
                 {
@@ -570,13 +568,13 @@ internal static partial class CodePageWriter
                 break;
 
             case Codes.ByteKind.Replace:
-                if (charCode == CharClass.Space || charCode == CharClass.Printable)
+                if (charClass == CharClass.Space || charClass == CharClass.Printable)
                 {
-                    result = ReportWriter.ToChar(len2);
+                    result = ReportWriter.ToChar(low);
                 }
                 else
                 {
-                    result = ReportWriter.ToChar(follow);
+                    result = ReportWriter.ToChar(substitute);
                 }
                 break;
         }

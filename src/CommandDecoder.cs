@@ -76,7 +76,7 @@ internal sealed class CommandDecoder
     /// (data that starts with "PML ") when PML within PCL is analysed.</summary>
     public bool DecodeCommandLine(int dataLen, int fileOffset, byte[] buf, ref int bufRem, ref int bufOffset, ParseState state, ParseOptions options, DataTable table)
     {
-        if (options.IsListed() && dataLen >= 4 && dataLen <= bufRem && ascii.GetString(buf, bufOffset, 4) == "PML ")
+        if (options.IsPmlWithinPcl() && dataLen >= 4 && dataLen <= bufRem && ascii.GetString(buf, bufOffset, 4) == "PML ")
             return DecodeEmbeddedPml(dataLen, fileOffset, buf, ref bufRem, ref bufOffset, state, options, table);
 
         if (!Begin(Codes.StreamCommand.CommandLine, "I/O configuration", dataLen, fileOffset, buf, ref bufRem, ref bufOffset, state, options, table))
@@ -386,7 +386,7 @@ internal sealed class CommandDecoder
     {
         bool continuing = state.GetToken() == kind;
 
-        if (dataLen > bufRem && !continuing && !state.IsFinished())
+        if (dataLen > bufRem && !continuing && !state.IsLastBlock())
         {
             state.SetToken(kind, 0, -bufRem, dataLen, true, 32, 32);
             bufOffset += bufRem;
@@ -401,7 +401,7 @@ internal sealed class CommandDecoder
         this.buffer = buf;
         this.fileOffset = fileOffset;
         this.column = state.GetColumn();
-        this.cellStyle = options.GetMode();
+        this.cellStyle = options.GetOffsetFormat();
         this.start = bufOffset;
         this.length = Math.Min(dataLen, bufRem);
 
@@ -414,7 +414,7 @@ internal sealed class CommandDecoder
 
     private bool Finish(bool valid, ref int bufRem, ref int bufOffset, ParseOptions options)
     {
-        if (options.IsBordered() && length != 0)
+        if (options.IsPclShowBinary() && length != 0)
             CodePageWriter.WriteBinaryData(table, Codes.MessageKind.None, buffer, fileOffset, start, length,
                 string.Empty, true, false, true, cellStyle, column);
 

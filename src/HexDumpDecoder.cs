@@ -21,20 +21,20 @@ internal sealed class HexDumpDecoder
         table = outputTable;
         fileOffset = bufferOffset;
         column = state.GetColumn() + 1;
-        showAllRows = options.IsMarked();
-        cellStyle = options.GetMode();
-        options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
+        showAllRows = options.IsPmlVerbose();
+        cellStyle = options.GetOffsetFormat();
+        options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteChar);
         dataLength = hexLength / 2;
 
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
             StringTable.Get(-207276950) + hexLength + StringTable.Get(-207279914) + dataLength + StringTable.Get(-207260221));
 
         if (hexLength == 0 || hexLength % 2 != 0)
         {
             invalid = true;
-            ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279309));
+            ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279309));
         }
         else
         {
@@ -94,7 +94,7 @@ internal sealed class HexDumpDecoder
 
             if (invalid)
             {
-                ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279349));
+                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279349));
             }
             else
             {
@@ -102,10 +102,10 @@ internal sealed class HexDumpDecoder
             }
         }
 
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
             StringTable.Get(-207276950) + hexLength + StringTable.Get(-207279914) + dataLength + StringTable.Get(-207260221));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
         return invalid;
     }
 
@@ -116,21 +116,21 @@ internal sealed class HexDumpDecoder
         data = buffer;
         fileOffset = bufferOffset;
         column = state.GetColumn() + 1;
-        showAllRows = options.IsMarked();
-        cellStyle = options.GetMode();
-        options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
+        showAllRows = options.IsPmlVerbose();
+        cellStyle = options.GetOffsetFormat();
+        options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteChar);
 
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
             StringTable.Get(-207276950) + length + StringTable.Get(-207258242));
 
         valid = !DecodeRecords(length, start, true);
 
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
             StringTable.Get(-207276950) + length + StringTable.Get(-207258242));
-        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
         return valid;
     }
 
@@ -199,7 +199,7 @@ internal sealed class HexDumpDecoder
                 if (error)
                 {
                     position = length + 1;
-                    ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
                 }
             }
         }
@@ -264,7 +264,7 @@ internal sealed class HexDumpDecoder
                 if (error)
                 {
                     position = length + 1;
-                    ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
                 }
             }
         }
@@ -351,11 +351,11 @@ internal sealed class HexDumpDecoder
             {
                 if (firstRow)
                 {
-                    ReportWriter.AddEntry(table, Codes.MessageKind.None, cellStyle, fileOffset + rowStart, column, label, hexText, valueText);
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, cellStyle, fileOffset + rowStart, column, label, hexText, valueText);
                 }
                 else
                 {
-                    ReportWriter.AddEntry(table, Codes.MessageKind.None, cellStyle, fileOffset + rowStart, column, string.Empty, hexText, valueText);
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, cellStyle, fileOffset + rowStart, column, string.Empty, hexText, valueText);
                 }
                 firstRow = false;
 

@@ -94,9 +94,9 @@ internal sealed class OutputSink
         state.SetWrapped(pclxl && restore);
 
         if (pclxl)
-            pclxlParser.WriteStringRecord(writer, encapsulate, streamName, table);
+            pclxlParser.WriteStreamHeader(writer, encapsulate, streamName, table);
         else
-            RecordSerializer.WriteSettingsBlock(pclParser, table, writer, encapsulate, restore, macroId);
+            RecordSerializer.WriteMacroHeader(pclParser, table, writer, encapsulate, restore, macroId);
 
         bool bad = Run(input, 0, 0, Codes.LanguageKind.PCL, state);
 
@@ -109,9 +109,9 @@ internal sealed class OutputSink
         }
 
         if (pclxl)
-            pclxlParser.WriteBoolRecord(writer, restore, encapsulate, table);
+            pclxlParser.WriteStreamTrailer(writer, restore, encapsulate, table);
         else
-            RecordSerializer.WriteFieldHeaders(pclParser, table, writer, encapsulate, restore);
+            RecordSerializer.WriteMacroTrailer(pclParser, table, writer, encapsulate, restore);
         return bad;
     }
 
@@ -196,7 +196,7 @@ internal sealed class OutputSink
                 blockLen += count;
 
             bool last = position + blockLen >= length;
-            state.SetLocked2(last);
+            state.SetLastBlock(last);
 
             int fileOffset = baseOffset + (int)position;
             int bufOffset = 0;
@@ -300,13 +300,13 @@ internal sealed class OutputSink
         int substitute = 0;
         bool continuation = false;
 
-        options.LoadModes(ref encodingMap, ref byteKind, ref substitute);
+        options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substitute);
         state.Reset();
 
         if (buffer[bufOffset] != 0x1b)
             CodePageWriter.WriteSequenceRun(table, Codes.MessageKind.None, state, Codes.LanguageKind.Unknown,
                 buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, false, false,
-                0x1b, language.ToString(), 0, byteKind, (byte)substitute, encodingMap, options.GetMode(), state.GetColumn());
+                0x1b, language.ToString(), 0, byteKind, (byte)substitute, encodingMap, options.GetOffsetFormat(), state.GetColumn());
 
         if (bufRem > 0)
             language = Codes.LanguageKind.PCL;

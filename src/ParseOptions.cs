@@ -10,11 +10,11 @@ public sealed class ParseOptions
 
     private int substituteCode;
 
-    private Codes.CellStyle cellStyle;
+    private Codes.CellStyle offsetFormat;
 
-    private Codes.CellStyle currentCellStyle;
+    private Codes.CellStyle currentOffsetFormat;
 
-    private Codes.ParseKind parseKind;
+    private Codes.ParseKind countsOrder;
 
     private Codes.LanguageKind language;
 
@@ -26,83 +26,83 @@ public sealed class ParseOptions
 
     private int currentOffset;
 
-    private int spacingBefore;
+    private int pclFontDrawHeight;
 
-    private int spacingAfter;
+    private int pclFontDrawWidth;
 
-    private int rightToLeftStart;
+    private int pclxlFontDrawHeight;
 
-    private int rightToLeftEnd;
+    private int pclxlFontDrawWidth;
 
     private bool enabled;
 
-    private bool unicode;
+    private bool hpglShowBinary;
 
-    private bool styleFlag1;
+    private bool pclFontHeader;
 
-    private bool styleFlag2;
+    private bool pclFontChar;
 
-    private bool spacingEnabled;
+    private bool pclFontDraw;
 
-    private bool styleFlag3;
+    private bool pclMacroDisplay;
 
-    private bool styleFlag4;
+    private bool pclStyleData;
 
-    private bool bordered;
+    private bool pclShowBinary;
 
-    private bool styleFlag5;
+    private bool pclTypedField;
 
-    private bool styleFlag6;
+    private bool pclColorTable;
 
-    private bool styleFlag7;
+    private bool pclCommandLine;
 
-    private bool styleFlag8;
+    private bool pclHeaderBytes;
 
-    private bool styleFlag9;
+    private bool pclBySubtype;
 
-    private bool styleFlag10;
+    private bool pclStatusRecord;
 
-    private bool styleFlag11;
+    private bool pclExtendedHeader;
 
-    private bool styleFlag12;
+    private bool pclTwoByteRecord;
 
-    private bool styleFlag13;
+    private bool pclSmallRecord;
 
-    private bool styleFlag14;
+    private bool pclTripleRecord;
 
-    private bool styleFlag15;
+    private bool pclCalibrationRecord;
 
-    private bool styleFlag16;
+    private bool pclVariableRecord;
 
-    private bool styleFlag17;
+    private bool pclEightByteRecord;
 
-    private bool layoutFlag1;
+    private bool pclxlFontHeader;
 
-    private bool layoutFlag2;
+    private bool pclxlFontChar;
 
-    private bool rightToLeft;
+    private bool pclxlFontDraw;
 
-    private bool layoutFlag5;
+    private bool pclxlEmbeddedPcl;
 
-    private bool layoutFlag4;
+    private bool pclxlPassThrough;
 
-    private bool layoutFlag3;
+    private bool pclxlStream;
 
-    private bool stacked;
+    private bool pclxlShowBinary;
 
-    private bool layoutFlag6;
+    private bool pclxlOperatorPosition;
 
-    private bool layoutFlag7;
+    private bool pclxlVerbose;
 
-    private bool marked;
+    private bool pmlVerbose;
 
-    private bool listed;
+    private bool pmlWithinPcl;
 
-    private bool indexed;
+    private bool pmlWithinPjl;
 
-    private bool scriptFlag1;
+    private bool showCounts;
 
-    private bool scriptFlag2;
+    private bool countsByLevel;
 
     private string settingsPath = string.Empty;
 
@@ -117,59 +117,59 @@ public sealed class ParseOptions
 
     public ParseOptions(ParseOptions source)
     {
-        source.LoadModes(ref encodingMap, ref byteKind, ref substituteCode);
+        source.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteCode);
 
         source.LoadFormat(
             ref language,
             ref byteOrder,
-            ref currentCellStyle,
+            ref currentOffsetFormat,
             ref startOffset,
             ref endOffset,
             ref currentOffset);
 
-        source.LoadFontType(ref cellStyle, ref enabled);
+        source.LoadOffsetFormat(ref offsetFormat, ref enabled);
 
-        source.LoadUnicode(ref unicode);
+        source.LoadHpglShowBinary(ref hpglShowBinary);
 
-        source.LoadStyleFlags(
-            ref styleFlag1,
-            ref styleFlag2,
-            ref spacingEnabled,
-            ref spacingBefore,
-            ref spacingAfter,
-            ref styleFlag3,
-            ref styleFlag4,
-            ref bordered,
-            ref styleFlag5,
-            ref styleFlag6,
-            ref styleFlag7,
-            ref styleFlag8,
-            ref styleFlag9,
-            ref styleFlag10,
-            ref styleFlag11,
-            ref styleFlag12,
-            ref styleFlag13,
-            ref styleFlag14,
-            ref styleFlag15,
-            ref styleFlag16,
-            ref styleFlag17);
+        source.LoadPclOptions(
+            ref pclFontHeader,
+            ref pclFontChar,
+            ref pclFontDraw,
+            ref pclFontDrawHeight,
+            ref pclFontDrawWidth,
+            ref pclMacroDisplay,
+            ref pclStyleData,
+            ref pclShowBinary,
+            ref pclTypedField,
+            ref pclColorTable,
+            ref pclCommandLine,
+            ref pclHeaderBytes,
+            ref pclBySubtype,
+            ref pclStatusRecord,
+            ref pclExtendedHeader,
+            ref pclTwoByteRecord,
+            ref pclSmallRecord,
+            ref pclTripleRecord,
+            ref pclCalibrationRecord,
+            ref pclVariableRecord,
+            ref pclEightByteRecord);
 
-        source.LoadSpacingFlags(
-            ref layoutFlag1,
-            ref layoutFlag2,
-            ref rightToLeft,
-            ref rightToLeftStart,
-            ref rightToLeftEnd,
-            ref layoutFlag3,
-            ref layoutFlag4,
-            ref layoutFlag5,
-            ref layoutFlag6,
-            ref stacked,
-            ref layoutFlag7);
+        source.LoadPclxlOptions(
+            ref pclxlFontHeader,
+            ref pclxlFontChar,
+            ref pclxlFontDraw,
+            ref pclxlFontDrawHeight,
+            ref pclxlFontDrawWidth,
+            ref pclxlStream,
+            ref pclxlPassThrough,
+            ref pclxlEmbeddedPcl,
+            ref pclxlOperatorPosition,
+            ref pclxlShowBinary,
+            ref pclxlVerbose);
 
-        source.LoadTailFlags(ref listed, ref indexed, ref marked);
+        source.LoadPmlOptions(ref pmlWithinPcl, ref pmlWithinPjl, ref pmlVerbose);
 
-        source.LoadScriptMode(ref parseKind, ref scriptFlag1, ref scriptFlag2);
+        source.LoadCountsOptions(ref countsOrder, ref showCounts, ref countsByLevel);
     }
 
     #endregion Public Constructors
@@ -181,43 +181,43 @@ public sealed class ParseOptions
         return enabled;
     }
 
-    public bool IsBordered()
+    public bool IsPclShowBinary()
     {
-        return bordered;
+        return pclShowBinary;
     }
 
-    public bool IsStacked()
+    public bool IsPclxlShowBinary()
     {
-        return stacked;
+        return pclxlShowBinary;
     }
 
-    public bool IsListed()
+    public bool IsPmlWithinPcl()
     {
-        return listed;
+        return pmlWithinPcl;
     }
 
-    public bool IsIndexed()
+    public bool IsPmlWithinPjl()
     {
-        return indexed;
+        return pmlWithinPjl;
     }
 
-    public bool IsMarked()
+    public bool IsPmlVerbose()
     {
-        return marked;
+        return pmlVerbose;
     }
 
-    public void LoadModes(ref Codes.EncodingMap encodingMap, ref Codes.ByteKind byteKind, ref int substituteCode)
+    public void LoadCharDisplay(ref Codes.EncodingMap encodingMap, ref Codes.ByteKind byteKind, ref int substituteCode)
     {
         encodingMap = this.encodingMap;
         byteKind = this.byteKind;
         substituteCode = this.substituteCode;
     }
 
-    public void LoadFormat(ref Codes.LanguageKind language, ref Codes.ByteOrder byteOrder, ref Codes.CellStyle currentCellStyle, ref int startOffset, ref int endOffset, ref int currentOffset)
+    public void LoadFormat(ref Codes.LanguageKind language, ref Codes.ByteOrder byteOrder, ref Codes.CellStyle currentOffsetFormat, ref int startOffset, ref int endOffset, ref int currentOffset)
     {
         language = this.language;
         byteOrder = this.byteOrder;
-        currentCellStyle = this.currentCellStyle;
+        currentOffsetFormat = this.currentOffsetFormat;
         startOffset = this.startOffset;
         endOffset = this.endOffset;
         currentOffset = this.currentOffset;
@@ -237,203 +237,203 @@ public sealed class ParseOptions
         endOffset = this.endOffset;
     }
 
-    public void LoadFontType(ref Codes.CellStyle cellStyle, ref bool enabled)
+    public void LoadOffsetFormat(ref Codes.CellStyle offsetFormat, ref bool enabled)
     {
-        cellStyle = this.cellStyle;
+        offsetFormat = this.offsetFormat;
         enabled = this.enabled;
     }
 
-    public void LoadUnicode(ref bool unicode)
+    public void LoadHpglShowBinary(ref bool hpglShowBinary)
     {
-        unicode = this.unicode;
+        hpglShowBinary = this.hpglShowBinary;
     }
 
-    public void LoadStyleFlags(
-        ref bool styleFlag1,
-        ref bool styleFlag2,
-        ref bool spacingEnabled,
-        ref int spacingBefore,
-        ref int spacingAfter,
-        ref bool styleFlag3,
-        ref bool styleFlag4,
-        ref bool bordered,
-        ref bool styleFlag5,
-        ref bool styleFlag6,
-        ref bool styleFlag7,
-        ref bool styleFlag8,
-        ref bool styleFlag9,
-        ref bool styleFlag10,
-        ref bool styleFlag11,
-        ref bool styleFlag12,
-        ref bool styleFlag13,
-        ref bool styleFlag14,
-        ref bool styleFlag15,
-        ref bool styleFlag16,
-        ref bool styleFlag17)
+    public void LoadPclOptions(
+        ref bool pclFontHeader,
+        ref bool pclFontChar,
+        ref bool pclFontDraw,
+        ref int pclFontDrawHeight,
+        ref int pclFontDrawWidth,
+        ref bool pclMacroDisplay,
+        ref bool pclStyleData,
+        ref bool pclShowBinary,
+        ref bool pclTypedField,
+        ref bool pclColorTable,
+        ref bool pclCommandLine,
+        ref bool pclHeaderBytes,
+        ref bool pclBySubtype,
+        ref bool pclStatusRecord,
+        ref bool pclExtendedHeader,
+        ref bool pclTwoByteRecord,
+        ref bool pclSmallRecord,
+        ref bool pclTripleRecord,
+        ref bool pclCalibrationRecord,
+        ref bool pclVariableRecord,
+        ref bool pclEightByteRecord)
     {
-        styleFlag1 = this.styleFlag1;
-        styleFlag2 = this.styleFlag2;
-        spacingEnabled = this.spacingEnabled;
-        spacingBefore = this.spacingBefore;
-        spacingAfter = this.spacingAfter;
-        styleFlag3 = this.styleFlag3;
-        styleFlag4 = this.styleFlag4;
-        bordered = this.bordered;
-        styleFlag5 = this.styleFlag5;
-        styleFlag6 = this.styleFlag6;
-        styleFlag7 = this.styleFlag7;
-        styleFlag8 = this.styleFlag8;
-        styleFlag9 = this.styleFlag9;
-        styleFlag10 = this.styleFlag10;
-        styleFlag11 = this.styleFlag11;
-        styleFlag12 = this.styleFlag12;
-        styleFlag13 = this.styleFlag13;
-        styleFlag14 = this.styleFlag14;
-        styleFlag15 = this.styleFlag15;
-        styleFlag16 = this.styleFlag16;
-        styleFlag17 = this.styleFlag17;
+        pclFontHeader = this.pclFontHeader;
+        pclFontChar = this.pclFontChar;
+        pclFontDraw = this.pclFontDraw;
+        pclFontDrawHeight = this.pclFontDrawHeight;
+        pclFontDrawWidth = this.pclFontDrawWidth;
+        pclMacroDisplay = this.pclMacroDisplay;
+        pclStyleData = this.pclStyleData;
+        pclShowBinary = this.pclShowBinary;
+        pclTypedField = this.pclTypedField;
+        pclColorTable = this.pclColorTable;
+        pclCommandLine = this.pclCommandLine;
+        pclHeaderBytes = this.pclHeaderBytes;
+        pclBySubtype = this.pclBySubtype;
+        pclStatusRecord = this.pclStatusRecord;
+        pclExtendedHeader = this.pclExtendedHeader;
+        pclTwoByteRecord = this.pclTwoByteRecord;
+        pclSmallRecord = this.pclSmallRecord;
+        pclTripleRecord = this.pclTripleRecord;
+        pclCalibrationRecord = this.pclCalibrationRecord;
+        pclVariableRecord = this.pclVariableRecord;
+        pclEightByteRecord = this.pclEightByteRecord;
     }
 
-    public void LoadStyleFlagsShort(
-        ref bool styleFlag1,
-        ref bool styleFlag2,
-        ref bool styleFlag3,
-        ref bool styleFlag4,
-        ref bool bordered,
-        ref bool styleFlag5,
-        ref bool styleFlag6,
-        ref bool styleFlag7,
-        ref bool styleFlag8,
-        ref bool styleFlag9,
-        ref bool styleFlag10,
-        ref bool styleFlag11,
-        ref bool styleFlag12,
-        ref bool styleFlag13,
-        ref bool styleFlag14,
-        ref bool styleFlag15,
-        ref bool styleFlag16,
-        ref bool styleFlag17)
+    public void LoadPclFlags(
+        ref bool pclFontHeader,
+        ref bool pclFontChar,
+        ref bool pclMacroDisplay,
+        ref bool pclStyleData,
+        ref bool pclShowBinary,
+        ref bool pclTypedField,
+        ref bool pclColorTable,
+        ref bool pclCommandLine,
+        ref bool pclHeaderBytes,
+        ref bool pclBySubtype,
+        ref bool pclStatusRecord,
+        ref bool pclExtendedHeader,
+        ref bool pclTwoByteRecord,
+        ref bool pclSmallRecord,
+        ref bool pclTripleRecord,
+        ref bool pclCalibrationRecord,
+        ref bool pclVariableRecord,
+        ref bool pclEightByteRecord)
     {
-        styleFlag1 = this.styleFlag1;
-        styleFlag2 = this.styleFlag2;
-        styleFlag3 = this.styleFlag3;
-        styleFlag4 = this.styleFlag4;
-        bordered = this.bordered;
-        styleFlag5 = this.styleFlag5;
-        styleFlag6 = this.styleFlag6;
-        styleFlag7 = this.styleFlag7;
-        styleFlag8 = this.styleFlag8;
-        styleFlag9 = this.styleFlag9;
-        styleFlag10 = this.styleFlag10;
-        styleFlag11 = this.styleFlag11;
-        styleFlag12 = this.styleFlag12;
-        styleFlag13 = this.styleFlag13;
-        styleFlag14 = this.styleFlag14;
-        styleFlag15 = this.styleFlag15;
-        styleFlag16 = this.styleFlag16;
-        styleFlag17 = this.styleFlag17;
+        pclFontHeader = this.pclFontHeader;
+        pclFontChar = this.pclFontChar;
+        pclMacroDisplay = this.pclMacroDisplay;
+        pclStyleData = this.pclStyleData;
+        pclShowBinary = this.pclShowBinary;
+        pclTypedField = this.pclTypedField;
+        pclColorTable = this.pclColorTable;
+        pclCommandLine = this.pclCommandLine;
+        pclHeaderBytes = this.pclHeaderBytes;
+        pclBySubtype = this.pclBySubtype;
+        pclStatusRecord = this.pclStatusRecord;
+        pclExtendedHeader = this.pclExtendedHeader;
+        pclTwoByteRecord = this.pclTwoByteRecord;
+        pclSmallRecord = this.pclSmallRecord;
+        pclTripleRecord = this.pclTripleRecord;
+        pclCalibrationRecord = this.pclCalibrationRecord;
+        pclVariableRecord = this.pclVariableRecord;
+        pclEightByteRecord = this.pclEightByteRecord;
     }
 
-    public void LoadSpacing(ref bool spacingEnabled, ref int spacingBefore, ref int spacingAfter)
+    public void LoadPclFontDraw(ref bool pclFontDraw, ref int pclFontDrawHeight, ref int pclFontDrawWidth)
     {
-        spacingEnabled = this.spacingEnabled;
-        spacingBefore = this.spacingBefore;
-        spacingAfter = this.spacingAfter;
+        pclFontDraw = this.pclFontDraw;
+        pclFontDrawHeight = this.pclFontDrawHeight;
+        pclFontDrawWidth = this.pclFontDrawWidth;
     }
 
-    public void LoadSpacingFlags(
-        ref bool layoutFlag1,
-        ref bool layoutFlag2,
-        ref bool rightToLeft,
-        ref int rightToLeftStart,
-        ref int rightToLeftEnd,
-        ref bool layoutFlag3,
-        ref bool layoutFlag4,
-        ref bool layoutFlag5,
-        ref bool layoutFlag6,
-        ref bool stacked,
-        ref bool layoutFlag7)
+    public void LoadPclxlOptions(
+        ref bool pclxlFontHeader,
+        ref bool pclxlFontChar,
+        ref bool pclxlFontDraw,
+        ref int pclxlFontDrawHeight,
+        ref int pclxlFontDrawWidth,
+        ref bool pclxlStream,
+        ref bool pclxlPassThrough,
+        ref bool pclxlEmbeddedPcl,
+        ref bool pclxlOperatorPosition,
+        ref bool pclxlShowBinary,
+        ref bool pclxlVerbose)
     {
-        layoutFlag1 = this.layoutFlag1;
-        layoutFlag2 = this.layoutFlag2;
-        rightToLeft = this.rightToLeft;
-        rightToLeftStart = this.rightToLeftStart;
-        rightToLeftEnd = this.rightToLeftEnd;
-        layoutFlag3 = this.layoutFlag3;
-        layoutFlag4 = this.layoutFlag4;
-        layoutFlag5 = this.layoutFlag5;
-        layoutFlag6 = this.layoutFlag6;
-        stacked = this.stacked;
-        layoutFlag7 = this.layoutFlag7;
+        pclxlFontHeader = this.pclxlFontHeader;
+        pclxlFontChar = this.pclxlFontChar;
+        pclxlFontDraw = this.pclxlFontDraw;
+        pclxlFontDrawHeight = this.pclxlFontDrawHeight;
+        pclxlFontDrawWidth = this.pclxlFontDrawWidth;
+        pclxlStream = this.pclxlStream;
+        pclxlPassThrough = this.pclxlPassThrough;
+        pclxlEmbeddedPcl = this.pclxlEmbeddedPcl;
+        pclxlOperatorPosition = this.pclxlOperatorPosition;
+        pclxlShowBinary = this.pclxlShowBinary;
+        pclxlVerbose = this.pclxlVerbose;
     }
 
-    public void LoadSkipFlags(
-        ref bool layoutFlag1,
-        ref bool layoutFlag2,
-        ref bool layoutFlag3,
-        ref bool layoutFlag4,
-        ref bool layoutFlag5,
-        ref bool layoutFlag6,
-        ref bool stacked,
-        ref bool layoutFlag7)
+    public void LoadPclxlFlags(
+        ref bool pclxlFontHeader,
+        ref bool pclxlFontChar,
+        ref bool pclxlStream,
+        ref bool pclxlPassThrough,
+        ref bool pclxlEmbeddedPcl,
+        ref bool pclxlOperatorPosition,
+        ref bool pclxlShowBinary,
+        ref bool pclxlVerbose)
     {
-        layoutFlag1 = this.layoutFlag1;
-        layoutFlag2 = this.layoutFlag2;
-        layoutFlag3 = this.layoutFlag3;
-        layoutFlag4 = this.layoutFlag4;
-        layoutFlag5 = this.layoutFlag5;
-        layoutFlag6 = this.layoutFlag6;
-        stacked = this.stacked;
-        layoutFlag7 = this.layoutFlag7;
+        pclxlFontHeader = this.pclxlFontHeader;
+        pclxlFontChar = this.pclxlFontChar;
+        pclxlStream = this.pclxlStream;
+        pclxlPassThrough = this.pclxlPassThrough;
+        pclxlEmbeddedPcl = this.pclxlEmbeddedPcl;
+        pclxlOperatorPosition = this.pclxlOperatorPosition;
+        pclxlShowBinary = this.pclxlShowBinary;
+        pclxlVerbose = this.pclxlVerbose;
     }
 
-    public void LoadRightToLeft(ref bool rightToLeft, ref int rightToLeftStart, ref int rightToLeftEnd)
+    public void LoadPclxlFontDraw(ref bool pclxlFontDraw, ref int pclxlFontDrawHeight, ref int pclxlFontDrawWidth)
     {
-        rightToLeft = this.rightToLeft;
-        rightToLeftStart = this.rightToLeftStart;
-        rightToLeftEnd = this.rightToLeftEnd;
+        pclxlFontDraw = this.pclxlFontDraw;
+        pclxlFontDrawHeight = this.pclxlFontDrawHeight;
+        pclxlFontDrawWidth = this.pclxlFontDrawWidth;
     }
 
-    public void LoadTailFlags(ref bool listed, ref bool indexed, ref bool marked)
+    public void LoadPmlOptions(ref bool pmlWithinPcl, ref bool pmlWithinPjl, ref bool pmlVerbose)
     {
-        listed = this.listed;
-        indexed = this.indexed;
-        marked = this.marked;
+        pmlWithinPcl = this.pmlWithinPcl;
+        pmlWithinPjl = this.pmlWithinPjl;
+        pmlVerbose = this.pmlVerbose;
     }
 
-    public void LoadScriptMode(ref Codes.ParseKind parseKind, ref bool scriptFlag1, ref bool scriptFlag2)
+    public void LoadCountsOptions(ref Codes.ParseKind countsOrder, ref bool showCounts, ref bool countsByLevel)
     {
-        parseKind = this.parseKind;
-        scriptFlag1 = this.scriptFlag1;
-        scriptFlag2 = this.scriptFlag2;
+        countsOrder = this.countsOrder;
+        showCounts = this.showCounts;
+        countsByLevel = this.countsByLevel;
     }
 
-    public Codes.CellStyle GetMode()
+    public Codes.CellStyle GetOffsetFormat()
     {
-        return cellStyle;
+        return offsetFormat;
     }
 
-    public Codes.ByteOrder GetVariant()
+    public Codes.ByteOrder GetByteOrder()
     {
         return byteOrder;
     }
 
-    public Codes.ParseKind GetKind()
+    public Codes.ParseKind GetCountsOrder()
     {
-        return parseKind;
+        return countsOrder;
     }
 
     public void InitDefaults()
     {
         SettingsStore.LoadPath(ref settingsPath);
 
-        LoadModeSettings();
-        LoadFontSettings();
-        LoadUnicodeSetting();
-        LoadStyleSettings();
-        LoadSpacingSettings();
-        LoadTailSettings();
-        LoadScriptSettings();
+        LoadCharDisplaySettings();
+        LoadOffsetFormatSettings();
+        LoadHpglSettings();
+        LoadPclSettings();
+        LoadPclxlSettings();
+        LoadPmlSettings();
+        LoadCountsSettings();
 
         ResetCurrentPosition();
     }
@@ -442,143 +442,143 @@ public sealed class ParseOptions
     {
         SettingsStore.SaveDimensions((int)encodingMap, (int)byteKind, substituteCode);
 
-        SettingsStore.SaveIntWithFlag((int)cellStyle, enabled);
+        SettingsStore.SaveIntWithFlag((int)offsetFormat, enabled);
 
-        SettingsStore.SaveFlag(unicode);
+        SettingsStore.SaveFlag(hpglShowBinary);
 
-        SettingsStore.SaveAllOptions(styleFlag1, styleFlag2, spacingEnabled, spacingBefore, spacingAfter, styleFlag3, styleFlag4, bordered, styleFlag5, styleFlag6, styleFlag7, styleFlag8, styleFlag9, styleFlag10, styleFlag11, styleFlag12, styleFlag13, styleFlag14, styleFlag15, styleFlag16, styleFlag17);
+        SettingsStore.SaveAllOptions(pclFontHeader, pclFontChar, pclFontDraw, pclFontDrawHeight, pclFontDrawWidth, pclMacroDisplay, pclStyleData, pclShowBinary, pclTypedField, pclColorTable, pclCommandLine, pclHeaderBytes, pclBySubtype, pclStatusRecord, pclExtendedHeader, pclTwoByteRecord, pclSmallRecord, pclTripleRecord, pclCalibrationRecord, pclVariableRecord, pclEightByteRecord);
 
-        SettingsStore.SaveOptions(layoutFlag1, layoutFlag2, rightToLeft, rightToLeftStart, rightToLeftEnd, layoutFlag3, layoutFlag4, layoutFlag5, layoutFlag6, stacked, layoutFlag7);
+        SettingsStore.SaveOptions(pclxlFontHeader, pclxlFontChar, pclxlFontDraw, pclxlFontDrawHeight, pclxlFontDrawWidth, pclxlStream, pclxlPassThrough, pclxlEmbeddedPcl, pclxlOperatorPosition, pclxlShowBinary, pclxlVerbose);
 
-        SettingsStore.SaveFlags(listed, indexed, marked);
+        SettingsStore.SaveFlags(pmlWithinPcl, pmlWithinPjl, pmlVerbose);
 
-        SettingsStore.SaveIntWithFlags((int)parseKind, scriptFlag1, scriptFlag2);
+        SettingsStore.SaveIntWithFlags((int)countsOrder, showCounts, countsByLevel);
     }
 
     public void ResetPosition(long position)
     {
         language = Codes.LanguageKind.PCL;
         byteOrder = Codes.ByteOrder.None;
-        currentCellStyle = cellStyle;
+        currentOffsetFormat = offsetFormat;
         currentOffset = (int)position;
         startOffset = 0;
         endOffset = -1;
     }
 
-    public void StoreModes(Codes.EncodingMap encodingMap, Codes.ByteKind byteKind, int substituteCode)
+    public void StoreCharDisplay(Codes.EncodingMap encodingMap, Codes.ByteKind byteKind, int substituteCode)
     {
         this.encodingMap = encodingMap;
         this.byteKind = byteKind;
         this.substituteCode = substituteCode;
     }
 
-    public void StoreFormat(Codes.LanguageKind language, Codes.ByteOrder byteOrder, Codes.CellStyle currentCellStyle, int startOffset, int endOffset)
+    public void StoreFormat(Codes.LanguageKind language, Codes.ByteOrder byteOrder, Codes.CellStyle currentOffsetFormat, int startOffset, int endOffset)
     {
         this.language = language;
         this.byteOrder = byteOrder;
-        this.currentCellStyle = currentCellStyle;
+        this.currentOffsetFormat = currentOffsetFormat;
         this.startOffset = startOffset;
         this.endOffset = endOffset;
     }
 
-    public void StoreFontType(Codes.CellStyle cellStyle, bool enabled)
+    public void StoreOffsetFormat(Codes.CellStyle offsetFormat, bool enabled)
     {
-        this.cellStyle = cellStyle;
+        this.offsetFormat = offsetFormat;
         this.enabled = enabled;
     }
 
-    public void StoreUnicode(bool unicode)
+    public void StoreHpglShowBinary(bool hpglShowBinary)
     {
-        this.unicode = unicode;
+        this.hpglShowBinary = hpglShowBinary;
     }
 
-    public void StoreStyleFlags(
-        bool styleFlag1,
-        bool styleFlag2,
-        bool spacingEnabled,
-        int spacingBefore,
-        int spacingAfter,
-        bool styleFlag3,
-        bool styleFlag4,
-        bool bordered,
-        bool styleFlag5,
-        bool styleFlag6,
-        bool styleFlag7,
-        bool styleFlag8,
-        bool styleFlag9,
-        bool styleFlag10,
-        bool styleFlag11,
-        bool styleFlag12,
-        bool styleFlag13,
-        bool styleFlag14,
-        bool styleFlag15,
-        bool styleFlag16,
-        bool styleFlag17)
+    public void StorePclOptions(
+        bool pclFontHeader,
+        bool pclFontChar,
+        bool pclFontDraw,
+        int pclFontDrawHeight,
+        int pclFontDrawWidth,
+        bool pclMacroDisplay,
+        bool pclStyleData,
+        bool pclShowBinary,
+        bool pclTypedField,
+        bool pclColorTable,
+        bool pclCommandLine,
+        bool pclHeaderBytes,
+        bool pclBySubtype,
+        bool pclStatusRecord,
+        bool pclExtendedHeader,
+        bool pclTwoByteRecord,
+        bool pclSmallRecord,
+        bool pclTripleRecord,
+        bool pclCalibrationRecord,
+        bool pclVariableRecord,
+        bool pclEightByteRecord)
     {
-        this.styleFlag1 = styleFlag1;
-        this.styleFlag2 = styleFlag2;
-        this.spacingEnabled = spacingEnabled;
-        this.spacingBefore = spacingBefore;
-        this.spacingAfter = spacingAfter;
-        this.styleFlag3 = styleFlag3;
-        this.styleFlag4 = styleFlag4;
-        this.bordered = bordered;
-        this.styleFlag5 = styleFlag5;
-        this.styleFlag6 = styleFlag6;
-        this.styleFlag7 = styleFlag7;
-        this.styleFlag8 = styleFlag8;
-        this.styleFlag9 = styleFlag9;
-        this.styleFlag10 = styleFlag10;
-        this.styleFlag11 = styleFlag11;
-        this.styleFlag12 = styleFlag12;
-        this.styleFlag13 = styleFlag13;
-        this.styleFlag14 = styleFlag14;
-        this.styleFlag15 = styleFlag15;
-        this.styleFlag16 = styleFlag16;
-        this.styleFlag17 = styleFlag17;
+        this.pclFontHeader = pclFontHeader;
+        this.pclFontChar = pclFontChar;
+        this.pclFontDraw = pclFontDraw;
+        this.pclFontDrawHeight = pclFontDrawHeight;
+        this.pclFontDrawWidth = pclFontDrawWidth;
+        this.pclMacroDisplay = pclMacroDisplay;
+        this.pclStyleData = pclStyleData;
+        this.pclShowBinary = pclShowBinary;
+        this.pclTypedField = pclTypedField;
+        this.pclColorTable = pclColorTable;
+        this.pclCommandLine = pclCommandLine;
+        this.pclHeaderBytes = pclHeaderBytes;
+        this.pclBySubtype = pclBySubtype;
+        this.pclStatusRecord = pclStatusRecord;
+        this.pclExtendedHeader = pclExtendedHeader;
+        this.pclTwoByteRecord = pclTwoByteRecord;
+        this.pclSmallRecord = pclSmallRecord;
+        this.pclTripleRecord = pclTripleRecord;
+        this.pclCalibrationRecord = pclCalibrationRecord;
+        this.pclVariableRecord = pclVariableRecord;
+        this.pclEightByteRecord = pclEightByteRecord;
     }
 
-    public void StoreSpacingFlags(
-        bool layoutFlag1,
-        bool layoutFlag2,
-        bool rightToLeft,
-        int rightToLeftStart,
-        int rightToLeftEnd,
-        bool layoutFlag3,
-        bool layoutFlag4,
-        bool layoutFlag5,
-        bool layoutFlag6,
-        bool stacked,
-        bool layoutFlag7)
+    public void StorePclxlOptions(
+        bool pclxlFontHeader,
+        bool pclxlFontChar,
+        bool pclxlFontDraw,
+        int pclxlFontDrawHeight,
+        int pclxlFontDrawWidth,
+        bool pclxlStream,
+        bool pclxlPassThrough,
+        bool pclxlEmbeddedPcl,
+        bool pclxlOperatorPosition,
+        bool pclxlShowBinary,
+        bool pclxlVerbose)
     {
-        this.layoutFlag1 = layoutFlag1;
-        this.layoutFlag2 = layoutFlag2;
-        this.rightToLeft = rightToLeft;
-        this.rightToLeftStart = rightToLeftStart;
-        this.rightToLeftEnd = rightToLeftEnd;
-        this.layoutFlag3 = layoutFlag3;
-        this.layoutFlag4 = layoutFlag4;
-        this.layoutFlag5 = layoutFlag5;
-        this.layoutFlag6 = layoutFlag6;
-        this.stacked = stacked;
-        this.layoutFlag7 = layoutFlag7;
+        this.pclxlFontHeader = pclxlFontHeader;
+        this.pclxlFontChar = pclxlFontChar;
+        this.pclxlFontDraw = pclxlFontDraw;
+        this.pclxlFontDrawHeight = pclxlFontDrawHeight;
+        this.pclxlFontDrawWidth = pclxlFontDrawWidth;
+        this.pclxlStream = pclxlStream;
+        this.pclxlPassThrough = pclxlPassThrough;
+        this.pclxlEmbeddedPcl = pclxlEmbeddedPcl;
+        this.pclxlOperatorPosition = pclxlOperatorPosition;
+        this.pclxlShowBinary = pclxlShowBinary;
+        this.pclxlVerbose = pclxlVerbose;
     }
 
-    public void StoreTailFlags(bool listed, bool indexed, bool marked)
+    public void StorePmlOptions(bool pmlWithinPcl, bool pmlWithinPjl, bool pmlVerbose)
     {
-        this.listed = listed;
-        this.indexed = indexed;
-        this.marked = marked;
+        this.pmlWithinPcl = pmlWithinPcl;
+        this.pmlWithinPjl = pmlWithinPjl;
+        this.pmlVerbose = pmlVerbose;
     }
 
-    public void StoreScriptMode(Codes.ParseKind parseKind, bool scriptFlag1, bool scriptFlag2)
+    public void StoreCountsOptions(Codes.ParseKind countsOrder, bool showCounts, bool countsByLevel)
     {
-        this.parseKind = parseKind;
-        this.scriptFlag1 = scriptFlag1;
-        this.scriptFlag2 = scriptFlag2;
+        this.countsOrder = countsOrder;
+        this.showCounts = showCounts;
+        this.countsByLevel = countsByLevel;
     }
 
-    public int GetCols()
+    public int GetEndOffset()
     {
         return endOffset;
     }
@@ -587,7 +587,7 @@ public sealed class ParseOptions
 
     #region Private Methods
 
-    private void LoadModeSettings()
+    private void LoadCharDisplaySettings()
     {
         int mapIndex = 0;
         int kindIndex = 0;
@@ -624,7 +624,7 @@ public sealed class ParseOptions
         ResetPosition(-1L);
     }
 
-    private void LoadFontSettings()
+    private void LoadOffsetFormatSettings()
     {
         int styleIndex = 0;
 
@@ -636,34 +636,34 @@ public sealed class ParseOptions
             styleIndex = 1;
         }
 
-        cellStyle = (Codes.CellStyle)styleIndex;
+        offsetFormat = (Codes.CellStyle)styleIndex;
     }
 
-    private void LoadUnicodeSetting()
+    private void LoadHpglSettings()
     {
-        SettingsStore.LoadFlag(ref unicode);
+        SettingsStore.LoadFlag(ref hpglShowBinary);
     }
 
-    private void LoadStyleSettings()
+    private void LoadPclSettings()
     {
-        SettingsStore.LoadAllOptions(ref styleFlag1, ref styleFlag2, ref spacingEnabled, ref spacingBefore, ref spacingAfter, ref styleFlag3, ref styleFlag4, ref bordered, ref styleFlag5, ref styleFlag6, ref styleFlag7, ref styleFlag8, ref styleFlag9, ref styleFlag10, ref styleFlag11, ref styleFlag12, ref styleFlag13, ref styleFlag14, ref styleFlag15, ref styleFlag16, ref styleFlag17);
+        SettingsStore.LoadAllOptions(ref pclFontHeader, ref pclFontChar, ref pclFontDraw, ref pclFontDrawHeight, ref pclFontDrawWidth, ref pclMacroDisplay, ref pclStyleData, ref pclShowBinary, ref pclTypedField, ref pclColorTable, ref pclCommandLine, ref pclHeaderBytes, ref pclBySubtype, ref pclStatusRecord, ref pclExtendedHeader, ref pclTwoByteRecord, ref pclSmallRecord, ref pclTripleRecord, ref pclCalibrationRecord, ref pclVariableRecord, ref pclEightByteRecord);
     }
 
-    private void LoadSpacingSettings()
+    private void LoadPclxlSettings()
     {
-        SettingsStore.LoadOptions(ref layoutFlag1, ref layoutFlag2, ref rightToLeft, ref rightToLeftStart, ref rightToLeftEnd, ref layoutFlag3, ref layoutFlag4, ref layoutFlag5, ref layoutFlag6, ref stacked, ref layoutFlag7);
+        SettingsStore.LoadOptions(ref pclxlFontHeader, ref pclxlFontChar, ref pclxlFontDraw, ref pclxlFontDrawHeight, ref pclxlFontDrawWidth, ref pclxlStream, ref pclxlPassThrough, ref pclxlEmbeddedPcl, ref pclxlOperatorPosition, ref pclxlShowBinary, ref pclxlVerbose);
     }
 
-    private void LoadTailSettings()
+    private void LoadPmlSettings()
     {
-        SettingsStore.LoadFlags(ref listed, ref indexed, ref marked);
+        SettingsStore.LoadFlags(ref pmlWithinPcl, ref pmlWithinPjl, ref pmlVerbose);
     }
 
-    private void LoadScriptSettings()
+    private void LoadCountsSettings()
     {
         int kindIndex = 0;
 
-        SettingsStore.LoadIntWithFlags(ref kindIndex, ref scriptFlag1, ref scriptFlag2);
+        SettingsStore.LoadIntWithFlags(ref kindIndex, ref showCounts, ref countsByLevel);
 
         int maxIndex = 2;
         if (kindIndex < 0 || kindIndex >= maxIndex)
@@ -671,7 +671,7 @@ public sealed class ParseOptions
             kindIndex = 0;
         }
 
-        parseKind = (Codes.ParseKind)kindIndex;
+        countsOrder = (Codes.ParseKind)kindIndex;
     }
 
     #endregion Private Methods

@@ -64,7 +64,7 @@ internal sealed class ParseState
 
     private bool pending;
 
-    private bool finished;
+    private bool lastBlock;
 
     private byte byte1;
 
@@ -95,7 +95,7 @@ internal sealed class ParseState
         pending = false;
         byte1 = 0;
         byte2 = 0;
-        finished = false;
+        lastBlock = false;
 
         position = 0;
         length = 0;
@@ -254,9 +254,9 @@ internal sealed class ParseState
         return true;
     }
 
-    public bool IsFinished()
+    public bool IsLastBlock()
     {
-        return finished;
+        return lastBlock;
     }
 
     public int GetDepth()
@@ -493,9 +493,9 @@ internal sealed class ParseState
         byte2 = 32;
     }
 
-    public void SetLocked2(bool finished)
+    public void SetLastBlock(bool lastBlock)
     {
-        this.finished = finished;
+        this.lastBlock = lastBlock;
     }
 
     public void SetFlags(bool boldFlag, bool italicFlag, bool underlineFlag, bool strikeoutFlag, long mark)

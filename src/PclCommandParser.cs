@@ -20,7 +20,7 @@ internal sealed class PclCommandParser
 	private Codes.CellStyle cellStyle;
 	private Codes.ByteKind byteKind;
 	private Codes.EncodingMap encodingMap;
-	private int encodingBase;
+	private int substituteCode;
 	private Codes.ByteOrder configuredByteOrder;
 	private Codes.ByteOrder byteOrder;
 	private Command.OutputWriter dataKind;
@@ -92,7 +92,7 @@ internal sealed class PclCommandParser
 		return ByteClassifier.IsWhitespace ( crntByte );
 	}
 
-	public void WriteStringRecord ( BinaryWriter writer, bool write, string text, DataTable dataTable )
+	public void WriteStreamHeader ( BinaryWriter writer, bool write, string text, DataTable dataTable )
 	{
 		if ( write )
 		{
@@ -105,7 +105,7 @@ internal sealed class PclCommandParser
 		}
 	}
 
-	public void WriteBoolRecord ( BinaryWriter writer, bool write, bool flag, DataTable dataTable )
+	public void WriteStreamTrailer ( BinaryWriter writer, bool write, bool flag, DataTable dataTable )
 	{
 		if ( write )
 		{
@@ -159,12 +159,12 @@ internal sealed class PclCommandParser
 
 		bool badSeq = false;
 
-		cellStyle = options.GetMode ();
-		options.LoadModes ( ref encodingMap, ref byteKind, ref encodingBase );
-		maxOffset = options.GetCols ();
-		options.LoadSkipFlags ( ref outFontHeader, ref outFontChar, ref outStream, ref outPassThrough,
+		cellStyle = options.GetOffsetFormat ();
+		options.LoadCharDisplay ( ref encodingMap, ref byteKind, ref substituteCode );
+		maxOffset = options.GetEndOffset ();
+		options.LoadPclxlFlags ( ref outFontHeader, ref outFontChar, ref outStream, ref outPassThrough,
 						   ref analyseEmbedded, ref showOpPosition, ref showBinaryText, ref verbose );
-		configuredByteOrder = options.GetVariant ();
+		configuredByteOrder = options.GetByteOrder ();
 
 		if ( firstCall )
 		{
@@ -1642,7 +1642,7 @@ internal sealed class PclCommandParser
 
 				chars = CodePageWriter.DecodeDoubleByte ( buf[index], buf[index + 1],
 														  byteOrder == Codes.ByteOrder.BigEndian,
-														  byteKind, (byte) encodingBase, encodingMap );
+														  byteKind, (byte) substituteCode, encodingMap );
 				line.Append ( chars );
 			}
 
@@ -1672,7 +1672,7 @@ internal sealed class PclCommandParser
 				index = lineStart + lineLen + i;
 
 				chars = CodePageWriter.DecodeByte ( buf[index], byteKind,
-													(byte) encodingBase, encodingMap );
+													(byte) substituteCode, encodingMap );
 				line.Append ( chars );
 			}
 

@@ -99,11 +99,11 @@ internal sealed class PclStreamParser
 		this.fileOffset = fileOffset;
 		baseLevel = state.GetColumn();
 		bool invalidSeqFound = false;
-		cellStyle = parseOptions.GetMode();
-		options.LoadModes(ref encodingMap, ref byteKind, ref codeByte);
-		options.LoadStyleFlagsShort(ref interpFontHeader, ref interpFontData, ref showMacroData, ref interpBitFields, ref showBinaryText, ref interpTypedField, ref interpColorTable, ref interpCommandLine, ref interpHeaderBytes, ref interpBySubtype, ref interpStatusRecord, ref interpExtendedHeader, ref interpTwoByteRecord, ref interpSmallRecord, ref interpTripleRecord, ref interpCalibrationRecord, ref interpVariableRecord, ref interpEightByteRecord);
-		endOffset = options.GetCols();
-		interpEmbeddedPml = options.IsListed();
+		cellStyle = parseOptions.GetOffsetFormat();
+		options.LoadCharDisplay(ref encodingMap, ref byteKind, ref codeByte);
+		options.LoadPclFlags(ref interpFontHeader, ref interpFontData, ref showMacroData, ref interpBitFields, ref showBinaryText, ref interpTypedField, ref interpColorTable, ref interpCommandLine, ref interpHeaderBytes, ref interpBySubtype, ref interpStatusRecord, ref interpExtendedHeader, ref interpTwoByteRecord, ref interpSmallRecord, ref interpTripleRecord, ref interpCalibrationRecord, ref interpVariableRecord, ref interpEightByteRecord);
+		endOffset = options.GetEndOffset();
+		interpEmbeddedPml = options.IsPmlWithinPcl();
 		if (state.HasToken())
 		{
 			invalidSeqFound = ParseContinuation(ref bufRem, ref bufOffset, ref language, ref endReached);
@@ -505,7 +505,7 @@ internal sealed class PclStreamParser
 				continue;
 			}
 			result = true;
-			ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207288075));
+			ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207288075));
 			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, true, false, 27, StringTable.Get(-207284407), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 		}
 		return result;
@@ -632,7 +632,7 @@ internal sealed class PclStreamParser
 				}
 				termChar = 31;
 				i--;
-				ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287552) + fragment);
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287552) + fragment);
 			}
 			else
 			{
@@ -755,7 +755,7 @@ internal sealed class PclStreamParser
 					{
 						invalidChar = true;
 						result = true;
-						ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), ((char)crntByte).ToString(), StringTable.Get(-207287463));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), ((char)crntByte).ToString(), StringTable.Get(-207287463));
 					}
 				}
 			}
@@ -793,18 +793,18 @@ internal sealed class PclStreamParser
 					if (valuePresent)
 					{
 						result = true;
-						ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287374));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287374));
 					}
 				}
 				if (flagSingleGroup && prefixLen != 1)
 				{
 					result = true;
-					ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287412));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287412));
 				}
 				else if (!flagSingleGroup && prefixLen != 2)
 				{
 					result = true;
-					ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287322));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287322));
 				}
 				if (flagResetText)
 				{
@@ -826,7 +826,7 @@ internal sealed class PclStreamParser
 				}
 				if (flagWarn)
 				{
-					ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
 				}
 			}
 			if (seqMode == Codes.LineMode.MacroPop)
@@ -881,7 +881,7 @@ internal sealed class PclStreamParser
 			if (unknownValue)
 			{
 				string msgText = StringTable.Get(-207259185);
-				ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287695) + msgText + StringTable.Get(-207337531));
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287695) + msgText + StringTable.Get(-207337531));
 			}
 			if (seqLen > 0)
 			{
@@ -932,7 +932,7 @@ internal sealed class PclStreamParser
 			{
 				if (!showMacroData)
 				{
-					ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287644));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287644));
 				}
 				macroLevel++;
 				ReportWriter.SetMacroLevel(showMacroData, macroLevel);
@@ -944,8 +944,8 @@ internal sealed class PclStreamParser
 					if (invalidChar || decimalPoint || negative)
 					{
 						result = true;
-						ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287581));
-						ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207286980));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287581));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207286980));
 					}
 					else
 					{
@@ -1085,7 +1085,7 @@ internal sealed class PclStreamParser
 				rowOffset = offset + sliceStart + 1;
 				rowPrefixText = string.Empty;
 			}
-			ReportWriter.AddSequence(reportTable, msgKind, cellStyle, rowOffset, baseLevel, rowPrefixText, spaces + text2, text);
+			ReportWriter.AddRow(reportTable, msgKind, cellStyle, rowOffset, baseLevel, rowPrefixText, spaces + text2, text);
 			remLen -= sliceLen;
 			sliceStart += sliceLen;
 			prefixWidth = indent + prefixLen;
@@ -1334,7 +1334,7 @@ internal sealed class PclStreamParser
 		{
 			if (flagWarn)
 			{
-				ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
 			}
 			if (mode == OutputSink.OutputMode.Analysis)
 			{
@@ -1344,7 +1344,7 @@ internal sealed class PclStreamParser
 				msgKind = parseState.GetTerminator();
 			}
 		}
-		ReportWriter.AddSequence(reportTable, msgKind, cellStyle, fileOffset + bufOffset, baseLevel, StringTable.Get(-207287025), StringTable.Get(-207337490) + (char)seqChar, description);
+		ReportWriter.AddRow(reportTable, msgKind, cellStyle, fileOffset + bufOffset, baseLevel, StringTable.Get(-207287025), StringTable.Get(-207337490) + (char)seqChar, description);
 		bufRem -= 2;
 		bufOffset += 2;
 		return seqKnown;
@@ -1414,7 +1414,7 @@ internal sealed class PclStreamParser
 			text = StringTable.Get(-207264886);
 			break;
 		}
-		ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286916), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286916), string.Empty, text);
 		num = (value >> 2) & 7;
 		switch (num)
 		{
@@ -1446,7 +1446,7 @@ internal sealed class PclStreamParser
 			text = StringTable.Get(-207265025);
 			break;
 		}
-		ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286949), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286949), string.Empty, text);
 		num = value & 3;
 		switch (num)
 		{
@@ -1466,7 +1466,7 @@ internal sealed class PclStreamParser
 			text = StringTable.Get(-207264430);
 			break;
 		}
-		ReportWriter.AddMessage(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286974), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286974), string.Empty, text);
 	}
 
 	private void ResetLevels()

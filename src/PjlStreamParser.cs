@@ -9,9 +9,9 @@ internal sealed class PjlStreamParser
     private byte[] buffer;
     private int column;
     private int fileOffset;
-    private int offsetLimit;
+    private int endOffset;
     private Codes.CellStyle cellStyle;
-    private bool indexedMode;
+    private bool interpretPml;
     private Codes.ByteKind byteKind;
     private Codes.EncodingMap encodingMap;
     private int substituteChar;
@@ -26,10 +26,10 @@ internal sealed class PjlStreamParser
         fileOffset = bufferOffset;
         column = this.state.GetColumn();
         bool errorFound = false;
-        cellStyle = this.options.GetMode();
-        this.options.LoadModes(ref encodingMap, ref byteKind, ref substituteChar);
-        offsetLimit = this.options.GetCols();
-        indexedMode = this.options.IsIndexed();
+        cellStyle = this.options.GetOffsetFormat();
+        this.options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteChar);
+        endOffset = this.options.GetEndOffset();
+        interpretPml = this.options.IsPmlWithinPjl();
         if (state.HasToken())
         {
             errorFound = ContinueToken(ref remaining, ref offset, ref language, ref limitReached);
@@ -56,7 +56,7 @@ internal sealed class PjlStreamParser
         {
             state.Reset();
         }
-        if (offsetLimit != -1 && fileOffset + offset > offsetLimit)
+        if (endOffset != -1 && fileOffset + offset > endOffset)
         {
             limitReached = true;
         }
@@ -75,7 +75,7 @@ internal sealed class PjlStreamParser
         startPosition = fileOffset + offset;
         while (!incomplete && !exitPjl && !limitReached && remaining > 0)
         {
-            if (offsetLimit != -1 && fileOffset + offset > offsetLimit)
+            if (endOffset != -1 && fileOffset + offset > endOffset)
             {
                 limitReached = true;
             }
@@ -93,7 +93,7 @@ internal sealed class PjlStreamParser
             else if (ascii.GetString(buffer, offset, 4) != StringTable.Get(-207279741))
             {
                 errorFound = true;
-                ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207284375));
+                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207284375));
                 CodePageWriter.WriteSequenceRun(table, Codes.MessageKind.None, state, Codes.LanguageKind.PJL, buffer, fileOffset, remaining,
                     ref remaining, ref offset, ref runFlag, true, true, false, 27, StringTable.Get(-207284407), 0,
                     byteKind, (byte)substituteChar, encodingMap, cellStyle, column);
@@ -296,17 +296,17 @@ internal sealed class PjlStreamParser
                     firstRow = false;
                     if (!knownCommand)
                     {
-                        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279618));
+                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279618));
                     }
                     if (equalsFound)
                     {
-                        ReportWriter.AddText(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279668));
+                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279668));
                     }
-                    ReportWriter.AddEntry(table, Codes.MessageKind.Remove, cellStyle, fileOffset + offset, column, StringTable.Get(-207280005), sequenceText.ToString(), chunk);
+                    ReportWriter.AddRow(table, Codes.MessageKind.Remove, cellStyle, fileOffset + offset, column, StringTable.Get(-207280005), sequenceText.ToString(), chunk);
                 }
                 else
                 {
-                    ReportWriter.AddText(table, Codes.MessageKind.Remove, string.Empty, string.Empty, string.Empty, chunk);
+                    ReportWriter.AddRow(table, Codes.MessageKind.Remove, string.Empty, string.Empty, string.Empty, chunk);
                 }
             }
 
@@ -348,7 +348,7 @@ internal sealed class PjlStreamParser
                     language = Codes.LanguageKind.Unknown;
                 }
             }
-            else if (indexedMode && ((commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207279955))
+            else if (interpretPml && ((commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207279955))
                 || (commandName.Length == 6 && commandName.Substring(0, 6) == StringTable.Get(-207279975))))
             {
                 if (text.Length > 9 && text.Substring(0, 9) == StringTable.Get(-207279990))

@@ -454,11 +454,11 @@ internal static class Program
         ParseOptions options = new ParseOptions();
         Codes.ParseKind order = Codes.ParseKind.ByName;
         bool counts = false, byLevel = false, export = false;
-        options.LoadScriptMode(ref order, ref counts, ref byLevel);
+        options.LoadCountsOptions(ref order, ref counts, ref byLevel);
         for (int i = 2; i < args.Length; i++)
         {
             if (args[i] == "hex" || args[i] == "decimal")
-                options.StoreFontType(args[i] == "hex" ? Codes.CellStyle.Hexadecimal : Codes.CellStyle.Decimal, options.IsEnabled());
+                options.StoreOffsetFormat(args[i] == "hex" ? Codes.CellStyle.Hexadecimal : Codes.CellStyle.Decimal, options.IsEnabled());
             else if (args[i] == "counts" || args[i] == "nocounts")
                 counts = args[i] == "counts";
             else if (args[i] == "export")
@@ -468,7 +468,7 @@ internal static class Program
             else
                 return Fail("analyse: unknown option: " + args[i]);
         }
-        options.StoreScriptMode(order, counts, byLevel);
+        options.StoreCountsOptions(order, counts, byLevel);
 
         DataTable table = ReportWriter.NewTable(false);
         bool bad;
@@ -480,7 +480,7 @@ internal static class Program
         }
         options.SaveState();
 
-        Console.WriteLine("offsets: " + options.GetMode());
+        Console.WriteLine("offsets: " + options.GetOffsetFormat());
         foreach (DataRow row in table.Rows)
             Console.WriteLine(Columns(row.ItemArray));
         Console.WriteLine(table.Rows.Count + " rows; " + (bad ? "the file holds errors" : "no errors"));
@@ -499,9 +499,9 @@ internal static class Program
         Console.WriteLine("exporting the report" + (counts ? " and the counts" : string.Empty));
         return Run(() =>
         {
-            ReportExporter2.Save(PCLParaphernalia.ToolPrnAnalyse.ic.PC, table, args[1], size);
+            AnalysisReportExporter.Save(PCLParaphernalia.ToolPrnAnalyse.ReportTableFormat.PC, table, args[1], size);
             if (counts)
-                ReportExporter2.Save(PCLParaphernalia.ToolPrnAnalyse.ic.PU, countTable, args[1], size);
+                AnalysisReportExporter.Save(PCLParaphernalia.ToolPrnAnalyse.ReportTableFormat.PU, countTable, args[1], size);
             return 0;
         });
     }

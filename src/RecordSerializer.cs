@@ -351,7 +351,7 @@ static class RecordSerializer
                     long previousStart = state.GetStart();
                     long distance = (start - previousStart);
 
-                    ReportWriter.AddEntry(report, Codes.MessageKind.Remove, style, (int)previousStart, column,
+                    ReportWriter.AddRow(report, Codes.MessageKind.Remove, style, (int)previousStart, column,
                     string.Empty,
                     "Before Offset = " + distance + " Byte.",
                     "Control accrossing SOSI");
@@ -370,7 +370,7 @@ static class RecordSerializer
                     long previousStart = state.GetStart();
                     long distance = (start - previousStart);
 
-                    ReportWriter.AddEntry(report, Codes.MessageKind.Remove, style, (int)previousStart, column,
+                    ReportWriter.AddRow(report, Codes.MessageKind.Remove, style, (int)previousStart, column,
                     string.Empty,
                     "Before Offset = " + distance + " Byte.",
                     "Control accrossing SOSI");
@@ -459,12 +459,12 @@ static class RecordSerializer
     public static void ReportRowError(int code, DataTable report)
     {
         // Add error log.
-        ReportWriter.AddEntry(report, Codes.MessageKind.Terminate, string.Empty,
+        ReportWriter.AddRow(report, Codes.MessageKind.Terminate, string.Empty,
         "Document End",
         string.Empty,
         "Could not detect the end of the document. Because I did force inflate " + code + " bytes.");
 
-        ReportWriter.AddEntry(report, Codes.MessageKind.Terminate, string.Empty,
+        ReportWriter.AddRow(report, Codes.MessageKind.Terminate, string.Empty,
         "Document End",
         string.Empty,
         "It was left in the buffer.");
@@ -524,7 +524,7 @@ static class RecordSerializer
 
                 if (distance > 0)
                 {
-                    ReportWriter.AddEntry(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
+                    ReportWriter.AddRow(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
                     "Control symbol accrossing SOSI",
                     "Before Offset = " + distance + " Byte.",
                     "Format control accrossing SOSI");
@@ -769,7 +769,7 @@ static class RecordSerializer
                 state.SetEscape(Codes.ActionKind.Replace);
                 state.SetEnd(end);
 
-                ReportWriter.AddEntry(report, Codes.MessageKind.Remove, style, (int)state.GetStart(), column,
+                ReportWriter.AddRow(report, Codes.MessageKind.Remove, style, (int)state.GetStart(), column,
                 string.Empty,
                 "Before Offset = " + distance + " Byte.",
                 "Control accrossing SOSI");
@@ -844,7 +844,7 @@ static class RecordSerializer
 
                 if (distance > 0)
                 {
-                    ReportWriter.AddEntry(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
+                    ReportWriter.AddRow(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
                     "Control symbol accrossing SOSI",
                     "Before Offset = " + distance + " Byte.",
                     "Format control accrossing SOSI");
@@ -887,7 +887,7 @@ static class RecordSerializer
 
                 if (distance > 0)
                 {
-                    ReportWriter.AddEntry(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
+                    ReportWriter.AddRow(report, Codes.MessageKind.Modify, style, (int)previousLength, column,
                     "Control symbol accrossing SOSI",
                     "Before Offset = " + distance + " Byte.",
                     "Format control accrossing SOSI");
@@ -905,7 +905,7 @@ static class RecordSerializer
                 tag = "()";
 
 
-            ReportWriter.AddEntry(report, Codes.MessageKind.Insert, style, (int)end, column,
+            ReportWriter.AddRow(report, Codes.MessageKind.Insert, style, (int)end, column,
             "Dye.",
             "Control changed",
             tag);
@@ -914,7 +914,7 @@ static class RecordSerializer
         return result;
     }
 
-    public static void WriteSettingsBlock(PclStreamParser parser, DataTable report, BinaryWriter writer, bool writeBlock, bool writeCursor, int id)
+    public static void WriteMacroHeader(PclStreamParser parser, DataTable report, BinaryWriter writer, bool writeBlock, bool writeCursor, int id)
     {
         // Preparation.
         parser.SetReport(report);
@@ -1003,7 +1003,7 @@ static class RecordSerializer
         }
     }
 
-    public static void WriteFieldHeaders(PclStreamParser parser, DataTable report, BinaryWriter writer, bool writeBlock, bool writeCursor)
+    public static void WriteMacroTrailer(PclStreamParser parser, DataTable report, BinaryWriter writer, bool writeBlock, bool writeCursor)
     {
         // Preparation.
         parser.SetReport(report);

@@ -63,20 +63,6 @@ internal static class ReportWriter
         table.Rows.Add(row);
     }
 
-    public static void acy(DataTable table, Codes.MessageKind kind, Codes.CellStyle style, int offset, int level, string type, string sequence, string description) => AddRow(table, kind, style, offset, level, type, sequence, description);
-
-    public static void acy(DataTable table, Codes.MessageKind kind, string offset, string type, string sequence, string description) => AddRow(table, kind, offset, type, sequence, description);
-
-    public static void AddEntry(DataTable table, Codes.MessageKind kind, Codes.CellStyle style, int offset, int level, string type, string sequence, string description) => AddRow(table, kind, style, offset, level, type, sequence, description);
-
-    public static void AddEntry(DataTable table, Codes.MessageKind kind, string offset, string type, string sequence, string description) => AddRow(table, kind, offset, type, sequence, description);
-
-    public static void AddSequence(DataTable table, Codes.MessageKind kind, Codes.CellStyle style, int offset, int level, string type, string sequence, string description) => AddRow(table, kind, style, offset, level, type, sequence, description);
-
-    public static void AddText(DataTable table, Codes.MessageKind kind, string offset, string type, string sequence, string description) => AddRow(table, kind, offset, type, sequence, description);
-
-    public static void AddMessage(DataTable table, Codes.MessageKind kind, string offset, string type, string sequence, string description) => AddRow(table, kind, offset, type, sequence, description);
-
     /// <summary>Inside a macro definition whose contents are not to be
     /// shown, no rows are added.</summary>
     public static void SetMacroLevel(bool showMacroData, int macroLevel)
@@ -89,10 +75,6 @@ internal static class ReportWriter
     {
         return value.ToString("X2");
     }
-
-    public static string FormatHex(byte value) => ToHex(value);
-
-    public static string acy(byte value) => ToHex(value);
 
     /// <summary>The hexadecimal digits of a run of bytes.</summary>
     public static string ToHex(byte[] buffer, int offset, int count)

@@ -31,7 +31,7 @@ internal sealed class TextStreamDecoder
 
     private int levelShift;
 
-    private bool unicode;
+    private bool showBinary;
 
     private byte labelTerminator;
 
@@ -71,10 +71,10 @@ internal sealed class TextStreamDecoder
 
         bool invalidSeqFound = false;
 
-        cellStyle = options.GetMode();
-        options.LoadModes(ref encodingMap, ref byteKind, ref substituteCode);
-        options.LoadUnicode(ref unicode);
-        endOffset = options.GetCols();
+        cellStyle = options.GetOffsetFormat();
+        options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteCode);
+        options.LoadHpglShowBinary(ref showBinary);
+        endOffset = options.GetEndOffset();
 
         if (parseState.HasToken())
         {
@@ -273,7 +273,7 @@ internal sealed class TextStreamDecoder
                 terminatorText = StringTable.GetString(-207284329);
             }
 
-            CodePageWriter.WriteBinaryData(table, Codes.MessageKind.None, buffer, fileOffset, bufPosition + mnemonicLength, remaining, terminatorText, unicode, false, true, cellStyle, rowLevel);
+            CodePageWriter.WriteBinaryData(table, Codes.MessageKind.None, buffer, fileOffset, bufPosition + mnemonicLength, remaining, terminatorText, showBinary, false, true, cellStyle, rowLevel);
 
             return;
         }
@@ -516,7 +516,7 @@ internal sealed class TextStreamDecoder
 
                 state.SetToken(command, 2, 0, 0, false, first, second);
             }
-            else if (state.IsFinished())
+            else if (state.IsLastBlock())
             {
                 seqEnd = true;
             }

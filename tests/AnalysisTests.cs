@@ -68,18 +68,18 @@ public class AnalysisTests
     public void OptionsSurviveASave()
     {
         ParseOptions options = new ParseOptions();
-        options.StoreFontType(Codes.CellStyle.Decimal, false);
-        options.StoreTailFlags(false, true, true);
+        options.StoreOffsetFormat(Codes.CellStyle.Decimal, false);
+        options.StorePmlOptions(false, true, true);
         options.SaveState();
 
         ParseOptions loaded = new ParseOptions();
         bool listed = true, indexed = false, marked = false;
-        loaded.LoadTailFlags(ref listed, ref indexed, ref marked);
-        Assert.Equal(Codes.CellStyle.Decimal, loaded.GetMode());
+        loaded.LoadPmlOptions(ref listed, ref indexed, ref marked);
+        Assert.Equal(Codes.CellStyle.Decimal, loaded.GetOffsetFormat());
         Assert.False(loaded.IsEnabled());
         Assert.Equal(new[] { false, true, true }, new[] { listed, indexed, marked });
 
         Registry.CurrentUser.DeleteSubKeyTree(StringTable.Get(-207333890) + "\\PrnAnalyse");
-        Assert.Equal(Codes.CellStyle.Hexadecimal, new ParseOptions().GetMode());
+        Assert.Equal(Codes.CellStyle.Hexadecimal, new ParseOptions().GetOffsetFormat());
     }
 }

@@ -31,7 +31,7 @@ public class OverlayTests
         {
             byte[] block = data.Skip(position).ToArray();
             int fileOffset = position, bufOffset = 0, bufRem = block.Length;
-            state.SetLocked2(true);
+            state.SetLastBlock(true);
             do
             {
                 if (language == Codes.LanguageKind.PCLXL)

@@ -61,7 +61,7 @@ public class PjlAnalysisTests
     public void LeavesPmlAloneWhenItsOptionIsOff()
     {
         ParseOptions options = new ParseOptions();
-        options.StoreTailFlags(true, false, false);
+        options.StorePmlOptions(true, false, false);
 
         bool bad;
         var rows = Report.Analyse(Report.Bytes(Esc + "%-12345X" + Line("00" + "0009")), out bad, options);

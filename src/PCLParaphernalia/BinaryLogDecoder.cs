@@ -113,17 +113,17 @@ internal sealed class BinaryLogDecoder
         if (pclFormat)
         {
             _contCommand = Codes.StreamCommand.PclFontHeader;
-            _showBinary = options.IsBordered();
+            _showBinary = options.IsPclShowBinary();
         }
         else
         {
             _contCommand = Codes.StreamCommand.PclxlFontHeader;
-            _showBinary = options.IsStacked();
+            _showBinary = options.IsPclxlShowBinary();
         }
 
         int hddrSize = largeSegs ? 6 : 4;
 
-        _cellStyle = options.GetMode();
+        _cellStyle = options.GetOffsetFormat();
 
         Codes.StreamCommand cmd = Codes.StreamCommand.None;
 

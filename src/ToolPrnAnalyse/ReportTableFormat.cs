@@ -1,9 +1,9 @@
 namespace PCLParaphernalia.ToolPrnAnalyse
 {
-    /// <summary>The layouts in which ReportExporter2 writes a table: the
+    /// <summary>The layouts in which AnalysisReportExporter writes a table: the
     /// report (offset, type, sequence, description), the counts (level,
     /// item, count), and a five-column layout.</summary>
-    public enum ic
+    public enum ReportTableFormat
     {
         PC,
         PU,

@@ -74,8 +74,8 @@ internal sealed partial class FontHeaderParser
 		_options = options;
 		command = _state.GetToken();
 		_column = _state.GetColumn();
-		_cellStyle = _options.GetMode();
-		_bordered = _options.IsBordered();
+		_cellStyle = _options.GetOffsetFormat();
+		_bordered = _options.IsPclShowBinary();
 		if (command == Codes.StreamCommand.None)
 		{
 			_stage = ParseState.DescriptorSize;
@@ -278,17 +278,17 @@ internal sealed partial class FontHeaderParser
 					command = Codes.StreamCommand.None;
 					_state.Reset();
 					byte value = _buffer[bufOffset];
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207260742), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.FormatHex(value));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207260742), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.ToHex(value));
 					
 					_checksum += value;
 					value = _buffer[bufOffset + 1];
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset + 1, _column, StringTable.Get(-207260769), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.FormatHex(value));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset + 1, _column, StringTable.Get(-207260769), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.ToHex(value));
 					
 					_checksum = (256 - _checksum % 256) % 256;
 					if (_checksum != value)
 					{
 						value = (byte)_checksum;
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207260786) + ReportWriter.FormatHex(value));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207260786) + ReportWriter.ToHex(value));
 						_valid = false;
 					}
 					bufRem = bufRem - _remaining;

@@ -54,9 +54,9 @@ internal sealed class GlyphDataReader
         int dataLen;
         Codes.StreamCommand command = mParseState.GetToken();
         mBufferPos = mParseState.GetColumn();
-        mLongDiagOffSet = mErrorOptions.GetMode();
-        mLongDiagFormat = mErrorOptions.IsStacked();
-        mErrorOptions.LoadRightToLeft(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
+        mLongDiagOffSet = mErrorOptions.GetOffsetFormat();
+        mLongDiagFormat = mErrorOptions.IsPclxlShowBinary();
+        mErrorOptions.LoadPclxlFontDraw(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
 
         if (command == Codes.StreamCommand.eqOK)
             {
@@ -147,7 +147,7 @@ internal sealed class GlyphDataReader
         if (mDecodeState == ReadState.dsUnhandled)
             {
             mDecodeState = ReadState.dsSkipData;
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
             }
 
         //  skip the rest of an unrecognised character; if the length is more
@@ -171,7 +171,7 @@ internal sealed class GlyphDataReader
 
             if (dataLen != 0)
                 {
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, fileOffset + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, fileOffset + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
                 bufRem -= dataLen;
                 bufOffset += dataLen;
                 }
@@ -187,7 +187,7 @@ internal sealed class GlyphDataReader
     //
     private void pReadHandler(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
 
         if (mLongDiagFormat)
             {
@@ -219,7 +219,7 @@ internal sealed class GlyphDataReader
                 mDecodeResult = false;
                 break;
             }
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
 
         message = mClass.ToString() + StringTable.zy(-207261559);
 
@@ -257,7 +257,7 @@ internal sealed class GlyphDataReader
                 mDecodeResult = false;
                 }
             }
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
 
         bufRem -= 2;
         bufOffset += 2;
@@ -270,7 +270,7 @@ internal sealed class GlyphDataReader
             }
 
         mDecodeState = ReadState.dsUnhandled;
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
         }
 
     //
@@ -278,7 +278,7 @@ internal sealed class GlyphDataReader
     //
     private void pBreakDownFH(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
 
         if (mLongDiagFormat)
             {
@@ -292,10 +292,10 @@ internal sealed class GlyphDataReader
         if (mFontType == FontType.Bitmap)
             {
             value = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
 
             value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
 
             mGlyphWidth = (ushort)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
             ushort bytesPerRow = (ushort)(mGlyphWidth / 8);
@@ -304,13 +304,13 @@ internal sealed class GlyphDataReader
                 bytesPerRow++;
                 }
 
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
 
             mGlyphHeight = (ushort)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
 
             dataSize = (uint)(bytesPerRow * mGlyphHeight);
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
 
             //  the bitmap size must agree with the character length less
             //  the format bytes and the header
@@ -318,39 +318,39 @@ internal sealed class GlyphDataReader
                 {
                 mDecodeResult = false;
                 mDecodeState = ReadState.dsUnhandled;
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
                 }
             }
         else if (mTrueType)
             {
             mCharDataSize = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
             wordValue = (ushort)(mCharDataSize - mHeaderLength);
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
 
             if (mCharDataSize + 2 != mCharLength)
                 {
                 mDecodeResult = false;
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
                 }
             else
                 {
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
-                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
 
                 wordValue = 0;
@@ -366,7 +366,7 @@ internal sealed class GlyphDataReader
                     {
                     wordValue = (ushort)(mBuffer[bufOffset + 8] * 256 + mBuffer[bufOffset + 9]);
                     }
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
                 }
             }
 
@@ -438,7 +438,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
 
             if (mLongDiagFormat)
                 {
@@ -481,7 +481,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
 
             if (mLongDiagFormat)
                 {
@@ -518,7 +518,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
 
             if (mLongDiagFormat)
                 {
@@ -547,21 +547,21 @@ internal sealed class GlyphDataReader
 
         if (sizeIssues)
             {
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
 
             if (mGlyphHeight > mGlyphMaxHeight)
                 {
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
                 }
 
             if (mGlyphWidth > mGlyphMaxWidth)
                 {
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
                 }
 
             if (mGlyphDataLength > 2048)
                 {
-                ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
                 return;
                 }
             }
@@ -610,11 +610,11 @@ internal sealed class GlyphDataReader
 
                 if (firstRow)
                     {
-                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
                     }
                 else
                     {
-                    ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
+                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
                     }
 
                 firstRow = false;

@@ -52,8 +52,8 @@ internal sealed class SoftFontDownloader
         mBufferPos = parseState.GetColumn();
         mErrorOptions = options;
         Codes.StreamCommand command = parseState.GetToken();
-        mLongDiagOffSet = mErrorOptions.GetMode();
-        mLongDiagFormat = mErrorOptions.IsStacked();
+        mLongDiagOffSet = mErrorOptions.GetOffsetFormat();
+        mLongDiagFormat = mErrorOptions.IsPclxlShowBinary();
 
         if (command == Codes.StreamCommand.eqOK)
             {
@@ -117,7 +117,7 @@ internal sealed class SoftFontDownloader
         if (mDecodeState == DownloadState.dsUnhandled)
             {
             mDecodeState = DownloadState.dsSkipData;
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
             }
 
         //  skip the rest of an unrecognised block; if the length is more than
@@ -157,7 +157,7 @@ internal sealed class SoftFontDownloader
     //
     private void pReadType(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
 
         if (mLongDiagFormat)
             {
@@ -174,12 +174,12 @@ internal sealed class SoftFontDownloader
         else
             {
             mDecodeResult = false;
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
             }
 
         if (!mDecodeResult)
             {
-            ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
+            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
             return;
             }
 
@@ -196,7 +196,7 @@ internal sealed class SoftFontDownloader
             {
             message = mType + StringTable.zy(-207261559);
             }
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
 
         value = mBuffer[bufOffset + 1];
 
@@ -218,7 +218,7 @@ internal sealed class SoftFontDownloader
                 message = value + StringTable.zy(-207261559);
                 break;
             }
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
 
         //  symbol set: number in the top 11 bits, letter in the low 5 bits
         value = mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3];
@@ -226,8 +226,8 @@ internal sealed class SoftFontDownloader
         letterCode = (value & 31) + 64;
         symSetLetter = (char)letterCode;
         symSet = symSetNo.ToString() + symSetLetter;
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
 
         format = (FontFormat)mBuffer[bufOffset + 4];
         symSetNo = mBuffer[bufOffset + 5];
@@ -244,11 +244,11 @@ internal sealed class SoftFontDownloader
                 message = format.ToString() + StringTable.zy(-207261559);
                 break;
             }
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
 
         value = mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7];
-        ReportWriter.acy(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
+        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
         }
 
     #region Data-defs
