@@ -41,9 +41,9 @@ internal sealed class BinaryLogDecoder
 
             if ((bits & mask) != 0)
             {
-                int index = Codes2.GetIndexForBit(i);
+                int index = CharCollectionBits.GetIndexForBit(i);
 
-                if (Codes2.GetBitKind(index) == Codes2.BitKind.Collection)
+                if (CharCollectionBits.GetBitKind(index) == CharCollectionBits.BitKind.Collection)
                     collBits += mask;
                 else
                     indexBits += mask;
@@ -88,8 +88,8 @@ internal sealed class BinaryLogDecoder
 
                 if (bitSet != isFont)
                 {
-                    int index = Codes2.GetIndexForBit(i);
-                    desc = isMsl ? Codes2.GetBitDescMsl(index) : Codes2.GetBitDescUnicode(index);
+                    int index = CharCollectionBits.GetIndexForBit(i);
+                    desc = isMsl ? CharCollectionBits.GetBitDescMsl(index) : CharCollectionBits.GetBitDescUnicode(index);
                     ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.Get(-207272020), desc);
                 }
             }

@@ -2,7 +2,7 @@
 /// the character requirements (in a symbol set header): the three lowest
 /// bits say which index the codes are in (MSL or Unicode), the others stand
 /// for collections of characters.</summary>
-internal static class Codes2
+internal static class CharCollectionBits
 {
     public enum BitKind
     {

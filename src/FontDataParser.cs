@@ -53,7 +53,7 @@ internal sealed partial class FontDataParser {
 
 	private bool continuation;
 
-	private bool analyse;
+	private bool showGlyph;
 
 	private Codes.CellStyle cellStyle;
 
@@ -70,7 +70,7 @@ internal sealed partial class FontDataParser {
 		this.column = this.parseState.GetColumn();
 		this.cellStyle = this.options.GetOffsetFormat();
 		this.showBinary = this.options.IsPclShowBinary();
-		this.options.LoadPclFontDraw(ref this.analyse, ref this.maxHeight, ref this.maxWidth);
+		this.options.LoadPclFontDraw(ref this.showGlyph, ref this.maxHeight, ref this.maxWidth);
 		int chunkLength;
 		if (command == Codes.StreamCommand.None) {
 			this.stage = ParseState.Header;
@@ -451,7 +451,7 @@ internal sealed partial class FontDataParser {
 		Codes.StreamCommand command;
 		int chunkLength;
 		bool overflow = false;
-		if (this.analyse) {
+		if (this.showGlyph) {
 			if (this.rasterHeight > this.maxHeight || this.rasterWidth > this.maxWidth || this.blockSize > 2048) {
 				overflow = true;
 			} else {
@@ -459,7 +459,7 @@ internal sealed partial class FontDataParser {
 			}
 		}
 		if (this.remaining > bufRem) {
-			if (this.analyse && !overflow) {
+			if (this.showGlyph && !overflow) {
 				command = Codes.StreamCommand.CharDownload;
 				this.parseState.BeginToken(command, -bufRem);
 				bufOffset += bufRem;
@@ -484,7 +484,7 @@ internal sealed partial class FontDataParser {
 			if (this.showBinary) {
 				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, chunkLength, string.Empty, true, false, true, this.cellStyle, this.column);
 			}
-			if (this.analyse) {
+			if (this.showGlyph) {
 				this.ShowRasterData(bufOffset, chunkLength, overflow);
 			}
 			bufRem -= chunkLength;

@@ -50,7 +50,7 @@ internal sealed partial class FontHeaderParser
 	private int _descriptorSize;
 	private int _reservedSize;
 	private int _reservedOffset;
-	private bool _bordered;
+	private bool _showBinary;
 	private Codes.CellStyle _cellStyle;
 	
 	public FontHeaderParser()
@@ -75,7 +75,7 @@ internal sealed partial class FontHeaderParser
 		command = _state.GetToken();
 		_column = _state.GetColumn();
 		_cellStyle = _options.GetOffsetFormat();
-		_bordered = _options.IsPclShowBinary();
+		_showBinary = _options.IsPclShowBinary();
 		if (command == Codes.StreamCommand.None)
 		{
 			_stage = ParseState.DescriptorSize;
@@ -231,7 +231,7 @@ internal sealed partial class FontHeaderParser
 			}
 			if (dumpLength != 0)
 			{
-				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, buffer, fileOffset, bufOffset, dumpLength, StringTable.Get(-207261681), _bordered, false, true, _cellStyle, _column);
+				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, buffer, fileOffset, bufOffset, dumpLength, StringTable.Get(-207261681), _showBinary, false, true, _cellStyle, _column);
 				
 				bufRem = bufRem - dumpLength;
 				
@@ -335,9 +335,9 @@ internal sealed partial class FontHeaderParser
 		bool first = true;
 		remaining = dataLength;
 		position = bufOffset;
-		if (_bordered)
+		if (_showBinary)
 		{
-			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, StringTable.Get(-207262877), _bordered, false, true, _cellStyle, _column);
+			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, StringTable.Get(-207262877), _showBinary, false, true, _cellStyle, _column);
 		}
 		for (int i = 0; i < dataLength; i++)
 		{
@@ -376,9 +376,9 @@ internal sealed partial class FontHeaderParser
 	{
 		ASCIIEncoding ascii = new ASCIIEncoding();
 		ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207261681), StringTable.Get(-207257675) + System.Convert.ToString(_descriptorSize) + StringTable.Get(-207257694), StringTable.Get(-207262892));
-		if (_bordered)
+		if (_showBinary)
 		{
-			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, _descriptorSize, string.Empty, _bordered, false, true, _cellStyle, _column);
+			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, _descriptorSize, string.Empty, _showBinary, false, true, _cellStyle, _column);
 		}
 		char letter;
 		int value;
@@ -1392,9 +1392,9 @@ internal sealed partial class FontHeaderParser
 		if (dataLength != 0)
 		{
 			ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207261681), StringTable.Get(-207257675) + System.Convert.ToString(dataLength) + StringTable.Get(-207257694), StringTable.Get(-207283071));
-			if (_bordered)
+			if (_showBinary)
 			{
-				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, string.Empty, _bordered, false, true, _cellStyle, _column);
+				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, string.Empty, _showBinary, false, true, _cellStyle, _column);
 			}
 			for (int i = 0; i < dataLength; i++)
 			{

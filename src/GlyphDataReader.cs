@@ -8,17 +8,17 @@ using System.Data;
 internal sealed class GlyphDataReader
     {
     private ParseState mParseState;
-    private ParseOptions mErrorOptions;
-    private DataTable mDiags;
+    private ParseOptions mOptions;
+    private DataTable mTable;
     private ReadState mDecodeState;
     private FontType mFontType;
     private FontSubclass mClass;
     private byte[] mBuffer;
-    private int mBufferStart;
-    private int mBufferPos;
+    private int mFileOffset;
+    private int mLevel;
     private int mCharLength;
     private int mCharRemaining;
-    private int mBufferEnd;
+    private int mCharStart;
     private int mHeaderLength;
     private int mGlyphDataLength;
     private int mGlyphHeight;
@@ -26,12 +26,12 @@ internal sealed class GlyphDataReader
     private int mCharDataSize;
     private int mGlyphMaxHeight;
     private int mGlyphMaxWidth;
-    private bool mLongDiagFormat;
+    private bool mShowBinary;
     private bool mDecodeResult;
     private bool mShowGlyph;
     private bool mBitmap;
     private bool mTrueType;
-    private Codes.CellStyle mLongDiagOffSet;
+    private Codes.CellStyle mOffsetFormat;
 
     //
     //  binDataLen  = length of the character data
@@ -45,18 +45,18 @@ internal sealed class GlyphDataReader
     //
     public bool ProcessCharacter(int binDataLen, byte[] buf, int fileOffset, ref int bufRem, ref int bufOffset, ParseState parseState, ParseOptions options, DataTable table)
         {
-        mDiags = table;
+        mTable = table;
         mBuffer = buf;
-        mBufferStart = fileOffset;
+        mFileOffset = fileOffset;
         mParseState = parseState;
-        mErrorOptions = options;
+        mOptions = options;
 
         int dataLen;
         Codes.StreamCommand command = mParseState.GetToken();
-        mBufferPos = mParseState.GetColumn();
-        mLongDiagOffSet = mErrorOptions.GetOffsetFormat();
-        mLongDiagFormat = mErrorOptions.IsPclxlShowBinary();
-        mErrorOptions.LoadPclxlFontDraw(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
+        mLevel = mParseState.GetColumn();
+        mOffsetFormat = mOptions.GetOffsetFormat();
+        mShowBinary = mOptions.IsPclxlShowBinary();
+        mOptions.LoadPclxlFontDraw(ref mShowGlyph, ref mGlyphMaxHeight, ref mGlyphMaxWidth);
 
         if (command == Codes.StreamCommand.eqOK)
             {
@@ -64,7 +64,7 @@ internal sealed class GlyphDataReader
             mDecodeResult = true;
             mCharLength = binDataLen;
             mCharRemaining = binDataLen;
-            mBufferEnd = fileOffset + bufOffset;
+            mCharStart = fileOffset + bufOffset;
             mGlyphHeight = -1;
             mGlyphWidth = -1;
             }
@@ -147,7 +147,7 @@ internal sealed class GlyphDataReader
         if (mDecodeState == ReadState.dsUnhandled)
             {
             mDecodeState = ReadState.dsSkipData;
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
             }
 
         //  skip the rest of an unrecognised character; if the length is more
@@ -171,7 +171,7 @@ internal sealed class GlyphDataReader
 
             if (dataLen != 0)
                 {
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, fileOffset + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, fileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
                 bufRem -= dataLen;
                 bufOffset += dataLen;
                 }
@@ -187,11 +187,11 @@ internal sealed class GlyphDataReader
     //
     private void pReadHandler(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
 
-        if (mLongDiagFormat)
+        if (mShowBinary)
             {
-            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, 2, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+            CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, 2, string.Empty, true, false, true, mOffsetFormat, mLevel);
             }
 
         mFontType = (FontType)mBuffer[bufOffset];
@@ -219,7 +219,7 @@ internal sealed class GlyphDataReader
                 mDecodeResult = false;
                 break;
             }
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
 
         message = mClass.ToString() + StringTable.zy(-207261559);
 
@@ -257,7 +257,7 @@ internal sealed class GlyphDataReader
                 mDecodeResult = false;
                 }
             }
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
 
         bufRem -= 2;
         bufOffset += 2;
@@ -270,7 +270,7 @@ internal sealed class GlyphDataReader
             }
 
         mDecodeState = ReadState.dsUnhandled;
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
         }
 
     //
@@ -278,11 +278,11 @@ internal sealed class GlyphDataReader
     //
     private void pBreakDownFH(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
 
-        if (mLongDiagFormat)
+        if (mShowBinary)
             {
-            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, mHeaderLength, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+            CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, mHeaderLength, string.Empty, true, false, true, mOffsetFormat, mLevel);
             }
 
         ushort wordValue;
@@ -292,10 +292,10 @@ internal sealed class GlyphDataReader
         if (mFontType == FontType.Bitmap)
             {
             value = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
 
             value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
 
             mGlyphWidth = (ushort)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
             ushort bytesPerRow = (ushort)(mGlyphWidth / 8);
@@ -304,13 +304,13 @@ internal sealed class GlyphDataReader
                 bytesPerRow++;
                 }
 
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
 
             mGlyphHeight = (ushort)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
 
             dataSize = (uint)(bytesPerRow * mGlyphHeight);
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
 
             //  the bitmap size must agree with the character length less
             //  the format bytes and the header
@@ -318,39 +318,39 @@ internal sealed class GlyphDataReader
                 {
                 mDecodeResult = false;
                 mDecodeState = ReadState.dsUnhandled;
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
                 }
             }
         else if (mTrueType)
             {
             mCharDataSize = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
             wordValue = (ushort)(mCharDataSize - mHeaderLength);
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
 
             if (mCharDataSize + 2 != mCharLength)
                 {
                 mDecodeResult = false;
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
                 }
             else
                 {
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
-                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
                     }
 
                 wordValue = 0;
@@ -366,7 +366,7 @@ internal sealed class GlyphDataReader
                     {
                     wordValue = (ushort)(mBuffer[bufOffset + 8] * 256 + mBuffer[bufOffset + 9]);
                     }
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
                 }
             }
 
@@ -438,11 +438,11 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
 
-            if (mLongDiagFormat)
+            if (mShowBinary)
                 {
-                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, dataLen, string.Empty, true, false, true, mOffsetFormat, mLevel);
                 }
 
             if (mShowGlyph)
@@ -481,11 +481,11 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
 
-            if (mLongDiagFormat)
+            if (mShowBinary)
                 {
-                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, dataLen, string.Empty, true, false, true, mOffsetFormat, mLevel);
                 }
 
             bufRem -= dataLen;
@@ -518,11 +518,11 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
 
-            if (mLongDiagFormat)
+            if (mShowBinary)
                 {
-                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, dataLen, string.Empty, true, false, true, mLongDiagOffSet, mBufferPos);
+                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, dataLen, string.Empty, true, false, true, mOffsetFormat, mLevel);
                 }
 
             bufRem -= dataLen;
@@ -547,21 +547,21 @@ internal sealed class GlyphDataReader
 
         if (sizeIssues)
             {
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
 
             if (mGlyphHeight > mGlyphMaxHeight)
                 {
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
                 }
 
             if (mGlyphWidth > mGlyphMaxWidth)
                 {
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
                 }
 
             if (mGlyphDataLength > 2048)
                 {
-                ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
                 return;
                 }
             }
@@ -610,11 +610,11 @@ internal sealed class GlyphDataReader
 
                 if (firstRow)
                     {
-                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
                     }
                 else
                     {
-                    ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
                     }
 
                 firstRow = false;

@@ -442,7 +442,7 @@ internal static class Program
         return 0;
     }
 
-    /// <summary>analyse: reports what each sequence, command or operator
+    /// <summary>showGlyph: reports what each sequence, command or operator
     /// in a print file means, with the saved analysis options.</summary>
     private static int Analyse(string[] args)
     {

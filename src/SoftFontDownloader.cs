@@ -8,23 +8,23 @@ using System.Data;
 
 internal sealed class SoftFontDownloader
     {
-    private ParseOptions mErrorOptions;
+    private ParseOptions mOptions;
     private BinaryLogDecoder mDecoder;
-    private DataTable mDiags;
+    private DataTable mTable;
     private DownloadState mDecodeState;
     private DownloadKind mType;
     private byte[] mBuffer;
-    private int mBufferStart;
-    private int mBufferPos;
+    private int mFileOffset;
+    private int mLevel;
     private bool mDecodeResult;
-    private bool mWing;
-    private int mFrontFullLength;
-    private int mFrontRemaining;
-    private int mFrontBufferEnd;
-    private int mFrontLength;
+    private bool mFirstBlock;
+    private int mBlockLength;
+    private int mBlockRemaining;
+    private int mBlockStart;
+    private int mDataLength;
     private int mDataRemaining;
-    private bool mLongDiagFormat;
-    private Codes.CellStyle mLongDiagOffSet;
+    private bool mShowBinary;
+    private Codes.CellStyle mOffsetFormat;
 
     public SoftFontDownloader()
         {
@@ -46,23 +46,23 @@ internal sealed class SoftFontDownloader
         int dataLen;
         bool invalidSeq = false;
 
-        mDiags = table;
+        mTable = table;
         mBuffer = buf;
-        mBufferStart = fileOffset;
-        mBufferPos = parseState.GetColumn();
-        mErrorOptions = options;
+        mFileOffset = fileOffset;
+        mLevel = parseState.GetColumn();
+        mOptions = options;
         Codes.StreamCommand command = parseState.GetToken();
-        mLongDiagOffSet = mErrorOptions.GetOffsetFormat();
-        mLongDiagFormat = mErrorOptions.IsPclxlShowBinary();
+        mOffsetFormat = mOptions.GetOffsetFormat();
+        mShowBinary = mOptions.IsPclxlShowBinary();
 
         if (command == Codes.StreamCommand.eqOK)
             {
             mDecodeState = DownloadState.dsReadType;
             mDecodeResult = true;
-            mWing = true;
-            mFrontFullLength = binDataLen;
-            mFrontRemaining = binDataLen;
-            mFrontBufferEnd = fileOffset + bufOffset;
+            mFirstBlock = true;
+            mBlockLength = binDataLen;
+            mBlockRemaining = binDataLen;
+            mBlockStart = fileOffset + bufOffset;
             }
         else
             {
@@ -88,7 +88,7 @@ internal sealed class SoftFontDownloader
             {
             pReadType(ref bufRem, ref bufOffset);
             bufRem -= 8;
-            mFrontRemaining -= 8;
+            mBlockRemaining -= 8;
             bufOffset += 8;
 
             if (mDecodeResult)
@@ -105,8 +105,8 @@ internal sealed class SoftFontDownloader
             {
             int level = 0;
 
-            mDecoder.DecodeRecords(mBuffer, mBufferStart, false, mWing, true, ref bufRem, ref bufOffset, ref mDataRemaining, ref mFrontRemaining, ref level, ref invalidSeq, parseState, mErrorOptions, mDiags);
-            mWing = false;
+            mDecoder.DecodeRecords(mBuffer, mFileOffset, false, mFirstBlock, true, ref bufRem, ref bufOffset, ref mDataRemaining, ref mBlockRemaining, ref level, ref invalidSeq, parseState, mOptions, mTable);
+            mFirstBlock = false;
             }
 
         if (mDecodeState == DownloadState.dsFinished)
@@ -117,31 +117,31 @@ internal sealed class SoftFontDownloader
         if (mDecodeState == DownloadState.dsUnhandled)
             {
             mDecodeState = DownloadState.dsSkipData;
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
             }
 
         //  skip the rest of an unrecognised block; if the length is more than
         //  the amount in the buffer, the rest is skipped on the next call
-        if (mDecodeState == DownloadState.dsSkipData && mFrontRemaining != 0)
+        if (mDecodeState == DownloadState.dsSkipData && mBlockRemaining != 0)
             {
-            if (mFrontRemaining > bufRem)
+            if (mBlockRemaining > bufRem)
                 {
                 command = Codes.StreamCommand.eqNeedMoreDataFB;
                 dataLen = bufRem;
-                mFrontRemaining -= bufRem;
+                mBlockRemaining -= bufRem;
                 parseState.SetTokenOnly(command);
                 }
             else
                 {
                 command = Codes.StreamCommand.eqOK;
                 parseState.Reset();
-                dataLen = mFrontRemaining;
-                mFrontRemaining = 0;
+                dataLen = mBlockRemaining;
+                mBlockRemaining = 0;
                 }
 
             if (dataLen != 0)
                 {
-                CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, buf, fileOffset, bufOffset, dataLen, StringTable.zy(-207263370), mLongDiagFormat, false, true, mLongDiagOffSet, mBufferPos);
+                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, buf, fileOffset, bufOffset, dataLen, StringTable.zy(-207263370), mShowBinary, false, true, mOffsetFormat, mLevel);
                 bufRem -= dataLen;
                 bufOffset += dataLen;
                 }
@@ -157,29 +157,29 @@ internal sealed class SoftFontDownloader
     //
     private void pReadType(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, mLongDiagOffSet, mBufferStart + bufOffset, mBufferPos, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
 
-        if (mLongDiagFormat)
+        if (mShowBinary)
             {
-            CodePageWriter.WriteBinaryData(mDiags, Codes.MessageKind.None, mBuffer, mBufferStart, bufOffset, 8, string.Empty, mLongDiagFormat, false, true, mLongDiagOffSet, mBufferPos);
+            CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, mBuffer, mFileOffset, bufOffset, 8, string.Empty, mShowBinary, false, true, mOffsetFormat, mLevel);
             }
 
         mType = (DownloadKind)mBuffer[bufOffset];
 
         if (mType == DownloadKind.Download)
             {
-            mFrontLength = mFrontFullLength - 8;
-            mDataRemaining = mFrontLength;
+            mDataLength = mBlockLength - 8;
+            mDataRemaining = mDataLength;
             }
         else
             {
             mDecodeResult = false;
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
             }
 
         if (!mDecodeResult)
             {
-            ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
             return;
             }
 
@@ -196,7 +196,7 @@ internal sealed class SoftFontDownloader
             {
             message = mType + StringTable.zy(-207261559);
             }
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
 
         value = mBuffer[bufOffset + 1];
 
@@ -218,7 +218,7 @@ internal sealed class SoftFontDownloader
                 message = value + StringTable.zy(-207261559);
                 break;
             }
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
 
         //  symbol set: number in the top 11 bits, letter in the low 5 bits
         value = mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3];
@@ -226,8 +226,8 @@ internal sealed class SoftFontDownloader
         letterCode = (value & 31) + 64;
         symSetLetter = (char)letterCode;
         symSet = symSetNo.ToString() + symSetLetter;
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
 
         format = (FontFormat)mBuffer[bufOffset + 4];
         symSetNo = mBuffer[bufOffset + 5];
@@ -244,11 +244,11 @@ internal sealed class SoftFontDownloader
                 message = format.ToString() + StringTable.zy(-207261559);
                 break;
             }
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
 
         value = mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7];
-        ReportWriter.AddRow(mDiags, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
         }
 
     #region Data-defs
