@@ -6,14 +6,11 @@ using System.Text;
 /// print direction.</summary>
 internal static class BinaryFormat
 {
-    /// <summary>What a macro sequence does; the callers name the start and
-    /// stop of a definition either way.</summary>
+    /// <summary>What a macro sequence does.</summary>
     public enum DrawMode
     {
         StartDefinition,
-        Begin = StartDefinition,
         StopDefinition,
-        End = StopDefinition,
         Call
     }
 
@@ -26,7 +23,7 @@ internal static class BinaryFormat
 
     /// <summary>Job start: UEL, the PJL job line (named when a name is
     /// given), entry to PCL, and a reset.</summary>
-    public static void vf(BinaryWriter writer, string jobName)
+    public static void WriteJobHeader(BinaryWriter writer, string jobName)
     {
         Write(writer, Esc + "%-12345X@PJL JOB" + (jobName.Length == 0 ? string.Empty : " NAME = \"" + jobName + "\"") + "\r\n" +
             "@PJL ENTER LANGUAGE = PCL\r\n" + Esc + "E");
@@ -34,7 +31,7 @@ internal static class BinaryFormat
 
     /// <summary>Job end: the macro deleted (when one was defined), a reset,
     /// and the PJL end of job.</summary>
-    public static void ve(BinaryWriter writer, bool deleteMacro, short macroId)
+    public static void WriteJobTrailer(BinaryWriter writer, bool deleteMacro, short macroId)
     {
         if (deleteMacro)
             Write(writer, Esc + "&f" + macroId + "y8X");
@@ -43,7 +40,7 @@ internal static class BinaryFormat
 
     /// <summary>Page set-up: paper size, paper type (by name, when set),
     /// orientation and plex mode; units of 1/600 inch, no top margin.</summary>
-    public static void ve(BinaryWriter writer, int paperIndex, int kindIndex, int orientIndex, int plexIndex)
+    public static void WritePageHeader(BinaryWriter writer, int paperIndex, int kindIndex, int orientIndex, int plexIndex)
     {
         StringBuilder text = new StringBuilder(Esc + "&u600D");
         if (paperIndex < PaperTable.GetCount())
@@ -63,7 +60,7 @@ internal static class BinaryFormat
 
     /// <summary>Macro: start a definition (with its id), stop it, or call
     /// the macro.</summary>
-    public static void ve(BinaryWriter writer, short macroId, DrawMode mode)
+    public static void WriteMacroControl(BinaryWriter writer, short macroId, DrawMode mode)
     {
         if (mode == DrawMode.StartDefinition)
             Write(writer, Esc + "&f" + macroId + "y0X");
@@ -84,28 +81,28 @@ internal static class BinaryFormat
     }
 
     /// <summary>A horizontal rule.</summary>
-    public static void ve(BinaryWriter writer, short x, short y, short length, short thickness)
+    public static void WriteHorizontalRule(BinaryWriter writer, short x, short y, short length, short thickness)
     {
         Write(writer, Position(x, y) + Box(length, thickness));
     }
 
     /// <summary>A vertical rule.</summary>
-    public static void vf(BinaryWriter writer, short x, short y, short length, short thickness)
+    public static void WriteVerticalRule(BinaryWriter writer, short x, short y, short length, short thickness)
     {
         Write(writer, Position(x, y) + Box(thickness, length));
     }
 
     /// <summary>A rectangle, filled or outlined (with rules 4 dots thick).</summary>
-    public static void ve(BinaryWriter writer, short x, short y, short width, short height, bool filled)
+    public static void WriteRectangle(BinaryWriter writer, short x, short y, short width, short height, bool filled)
     {
         if (filled)
             Write(writer, Position(x, y) + Box(width, height));
         else
-            ve(writer, x, y, width, height, (short)4);
+            WriteRectangle(writer, x, y, width, height, (short)4);
     }
 
     /// <summary>An outlined rectangle with rules of the given thickness.</summary>
-    public static void ve(BinaryWriter writer, short x, short y, short width, short height, short thickness)
+    public static void WriteRectangle(BinaryWriter writer, short x, short y, short width, short height, short thickness)
     {
         Write(writer, Position(x, y) + Box(width, thickness) + Box(thickness, height) +
             Position((short)(x + width - thickness), y) + Box(thickness, height) +
@@ -114,16 +111,16 @@ internal static class BinaryFormat
 
     /// <summary>Text at a position, printed in the given direction (in
     /// degrees; 0 keeps the current one).</summary>
-    public static void ve(BinaryWriter writer, short x, short y, short direction, string text)
+    public static void WriteText(BinaryWriter writer, short x, short y, short direction, string text)
     {
         if (direction != 0)
-            vf(writer, direction);
+            WritePrintDirection(writer, direction);
         Write(writer, Position(x, y) + text);
     }
 
     /// <summary>A font: its symbol set (when given) and its attributes
     /// (when given), as the primary or the secondary font.</summary>
-    public static void ve(BinaryWriter writer, bool primary, string symbolSet, string attributes)
+    public static void WriteFont(BinaryWriter writer, bool primary, string symbolSet, string attributes)
     {
         string select = primary ? "(" : ")";
         if (symbolSet.Length != 0)
@@ -133,38 +130,38 @@ internal static class BinaryFormat
     }
 
     /// <summary>Paper source (tray).</summary>
-    public static void ve(BinaryWriter writer, short tray)
+    public static void WritePaperSource(BinaryWriter writer, short tray)
     {
         Write(writer, Esc + "&l" + tray + "H");
     }
 
     /// <summary>Print direction, in degrees.</summary>
-    public static void vf(BinaryWriter writer, short degrees)
+    public static void WritePrintDirection(BinaryWriter writer, short degrees)
     {
         Write(writer, Esc + "&a" + degrees + "P");
     }
 
     /// <summary>Symbol set ID code: the id that the next definition gets.</summary>
-    public static void vj(BinaryWriter writer, ushort symbolSetId)
+    public static void WriteSymbolSetId(BinaryWriter writer, ushort symbolSetId)
     {
         Write(writer, Esc + "*c" + symbolSetId + "R");
     }
 
     /// <summary>Define symbol set: the sequence that its data follows.</summary>
-    public static void vk(BinaryWriter writer, ushort length)
+    public static void WriteSymbolSetDefinition(BinaryWriter writer, ushort length)
     {
         Write(writer, Esc + "(f" + length + "W");
     }
 
     /// <summary>Symbol set control: make the current symbol set permanent
     /// (or temporary).</summary>
-    public static void vh(BinaryWriter writer, bool permanent)
+    public static void WriteSymbolSetControl(BinaryWriter writer, bool permanent)
     {
         Write(writer, Esc + "*c" + (permanent ? 5 : 4) + "S");
     }
 
     /// <summary>Font header: the sequence that the header's data follows.</summary>
-    public static void Write_UInt32(BinaryWriter writer, uint length)
+    public static void WriteFontHeader(BinaryWriter writer, uint length)
     {
         Write(writer, Esc + ")s" + length + "W");
     }
@@ -176,13 +173,13 @@ internal static class BinaryFormat
     }
 
     /// <summary>Character data: the sequence that a character's data follows.</summary>
-    public static void Write_UInt16(BinaryWriter writer, ushort length)
+    public static void WriteCharData(BinaryWriter writer, ushort length)
     {
         Write(writer, Esc + "(s" + length + "W");
     }
 
     /// <summary>End of the page.</summary>
-    public static void ve(BinaryWriter writer)
+    public static void WriteFormFeed(BinaryWriter writer)
     {
         Write(writer, "\f");
     }

@@ -9,13 +9,13 @@ internal static class BinaryTableWriter
 public static void WriteTable(BinaryWriter bin_w,
                          Int32 count,
                          Int32 paper,
-                         Int32 kind,
-                         Int32 metric,
+                         Int32 paperType,
+                         Int32 orientation,
                          Boolean use_macro,
                          Boolean[] selected)
   {
-   WriteStart(bin_w, paper, kind, metric, use_macro);
-   WriteEntries(bin_w, count, paper, kind, metric, use_macro, selected);
+   WriteStart(bin_w, paper, paperType, orientation, use_macro);
+   WriteEntries(bin_w, count, paper, paperType, orientation, use_macro, selected);
    WriteEnd(bin_w, use_macro);
 
    return;
@@ -24,25 +24,25 @@ public static void WriteTable(BinaryWriter bin_w,
 
 #region Methods_(Non_Public)
 
-static void WriteStart(BinaryWriter bin_w, Int32 paper, Int32 kind, Int32 metric, Boolean use_macro)
+static void WriteStart(BinaryWriter bin_w, Int32 paper, Int32 paperType, Int32 orientation, Boolean use_macro)
   {
    ///////////////////////////
    //   Write out to file.  //
    ///////////////////////////
 
    // Header start...
-   BinaryFormat.vf(bin_w, String.Empty);
+   BinaryFormat.WriteJobHeader(bin_w, String.Empty);
    if (use_macro)
      {
       WriteFrame(bin_w, true);
      }
-   BinaryFormat.ve(bin_w, paper, kind, metric, 0);
+   BinaryFormat.WritePageHeader(bin_w, paper, paperType, orientation, 0);
 
    return;
   }
 static void WriteEnd(BinaryWriter bin_w, Boolean use_macro)
   {
-   BinaryFormat.ve(bin_w, use_macro, (Int16)1);
+   BinaryFormat.WriteJobTrailer(bin_w, use_macro, (Int16)1);
 
    return;
   }
@@ -50,129 +50,129 @@ static void WriteFrame(BinaryWriter bin_w, Boolean use_macro)
   {
    if (use_macro)
      {
-      BinaryFormat.ve(bin_w, (Int16)1, BinaryFormat.DrawMode.Begin);
+      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.StartDefinition);
      }
 
    // Construct header block 1.
-   Int16 b_h_d1 = 758;
-   Int16 b_v_d1 = 600;
-   BinaryFormat.ve(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207281009));
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207257059));
+   Int16 pos_x = 758;
+   Int16 pos_y = 600;
+   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207281009));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207257059));
 
    // Construct header block 2.
-   b_v_d1 = 1350;
-   BinaryFormat.ve(bin_w, true, String.Empty, StringTable.zy(-207256968));
+   pos_y = 1350;
+   BinaryFormat.WriteFont(bin_w, true, String.Empty, StringTable.zy(-207256968));
 
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207256969));
-   b_v_d1 += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256969));
+   pos_y += 600;
 
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207256998));
-   b_v_d1 += 600;
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207257016));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256998));
+   pos_y += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207257016));
 
-   b_v_d1 += 600;
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207260971));
+   pos_y += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207260971));
 
-   b_v_d1 += 600;
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207256898));
-   b_v_d1 += 600;
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207256926));
+   pos_y += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256898));
+   pos_y += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256926));
 
    // Construct header block 3.
-   b_h_d1 = 2458;
-   b_v_d1 = 4550;
-   BinaryFormat.ve(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256938));
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)0, StringTable.zy(-207256840));
+   pos_x = 2458;
+   pos_y = 4550;
+   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256938));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256840));
 
    // Construct header block 4.
-   b_h_d1 = 2200;
-   b_v_d1 -= 400;
-   BinaryFormat.ve(bin_w, b_h_d1, b_v_d1, (Int16)300, (Int16)2000, (Int16)3);
+   pos_x = 2200;
+   pos_y -= 400;
+   BinaryFormat.WriteRectangle(bin_w, pos_x, pos_y, (Int16)300, (Int16)2000, (Int16)3);
 
    if (use_macro)
      {
-      BinaryFormat.ve(bin_w, (Int16)1, BinaryFormat.DrawMode.End);
+      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.StopDefinition);
      }
 
    return;
   }
 static void WriteEntry(BinaryWriter bin_w,
-                         Int32 index,
+                         Int32 tray,
                          Int32 ordinal,
                          Int32 total,
                          Int32 paper,
-                         Int32 kind,
-                         Int32 metric,
+                         Int32 paperType,
+                         Int32 orientation,
                          Boolean use_macro)
   {// Procedure to write the information for one entry.
 
    if (use_macro)
      {
-      BinaryFormat.ve(bin_w, (Int16)1, BinaryFormat.DrawMode.Call);
+      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.Call);
      }
    else
      {
       WriteFrame(bin_w, false);
      }
-   Int16 b_h = 2258;
-   Int16 b_v = 1350;
+   Int16 pos_x = 2258;
+   Int16 pos_y = 1350;
 
-   BinaryFormat.ve(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256881));
-   BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, ordinal.ToString() + StringTable.zy(-207236649) + total.ToString());
-   b_v = (Int16)(b_v + 600);
+   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256881));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, ordinal.ToString() + StringTable.zy(-207236649) + total.ToString());
+   pos_y = (Int16)(pos_y + 600);
 
    if (paper >= PaperTable.GetCount())
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
      }
    else
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, PaperTable.GetCode(paper));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, PaperTable.GetCode(paper));
      }
-   b_v = (Int16)(b_v + 600);
+   pos_y = (Int16)(pos_y + 600);
 
-   if (kind >= KindTable.GetCount())
+   if (paperType >= KindTable.GetCount())
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
      }
-   else if (KindTable.GetKind(kind) == KindTable.EntryKind.Custom)
+   else if (KindTable.GetKind(paperType) == KindTable.EntryKind.NotSet)
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, StringTable.zy(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207317899));
      }
    else
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, KindTable.GetName(kind));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, KindTable.GetName(paperType));
      }
-   b_v = (Int16)(b_v + 600);
+   pos_y = (Int16)(pos_y + 600);
 
-   if (metric >= FontMetrics.tk())
+   if (orientation >= FontMetrics.GetCount())
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
      }
    else
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, FontMetrics.tl(metric));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, FontMetrics.GetName(orientation));
      }
-   b_v = (Int16)(b_v + 600);
+   pos_y = (Int16)(pos_y + 600);
 
-   if (index == bb.ug())
+   if (tray == TrayTable.GetNoTrayId())
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, StringTable.zy(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207317899));
      }
    else
      {
-      BinaryFormat.ve(bin_w, b_h, b_v, (Int16)0, index.ToString());
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, tray.ToString());
      }
 
-   BinaryFormat.ve(bin_w);
+   BinaryFormat.WriteFormFeed(bin_w);
 
    return;
   }
 static void WriteEntries(BinaryWriter bin_w,
                         Int32 count,
                         Int32 paper,
-                        Int32 kind,
-                        Int32 metric,
+                        Int32 paperType,
+                        Int32 orientation,
                         Boolean use_macro,
                         Boolean[] selected)
   {
@@ -180,22 +180,22 @@ static void WriteEntries(BinaryWriter bin_w,
 
    if (count == 0)
      {
-      WriteEntry(bin_w, -1, 1, 1, paper, kind, metric, use_macro);
+      WriteEntry(bin_w, -1, 1, 1, paper, paperType, orientation, use_macro);
       return;
      }
    else
      {
-      int max_c_p = (int)bb.ue();
+      int max_tray = TrayTable.GetMaxId();
 
-      for (Int16 i = 0; i <= max_c_p; i++)
+      for (Int16 i = 0; i <= max_tray; i++)
         {
          if (selected[i])
            {
             ordinal++;
 
-            BinaryFormat.ve(bin_w, i);
+            BinaryFormat.WritePaperSource(bin_w, i);
 
-            WriteEntry(bin_w, i, ordinal, count, paper, kind, metric, use_macro);
+            WriteEntry(bin_w, i, ordinal, count, paper, paperType, orientation, use_macro);
            }
         }
      }

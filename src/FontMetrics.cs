@@ -5,7 +5,6 @@ internal static class FontMetrics
     public enum MeasureUnit
     {
         Portrait,
-        Default = Portrait,
         Landscape,
         ReversePortrait,
         ReverseLandscape
@@ -18,9 +17,7 @@ internal static class FontMetrics
         return names.Length;
     }
 
-    public static int tk() => GetCount();
-
-    public static MeasureUnit tk(int index)
+    public static MeasureUnit GetOrientation(int index)
     {
         return (MeasureUnit)index;
     }
@@ -32,9 +29,7 @@ internal static class FontMetrics
         return (byte)index;
     }
 
-    public static byte bla(int index) => GetCode(index);
-
-    public static string tl(int index)
+    public static string GetName(int index)
     {
         return names[index];
     }

@@ -11,18 +11,18 @@ internal static class ItemCatalog
     private static readonly string[] names = { "Font", "Macro", "User-defined pattern", "Symbol set", "Font (extended)", "Free memory" };
     private static readonly string[] values = { "0", "1", "2", "3", "4", "1" };
 
-    public static int to()
+    public static int GetCount()
     {
         return values.Length;
     }
 
     /// <summary>The value written for the entity.</summary>
-    public static string to(int index)
+    public static string GetValue(int index)
     {
         return values[index];
     }
 
-    public static ItemKind blc(int index)
+    public static ItemKind GetKind(int index)
     {
         return index == values.Length - 1 ? ItemKind.Command : ItemKind.Entity;
     }

@@ -1,13 +1,10 @@
 /// <summary>The paper types (media types), chosen by name.</summary>
 internal static class KindTable
 {
-    /// <summary>The first entry leaves the paper type unset: the callers
-    /// call it NotSet, Custom and Normal.</summary>
+    /// <summary>The first entry leaves the paper type unset.</summary>
     public enum EntryKind
     {
         NotSet,
-        Custom = NotSet,
-        Normal = NotSet,
         Named
     }
 

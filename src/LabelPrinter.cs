@@ -3,9 +3,9 @@ using System.IO;
 internal static class LabelPrinter
 {
     public static void WriteLabel(BinaryWriter writer, int paperIndex, 
-                   int paperOption, int mode, string caption, bool useMacro)
+                   int paperType, int orientation, string caption, bool useMacro)
     {
-        FontMetrics.MeasureUnit unit = FontMetrics.tk(mode);
+        FontMetrics.MeasureUnit unit = FontMetrics.GetOrientation(orientation);
 
         ushort width = PaperTable.ScaleWidthByMode(paperIndex, 600, unit);
 
@@ -14,31 +14,31 @@ internal static class LabelPrinter
         ushort offset = PaperTable.ScaleYByMode(paperIndex, 600, unit);
 
         ushort baseWidth = PaperTable.ScaleWidthByMode(paperIndex, 600,
-            FontMetrics.MeasureUnit.Default);
+            FontMetrics.MeasureUnit.Portrait);
         float scale = baseWidth / 7014.0f;
 
-        WriteJobStart(writer, paperIndex, paperOption, mode, caption, useMacro, height, width, offset, scale);
-        DrawPage(writer, paperIndex, paperOption, mode, caption, useMacro, height, width, offset, scale);
+        WriteJobStart(writer, paperIndex, paperType, orientation, caption, useMacro, height, width, offset, scale);
+        DrawPage(writer, paperIndex, paperType, orientation, caption, useMacro, height, width, offset, scale);
         WriteJobEnd(writer, useMacro);
     }
 
-    private static void WriteJobStart(BinaryWriter writer, int paperIndex, int paperOption, int mode,
+    private static void WriteJobStart(BinaryWriter writer, int paperIndex, int paperType, int orientation,
         string caption, bool useMacro, ushort sizeX,
         ushort sizeY, ushort offset, float scale)
     { 
-        BinaryFormat.vf(writer, caption);
+        BinaryFormat.WriteJobHeader(writer, caption);
 
         if (useMacro)
         {
             DrawTemplate(writer, true, sizeX, sizeY, offset, scale);
         }
 
-        BinaryFormat.ve(writer, paperIndex, paperOption, mode, 0);
+        BinaryFormat.WritePageHeader(writer, paperIndex, paperType, orientation, 0);
     }
 
     private static void WriteJobEnd(BinaryWriter writer, bool useMacro)
     {
-        BinaryFormat.ve(writer, useMacro, (short)1);
+        BinaryFormat.WriteJobTrailer(writer, useMacro, (short)1);
     }
 
     private static void DrawTemplate(BinaryWriter writer,
@@ -56,119 +56,119 @@ internal static class LabelPrinter
 
         if (asMacro)
         {
-            BinaryFormat.ve(writer, (short)1, BinaryFormat.DrawMode.StartDefinition);
+            BinaryFormat.WriteMacroControl(writer, (short)1, BinaryFormat.DrawMode.StartDefinition);
         }
 
         posX = (short)(600 - offset);
         posY = (short)600;
 
-        BinaryFormat.ve(writer, posX, posY, lengthX, thickness);
+        BinaryFormat.WriteHorizontalRule(writer, posX, posY, lengthX, thickness);
         posX += 600;
 
         for (int i = 0; i < countX; i++)
         {
-            BinaryFormat.vf(writer, posX, posY, (short)120, thickness);
+            BinaryFormat.WriteVerticalRule(writer, posX, posY, (short)120, thickness);
             posX += 600;
         }
 
         posX = (short)(600 - offset);
         posY = (short)600;
 
-        BinaryFormat.vf(writer, posX, posY, lengthY, thickness);
+        BinaryFormat.WriteVerticalRule(writer, posX, posY, lengthY, thickness);
         posY += 600;
 
         for (int j = 0; j < countY; j++)
         {
-            BinaryFormat.ve(writer, posX, posY, (short)120, thickness);
+            BinaryFormat.WriteHorizontalRule(writer, posX, posY, (short)120, thickness);
             posY += 600;
         }
 
-        BinaryFormat.vf(writer, (short)0, (short)600, lengthY, thickness);
+        BinaryFormat.WriteVerticalRule(writer, (short)0, (short)600, lengthY, thickness);
 
         fontSize = (short)(10.0f * scale);
         lineStep = (short)((600.0f * scale) / 8);
-        BinaryFormat.ve(writer, true, StringTable.zy(-207281007),
+        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007),
             StringTable.zy(-207297173) + fontSize + StringTable.zy(-207238205));
 
         posX = (short)(840 - offset);
         posY = (short)(1440);
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238607));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238607));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207260971));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207260971));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238617));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238617));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238646));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238646));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238530));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238530));
 
         posY = (short)(1440 + (600.0f * scale));
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238548));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238548));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238508));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238508));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237831));
-
-        posY += lineStep;
-        posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237871));
-
-        posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237820));
-
-        posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237651));
-
-        posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238127));
-        posY += lineStep;
-        posY += lineStep;
-
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238079));
-
-        posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237906));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237831));
 
         posY += lineStep;
         posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237871));
 
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237317));
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237820));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237651));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238127));
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238079));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237906));
+
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237317));
 
         posY += lineStep;
 
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237268));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237268));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237231));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237231));
 
         posY += lineStep;
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237184));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237184));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207237515));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237515));
 
         if (asMacro)
         {
-            BinaryFormat.ve(writer, (short)0, BinaryFormat.DrawMode.StopDefinition);
+            BinaryFormat.WriteMacroControl(writer, (short)0, BinaryFormat.DrawMode.StopDefinition);
         }
     }
 
 
 
     private static void DrawPage(BinaryWriter writer,
-        int paperIndex, int paperOption, int mode, string caption, bool useMacro,
+        int paperIndex, int paperType, int orientation, string caption, bool useMacro,
         ushort sizeX, ushort sizeY, ushort offset, float scale)
     {
         if (useMacro)
         {
-            BinaryFormat.ve(writer, (short)1, BinaryFormat.DrawMode.Call);
+            BinaryFormat.WriteMacroControl(writer, (short)1, BinaryFormat.DrawMode.Call);
         }
         else
         {
@@ -201,23 +201,23 @@ internal static class LabelPrinter
         short size = (short)(10.0f * scale);
         lineStep = (short)((600.0f * scale) / 8);
 
-        BinaryFormat.ve(writer, true, StringTable.zy(-207281007),
+        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007),
            StringTable.zy(-207297183) + (120 / size) + StringTable.zy(-207237546));
 
         posX = (short)(840.0f + (600.0f * scale) - offset);
         posY = (short)(1440);
-        BinaryFormat.ve(writer, posX, posY, (short)0, PaperTable.GetCode(paperIndex));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, PaperTable.GetCode(paperIndex));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, FontMetrics.tl(mode));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, FontMetrics.GetName(orientation));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0, 
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, 
             ((sizeX * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) +
             (sizeX * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453)));
 
         posY += lineStep;
-        BinaryFormat.ve(writer, posX, posY, (short)0,
+        BinaryFormat.WriteText(writer, posX, posY, (short)0,
             ((sizeY * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) +
             (sizeY * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453)));
 
@@ -225,37 +225,37 @@ internal static class LabelPrinter
 
         if (caption == string.Empty)
         {
-            BinaryFormat.ve(writer, posX, posY, (short)0, StringTable.zy(-207238398));
+            BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238398));
         }
         else
         {
-            BinaryFormat.ve(writer, posX, posY, (short)0, caption);
+            BinaryFormat.WriteText(writer, posX, posY, (short)0, caption);
         }
 
-        BinaryFormat.ve(writer, true, StringTable.zy(-207281007), StringTable.zy(-207237461));
+        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007), StringTable.zy(-207237461));
 
         posY = 840;
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.ve(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.ve(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
-        BinaryFormat.vf(writer, (short)180);
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
+        BinaryFormat.WritePrintDirection(writer, (short)180);
 
         posY = (short)((sizeY - 840) - 600);
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.ve(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.ve(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
 
         posX = boxX;
         posY = (short)(((sizeY - 600) / 2) - 300);
 
         DrawMarker(writer, posX, posY);
-        BinaryFormat.ve(writer);
+        BinaryFormat.WriteFormFeed(writer);
     }
 
     private static void DrawMarker(BinaryWriter writer,
@@ -264,21 +264,21 @@ internal static class LabelPrinter
         short posX = x;
         short posY = y;
 
-        BinaryFormat.ve(writer, posX, posY, (short)600, (short)600, false);
+        BinaryFormat.WriteRectangle(writer, posX, posY, (short)600, (short)600, false);
 
         posX += 200;
         posY += 200;
 
-        BinaryFormat.ve(writer, posX, posY, (short)200, (short)200, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, (short)200, (short)200, true);
 
         posX = (short)(x + 280);
         posY = y;
 
-        BinaryFormat.ve(writer, posX, posY, (short)200, (short)40, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, (short)200, (short)40, true);
 
         posX = x;
         posY = (short)(y + 280);
 
-        BinaryFormat.ve(writer, posX, posY, (short)40, (short)200, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, (short)40, (short)200, true);
     }
 }

@@ -3,56 +3,56 @@ using System.IO;
 /// <summary>Writes a single formatted entry line.</summary>
 internal static class LabelWriter
 {
-    /// <summary>Writes the line for an entry, using either the lookup table
-    /// or the list for the second part.</summary>
-    /// <param name="fs">The stream to write to.</param>
-    /// <param name="fcEType">The entry; nothing is written for the empty
-    /// entry.</param>
-    /// <param name="intLookupIndex">The index into the lookup table.</param>
-    /// <param name="intListIndex">The index into the list.</param>
-    public static void WriteEntryLine(BinaryWriter fs, TextHelper.ec fcEType, int intLookupIndex, int intListIndex)
+    /// <summary>Writes the line for a PJL readback command, using either the
+    /// INFO categories or the variables for the second part.</summary>
+    /// <param name="writer">The stream to write to.</param>
+    /// <param name="command">The command; nothing is written for
+    /// None.</param>
+    /// <param name="categoryIndex">The index into the INFO categories.</param>
+    /// <param name="variableIndex">The index into the variables.</param>
+    public static void WriteEntryLine(BinaryWriter writer, TextHelper.ReadbackCommand command, int categoryIndex, int variableIndex)
     {
-        if (fcEType != TextHelper.ec.None)
+        if (command != TextHelper.ReadbackCommand.None)
         {
-            string psEType;
-            TextHelper.ed o = TextHelper.bmd(fcEType);
-            string psEText = TextHelper.abk(fcEType);
-            string psLookupName;
-            eh.eo i;
-            string psDAType, psDAIndicator;
-            if (o == TextHelper.ed.Indexed)
+            string line;
+            TextHelper.ArgumentKind argumentKind = TextHelper.GetArgumentKind(command);
+            string commandName = TextHelper.GetName(command);
+            string categoryName;
+            PjlVariableTable.Personality personality;
+            string variableName, personalityPrefix;
+            if (argumentKind == TextHelper.ArgumentKind.Indexed)
             {
-                if (intLookupIndex < LookupTable.GetEntryCount())
+                if (categoryIndex < LookupTable.GetEntryCount())
                 {
-                    psLookupName = LookupTable.GetEntryName(intLookupIndex);
-                    psEType = StringTable.zy(-207255499) + psEText + StringTable.zy(-207320673) + psLookupName + StringTable.zy(-207255430);
-                    fs.Write(psEType.ToCharArray(), 0, psEType.Length);
+                    categoryName = LookupTable.GetEntryName(categoryIndex);
+                    line = StringTable.zy(-207255499) + commandName + StringTable.zy(-207320673) + categoryName + StringTable.zy(-207255430);
+                    writer.Write(line.ToCharArray(), 0, line.Length);
                     return;
                 }
             }
-            else if (intListIndex < eh.adc())
+            else if (variableIndex < PjlVariableTable.GetCount())
             {
-                psDAType = eh.adc(intListIndex);
-                i = eh.bmk(intListIndex);
-                if (i == eh.eo.Primary)
+                variableName = PjlVariableTable.GetName(variableIndex);
+                personality = PjlVariableTable.GetPersonality(variableIndex);
+                if (personality == PjlVariableTable.Personality.Primary)
                 {
-                    psDAIndicator = StringTable.zy(-207255448);
+                    personalityPrefix = StringTable.zy(-207255448);
                 }
-                else if (i == eh.eo.Secondary)
+                else if (personality == PjlVariableTable.Personality.Secondary)
                 {
-                    psDAIndicator = StringTable.zy(-207255457);
+                    personalityPrefix = StringTable.zy(-207255457);
                 }
-                else if (i == eh.eo.Tertiary)
+                else if (personality == PjlVariableTable.Personality.Tertiary)
                 {
-                    psDAIndicator = StringTable.zy(-207255486);
+                    personalityPrefix = StringTable.zy(-207255486);
                 }
                 else
                 {
-                    psDAIndicator = string.Empty;
+                    personalityPrefix = string.Empty;
                 }
 
-                psEType = StringTable.zy(-207255499) + psEText + StringTable.zy(-207320673) + psDAIndicator + psDAType + StringTable.zy(-207255430);
-                fs.Write(psEType.ToCharArray(), 0, psEType.Length);
+                line = StringTable.zy(-207255499) + commandName + StringTable.zy(-207320673) + personalityPrefix + variableName + StringTable.zy(-207255430);
+                writer.Write(line.ToCharArray(), 0, line.Length);
             }
         }
     }

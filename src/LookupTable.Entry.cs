@@ -17,12 +17,12 @@ internal static partial class LookupTable
             this.name = name;
         }
 
-        public string abq()
+        public string GetName()
         {
             return name;
         }
 
-        public EntryKind bmf()
+        public EntryKind GetKind()
         {
             return kind;
         }

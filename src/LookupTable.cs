@@ -24,11 +24,11 @@ internal static partial class LookupTable
 
 	public static string GetEntryName(int index)
 	{
-		return LookupTable.entries[index].abq();
+		return LookupTable.entries[index].GetName();
 	}
 
 	public static EntryKind GetEntryKind(int index)
 	{
-		return LookupTable.entries[index].bmf();
+		return LookupTable.entries[index].GetKind();
 	}
 }

@@ -404,7 +404,7 @@ internal static class OperatorEncoder
 			AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.MediaSize, PaperTable.GetSlot(paperIndex));
 		}
 		if (setMediaAttributes) {
-			if (kindIndex < KindTable.GetCount() && KindTable.GetKind(kindIndex) != KindTable.EntryKind.Normal) {
+			if (kindIndex < KindTable.GetCount() && KindTable.GetKind(kindIndex) != KindTable.EntryKind.NotSet) {
 				AppendStringOperand(ref buffer, ref pos, FontEncoder.OperandCode.MediaType, KindTable.GetName(kindIndex));
 			}
 			if (isDefault) {

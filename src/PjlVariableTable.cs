@@ -1,10 +1,10 @@
 /// <summary>The PJL variables that a readback can ask about, with the
 /// personality that each belongs to.</summary>
-internal static class eh
+internal static class PjlVariableTable
 {
     /// <summary>Primary: a general PJL variable; Secondary: a PCL one;
     /// Tertiary: a PostScript one.</summary>
-    public enum eo
+    public enum Personality
     {
         Primary,
         Secondary,
@@ -19,18 +19,18 @@ internal static class eh
         "PRTPSERRS"
     };
 
-    public static int adc()
+    public static int GetCount()
     {
         return names.Length;
     }
 
-    public static string adc(int index)
+    public static string GetName(int index)
     {
         return names[index];
     }
 
-    public static eo bmk(int index)
+    public static Personality GetPersonality(int index)
     {
-        return index < 12 ? eo.Primary : index < 17 ? eo.Secondary : eo.Tertiary;
+        return index < 12 ? Personality.Primary : index < 17 ? Personality.Secondary : Personality.Tertiary;
     }
 }

@@ -151,13 +151,13 @@ internal static class Program
             text += " " + i + "=" + KindTable.GetName(i);
         text += "\norientation:";
         for (int i = 0; i < FontMetrics.GetCount(); i++)
-            text += " " + i + "=" + FontMetrics.tl(i);
+            text += " " + i + "=" + FontMetrics.GetName(i);
         return text;
     }
 
     private static string Page(int paper, int type, int orientation)
     {
-        return PaperTable.GetCode(paper) + ", " + KindTable.GetName(type) + ", " + FontMetrics.tl(orientation);
+        return PaperTable.GetCode(paper) + ", " + KindTable.GetName(type) + ", " + FontMetrics.GetName(orientation);
     }
 
     /// <summary>printarea: writes a page that shows the printable area and
@@ -396,22 +396,22 @@ internal static class Program
 
         int paper = 0, type = 0, orientation = 0, plex = 0;
         bool macro = true;
-        bool[] trays = new bool[bb.ue() + 1];
-        RegistrySettings2.LoadSettings("PCL", ref paper, ref type, ref orientation, ref plex, ref macro, bb.ue(), ref trays);
+        bool[] trays = new bool[TrayTable.GetMaxId() + 1];
+        RegistrySettings2.LoadSettings("PCL", ref paper, ref type, ref orientation, ref plex, ref macro, TrayTable.GetMaxId(), ref trays);
         paper = Arg(args, 2, paper);
         type = Arg(args, 3, type);
         orientation = Arg(args, 4, orientation);
         macro = Arg(args, 5, macro, "macro", "inline");
         if (args.Length > 6)
         {
-            trays = new bool[bb.ue() + 1];
+            trays = new bool[TrayTable.GetMaxId() + 1];
             if (args[6] != "none")
             {
                 foreach (string tray in args[6].Split(','))
                 {
                     int id = Number(tray);
-                    if (id > bb.ue())
-                        return Fail("traymap: tray " + id + " is not between 0 and " + bb.ue());
+                    if (id > TrayTable.GetMaxId())
+                        return Fail("traymap: tray " + id + " is not between 0 and " + TrayTable.GetMaxId());
                     trays[id] = true;
                 }
             }
@@ -419,12 +419,12 @@ internal static class Program
         if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
             return Fail("traymap: an index is past the end of its table\n" + Tables());
 
-        RegistrySettings2.SaveSettings("PCL", paper, type, orientation, plex, macro, bb.ue(), trays);
+        RegistrySettings2.SaveSettings("PCL", paper, type, orientation, plex, macro, TrayTable.GetMaxId(), trays);
         RegistrySettings2.SaveUserValue(Path.GetDirectoryName(Path.GetFullPath(args[1])));
 
         int count = 0;
         string chosen = string.Empty;
-        for (int i = 0; i <= bb.ue(); i++)
+        for (int i = 0; i <= TrayTable.GetMaxId(); i++)
         {
             if (trays[i])
             {
@@ -442,7 +442,7 @@ internal static class Program
         return 0;
     }
 
-    /// <summary>showGlyph: reports what each sequence, command or operator
+    /// <summary>analyse: reports what each sequence, command or operator
     /// in a print file means, with the saved analysis options.</summary>
     private static int Analyse(string[] args)
     {
@@ -528,7 +528,7 @@ internal static class Program
     private static string ReadbackTables()
     {
         string text = "pcl entity:";
-        for (int i = 0; i < ItemCatalog.to(); i++)
+        for (int i = 0; i < ItemCatalog.GetCount(); i++)
             text += " " + i + "=" + ItemCatalog.GetName(i);
         text += "\npcl location:";
         for (int i = 0; i < TextFormatter.GetCount(); i++)
@@ -537,8 +537,8 @@ internal static class Program
         for (int i = 0; i < LookupTable.GetEntryCount(); i++)
             text += " " + i + "=" + LookupTable.GetEntryName(i);
         text += "\npjl variable:";
-        for (int i = 0; i < eh.adc(); i++)
-            text += " " + i + "=" + eh.adc(i);
+        for (int i = 0; i < PjlVariableTable.GetCount(); i++)
+            text += " " + i + "=" + PjlVariableTable.GetName(i);
         return text;
     }
 
@@ -569,22 +569,22 @@ internal static class Program
             languageIndex = 0;
             entity = Number(args[2]);
             location = Number(args[3]);
-            if (entity >= ItemCatalog.to() || location >= TextFormatter.GetCount())
+            if (entity >= ItemCatalog.GetCount() || location >= TextFormatter.GetCount())
                 return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
             TextLineWriter.WriteLine(writer, entity, location);
         }
         else
         {
             languageIndex = 1;
-            TextHelper.ec kind;
-            if (!Enum.TryParse(args[2], true, out kind) || kind == TextHelper.ec.None)
+            TextHelper.ReadbackCommand kind;
+            if (!Enum.TryParse(args[2], true, out kind) || kind == TextHelper.ReadbackCommand.None)
                 return Fail("readback: the PJL command must be info, inquire or dinquire");
             command = (int)kind;
-            if (kind == TextHelper.ec.Info)
+            if (kind == TextHelper.ReadbackCommand.Info)
                 category = Number(args[3]);
             else
                 variable = Number(args[3]);
-            if (category >= LookupTable.GetEntryCount() || variable >= eh.adc())
+            if (category >= LookupTable.GetEntryCount() || variable >= PjlVariableTable.GetCount())
                 return Fail("readback: an index is past the end of its table\n" + ReadbackTables());
             LabelWriter.WriteEntryLine(writer, kind, category, variable);
         }

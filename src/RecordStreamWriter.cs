@@ -330,8 +330,8 @@ static class RecordStreamWriter {
         string symSetText = SymbolSetIdToName(symSetId);
         scaledSize = OperatorEncoder.ToDeviceUnits((float)pointSize);
         scaledText = scaledSize.ToString(StringTable.zy(-207297030));
-        if (indxOrientation < FontMetrics.tk()) {
-            OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.Orientation, FontMetrics.bla(indxOrientation));
+        if (indxOrientation < FontMetrics.GetCount()) {
+            OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.Orientation, FontMetrics.GetCode(indxOrientation));
         }
         if (indxPaperSize < PaperTable.GetCount()) {
             OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.MediaSize, PaperTable.GetSlot(indxPaperSize));

@@ -16,11 +16,11 @@ internal static class TextBoxExporter
 
 #region Methods_(Public)
 
-public static void Save(TextBox tb, ref String fp_fn)
+public static void Save(TextBox tb, ref String file_name)
   {// Procedure to save the text box contents to a file.
 
    // Attempt to open the file for writing.
-   Boolean bool_worked = OpenFile(ref fp_fn);
+   Boolean bool_worked = OpenFile(ref file_name);
 
    // Save the text in the new, opened file.
    if (bool_worked)
@@ -68,7 +68,7 @@ static Boolean OpenFile(ref String file_path)
    String folder = null;
    String filename = null;
 
-   gq.axa(file_path, ref folder, ref filename);
+   PathHelper.SplitPath(file_path, ref folder, ref filename);
 
    // Save as dialog.
    SaveFileDialog save_dialog = new SaveFileDialog();

@@ -10,7 +10,7 @@ internal static class TextFormatter
     }
 
     /// <summary>The value written for the location type.</summary>
-    public static string up(int index)
+    public static string GetValue(int index)
     {
         return values[index];
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 internal static class TextHelper
 {
     /// <summary>The readback commands; None writes nothing.</summary>
-    public enum ec
+    public enum ReadbackCommand
     {
         None,
         Info,
@@ -14,19 +14,19 @@ internal static class TextHelper
 
     /// <summary>What a readback command is followed by: an INFO category,
     /// or a variable.</summary>
-    public enum ed
+    public enum ArgumentKind
     {
         Indexed,
         Variable
     }
 
-    public static ed bmd(ec command)
+    public static ArgumentKind GetArgumentKind(ReadbackCommand command)
     {
-        return command == ec.Info ? ed.Indexed : ed.Variable;
+        return command == ReadbackCommand.Info ? ArgumentKind.Indexed : ArgumentKind.Variable;
     }
 
     /// <summary>The command's name.</summary>
-    public static string abk(ec command)
+    public static string GetName(ReadbackCommand command)
     {
         return command.ToString().ToUpperInvariant();
     }

@@ -2,24 +2,24 @@ using System.IO;
 
 internal static class TextLineWriter
 {
-    public static void WriteLine(BinaryWriter writer, int index, int value)
+    public static void WriteLine(BinaryWriter writer, int entityIndex, int locationIndex)
     {
-        if (index < ItemCatalog.to())
+        if (entityIndex < ItemCatalog.GetCount())
         {
             string line;
 
-            ItemCatalog.ItemKind kind = ItemCatalog.blc(index);
-            string name = ItemCatalog.to(index);
-            string valueText = TextFormatter.up(value);
+            ItemCatalog.ItemKind kind = ItemCatalog.GetKind(entityIndex);
+            string entity = ItemCatalog.GetValue(entityIndex);
+            string location = TextFormatter.GetValue(locationIndex);
 
             if (kind == ItemCatalog.ItemKind.Command)
             {
-                line = StringTable.zy(-207251765) + name + StringTable.zy(-207251775);
+                line = StringTable.zy(-207251765) + entity + StringTable.zy(-207251775);
             }
             else
             {
-                line = StringTable.zy(-207251765) + valueText + StringTable.zy(-207255239) +
-                    name + StringTable.zy(-207322369);
+                line = StringTable.zy(-207251765) + location + StringTable.zy(-207255239) +
+                    entity + StringTable.zy(-207322369);
             }
 
             writer.Write(line.ToCharArray(), 0, line.Length);

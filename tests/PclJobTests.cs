@@ -33,7 +33,7 @@ public class PclJobTests
     [Fact]
     public void WritesATrayMapPagePerTray()
     {
-        bool[] trays = new bool[bb.ue() + 1];
+        bool[] trays = new bool[TrayTable.GetMaxId() + 1];
         trays[1] = trays[4] = true;
         byte[] job = Write(writer => BinaryTableWriter.WriteTable(writer, 2, 2, 0, 1, false, trays));
 
@@ -50,7 +50,7 @@ public class PclJobTests
     [Fact]
     public void WritesOnePageWhenNoTrayIsChosen()
     {
-        byte[] job = Write(writer => BinaryTableWriter.WriteTable(writer, 0, 0, 0, 0, true, new bool[bb.ue() + 1]));
+        byte[] job = Write(writer => BinaryTableWriter.WriteTable(writer, 0, 0, 0, 0, true, new bool[TrayTable.GetMaxId() + 1]));
 
         var rows = Report.Analyse(job);
 

@@ -93,7 +93,7 @@ public class SoftFontTests
         header[64] = 0x08;
         header[70] = 1;
         byte checksum = (byte)header.Skip(64).Sum(b => b);
-        BinaryFormat.Write_UInt32(writer, (uint)(72 + export.CalculateBlockLength(false, false, true, false, true, false, 0) + 2));
+        BinaryFormat.WriteFontHeader(writer, (uint)(72 + export.CalculateBlockLength(false, false, true, false, true, false, 0) + 2));
         export.WriteBytes(72, header);
         Assert.True(export.WriteRecordSet(false, false, true, false, true, false, 0, new byte[0], new byte[10], ref checksum));
         export.WriteBytes(2, new byte[] { 0, (byte)((256 - checksum) % 256) });
@@ -108,7 +108,7 @@ public class SoftFontTests
         reader.ReadBytes((int)offset, (int)length, ref glyph);
         byte sum = 0;
         BinaryFormat.WriteCharCode(writer, 0x41);
-        BinaryFormat.Write_UInt16(writer, (ushort)(10 + length));
+        BinaryFormat.WriteCharData(writer, (ushort)(10 + length));
         export.WriteBytes(4, new byte[] { 15, 0, 2, 15 });
         export.WriteBytesWithChecksum(4, new byte[] { (byte)((4 + length) >> 8), (byte)(4 + length), (byte)(id >> 8), (byte)id }, ref sum);
         export.WriteBytesWithChecksum((int)length, glyph, ref sum);

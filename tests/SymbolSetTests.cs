@@ -12,11 +12,11 @@ public class SymbolSetTests
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);
         List<byte> header = new List<byte> { 0, 18, 0x02, 0x75, 3, 2, 0, 65, 0, 67, 0, 0, 0, 0, 0, 0, 0, 1 };
-        BinaryFormat.vj(writer, 629);
-        BinaryFormat.vk(writer, (ushort)(header.Count + 6));
+        BinaryFormat.WriteSymbolSetId(writer, 629);
+        BinaryFormat.WriteSymbolSetDefinition(writer, (ushort)(header.Count + 6));
         writer.Write(header.ToArray());
         writer.Write(new byte[] { 0, 0x41, 0xff, 0xff, 0x20, 0xac });
-        BinaryFormat.vh(writer, true);
+        BinaryFormat.WriteSymbolSetControl(writer, true);
         writer.Flush();
 
         bool bad;

@@ -36,13 +36,13 @@ public Boolean WriteFont(ref String fp_fn, Boolean bound_flag, Boolean invis_fla
    {
      try
      {
-      BinaryFormat.vj(bin_writer, set_id);
+      BinaryFormat.WriteSymbolSetId(bin_writer, set_id);
 
       WriteHeader(set_id, first_cp, last_cp, flags);
 
       WriteGlyphIds(invis_flag, first_cp, last_cp, glyph_ids);
 
-      BinaryFormat.vh(bin_writer, true);
+      BinaryFormat.WriteSymbolSetControl(bin_writer, true);
 
       bin_writer.Close();
       out_stream.Close();
@@ -150,7 +150,7 @@ void WriteHeader(UInt16 set_id, UInt16 l_code, UInt16 d_head, UInt64 flags)
    // Length: header plus two bytes per code.
    len_prime_hdr = (UInt16)((d_head - l_code + 1) * 2);
    len_prime_hdr = (UInt16)(len_prime_hdr + 18);
-   BinaryFormat.vk(bin_writer, len_prime_hdr);
+   BinaryFormat.WriteSymbolSetDefinition(bin_writer, len_prime_hdr);
 
    if (l_code < 0x20)
      ver = 1;

@@ -204,7 +204,7 @@ internal sealed class RecordFileWriter {
         blockLength = (ushort)(8 + dataLength + 2);
 
         BinaryFormat.WriteCharCode(this.binaryWriter, code);
-        BinaryFormat.Write_UInt16(this.binaryWriter, blockLength);
+        BinaryFormat.WriteCharData(this.binaryWriter, blockLength);
 
         descriptor[0] = 15;
         descriptor[1] = 0;
@@ -425,7 +425,7 @@ internal sealed class RecordFileWriter {
                             MessageBoxButton.OK,
                             MessageBoxImage.Error);
         } else {
-            BinaryFormat.Write_UInt32(this.binaryWriter, (uint)blockLength);
+            BinaryFormat.WriteFontHeader(this.binaryWriter, (uint)blockLength);
 
             header[0] = GetHigherByte((ushort)72);
             header[1] = GetLowerByte((ushort)72);
