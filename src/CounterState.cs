@@ -1,75 +1,75 @@
 internal sealed class CounterState
 {
-    private uint startValue;
-    private uint lowWord;
-    private uint midWord;
-    private uint highWord;
-    private int offset;
+    private uint tag;
+    private uint checksum;
+    private uint offset;
+    private uint length;
+    private int padding;
 
-    public CounterState(uint start)
+    public CounterState(uint tag)
     {
-        startValue = start;
-        lowWord = 0;
-        midWord = 0;
-        highWord = 0;
+        this.tag = tag;
+        checksum = 0;
         offset = 0;
+        length = 0;
+        padding = 0;
     }
 
-    public uint GetLowWord()
+    public uint GetChecksum()
     {
-        return this.lowWord;
+        return this.checksum;
     }
 
-    public uint GetHighWord()
+    public uint GetLength()
     {
-        return this.highWord;
+        return this.length;
     }
 
-    public uint GetMidWord()
-    {
-        return this.midWord;
-    }
-
-    public int GetOffset()
+    public uint GetOffset()
     {
         return this.offset;
     }
 
-    public uint GetEffectiveHigh()
+    public int GetPadding()
     {
-        return (uint)(this.highWord + this.offset);
+        return this.padding;
     }
 
-    public uint GetStartValue()
+    public uint GetPaddedLength()
     {
-        return this.startValue;
+        return (uint)(this.length + this.padding);
     }
 
-    public void GetMidAndHigh(ref uint mid, ref uint high)
+    public uint GetTag()
     {
-        mid = this.midWord;
-        high = this.highWord;
+        return this.tag;
+    }
+
+    public void GetOffsetAndLength(ref uint offset, ref uint length)
+    {
+        offset = this.offset;
+        length = this.length;
     }
 
     public void Reset()
     {
-        this.lowWord = 0;
-        this.midWord = 0;
-        this.highWord = 0;
+        this.checksum = 0;
         this.offset = 0;
+        this.length = 0;
+        this.padding = 0;
     }
 
-    public void SetState(uint low, uint mid, uint high, int newOffset)
+    public void SetState(uint checksum, uint offset, uint length, int padding)
     {
-        this.lowWord = low;
-        this.midWord = mid;
-        this.highWord = high;
-        this.offset = newOffset;
+        this.checksum = checksum;
+        this.offset = offset;
+        this.length = length;
+        this.padding = padding;
     }
 
-    public bool HasNoHighWord()
+    public bool IsEmpty()
     {
-        if (this.highWord == 0)
+        if (this.length == 0)
         {
             return true;
         }

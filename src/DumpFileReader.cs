@@ -90,7 +90,7 @@ internal sealed class DumpFileReader
         CounterState table;
         if (!tables.TryGetValue(Tag(tag), out table))
             throw new EndOfStreamException("no " + tag + " table");
-        return table.GetMidWord();
+        return table.GetOffset();
     }
 
     private bool ReadDirectory()
@@ -106,9 +106,9 @@ internal sealed class DumpFileReader
             CounterState table = new CounterState(U32(record));
             uint length = U32(record + 12);
             table.SetState(U32(record + 4), U32(record + 8), length, (int)((4 - length % 4) % 4));
-            if (table.GetMidWord() + length > stream.Length)
+            if (table.GetOffset() + length > stream.Length)
                 return false;
-            tables[table.GetStartValue()] = table;
+            tables[table.GetTag()] = table;
         }
 
         foreach (string tag in new[] { "head", "hhea", "hmtx", "maxp", "loca", "glyf", "cmap" })
@@ -195,25 +195,25 @@ internal sealed class DumpFileReader
         return tables.TryGetValue(Tag(tag), out table) ? table : null;
     }
 
-    public void ResetAllChannels()
+    public void ClearDownloaded()
     {
         downloaded.Clear();
     }
 
     /// <summary>Marks a glyph as downloaded.</summary>
-    public void ResetChannel(ushort id)
+    public void MarkDownloaded(ushort id)
     {
         downloaded.Add(id);
     }
 
     /// <summary>Whether a glyph has been downloaded.</summary>
-    public bool IsChannelInverted(ushort id)
+    public bool IsDownloaded(ushort id)
     {
         return downloaded.Contains(id);
     }
 
     /// <summary>Whether a glyph is composite.</summary>
-    public bool IsChannelReady(ushort id)
+    public bool IsComposite(ushort id)
     {
         uint offset = glyphOffsets[id], length = glyphOffsets[id + 1] - offset;
         return length >= 10 && S16(TableOffset("glyf") + offset) < 0;
@@ -222,7 +222,7 @@ internal sealed class DumpFileReader
     /// <summary>The highest code the character map holds, the first and
     /// last of the 256 codes that have a glyph, the highest glyph id, the
     /// design units per em, and whether there is a default glyph.</summary>
-    public void GetCounters(ref ushort rangeEnd, ref ushort firstCode, ref ushort lastCode, ref ushort idLimit,
+    public void GetCodeRanges(ref ushort rangeEnd, ref ushort firstCode, ref ushort lastCode, ref ushort idLimit,
         ref ushort reserved, ref ushort scaleValue, ref bool hasDefaultEntry)
     {
         rangeEnd = 0;
@@ -234,7 +234,7 @@ internal sealed class DumpFileReader
         ushort mapped = 0, id = 0;
         for (ushort code = 0; code < 256; code++)
         {
-            if (TryGetSlot(code, ref mapped, ref id))
+            if (TryGetGlyph(code, ref mapped, ref id))
             {
                 firstCode = Math.Min(firstCode, code);
                 lastCode = code;
@@ -252,7 +252,7 @@ internal sealed class DumpFileReader
     /// <summary>A glyph's advance width, height, left and top side
     /// bearings, the place and length of its data, and whether it is
     /// composite.</summary>
-    public void GetSlotDetails(ushort id, ref ushort width, ref ushort height, ref short horizontalOffset,
+    public void GetGlyphDetails(ushort id, ref ushort width, ref ushort height, ref short horizontalOffset,
         ref short verticalOffset, ref uint dataOffset, ref uint dataLength, ref bool isComposite)
     {
         long hmtx = TableOffset("hmtx");
@@ -283,7 +283,7 @@ internal sealed class DumpFileReader
 
     /// <summary>The Unicode value of a code (of the symbol set, for codes up
     /// to 255) and its glyph; false when the font has no glyph for it.</summary>
-    public bool TryGetSlot(ushort code, ref ushort mappedCode, ref ushort id)
+    public bool TryGetGlyph(ushort code, ref ushort mappedCode, ref ushort id)
     {
         mappedCode = code < 256 ? codes[code] : code;
         return characterMap.TryGetValue(mappedCode, out id);
@@ -294,7 +294,7 @@ internal sealed class DumpFileReader
     /// number, serif style, width type, stroke weight, name (16 bytes) and
     /// the PANOSE numbers (10 bytes). The line spacing is the typographic
     /// one of the OS/2 table when typoMetrics is set, else that of hhea.</summary>
-    public void GetConfiguration(bool typoMetrics, ref bool fixedSpacing, ref ushort reservedA, ref ushort reservedB,
+    public void GetHeaderValues(bool typoMetrics, ref bool fixedSpacing, ref ushort reservedA, ref ushort reservedB,
         ref ushort cellWidth, ref ushort cellHeight, ref ushort textWidth, ref ushort textHeight, ref ushort style,
         ref ushort pitch, ref ushort xHeight, ref ushort capHeight, ref short underlinePosition,
         ref ushort underlineThickness, ref uint fontNumber, ref byte serifStyle, ref sbyte widthType,
@@ -312,9 +312,9 @@ internal sealed class DumpFileReader
         short offset = 0, top = 0;
         uint dataOffset = 0, dataLength = 0;
         bool composite = false;
-        if (TryGetSlot(0x20, ref spaceMapped, ref spaceId))
+        if (TryGetGlyph(0x20, ref spaceMapped, ref spaceId))
         {
-            GetSlotDetails(spaceId, ref width, ref height, ref offset, ref top, ref dataOffset, ref dataLength, ref composite);
+            GetGlyphDetails(spaceId, ref width, ref height, ref offset, ref top, ref dataOffset, ref dataLength, ref composite);
             pitch = width;
         }
 
@@ -329,7 +329,7 @@ internal sealed class DumpFileReader
         CounterState os2 = GetTable("OS/2");
         if (os2 != null)
         {
-            long at = os2.GetMidWord();
+            long at = os2.GetOffset();
             textWidth = (ushort)S16(at + 2);
             int weight = U16(at + 4), widthClass = U16(at + 6);
             strokeWeight = (sbyte)Math.Max(-7, Math.Min(7, (weight - 400) / 100));
@@ -353,7 +353,7 @@ internal sealed class DumpFileReader
         CounterState post = GetTable("post");
         if (post != null)
         {
-            long at = post.GetMidWord();
+            long at = post.GetOffset();
             underlinePosition = S16(at + 8);
             underlineThickness = U16(at + 10);
             fixedSpacing = U32(at + 12) != 0;
@@ -371,7 +371,7 @@ internal sealed class DumpFileReader
         if (names == null)
             return string.Empty;
 
-        long at = names.GetMidWord();
+        long at = names.GetOffset();
         int count = U16(at + 2);
         long strings = at + U16(at + 4);
         for (int i = 0; i < count; i++)

@@ -114,7 +114,7 @@ internal sealed class ExportWriter
         if (rotation && format16)
         {
             byte[] descender = new byte[2];
-            reader.ReadBytes((int)reader.GetTable("hhea").GetMidWord() + 6, 2, ref descender);
+            reader.ReadBytes((int)reader.GetTable("hhea").GetOffset() + 6, 2, ref descender);
             data.Clear();
             Put(data, 0, 2);
             data.AddRange(descender);
@@ -159,17 +159,17 @@ internal sealed class ExportWriter
         int offset = 12 + 16 * count;
         foreach (CounterState table in tables)
         {
-            Put(directory, table.GetStartValue(), 4);
-            Put(directory, table.GetLowWord(), 4);
+            Put(directory, table.GetTag(), 4);
+            Put(directory, table.GetChecksum(), 4);
             Put(directory, (ulong)(offset + contents.Count), 4);
-            Put(directory, table.GetHighWord(), 4);
+            Put(directory, table.GetLength(), 4);
 
-            if (table.GetHighWord() != 0)
+            if (table.GetLength() != 0)
             {
                 byte[] data = null;
-                reader.ReadBytes((int)table.GetMidWord(), (int)table.GetHighWord(), ref data);
+                reader.ReadBytes((int)table.GetOffset(), (int)table.GetLength(), ref data);
                 contents.AddRange(data);
-                contents.AddRange(new byte[table.GetOffset()]);
+                contents.AddRange(new byte[table.GetPadding()]);
             }
         }
 

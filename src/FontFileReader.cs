@@ -2,74 +2,74 @@ using System;
 using System.IO;
 using System.Windows;
 
-static class FontFileReader2
+static class FontFileReader
 {
   static Stream fileStream;
   static BinaryReader binReader;
 
-  static FontFileReader2()
+  static FontFileReader()
   {
   }
 
-  public static bool LoadFontFile(string s,
-                                  ref UInt16 bytenum,
-                                  ref UInt16[] blocks)
+  public static bool LoadFontFile(string fileName,
+                                  ref UInt16 symbolSetId,
+                                  ref UInt16[] codes)
   {
     // Returns 'true' if file initialized properly; if that is
-    // false, 'blocks' - derived return value - isn't valid
+    // false, 'codes' - derived return value - isn't valid
 
     bool result = true;
     bool opened = false;
-    Int64 fiSize = 0;
+    Int64 fileSize = 0;
     Int64 bytePos = 0;
 
-    opened = OpenFile(s, ref fiSize);
+    opened = OpenFile(fileName, ref fileSize);
     if (opened == false)
     {
       result = false;
-      MessageBox.Show("The file '" + s + "' could not be read.",
+      MessageBox.Show("The file '" + fileName + "' could not be read.",
                       "Problem",
                       MessageBoxButton.OK,
                       MessageBoxImage.Hand);
     }
     else
     {
-      UInt16 firstBlock = 0;
-      UInt16 lastBlock = 0;
+      UInt16 firstCode = 0;
+      UInt16 lastCode = 0;
 
-      result = ReadHeader(fiSize,
+      result = ReadHeader(fileSize,
                           ref bytePos,
-                          ref bytenum);
+                          ref symbolSetId);
 
       if (result == false)
       {
-        MessageBox.Show("Unable to read file header of '" + s + "'.",
+        MessageBox.Show("Unable to read file header of '" + fileName + "'.",
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
       }
       else
       {
-        result = ReadDescriptor(s,
-                                fiSize,
-                                bytenum,
+        result = ReadDescriptor(fileName,
+                                fileSize,
+                                symbolSetId,
                                 ref bytePos,
-                                ref firstBlock,
-                                ref lastBlock);
+                                ref firstCode,
+                                ref lastCode);
 
         if (result == false)
         {
-          MessageBox.Show("Unable to read file header of '" + s + "'.",
+          MessageBox.Show("Unable to read file header of '" + fileName + "'.",
                           "Problem",
                           MessageBoxButton.OK,
                           MessageBoxImage.Hand);
         }
         else
         {
-          result = ReadIndex(bytePos, firstBlock, lastBlock, ref blocks);
+          result = ReadIndex(bytePos, firstCode, lastCode, ref codes);
           if (result == false)
           {
-            MessageBox.Show("Unable to read file header of '" + s + "'.",
+            MessageBox.Show("Unable to read file header of '" + fileName + "'.",
                             "Problem",
                             MessageBoxButton.OK,
                             MessageBoxImage.Hand);
@@ -83,9 +83,9 @@ static class FontFileReader2
     return result;
   }
 
-  static bool ReadHeader(Int64 flen,
+  static bool ReadHeader(Int64 fileSize,
                          ref Int64 offset,
-                         ref UInt16 bynum)
+                         ref UInt16 symbolSetId)
   {
     bool result = true;
 
@@ -106,14 +106,14 @@ static class FontFileReader2
 
       startPos += 3;
 
-      int n0 = startPos + 12;
-      if (flen <= n0)
-        n0 = unchecked((int)(flen - 1));
+      int limit = startPos + 12;
+      if (fileSize <= limit)
+        limit = unchecked((int)(fileSize - 1));
 
       int n = startPos;
       while ((result == true) &&
              (found == false) &&
-             (n < n0))
+             (n < limit))
       {
         byte b = binReader.ReadByte();
         if (b == 0x52)
@@ -132,7 +132,7 @@ static class FontFileReader2
 
       if (found == true)
       {
-        bynum = unchecked((UInt16)counter);
+        symbolSetId = unchecked((UInt16)counter);
         offset = n;
       }
       else
@@ -142,17 +142,17 @@ static class FontFileReader2
     return result;
   }
 
-  static bool ReadDescriptor(string s,
+  static bool ReadDescriptor(string fileName,
                              Int64 fileSize,
-                             UInt16 byteIndex,
+                             UInt16 symbolSetId,
                              ref Int64 byteOffset,
-                             ref UInt16 firstBlockIndex,
-                             ref UInt16 lastBlockIndex)
+                             ref UInt16 firstCode,
+                             ref UInt16 lastCode)
   {
     bool result = true;
 
-    string se = "The file '" + s + "' appears to be";
-    string ap = " and could not be read.";
+    string messageStart = "The file '" + fileName + "' appears to be";
+    string messageEnd = " and could not be read.";
     int pos = unchecked((int)byteOffset);
     int counter = 0;
 
@@ -173,14 +173,14 @@ static class FontFileReader2
 
       pos += 3;
 
-      int n0 = pos + 12;
-      if (fileSize <= n0)
-        n0 = unchecked((int)(fileSize - 1));
+      int limit = pos + 12;
+      if (fileSize <= limit)
+        limit = unchecked((int)(fileSize - 1));
 
       int n = pos;
       while ((result == true) &&
              (found == false) &&
-             (n < n0))
+             (n < limit))
       {
         byte b = binReader.ReadByte();
         if (b == 0x57)
@@ -208,7 +208,7 @@ static class FontFileReader2
 
     if (result == false)
     {
-      MessageBox.Show(se + " damaged" + ap,
+      MessageBox.Show(messageStart + " damaged" + messageEnd,
                       "Problem",
                       MessageBoxButton.OK,
                       MessageBoxImage.Hand);
@@ -216,10 +216,10 @@ static class FontFileReader2
     else if ((dataLength + dataStart) > fileSize)
     {
       result = false;
-      MessageBox.Show(se + StringTable.zy(-207294472) + dataStart +
+      MessageBox.Show(messageStart + StringTable.zy(-207294472) + dataStart +
                       StringTable.zy(-207294495) + dataLength +
                       StringTable.zy(-207294507) + fileSize +
-                      StringTable.zy(-207294937) + ap,
+                      StringTable.zy(-207294937) + messageEnd,
                       "Problem",
                       MessageBoxButton.OK,
                       MessageBoxImage.Hand);
@@ -233,9 +233,9 @@ static class FontFileReader2
       if (recordLength > dataLength)
       {
         result = false;
-        MessageBox.Show(se + StringTable.zy(-207298424) + recordLength +
+        MessageBox.Show(messageStart + StringTable.zy(-207298424) + recordLength +
                         StringTable.zy(-207298308) + dataLength +
-                        StringTable.zy(-207294937) + ap,
+                        StringTable.zy(-207294937) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
@@ -243,9 +243,9 @@ static class FontFileReader2
       else if (recordLength != 18)
       {
         result = false;
-        MessageBox.Show(se + StringTable.zy(-207298424) + recordLength +
+        MessageBox.Show(messageStart + StringTable.zy(-207298424) + recordLength +
                         StringTable.zy(-207297759) + 18 +
-                        StringTable.zy(-207294937) + ap,
+                        StringTable.zy(-207294937) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
@@ -254,66 +254,66 @@ static class FontFileReader2
 
     if (result == true)
     {
-      UInt16 blockByteIndex = unchecked((UInt16) ((bytes[2] * 256) +
+      UInt16 headerSymbolSetId = unchecked((UInt16) ((bytes[2] * 256) +
                                                   (bytes[3])));
-      byte dev = bytes[4];
-      firstBlockIndex = unchecked((UInt16) ((bytes[6] * 256) +
+      byte format = bytes[4];
+      firstCode = unchecked((UInt16) ((bytes[6] * 256) +
                                             (bytes[7])));
-      lastBlockIndex  = unchecked((UInt16) ((bytes[8] * 256) +
+      lastCode  = unchecked((UInt16) ((bytes[8] * 256) +
                                             (bytes[9])));
-      int block_count = unchecked(lastBlockIndex - firstBlockIndex + 1);
+      int codeCount = unchecked(lastCode - firstCode + 1);
       byteOffset = dataStart + recordLength;
 
-      if (blockByteIndex != byteIndex)
+      if (headerSymbolSetId != symbolSetId)
       {
         result = false;
-        MessageBox.Show(se + " damaged - expected starting " +
-                        " byteindex " + blockByteIndex +
-                        " does not match " + byteIndex +
-                        "." + ap,
+        MessageBox.Show(messageStart + " damaged - expected starting " +
+                        " byteindex " + headerSymbolSetId +
+                        " does not match " + symbolSetId +
+                        "." + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
       }
-      else if (dev != 0x03)
+      else if (format != 0x03)
       {
         result = false;
-        MessageBox.Show(se + " damaged - expected " +
+        MessageBox.Show(messageStart + " damaged - expected " +
                         " block type 0x03 " +
-                        " but found " + dev +
-                        "." + ap,
+                        " but found " + format +
+                        "." + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
       }
-      else if (firstBlockIndex > lastBlockIndex)
+      else if (firstCode > lastCode)
       {
         result = false;
-        MessageBox.Show(se + " damaged - block number " +
-                        firstBlockIndex + StringTable.zy(-207297566) +
-                        lastBlockIndex +
-                        "." + ap,
+        MessageBox.Show(messageStart + " damaged - block number " +
+                        firstCode + StringTable.zy(-207297566) +
+                        lastCode +
+                        "." + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
       }
-      else if (lastBlockIndex > 255)
+      else if (lastCode > 255)
       {
         result = false;
-        MessageBox.Show(se + " incorrectly sized - expected " +
-                        "fewer than 255 blocks " +
-                        "but found " + lastBlockIndex +
-                        "." + ap,
+        MessageBox.Show(messageStart + " incorrectly sized - expected " +
+                        "fewer than 255 codes " +
+                        "but found " + lastCode +
+                        "." + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
       }
-      else if (dataLength != (18 + (block_count * 2)))
+      else if (dataLength != (18 + (codeCount * 2)))
       {
         result = false;
-        MessageBox.Show(se + " damaged - trailer record count of " + dataLength +
+        MessageBox.Show(messageStart + " damaged - trailer record count of " + dataLength +
                         " does not correspond to the present block count of " +
-                             block_count + StringTable.zy(-207297945) + ap,
+                             codeCount + StringTable.zy(-207297945) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
@@ -324,14 +324,14 @@ static class FontFileReader2
   }
 
   static bool ReadIndex(Int64 pos,
-                        UInt16 firstBlockIndex,
-                        UInt16 lastBlockIndex,
-                        ref UInt16[] list)
+                        UInt16 firstCode,
+                        UInt16 lastCode,
+                        ref UInt16[] codes)
   {
     bool result = true;
 
     byte[] bytes  = new byte[(256 * 2)];
-    int count = (lastBlockIndex - firstBlockIndex + 1);
+    int count = (lastCode - firstCode + 1);
     int numToRead = count * 2;
 
     fileStream.Seek(pos,
@@ -343,10 +343,10 @@ static class FontFileReader2
 
     for (int i=0; i<256; i++)
     {
-      list[i] = 0xffff;     // not defined
+      codes[i] = 0xffff;     // not defined
     }
 
-    int relInt = 0;
+    int index = 0;
     for (int i=0; i<count; i++)
     {
       offs = i*2;
@@ -354,11 +354,11 @@ static class FontFileReader2
       bytesAsInt = bytes[offs    ] * 256 +
                    bytes[offs + 1];
 
-                // The value from the byte pair is stored in 'list[]'
-                // at index '(firstBlockIndex + i)'.
+                // The value from the byte pair is stored in 'codes[]'
+                // at index '(firstCode + i)'.
 
-      relInt     = firstBlockIndex + i;
-      list[relInt] = unchecked((UInt16)bytesAsInt);
+      index     = firstCode + i;
+      codes[index] = unchecked((UInt16)bytesAsInt);
     }
 
     return result;
@@ -375,10 +375,10 @@ static class FontFileReader2
   {
     bool result = true;
     bool opened = false;
-    Int64 fiSize = 0;
+    Int64 fileSize = 0;
 
     opened = OpenFile(from, 
-                      ref fiSize);
+                      ref fileSize);
     if (opened == false)
     {
       result = false;
@@ -387,17 +387,17 @@ static class FontFileReader2
     {
       // Copy the whole file to the writer
       int read = 0;
-      bool test = false;
+      bool done = false;
       byte[] buffer = new byte[ 2048 ];
 
-      while (test == false)
+      while (done == false)
       {
         read = binReader.Read(buffer,
                               0,
                               2048);
 
         if (read == 0)
-          test = true;
+          done = true;
         else
         {
           writer.Write(buffer,
@@ -411,11 +411,11 @@ static class FontFileReader2
     return result;
   }
 
-  static bool OpenFile(string s, ref Int64 fi)
+  static bool OpenFile(string fileName, ref Int64 fileSize)
   {
     bool opened = false;
 
-    if ((s == null) || (s == string.Empty))
+    if ((fileName == null) || (fileName == string.Empty))
     {
       System.Windows.MessageBox.Show("No filename supplied",
                                      "Problem",
@@ -425,9 +425,9 @@ static class FontFileReader2
       return false;
     }
 
-    if (File.Exists(s) == false)
+    if (File.Exists(fileName) == false)
     {
-      System.Windows.MessageBox.Show("The file '" + s + "' does not exist",
+      System.Windows.MessageBox.Show("The file '" + fileName + "' does not exist",
                                      "Problem",
                                      MessageBoxButton.OK,
                                      MessageBoxImage.Hand);
@@ -438,15 +438,15 @@ static class FontFileReader2
            // 'fileStream', 'binReader' are global to this class so that
            // they can be closed by a separate method; they encapsulate
            // the file IO passed in
-    fileStream = File.Open(s,
+    fileStream = File.Open(fileName,
                            FileMode.Open,
                            FileAccess.Read,
                            FileShare.None);
     if (fileStream != null)
     {
       opened = true;
-      FileInfo fi2 = new FileInfo(s);
-      fi = fi2.Length;
+      FileInfo fileInfo = new FileInfo(fileName);
+      fileSize = fileInfo.Length;
 
       binReader = new BinaryReader(fileStream);
     }

@@ -15,13 +15,13 @@ internal sealed class FontFileWriter
 
 #region Methods_(Public)
 
-public Boolean WriteFont(ref String fp_fn, Boolean bound_flag, Boolean invis_flag, UInt16 set_id, UInt16 first_cp, UInt16 last_cp, UInt64 flags, UInt16[] glyph_ids)
+public Boolean WriteFont(ref String file_path, Boolean bound_flag, Boolean invis_flag, UInt16 set_id, UInt16 first_cp, UInt16 last_cp, UInt64 flags, UInt16[] glyph_ids)
   {
    Boolean return_value = true;
 
    try
      {
-      OpenFile(ref fp_fn, ref bin_writer, ref out_stream);
+      OpenFile(ref file_path, ref bin_writer, ref out_stream);
      }
    catch (Exception e)
      {
@@ -139,23 +139,23 @@ public void WriteBytes(Int32 data_count, Byte[] data)
    return;
   }
 
-void WriteHeader(UInt16 set_id, UInt16 l_code, UInt16 d_head, UInt64 flags)
+void WriteHeader(UInt16 set_id, UInt16 first_cp, UInt16 last_cp, UInt64 flags)
 {// Procedure to write the font data header.
 
    UInt16 len_prime_hdr;
    UInt32 x;
-   byte ver;
+   byte set_type;
    byte[] prime_hdr = new byte[18];  // 9 words.
 
    // Length: header plus two bytes per code.
-   len_prime_hdr = (UInt16)((d_head - l_code + 1) * 2);
+   len_prime_hdr = (UInt16)((last_cp - first_cp + 1) * 2);
    len_prime_hdr = (UInt16)(len_prime_hdr + 18);
    BinaryFormat.WriteSymbolSetDefinition(bin_writer, len_prime_hdr);
 
-   if (l_code < 0x20)
-     ver = 1;
+   if (first_cp < 0x20)
+     set_type = 1;
    else
-     ver = 2;
+     set_type = 2;
 
    prime_hdr[0] = High(18);
    prime_hdr[1] = Low(18);
@@ -165,13 +165,13 @@ void WriteHeader(UInt16 set_id, UInt16 l_code, UInt16 d_head, UInt64 flags)
 
    prime_hdr[4] = (byte)3;
 
-   prime_hdr[5] = ver;
+   prime_hdr[5] = set_type;
 
-   prime_hdr[6]  = High(l_code);
-   prime_hdr[7]  = Low(l_code);
+   prime_hdr[6]  = High(first_cp);
+   prime_hdr[7]  = Low(first_cp);
 
-   prime_hdr[8] = High(d_head);
-   prime_hdr[9] = Low(d_head);
+   prime_hdr[8] = High(last_cp);
+   prime_hdr[9] = Low(last_cp);
 
    // Flags: 1st double word.
    UInt16 data;
@@ -199,16 +199,16 @@ void WriteHeader(UInt16 set_id, UInt16 l_code, UInt16 d_head, UInt64 flags)
    return;
   }
 	
-void WriteGlyphIds(Boolean invis_flag, UInt16 l_code, UInt16 d_head, UInt16[] data)
+void WriteGlyphIds(Boolean invis_flag, UInt16 first_cp, UInt16 last_cp, UInt16[] data)
   {// Procedure to write the invisible mask and glyph index data.
 
-   Int32 word_c = (UInt16)((d_head - l_code + 1) * 2);
+   Int32 word_c = (UInt16)((last_cp - first_cp + 1) * 2);
    Byte[] masking_char_data = new byte[word_c];
 
-   for (Int32 i = l_code; i <= d_head; i++)
+   for (Int32 i = first_cp; i <= last_cp; i++)
      {
       Int32 x;
-      x = ((i - l_code) * 2);
+      x = ((i - first_cp) * 2);
 
       if (invis_flag && (i >= 128 && i <= 159))
         {

@@ -303,7 +303,7 @@ internal static class Program
 
         ushort rangeEnd = 0, firstCode = 0, lastCode = 0, idLimit = 0, reserved = 0, scale = 0;
         bool hasDefault = false;
-        reader.GetCounters(ref rangeEnd, ref firstCode, ref lastCode, ref idLimit, ref reserved, ref scale, ref hasDefault);
+        reader.GetCodeRanges(ref rangeEnd, ref firstCode, ref lastCode, ref idLimit, ref reserved, ref scale, ref hasDefault);
         int codeCount = bound ? 256 : rangeEnd + 1;
         Console.WriteLine("font " + reader.FontName() + ": " + (idLimit + 1) + " glyphs, " + scale + " units per em, codes " +
             firstCode + " to " + lastCode + " in symbol set " + RecordStreamWriter.SymbolSetIdToName((ushort)symbolSet));
@@ -327,7 +327,7 @@ internal static class Program
             if (!written)
                 return Fail("softfont: the soft font could not be written");
             Console.WriteLine("wrote " + output + (warnings ? ", with codes that have no glyph" : string.Empty));
-            ReportExporter3.ExportTables(details, log, output, fontFile, output + "_report");
+            SoftFontReportExporter.ExportTables(details, log, output, fontFile, output + "_report");
             return 0;
         });
         reader.CloseStreams();
@@ -377,7 +377,7 @@ internal static class Program
         return Run(() =>
         {
             ushort byteIndex = 0;
-            if (donor != "none" && !FontFileReader2.LoadFontFile(donor, ref byteIndex, ref map))
+            if (donor != "none" && !FontFileReader.LoadFontFile(donor, ref byteIndex, ref map))
                 return Fail("symset: the donor symbol set file could not be read");
             if (!new FontFileWriter().WriteFont(ref outputFile, bound, invisible, setId, first, last, flags, map))
                 return Fail("symset: the symbol set file could not be written");

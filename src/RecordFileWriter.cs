@@ -39,21 +39,21 @@ internal sealed class RecordFileWriter {
     public bool Export(ref string fileName,
                        bool symbolCodes,
                        bool format16,
-                       bool configOption,
+                       bool typoMetrics,
                        bool unbound,
-                       bool optionB,
-                       bool optionC,
+                       bool panose,
+                       bool rotation,
                        int codeCount,
                        ushort symbolSet,
                        ushort typeface,
-                       ulong extraValue,
-                       byte[] extraData,
+                       ulong complement,
+                       byte[] copyright,
                        ref bool error_reported) {
 
         bool returned_result = true;
-        bool useOptionC;
+        bool useRotation;
 
-        if (format16) { useOptionC = optionC; } else { useOptionC = false; }
+        if (format16) { useRotation = rotation; } else { useRotation = false; }
 
         this.exportWriter.LoadSource(this.reader);
 
@@ -77,25 +77,25 @@ internal sealed class RecordFileWriter {
             ushort scaleValue = 0;
             bool hasDefaultEntry = false;
 
-            this.reader.ResetAllChannels();
-            this.reader.GetCounters(ref rangeEnd, ref firstCode, ref lastCode, ref idLimit, ref reserved, ref scaleValue, ref hasDefaultEntry);
+            this.reader.ClearDownloaded();
+            this.reader.GetCodeRanges(ref rangeEnd, ref firstCode, ref lastCode, ref idLimit, ref reserved, ref scaleValue, ref hasDefaultEntry);
 
             try {
 
                 returned_result = WriteHeader(format16,
-                            configOption,
+                            typoMetrics,
                             hasDefaultEntry,
                             unbound,
-                            optionB,
-                            useOptionC,
+                            panose,
+                            useRotation,
                             firstCode,
                             lastCode,
                             rangeEnd,
                             scaleValue,
                             symbolSet,
                             typeface,
-                            extraValue,
-                            extraData);
+                            complement,
+                            copyright);
 
                 if (returned_result && hasDefaultEntry) {
                     WriteEntry((ushort)65535, (ushort)0, (ushort)0, (ushort)0, idLimit);
@@ -177,8 +177,8 @@ internal sealed class RecordFileWriter {
         byte[] checksumBytes = new byte[2];
         byte[] data = null;
 
-        this.reader.ResetChannel(id);
-        this.reader.GetSlotDetails(id,
+        this.reader.MarkDownloaded(id);
+        this.reader.GetGlyphDetails(id,
                                    ref widthValue,
                                    ref heightValue,
                                    ref horizontalOffset,
@@ -254,10 +254,10 @@ internal sealed class RecordFileWriter {
                                                       MessageBoxImage.Error,
                                                       StringTable.GetString(-207229680) + componentId +
                                                       StringTable.GetString(-207229578) + idLimit);
-                } else if (this.reader.IsChannelInverted(componentId)) {
+                } else if (this.reader.IsDownloaded(componentId)) {
                     DataTableRowBuilder.AddDetailRow(this.table,
                                                      true,
-                                                     this.reader.IsChannelReady(componentId),
+                                                     this.reader.IsComposite(componentId),
                                                      0, 0,
                                                      componentId,
                                                      depth,
@@ -309,7 +309,7 @@ internal sealed class RecordFileWriter {
         for (int i = first; i <= last; i++) {
             ushort code = (ushort)i;
 
-            found = this.reader.TryGetSlot(code, ref mappedCode, ref id);
+            found = this.reader.TryGetGlyph(code, ref mappedCode, ref id);
 
             if (found) {
                 WriteEntry(code, mappedCode, id, (ushort)0, idLimit);
@@ -336,19 +336,19 @@ internal sealed class RecordFileWriter {
     /// </summary>
     /// <returns>true if successful, false if the block is too large or the record set failed</returns>
     private bool WriteHeader(bool format16,
-                             bool configOption,
+                             bool typoMetrics,
                              bool hasDefaultEntry,
                              bool unbound,
-                             bool optionB,
-                             bool optionC,
+                             bool panose,
+                             bool rotation,
                              ushort firstCode,
                              ushort lastCode,
                              ushort rangeEnd,
                              ushort scaleValue,
                              ushort symbolSet,
                              ushort typeface,
-                             ulong extraValue,
-                             byte[] extraData) {
+                             ulong complement,
+                             byte[] copyright) {
         bool result = true;
         bool fixedSpacing = false;
 
@@ -367,7 +367,7 @@ internal sealed class RecordFileWriter {
         short underlineValue = 0;
         uint fontNumber = 0;
 
-        int checksumTotal, extraLength, blockLength;
+        int checksumTotal, copyrightLength, blockLength;
 
         byte checksum;
         byte serifStyle = 0;
@@ -376,10 +376,10 @@ internal sealed class RecordFileWriter {
         sbyte strokeWeight = 0;
 
         byte[] nameBytes = new byte[16];
-        byte[] extraBytes = new byte[10];
+        byte[] panoseNumbers = new byte[10];
         byte[] header = new byte[72];
 
-        this.reader.GetConfiguration(configOption,
+        this.reader.GetHeaderValues(typoMetrics,
                                      ref fixedSpacing,
                                      ref reservedA,
                                      ref reservedB,
@@ -398,7 +398,7 @@ internal sealed class RecordFileWriter {
                                      ref widthType,
                                      ref strokeWeight,
                                      ref nameBytes,
-                                     ref extraBytes);
+                                     ref panoseNumbers);
 
         underlinePosition = (ushort)underlineValue;
 
@@ -414,9 +414,9 @@ internal sealed class RecordFileWriter {
             typeCode = 2;
         }
 
-        extraLength = extraData.Length;
+        copyrightLength = copyright.Length;
 
-        blockLength = 72 + this.exportWriter.CalculateBlockLength(false, format16, hasDefaultEntry, unbound, optionB, optionC, extraLength) + 2;
+        blockLength = 72 + this.exportWriter.CalculateBlockLength(false, format16, hasDefaultEntry, unbound, panose, rotation, copyrightLength) + 2;
 
         if (blockLength > 65535 && !format16) {
             result = false;
@@ -501,11 +501,11 @@ internal sealed class RecordFileWriter {
                                                       format16,
                                                       hasDefaultEntry,
                                                       unbound,
-                                                      optionB,
-                                                      optionC,
-                                                      extraValue,
-                                                      extraData,
-                                                      extraBytes,
+                                                      panose,
+                                                      rotation,
+                                                      complement,
+                                                      copyright,
+                                                      panoseNumbers,
                                                       ref checksum);
             if (result) {
                 checksum = (byte)((256 - checksum) % 0x100);

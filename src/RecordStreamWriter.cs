@@ -39,7 +39,7 @@ static class RecordStreamWriter {
             WriteGridOverlay(writer, true);
         }
         if (downloadFont) {
-            FontFileReader2.ExportFontData(writer, fontFilename);
+            FontFileReader.ExportFontData(writer, fontFilename);
         }
         WritePage(writer, indxPaperSize, indxPaperType, indxOrientation, formAsStream, showControlRows, fontTitle, fontDesc, symSetId, fontName, symSetName, charOffset, pointSize, downloadFont, fontFilename);
         WriteJobTrailer(writer, formAsStream, downloadFont, removeFont, fontName);

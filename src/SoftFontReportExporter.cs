@@ -4,28 +4,28 @@ using System.IO;
 using System.Data;
 using Microsoft.Win32;
 
-static class ReportExporter3
+static class SoftFontReportExporter
 {
   static Stream stream;
   static StreamWriter writer;
 
-  static ReportExporter3()
+  static SoftFontReportExporter()
   {
   }
 
-  public static void ExportTables(DataTable dllTable,
-                                  DataTable linkTable,
+  public static void ExportTables(DataTable detailTable,
+                                  DataTable logTable,
                                   string    outputName,
-                                  string    dllName,
+                                  string    fontFileName,
                                   string    reportName)
   {
     if (OpenReport( reportName + ".txt" ) == true)
     {
-      WriteHeader( dllTable,
+      WriteHeader( detailTable,
                    outputName,
-                   dllName,
+                   fontFileName,
                    reportName );
-      WriteLinkageTable( linkTable );
+      WriteLinkageTable( logTable );
       CloseReport();
     }
   }
@@ -146,7 +146,7 @@ static class ReportExporter3
 
   static void WriteHeader(DataTable dataTable,
                           string    outputName,
-                          string    dllName,
+                          string    fontFileName,
                           string    title)
   {
     int rowCount;
@@ -161,7 +161,7 @@ static class ReportExporter3
     writer.WriteLine(line);
     WriteField("", title);
     WriteField("Output filename", outputName);
-    WriteField("DLL name", dllName);
+    WriteField("DLL name", fontFileName);
 
     if (dataTable == null)
     {

@@ -16,13 +16,13 @@ internal static class TextReportWriter
 
 #region Methods_(Public)
 
-public static void Export(String fp_fn, UInt16 set_id, UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, UInt16 glyph_count, UInt64 flags, Boolean bound_flag, Boolean invis_flag, Boolean hex_flag)
+public static void Export(String file_path, UInt16 set_id, UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, UInt16 glyph_count, UInt64 flags, Boolean bound_flag, Boolean invis_flag, Boolean hex_flag)
   {// Procedure to save the report as text.
 
    // Attempt to open the file for writing.
-   if (OpenFile(fp_fn + StringTable.zy(-207239059)))
+   if (OpenFile(file_path + StringTable.zy(-207239059)))
      {// Begin the file and save to it.
-      WriteHeader(fp_fn, set_id, first_cp, last_cp, glyph_count, flags, bound_flag, invis_flag);
+      WriteHeader(file_path, set_id, first_cp, last_cp, glyph_count, flags, bound_flag, invis_flag);
       WriteTable(glyph_ids, first_cp, last_cp, bound_flag, invis_flag, hex_flag);
       CloseFile();
      }
@@ -46,7 +46,7 @@ static void CloseFile()
    return;
   }
 
-static void WriteHeader(String fp,
+static void WriteHeader(String file_path,
                         UInt16 set_id,
                         UInt16 first_cp,
                         UInt16 last_cp,
@@ -69,7 +69,7 @@ static void WriteHeader(String fp,
    out_writer.Write(sb.ToString());
 
    // File path.
-   WriteWrapped(StringTable.zy(-207257334), fp);
+   WriteWrapped(StringTable.zy(-207257334), file_path);
 
    out_writer.WriteLine(StringTable.zy(-207257219));
    out_writer.WriteLine(StringTable.zy(-207232760));
@@ -108,7 +108,7 @@ static void WriteHeader(String fp,
    return;
   }
 
-static void WriteWrapped(String label, String fp)
+static void WriteWrapped(String label, String file_path)
   {// Procedure to save a long string over several lines.
 
    Int32 len, i;
@@ -122,13 +122,13 @@ static void WriteWrapped(String label, String fp)
    j = pre_width;
    first_loop = true;
 
-   if (fp == null)
+   if (file_path == null)
      {
       s = StringTable.zy(-207271920);
      }
    else
      {
-      s = fp;
+      s = file_path;
      }
 
    len = s.Length;
@@ -158,10 +158,10 @@ static void WriteWrapped(String label, String fp)
 
    return;
   }
-static void WriteTable(UInt16[] cp_d, UInt16 first_cp, UInt16 last_cp, Boolean bound_flag, Boolean invis_flag, Boolean hex_flag)
+static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Boolean bound_flag, Boolean invis_flag, Boolean hex_flag)
   {// Procedure to save code-point to glyph index mappings for display.
 
-   Int32 cp, cpr;
+   Int32 cp, row;
    Int32 len_min, len_hex;
    String space = StringTable.zy(-207320673).PadRight(1, ' ');
    String w_fm, w_fh, w_hd, val;
@@ -274,9 +274,9 @@ static void WriteTable(UInt16[] cp_d, UInt16 first_cp, UInt16 last_cp, Boolean b
    out_writer.WriteLine(String.Empty);
    
    // Table main.
-   for (cpr = 0; cpr < 16; cpr++)
+   for (row = 0; row < 16; row++)
       {
-       cp = cpr * 16;
+       cp = row * 16;
        sb.Clear();
 
        if (hex_flag)
@@ -304,7 +304,7 @@ static void WriteTable(UInt16[] cp_d, UInt16 first_cp, UInt16 last_cp, Boolean b
             }
           else
             {
-             val = cp_d[cp2].ToString(w_fh).PadLeft(len_min, ' ');
+             val = glyph_ids[cp2].ToString(w_fh).PadLeft(len_min, ' ');
             }
 
           sb.Append(val + space);

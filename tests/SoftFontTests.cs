@@ -22,13 +22,13 @@ public class SoftFontTests
         DumpFileReader reader = Open();
         ushort rangeEnd = 0, first = 0, last = 0, idLimit = 0, reserved = 0, scale = 0, mapped = 0, id = 0;
         bool hasDefault = false;
-        reader.GetCounters(ref rangeEnd, ref first, ref last, ref idLimit, ref reserved, ref scale, ref hasDefault);
+        reader.GetCodeRanges(ref rangeEnd, ref first, ref last, ref idLimit, ref reserved, ref scale, ref hasDefault);
 
         Assert.Equal(new[] { 32, 255, 2048 }, new int[] { first, last, scale });
         Assert.True(idLimit > 3000 && hasDefault && rangeEnd > 0xf000);
-        Assert.True(reader.TryGetSlot(0x80, ref mapped, ref id));
+        Assert.True(reader.TryGetGlyph(0x80, ref mapped, ref id));
         Assert.Equal(0x20ac, mapped);
-        Assert.False(reader.TryGetSlot(0x81, ref mapped, ref id));
+        Assert.False(reader.TryGetGlyph(0x81, ref mapped, ref id));
         Assert.Equal(0xffff, mapped);
         reader.CloseStreams();
     }
@@ -41,24 +41,24 @@ public class SoftFontTests
         short left = 0, top = 0;
         uint offset = 0, length = 0;
         bool composite = true;
-        reader.TryGetSlot(0x41, ref mapped, ref a);
-        reader.TryGetSlot(0xc1, ref mapped, ref aAcute);
+        reader.TryGetGlyph(0x41, ref mapped, ref a);
+        reader.TryGetGlyph(0xc1, ref mapped, ref aAcute);
 
-        reader.GetSlotDetails(a, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
-        Assert.False(composite || reader.IsChannelReady(a));
+        reader.GetGlyphDetails(a, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
+        Assert.False(composite || reader.IsComposite(a));
         Assert.True(width > 1000 && height > 1000 && length > 10);
         byte[] data = null;
         reader.ReadBytes((int)offset, 2, ref data);
         Assert.True(data[0] * 256 + data[1] > 0);
 
-        reader.GetSlotDetails(aAcute, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
-        Assert.True(composite && reader.IsChannelReady(aAcute));
+        reader.GetGlyphDetails(aAcute, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
+        Assert.True(composite && reader.IsComposite(aAcute));
 
-        Assert.False(reader.IsChannelInverted(a));
-        reader.ResetChannel(a);
-        Assert.True(reader.IsChannelInverted(a));
-        reader.ResetAllChannels();
-        Assert.False(reader.IsChannelInverted(a));
+        Assert.False(reader.IsDownloaded(a));
+        reader.MarkDownloaded(a);
+        Assert.True(reader.IsDownloaded(a));
+        reader.ClearDownloaded();
+        Assert.False(reader.IsDownloaded(a));
         reader.CloseStreams();
     }
 
@@ -102,8 +102,8 @@ public class SoftFontTests
         short left = 0, top = 0;
         uint offset = 0, length = 0;
         bool composite = false;
-        reader.TryGetSlot(0x41, ref mapped, ref id);
-        reader.GetSlotDetails(id, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
+        reader.TryGetGlyph(0x41, ref mapped, ref id);
+        reader.GetGlyphDetails(id, ref width, ref height, ref left, ref top, ref offset, ref length, ref composite);
         byte[] glyph = null;
         reader.ReadBytes((int)offset, (int)length, ref glyph);
         byte sum = 0;
