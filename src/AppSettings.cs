@@ -4,132 +4,132 @@ using Microsoft.Win32;
 internal static class AppSettings
 {
     private static string defaultFolder = 
-        Environment.GetEnvironmentVariable(StringTable.zy(-207258623));
+        Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
-    public static void LoadValue(ref string fileName)
+    public static void LoadOutputFile(ref string fileName)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255241)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255241)))
         {
-            fileName = (string)subKey.GetValue(StringTable.zy(-207234683),
-                (defaultFolder + StringTable.zy(-207255278)));
+            fileName = (string)subKey.GetValue(StringTable.GetString(-207234683),
+                (defaultFolder + StringTable.GetString(-207255278)));
         }
         rootKey.Close();
     }
 
-    public static void LoadIntAndText(ref int number, ref string text)
+    public static void LoadRequest(ref int pdlIndex, ref string requestFile)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255241)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255241)))
         {
-            number = (int)subKey.GetValue(StringTable.zy(-207234615), 0);
-            text = (string)subKey.GetValue(StringTable.zy(-207240003),
-                (defaultFolder + StringTable.zy(-207255180)));
+            pdlIndex = (int)subKey.GetValue(StringTable.GetString(-207234615), 0);
+            requestFile = (string)subKey.GetValue(StringTable.GetString(-207240003),
+                (defaultFolder + StringTable.GetString(-207255180)));
         }
         rootKey.Close();
     }
 
-    public static void LoadIntPair(ref int first, ref int second)
+    public static void LoadPclRequest(ref int entityType, ref int locationType)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255209)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255209)))
         {
-            first = (int)subKey.GetValue(StringTable.zy(-207255114), 0);
-            second = (int)subKey.GetValue(StringTable.zy(-207255141), 0);
+            entityType = (int)subKey.GetValue(StringTable.GetString(-207255114), 0);
+            locationType = (int)subKey.GetValue(StringTable.GetString(-207255141), 0);
         }
         rootKey.Close();
     }
 
-    public static void LoadIntTriple(ref int first, ref int second, ref int third)
+    public static void LoadPjlRequest(ref int command, ref int category, ref int variable)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255166)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255166)))
         {
-            first = (int)subKey.GetValue(StringTable.zy(-207255059), 0);
-            second = (int)subKey.GetValue(StringTable.zy(-207255088), 0);
-            third = (int)subKey.GetValue(StringTable.zy(-207255098), 0);
+            command = (int)subKey.GetValue(StringTable.GetString(-207255059), 0);
+            category = (int)subKey.GetValue(StringTable.GetString(-207255088), 0);
+            variable = (int)subKey.GetValue(StringTable.GetString(-207255098), 0);
         }
         rootKey.Close();
     }
 
-    public static void SaveValue(string fileName)
+    public static void SaveOutputFile(string fileName)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255241)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255241)))
         {
             if (fileName != null)
             {
-                subKey.SetValue(StringTable.zy(-207234683), fileName,
+                subKey.SetValue(StringTable.GetString(-207234683), fileName,
                         RegistryValueKind.String);
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveIntAndText(int number, string text)
+    public static void SaveRequest(int pdlIndex, string requestFile)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255241)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255241)))
         {
-            subKey.SetValue(StringTable.zy(-207234615), number, 
+            subKey.SetValue(StringTable.GetString(-207234615), pdlIndex, 
                     RegistryValueKind.DWord);
 
-            if (text != null)
+            if (requestFile != null)
             {
-                subKey.SetValue(StringTable.zy(-207240003), text,
+                subKey.SetValue(StringTable.GetString(-207240003), requestFile,
                         RegistryValueKind.String);
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveIntPair(int first, int second)
+    public static void SavePclRequest(int entityType, int locationType)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255209)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255209)))
         {
-            subKey.SetValue(StringTable.zy(-207255114), first,
+            subKey.SetValue(StringTable.GetString(-207255114), entityType,
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207255141), second,
+            subKey.SetValue(StringTable.GetString(-207255141), locationType,
                     RegistryValueKind.DWord);
         }
         rootKey.Close();
     }
 
-    public static void SaveIntTriple(int first, int second, int third)
+    public static void SavePjlRequest(int command, int category, int variable)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207255166)))
+            rootKey.CreateSubKey(StringTable.GetString(-207255166)))
         {
-            subKey.SetValue(StringTable.zy(-207255059), first,
+            subKey.SetValue(StringTable.GetString(-207255059), command,
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207255088), second,
+            subKey.SetValue(StringTable.GetString(-207255088), category,
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207255098), third,
+            subKey.SetValue(StringTable.GetString(-207255098), variable,
                     RegistryValueKind.DWord);
         }
         rootKey.Close();

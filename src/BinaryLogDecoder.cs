@@ -26,7 +26,7 @@ internal sealed class BinaryLogDecoder
 
     public bool DescribeBits(bool isFont, bool isMsl, int fileOffset, byte[] buffer, int bufOffset, ParseState state, ParseOptions options, DataTable table)
     {
-        string typeName = isFont ? StringTable.Get(-207282387) : StringTable.Get(-207282412);
+        string typeName = isFont ? StringTable.GetString(-207282387) : StringTable.GetString(-207282412);
         string desc;
         ulong bits = 0;
         ulong collBits = 0;
@@ -53,31 +53,31 @@ internal sealed class BinaryLogDecoder
         if (isMsl)
         {
             if (isFont && indexBits == 7)
-                desc = StringTable.Get(-207282307);
+                desc = StringTable.GetString(-207282307);
             else if (!isFont && indexBits == 0)
-                desc = StringTable.Get(-207282333);
+                desc = StringTable.GetString(-207282333);
             else
-                desc = StringTable.Get(-207298301) + indexBits + StringTable.Get(-207282351);
+                desc = StringTable.GetString(-207298301) + indexBits + StringTable.GetString(-207282351);
         }
         else if (isFont && indexBits == 6)
         {
-            desc = StringTable.Get(-207282248);
+            desc = StringTable.GetString(-207282248);
         }
         else if (!isFont && indexBits == 1)
         {
-            desc = StringTable.Get(-207282270);
+            desc = StringTable.GetString(-207282270);
         }
         else
         {
-            desc = StringTable.Get(-207298301) + indexBits + StringTable.Get(-207282284);
+            desc = StringTable.GetString(-207298301) + indexBits + StringTable.GetString(-207282284);
         }
 
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.Get(-207282189), desc);
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.GetString(-207282189), desc);
 
         if (collBits == 0)
         {
-            desc = isFont ? StringTable.Get(-207282202) : StringTable.Get(-207282641);
-            ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.Get(-207272020), desc);
+            desc = isFont ? StringTable.GetString(-207282202) : StringTable.GetString(-207282641);
+            ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.GetString(-207272020), desc);
         }
         else
         {
@@ -90,7 +90,7 @@ internal sealed class BinaryLogDecoder
                 {
                     int index = CharCollectionBits.GetIndexForBit(i);
                     desc = isMsl ? CharCollectionBits.GetBitDescMsl(index) : CharCollectionBits.GetBitDescUnicode(index);
-                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.Get(-207272020), desc);
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, typeName, StringTable.GetString(-207272020), desc);
                 }
             }
         }
@@ -134,9 +134,9 @@ internal sealed class BinaryLogDecoder
             _segRem = 0;
             _validSegs = true;
 
-            string typeDesc = pclFormat ? StringTable.Get(-207261681) : StringTable.Get(-207282573);
+            string typeDesc = pclFormat ? StringTable.GetString(-207261681) : StringTable.GetString(-207282573);
 
-            ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, typeDesc, StringTable.Get(-207257675) + hddrRem + StringTable.Get(-207257694), StringTable.Get(-207282585));
+            ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, typeDesc, StringTable.GetString(-207257675) + hddrRem + StringTable.GetString(-207257694), StringTable.GetString(-207282585));
         }
 
         while (hddrRem != 0 && cmd == Codes.StreamCommand.None && _validSegs)
@@ -162,7 +162,7 @@ internal sealed class BinaryLogDecoder
                     switch (segType)
                     {
                         case 0x4150:
-                            ProcessPlainSegment(StringTable.Get(-207285843), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207285843), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x4252:
@@ -174,11 +174,11 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x4345:
-                            ProcessPlainSegment(StringTable.Get(-207286250), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207286250), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x4350:
-                            ProcessTextSegment(StringTable.Get(-207286154), StringTable.Get(-207286182), segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessTextSegment(StringTable.GetString(-207286154), StringTable.GetString(-207286182), segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x4743:
@@ -186,7 +186,7 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x4749:
-                            ProcessPlainSegment(StringTable.Get(-207285436), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207285436), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x4754:
@@ -194,7 +194,7 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x4946:
-                            ProcessPlainSegment(StringTable.Get(-207284931), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207284931), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x5041:
@@ -202,11 +202,11 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x5046:
-                            ProcessPlainSegment(StringTable.Get(-207284895), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207284895), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x5446:
-                            ProcessPlainSegment(StringTable.Get(-207284913), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207284913), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x5645:
@@ -214,7 +214,7 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x5649:
-                            ProcessTextSegment(StringTable.Get(-207285214), StringTable.Get(-207285233), segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessTextSegment(StringTable.GetString(-207285214), StringTable.GetString(-207285233), segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0x5652:
@@ -226,16 +226,16 @@ internal sealed class BinaryLogDecoder
                             break;
 
                         case 0x5857:
-                            ProcessPlainSegment(StringTable.Get(-207285021), StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207285021), StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         case 0xFFFF:
-                            ProcessPlainSegment(StringTable.Get(-207271652), StringTable.Get(-207282444), true, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            ProcessPlainSegment(StringTable.GetString(-207271652), StringTable.GetString(-207282444), true, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
 
                         default:
-                            string unknownDesc = StringTable.Get(-207295218) + segType.ToString(StringTable.Get(-207337923)) + StringTable.Get(-207261559);
-                            ProcessPlainSegment(unknownDesc, StringTable.Get(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
+                            string unknownDesc = StringTable.GetString(-207295218) + segType.ToString(StringTable.GetString(-207337923)) + StringTable.GetString(-207261559);
+                            ProcessPlainSegment(unknownDesc, StringTable.GetString(-207285944), false, segSize, hddrSize, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem, ref chksVal);
                             break;
                     }
 
@@ -268,7 +268,7 @@ internal sealed class BinaryLogDecoder
 
             if (dataLen != 0)
             {
-                CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLen, StringTable.Get(-207282620), _showBinary, false, true, _cellStyle, _column);
+                CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLen, StringTable.GetString(-207282620), _showBinary, false, true, _cellStyle, _column);
 
                 if (_checksumReqd)
                 {
@@ -315,7 +315,7 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(segDesc, StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(segDesc, StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         bool firstLine = true;
         int textRem = segSize;
@@ -329,7 +329,7 @@ internal sealed class BinaryLogDecoder
 
             if (firstLine)
             {
-                typeName = StringTable.Get(-207285781);
+                typeName = StringTable.GetString(-207285781);
                 name = fieldName;
             }
             else
@@ -361,13 +361,13 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207285873), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207285873), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         ushort value = ReadUInt16(dataOffset);
-        AddField(offset, StringTable.Get(-207285793), value + StringTable.Get(-207262449));
+        AddField(offset, StringTable.GetString(-207285793), value + StringTable.GetString(-207262449));
 
         value = ReadUInt16(dataOffset + 2);
-        AddField(offset + 2, StringTable.Get(-207285821), value + StringTable.Get(-207262449));
+        AddField(offset + 2, StringTable.GetString(-207285821), value + StringTable.GetString(-207262449));
 
         EndSegment(segSize, fixedLen, blockLen, true, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
     }
@@ -384,7 +384,7 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207286217), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207286217), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         DescribeBits(true, false, _fileOffset, _buffer, dataOffset, _parseState, _options, _table);
 
@@ -428,15 +428,15 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207286197), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207286197), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         ushort value = ReadUInt16(dataOffset);
-        AddField(offset, StringTable.Get(-207263314), value.ToString());
+        AddField(offset, StringTable.GetString(-207263314), value.ToString());
 
         value = ReadUInt16(dataOffset + 2);
-        AddField(offset + 2, StringTable.Get(-207286090), Hex16(value));
+        AddField(offset + 2, StringTable.GetString(-207286090), Hex16(value));
 
-        AddField(offset + 4, StringTable.Get(-207286120), count.ToString());
+        AddField(offset + 4, StringTable.GetString(-207286120), count.ToString());
 
         if (countValid)
         {
@@ -445,18 +445,18 @@ internal sealed class BinaryLogDecoder
                 int pos = i * 6;
 
                 value = ReadUInt16(dataOffset + 6 + pos);
-                AddField(offset + 6 + pos, StringTable.Get(-207286132), Hex16(value));
+                AddField(offset + 6 + pos, StringTable.GetString(-207286132), Hex16(value));
 
                 value = ReadUInt16(dataOffset + 8 + pos);
-                AddField(offset + 8 + pos, StringTable.Get(-207286032), Hex16(value));
+                AddField(offset + 8 + pos, StringTable.GetString(-207286032), Hex16(value));
 
                 value = ReadUInt16(dataOffset + 10 + pos);
-                AddField(offset + 10 + pos, StringTable.Get(-207286042), Hex16(value));
+                AddField(offset + 10 + pos, StringTable.GetString(-207286042), Hex16(value));
             }
         }
         else
         {
-            ReportOversize(StringTable.Get(-207286069), count, blockLen + varLen);
+            ReportOversize(StringTable.GetString(-207286069), count, blockLen + varLen);
         }
 
         EndSegment(segSize, fixedLen, blockLen, true, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
@@ -499,23 +499,23 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207285343), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207285343), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         int tableBase = offset;
 
         uint longValue = ReadUInt32(dataOffset);
-        AddField(offset, StringTable.Get(-207285361), Hex32(longValue));
+        AddField(offset, StringTable.GetString(-207285361), Hex32(longValue));
 
-        AddField(offset + 4, StringTable.Get(-207285261), count.ToString());
+        AddField(offset + 4, StringTable.GetString(-207285261), count.ToString());
 
         ushort value = ReadUInt16(dataOffset + 6);
-        AddField(offset + 6, StringTable.Get(-207285274), value.ToString());
+        AddField(offset + 6, StringTable.GetString(-207285274), value.ToString());
 
         value = ReadUInt16(dataOffset + 8);
-        AddField(offset + 8, StringTable.Get(-207285302), value.ToString());
+        AddField(offset + 8, StringTable.GetString(-207285302), value.ToString());
 
         value = ReadUInt16(dataOffset + 10);
-        AddField(offset + 10, StringTable.Get(-207285700), value.ToString());
+        AddField(offset + 10, StringTable.GetString(-207285700), value.ToString());
 
         if (countValid)
         {
@@ -523,40 +523,40 @@ internal sealed class BinaryLogDecoder
             {
                 int pos = i * 16;
 
-                AddField(offset + 12 + pos, StringTable.Get(-207285725), _ascii.GetString(_buffer, dataOffset + 12 + pos, 4));
+                AddField(offset + 12 + pos, StringTable.GetString(-207285725), _ascii.GetString(_buffer, dataOffset + 12 + pos, 4));
 
                 longValue = ReadUInt32(dataOffset + 16 + pos);
-                AddField(offset + 16 + pos, StringTable.Get(-207285744), Hex32(longValue));
+                AddField(offset + 16 + pos, StringTable.GetString(-207285744), Hex32(longValue));
 
                 uint tableOffset = ReadUInt32(dataOffset + 20 + pos);
                 uint absOffset = (uint)(tableBase + (long)tableOffset);
 
                 if (tableOffset == 0)
-                    AddField(offset + 20 + pos, StringTable.Get(-207285638), StringTable.Get(-207297824));
+                    AddField(offset + 20 + pos, StringTable.GetString(-207285638), StringTable.GetString(-207297824));
                 else
-                    AddField(offset + 20 + pos, StringTable.Get(-207285638), tableOffset.ToString() + StringTable.Get(-207285650) + absOffset.ToString() + StringTable.Get(-207285678));
+                    AddField(offset + 20 + pos, StringTable.GetString(-207285638), tableOffset.ToString() + StringTable.GetString(-207285650) + absOffset.ToString() + StringTable.GetString(-207285678));
 
                 uint tableLen = ReadUInt32(dataOffset + 24 + pos);
                 int padLen = (int)(tableLen % 4);
 
                 if (padLen == 0)
                 {
-                    AddField(offset + 24 + pos, StringTable.Get(-207285693), tableLen.ToString());
+                    AddField(offset + 24 + pos, StringTable.GetString(-207285693), tableLen.ToString());
                 }
                 else
                 {
                     padLen = 4 - padLen;
                     uint paddedLen = (uint)(tableLen + (long)padLen);
-                    AddField(offset + 24 + pos, StringTable.Get(-207285693), tableLen.ToString() + StringTable.Get(-207285583) + paddedLen.ToString() + StringTable.Get(-207337482));
+                    AddField(offset + 24 + pos, StringTable.GetString(-207285693), tableLen.ToString() + StringTable.GetString(-207285583) + paddedLen.ToString() + StringTable.GetString(-207337482));
                 }
 
                 if ((long)tableOffset > segSize || (long)(tableOffset + tableLen) > segSize)
-                    ReportError(StringTable.Get(-207285608), string.Empty, string.Empty);
+                    ReportError(StringTable.GetString(-207285608), string.Empty, string.Empty);
             }
         }
         else
         {
-            ReportOversize(StringTable.Get(-207285536), count, blockLen + varLen);
+            ReportOversize(StringTable.GetString(-207285536), count, blockLen + varLen);
         }
 
         EndSegment(segSize, fixedLen, blockLen, false, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
@@ -575,7 +575,7 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207284968), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207284968), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         string values = string.Empty;
 
@@ -584,12 +584,12 @@ internal sealed class BinaryLogDecoder
             byte value = _buffer[dataOffset + i];
 
             if (values.Length != 0)
-                values += StringTable.Get(-207284987);
+                values += StringTable.GetString(-207284987);
 
             values += value;
         }
 
-        AddField(offset, StringTable.Get(-207284867), values);
+        AddField(offset, StringTable.GetString(-207284867), values);
 
         EndSegment(segSize, fixedLen, blockLen, false, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
     }
@@ -631,12 +631,12 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207284822), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207284822), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         ushort value = _buffer[dataOffset];
-        AddField(offset, StringTable.Get(-207263314), value.ToString());
+        AddField(offset, StringTable.GetString(-207263314), value.ToString());
 
-        AddField(offset + 1, StringTable.Get(-207284847), count.ToString());
+        AddField(offset + 1, StringTable.GetString(-207284847), count.ToString());
 
         if (countValid)
         {
@@ -645,17 +645,17 @@ internal sealed class BinaryLogDecoder
                 int pos = 2 + i * 4;
 
                 value = ReadUInt16(dataOffset + pos);
-                AddField(offset + pos, StringTable.Get(-207284860), Hex16(value));
+                AddField(offset + pos, StringTable.GetString(-207284860), Hex16(value));
 
                 pos += 2;
 
                 value = ReadUInt16(dataOffset + pos);
-                AddField(offset + pos, StringTable.Get(-207284753), Hex16(value));
+                AddField(offset + pos, StringTable.GetString(-207284753), Hex16(value));
             }
         }
         else
         {
-            ReportOversize(StringTable.Get(-207284783), count, blockLen + varLen);
+            ReportOversize(StringTable.GetString(-207284783), count, blockLen + varLen);
         }
 
         EndSegment(segSize, fixedLen, blockLen, true, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
@@ -674,13 +674,13 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207285134), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207285134), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         ushort value = ReadUInt16(dataOffset);
-        AddField(offset, StringTable.Get(-207263314), value.ToString());
+        AddField(offset, StringTable.GetString(-207263314), value.ToString());
 
         short signedValue = (short)(_buffer[dataOffset + 2] * 256 + _buffer[dataOffset + 3]);
-        AddField(offset + 2, StringTable.Get(-207285154), signedValue.ToString());
+        AddField(offset + 2, StringTable.GetString(-207285154), signedValue.ToString());
 
         EndSegment(segSize, fixedLen, blockLen, true, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
     }
@@ -698,7 +698,7 @@ internal sealed class BinaryLogDecoder
             return;
         }
 
-        ShowSegmentHeader(StringTable.Get(-207285184), StringTable.Get(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
+        ShowSegmentHeader(StringTable.GetString(-207285184), StringTable.GetString(-207285944), segSize, hddrSize, blockLen, bufOffset, ref chksVal);
 
         ushort pairCount = (ushort)(System.Math.Max(segSize - 4, 0) / 4);
         ushort value;
@@ -708,10 +708,10 @@ internal sealed class BinaryLogDecoder
             int pos = i * 4;
 
             value = ReadUInt16(dataOffset + pos);
-            AddField(offset + pos, StringTable.Get(-207260001), value.ToString());
+            AddField(offset + pos, StringTable.GetString(-207260001), value.ToString());
 
             value = ReadUInt16(dataOffset + pos + 2);
-            AddField(offset + pos + 2, StringTable.Get(-207285082), value.ToString());
+            AddField(offset + pos + 2, StringTable.GetString(-207285082), value.ToString());
         }
 
         int endPos = pairCount * 4;
@@ -720,10 +720,10 @@ internal sealed class BinaryLogDecoder
         fixedLen = endPos + 4;
 
         value = ReadUInt16(dataOffset + endPos);
-        AddField(offset + endPos, StringTable.Get(-207285109), Hex16(value));
+        AddField(offset + endPos, StringTable.GetString(-207285109), Hex16(value));
 
         value = ReadUInt16(dataOffset + endPos + 2);
-        AddField(offset + endPos + 2, StringTable.Get(-207284993), Hex16(value));
+        AddField(offset + endPos + 2, StringTable.GetString(-207284993), Hex16(value));
 
         EndSegment(segSize, fixedLen, blockLen, true, ref bufRem, ref bufOffset, ref hddrRem, ref hddrDataRem);
     }
@@ -733,7 +733,7 @@ internal sealed class BinaryLogDecoder
         int offset = bufOffset + _fileOffset;
 
         if (_showBinary)
-            CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, blockLen, StringTable.Get(-207282517), true, false, true, _cellStyle, _column);
+            CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, blockLen, StringTable.GetString(-207282517), true, false, true, _cellStyle, _column);
 
         if (_checksumReqd)
         {
@@ -741,9 +741,9 @@ internal sealed class BinaryLogDecoder
                 chksVal += _buffer[bufOffset + i];
         }
 
-        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset, _column, StringTable.Get(-207282532), string.Empty, segDesc);
+        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset, _column, StringTable.GetString(-207282532), string.Empty, segDesc);
 
-        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset + 2, _column, StringTable.Get(-207282560), string.Empty, segSize + StringTable.Get(-207313466) + (segSize + hddrSize) + sizeSuffix);
+        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset + 2, _column, StringTable.GetString(-207282560), string.Empty, segSize + StringTable.GetString(-207313466) + (segSize + hddrSize) + sizeSuffix);
     }
 
     private void EndSegment(int segSize, int fixedLen, int blockLen, bool checkExtra, ref int bufRem, ref int bufOffset, ref int hddrRem, ref int hddrDataRem)
@@ -755,7 +755,7 @@ internal sealed class BinaryLogDecoder
 
         if (segSize - fixedLen > hddrRem)
         {
-            ReportError(StringTable.Get(-207282482) + segSize + StringTable.Get(-207285965), StringTable.Get(-207285977) + hddrRem + StringTable.Get(-207285995), StringTable.Get(-207261493));
+            ReportError(StringTable.GetString(-207282482) + segSize + StringTable.GetString(-207285965), StringTable.GetString(-207285977) + hddrRem + StringTable.GetString(-207285995), StringTable.GetString(-207261493));
             _segRem = hddrRem;
             return;
         }
@@ -763,17 +763,17 @@ internal sealed class BinaryLogDecoder
         _segRem = segSize - fixedLen;
 
         if (checkExtra && _segRem != 0)
-            ReportError(StringTable.Get(-207285901) + _segRem + StringTable.Get(-207285928), string.Empty, string.Empty);
+            ReportError(StringTable.GetString(-207285901) + _segRem + StringTable.GetString(-207285928), string.Empty, string.Empty);
     }
 
     private void AddField(int offset, string name, string value)
     {
-        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset, _column, StringTable.Get(-207285781), name, value);
+        ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, offset, _column, StringTable.GetString(-207285781), name, value);
     }
 
     private void ReportOversize(string countDesc, ushort count, int totalLen)
     {
-        ReportError(countDesc + count, StringTable.Get(-207285467) + totalLen + StringTable.Get(-207258242), StringTable.Get(-207285390) + MaxSegmentBlock + StringTable.Get(-207258242));
+        ReportError(countDesc + count, StringTable.GetString(-207285467) + totalLen + StringTable.GetString(-207258242), StringTable.GetString(-207285390) + MaxSegmentBlock + StringTable.GetString(-207258242));
     }
 
     private ushort ReadUInt16(int pos)
@@ -788,19 +788,19 @@ internal sealed class BinaryLogDecoder
 
     private string Hex16(ushort value)
     {
-        return StringTable.Get(-207295218) + value.ToString(StringTable.Get(-207337923));
+        return StringTable.GetString(-207295218) + value.ToString(StringTable.GetString(-207337923));
     }
 
     private string Hex32(uint value)
     {
-        return StringTable.Get(-207295218) + value.ToString(StringTable.Get(-207321312));
+        return StringTable.GetString(-207295218) + value.ToString(StringTable.GetString(-207321312));
     }
 
     private void ReportError(string line1, string line2, string line3)
     {
         _validSegs = false;
 
-        ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, line1);
+        ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, line1);
 
         if (line2 != string.Empty)
             ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, line2);

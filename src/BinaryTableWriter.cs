@@ -56,33 +56,33 @@ static void WriteFrame(BinaryWriter bin_w, Boolean use_macro)
    // Construct header block 1.
    Int16 pos_x = 758;
    Int16 pos_y = 600;
-   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207281009));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207257059));
+   BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207281009));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207257059));
 
    // Construct header block 2.
    pos_y = 1350;
-   BinaryFormat.WriteFont(bin_w, true, String.Empty, StringTable.zy(-207256968));
+   BinaryFormat.WriteFont(bin_w, true, String.Empty, StringTable.GetString(-207256968));
 
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256969));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256969));
    pos_y += 600;
 
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256998));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256998));
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207257016));
-
-   pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207260971));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207257016));
 
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256898));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207260971));
+
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256926));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256898));
+   pos_y += 600;
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256926));
 
    // Construct header block 3.
    pos_x = 2458;
    pos_y = 4550;
-   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256938));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207256840));
+   BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207256938));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256840));
 
    // Construct header block 4.
    pos_x = 2200;
@@ -117,13 +117,13 @@ static void WriteEntry(BinaryWriter bin_w,
    Int16 pos_x = 2258;
    Int16 pos_y = 1350;
 
-   BinaryFormat.WriteFont(bin_w, true, StringTable.zy(-207281007), StringTable.zy(-207256881));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, ordinal.ToString() + StringTable.zy(-207236649) + total.ToString());
+   BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207256881));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, ordinal.ToString() + StringTable.GetString(-207236649) + total.ToString());
    pos_y = (Int16)(pos_y + 600);
 
    if (paper >= PaperTable.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
      }
    else
      {
@@ -133,11 +133,11 @@ static void WriteEntry(BinaryWriter bin_w,
 
    if (paperType >= KindTable.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
      }
    else if (KindTable.GetKind(paperType) == KindTable.EntryKind.NotSet)
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207317899));
      }
    else
      {
@@ -147,7 +147,7 @@ static void WriteEntry(BinaryWriter bin_w,
 
    if (orientation >= FontMetrics.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
      }
    else
      {
@@ -157,7 +157,7 @@ static void WriteEntry(BinaryWriter bin_w,
 
    if (tray == TrayTable.GetNoTrayId())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.zy(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207317899));
      }
    else
      {

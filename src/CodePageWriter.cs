@@ -18,11 +18,11 @@ internal static partial class CodePageWriter
         {
             if (isFont)
             {
-                ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + bufOffset), level, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), System.String.Empty);
+                ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + bufOffset), level, type, string.Concat(StringTable.GetString(-207257675), length, StringTable.GetString(-207257694)), System.String.Empty);
             }
             else
             {
-                ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), System.String.Empty);
+                ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.GetString(-207257675), length, StringTable.GetString(-207257694)), System.String.Empty);
             }
         }
         else
@@ -30,11 +30,11 @@ internal static partial class CodePageWriter
             string filePrefix;
             if (isBitmap)
             {
-                filePrefix = StringTable.Get(-207257699);
+                filePrefix = StringTable.GetString(-207257699);
             }
             else
             {
-                filePrefix = StringTable.Get(-207257675);
+                filePrefix = StringTable.GetString(-207257675);
             }
 
             bool firstRecord = true;
@@ -56,22 +56,22 @@ internal static partial class CodePageWriter
                 {
                     if (isFont)
                     {
-                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, type, string.Concat(StringTable.GetString(-207257675), length, StringTable.GetString(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.GetString(-207257714));
                     }
                     else
                     {
-                        ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.Get(-207257675), length, StringTable.Get(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, System.String.Empty, type, string.Concat(StringTable.GetString(-207257675), length, StringTable.GetString(-207257694)), filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.GetString(-207257714));
                     }
                 }
                 else
                 {
                     if (isFont)
                     {
-                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, offsetFormat, (fileOffset + offset), level, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.GetString(-207257714));
                     }
                     else
                     {
-                        ReportWriter.AddRow(table, kind, System.String.Empty, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.Get(-207257714));
+                        ReportWriter.AddRow(table, kind, System.String.Empty, System.String.Empty, System.String.Empty, filePrefix + ReportWriter.ToHex(buffer, offset, chunkLength) + StringTable.GetString(-207257714));
                     }
                 }
 
@@ -209,11 +209,11 @@ internal static partial class CodePageWriter
 
                     if (status == MultiByteTable.DecodeStatus.Ok)
                     {
-                        charText = string.Concat(StringTable.Get(-207257722), code.ToString(StringTable.Get(-207257604)), StringTable.Get(-207257714));
+                        charText = string.Concat(StringTable.GetString(-207257722), code.ToString(StringTable.GetString(-207257604)), StringTable.GetString(-207257714));
                     }
                     else
                     {
-                        charText = StringTable.Get(-207257611);
+                        charText = StringTable.GetString(-207257611);
                     }
 
                     curLine += charText;
@@ -309,11 +309,11 @@ internal static partial class CodePageWriter
                         isLineFeed = false;
                         if (withOffsets)
                         {
-                            ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curPos, level, StringTable.Get(-207257633), codeName, codeDesc);
+                            ReportWriter.AddRow(table, kind, offsetFormat, fileOffset + curPos, level, StringTable.GetString(-207257633), codeName, codeDesc);
                         }
                         else
                         {
-                            ReportWriter.AddRow(table, kind, System.String.Empty, StringTable.Get(-207257633), codeName, codeDesc);
+                            ReportWriter.AddRow(table, kind, System.String.Empty, StringTable.GetString(-207257633), codeName, codeDesc);
                         }
                         continued = false;
                     }
@@ -439,16 +439,16 @@ internal static partial class CodePageWriter
             case Codes.ByteKind.Mnemonic:
                 if (charClass == CharClass.DoubleByte)
                 {
-                    result = (StringTable.Get(-207257658));
+                    result = (StringTable.GetString(-207257658));
                 }
                 else if (charClass == CharClass.Delete)
                 {
-                    result = (StringTable.Get(-207258062));
+                    result = (StringTable.GetString(-207258062));
                 }
                 else if (charClass == CharClass.Control)
                 {
-                    charDesc = StringTable.Get(-207258066).Substring(character * 5, 5);
-                    if (charDesc.Substring(4, 1) == StringTable.Get(-207320673))
+                    charDesc = StringTable.GetString(-207258066).Substring(character * 5, 5);
+                    if (charDesc.Substring(4, 1) == StringTable.GetString(-207320673))
                     {
                         result = charDesc.Substring(0, 4);
                     }
@@ -459,16 +459,16 @@ internal static partial class CodePageWriter
                 }
                 else if (charClass == CharClass.Undefined)
                 {
-                    result = (StringTable.Get(-207257862));
+                    result = (StringTable.GetString(-207257862));
                 }
                 else if (charClass == CharClass.HighControl)
                 {
-                    charDesc = StringTable.Get(-207257866).Substring((character - 128) * 6, 6);
-                    if (charDesc.Substring(4, 2) == StringTable.Get(-207321916))
+                    charDesc = StringTable.GetString(-207257866).Substring((character - 128) * 6, 6);
+                    if (charDesc.Substring(4, 2) == StringTable.GetString(-207321916))
                     {
                         result = charDesc.Substring(0, 4);
                     }
-                    else if (charDesc.Substring(5, 1) == StringTable.Get(-207320673))
+                    else if (charDesc.Substring(5, 1) == StringTable.GetString(-207320673))
                     {
                         result = charDesc.Substring(0, 5);
                     }
@@ -486,16 +486,16 @@ internal static partial class CodePageWriter
             case Codes.ByteKind.MnemonicWithSpace:
                 if (charClass == CharClass.DoubleByte)
                 {
-                    result = (StringTable.Get(-207257658));
+                    result = (StringTable.GetString(-207257658));
                 }
                 else if (charClass == CharClass.Delete)
                 {
-                    result = (StringTable.Get(-207258062));
+                    result = (StringTable.GetString(-207258062));
                 }
                 else if (charClass == CharClass.Control || charClass == CharClass.Space)
                 {
-                    charDesc = StringTable.Get(-207258066).Substring(character * 5, 5);
-                    if (charDesc.Substring(4, 1) == StringTable.Get(-207320673))
+                    charDesc = StringTable.GetString(-207258066).Substring(character * 5, 5);
+                    if (charDesc.Substring(4, 1) == StringTable.GetString(-207320673))
                     {
                         result = charDesc.Substring(0, 4);
                     }
@@ -506,16 +506,16 @@ internal static partial class CodePageWriter
                 }
                 else if (charClass == CharClass.Undefined)
                 {
-                    result = (StringTable.Get(-207257862));
+                    result = (StringTable.GetString(-207257862));
                 }
                 else if (charClass == CharClass.HighControl)
                 {
-                    charDesc = StringTable.Get(-207257866).Substring((character - 128) * 6, 6);
-                    if (charDesc.Substring(4, 2) == StringTable.Get(-207321916))
+                    charDesc = StringTable.GetString(-207257866).Substring((character - 128) * 6, 6);
+                    if (charDesc.Substring(4, 2) == StringTable.GetString(-207321916))
                     {
                         result = charDesc.Substring(0, 4);
                     }
-                    else if (charDesc.Substring(5, 1) == StringTable.Get(-207320673))
+                    else if (charDesc.Substring(5, 1) == StringTable.GetString(-207320673))
                     {
                         result = charDesc.Substring(0, 5);
                     }
@@ -533,7 +533,7 @@ internal static partial class CodePageWriter
             case Codes.ByteKind.Hex:
                 if (charClass == CharClass.DoubleByte)
                 {
-                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(high) + ReportWriter.ToHex(low) + StringTable.Get(-207257714));
+                    result = (StringTable.GetString(-207261271) + ReportWriter.ToHex(high) + ReportWriter.ToHex(low) + StringTable.GetString(-207257714));
                 }
                 else if (charClass == CharClass.Space || charClass == CharClass.Printable)
                 {
@@ -541,7 +541,7 @@ internal static partial class CodePageWriter
                 }
                 else
                 {
-                    result = (StringTable.Get(-207261271) + ReportWriter.ToHex(low) + StringTable.Get(-207257714));
+                    result = (StringTable.GetString(-207261271) + ReportWriter.ToHex(low) + StringTable.GetString(-207257714));
                 }
                 break;
 
@@ -552,7 +552,7 @@ internal static partial class CodePageWriter
                 }
                 else
                 {
-                    result = (StringTable.Get(-207261279));
+                    result = (StringTable.GetString(-207261279));
                 }
                 break;
 
@@ -563,7 +563,7 @@ internal static partial class CodePageWriter
                 }
                 else
                 {
-                    result = (StringTable.Get(-207320673));
+                    result = (StringTable.GetString(-207320673));
                 }
                 break;
 

@@ -406,7 +406,7 @@ internal sealed class CommandDecoder
         this.length = Math.Min(dataLen, bufRem);
 
         ReportWriter.AddRow(table, Codes.MessageKind.None, cellStyle, fileOffset + start, column,
-            StringTable.Get(-207261681), StringTable.Get(-207257675) + dataLen + StringTable.Get(-207257694), title);
+            StringTable.GetString(-207261681), StringTable.GetString(-207257675) + dataLen + StringTable.GetString(-207257694), title);
         if (length < dataLen)
             Error("The data ends after " + length + " of its " + dataLen + " bytes");
         return true;
@@ -427,8 +427,8 @@ internal sealed class CommandDecoder
     {
         if (size <= 0)
             return;
-        string bytes = size <= 4 ? StringTable.Get(-207295218) + ReportWriter.ToHex(buffer, start + offset, size)
-            : StringTable.Get(-207257675) + size + StringTable.Get(-207257694);
+        string bytes = size <= 4 ? StringTable.GetString(-207295218) + ReportWriter.ToHex(buffer, start + offset, size)
+            : StringTable.GetString(-207257675) + size + StringTable.GetString(-207257694);
         ReportWriter.AddRow(table, Codes.MessageKind.None, cellStyle, fileOffset + start + offset, column, name, bytes, value);
     }
 
@@ -446,7 +446,7 @@ internal sealed class CommandDecoder
 
     private void Error(string text)
     {
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, text);
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, text);
     }
 
     private int Word(int offset)

@@ -35,8 +35,8 @@ internal sealed class ExportWriter
     private static string AskFileName(string fileName)
     {
         SaveFileDialog dialog = new SaveFileDialog();
-        dialog.Filter = StringTable.zy(-207253567);
-        dialog.DefaultExt = StringTable.zy(-207253975);
+        dialog.Filter = StringTable.GetString(-207253567);
+        dialog.DefaultExt = StringTable.GetString(-207253975);
         dialog.InitialDirectory = Path.GetDirectoryName(fileName);
         dialog.FileName = Path.GetFileName(fileName);
         dialog.OverwritePrompt = true;

@@ -104,8 +104,8 @@ internal sealed partial class FontDataParser {
 			if (this.descriptorSize + 2 > this.totalLength) {
 				this.valid = false;
 				this.stage = ParseState.Halt;
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207261287) + this.descriptorSize + StringTable.zy(-207261311));
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + this.totalLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207261287) + this.descriptorSize + StringTable.GetString(-207261311));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261215) + this.totalLength + StringTable.GetString(-207261240) + 2 + StringTable.GetString(-207258242));
 			} else if (this.descriptorSize > bufRem) {
 				command = Codes.StreamCommand.CharDownload;
 				this.parseState.BeginToken(command, -bufRem);
@@ -174,7 +174,7 @@ internal sealed partial class FontDataParser {
 		}
 		if (this.stage == ParseState.Halt) {
 			this.stage = ParseState.Discard;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261641));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261641));
 		}
 		if (this.stage == ParseState.Discard && this.remaining != 0) {
 			if (this.remaining > bufRem) {
@@ -189,7 +189,7 @@ internal sealed partial class FontDataParser {
 				this.remaining = 0;
 			}
 			if (chunkLength != 0) {
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, fileOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + chunkLength + StringTable.zy(-207257694), string.Empty);
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, fileOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + chunkLength + StringTable.GetString(-207257694), string.Empty);
 				bufRem -= chunkLength;
 				bufOffset += chunkLength;
 			}
@@ -198,7 +198,7 @@ internal sealed partial class FontDataParser {
 	}
 
 	private void ProcessHeader(ref int bufRem, ref int bufOffset) {
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207261572));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + 2 + StringTable.GetString(-207257694), StringTable.GetString(-207261572));
 		if (this.showBinary) {
 			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, 2, string.Empty, true, false, true, this.cellStyle, this.column);
 		}
@@ -206,25 +206,25 @@ internal sealed partial class FontDataParser {
 		string text;
 		switch (this.fontClass) {
 			case FontClass.Raster:
-				text = StringTable.zy(-207261614);
+				text = StringTable.GetString(-207261614);
 				break;
 			case FontClass.Intellifont:
-				text = StringTable.zy(-207261630);
+				text = StringTable.GetString(-207261630);
 				break;
 			case FontClass.TrueType:
-				text = StringTable.zy(-207261523);
+				text = StringTable.GetString(-207261523);
 				break;
 			default:
-				text = this.fontClass.ToString() + StringTable.zy(-207261559);
+				text = this.fontClass.ToString() + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, text);
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261447), string.Empty, text);
 		if (this.buffer[bufOffset + 1] == 0) {
 			this.continuation = false;
 			this.glyphFormat = GlyphFormat.Unknown;
 		} else {
 			this.continuation = true;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261470));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261470));
 		}
 		bufRem -= 2;
 		this.remaining -= 2;
@@ -237,8 +237,8 @@ internal sealed partial class FontDataParser {
 		if (this.remaining != this.checksumLength + this.reservedLength) {
 			this.valid = false;
 			this.stage = ParseState.Halt;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260896));
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207260815));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207260896));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207260815));
 			return;
 		}
 		Codes.StreamCommand command;
@@ -250,14 +250,14 @@ internal sealed partial class FontDataParser {
 		command = Codes.StreamCommand.None;
 		this.parseState.Reset();
 		byte value = this.buffer[bufOffset];
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207260742), StringTable.zy(-207260754), StringTable.zy(-207295218) + ReportWriter.ToHex(value));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207260742), StringTable.GetString(-207260754), StringTable.GetString(-207295218) + ReportWriter.ToHex(value));
 		this.checksum += value;
 		value = this.buffer[bufOffset + 1];
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset + 1, this.column, StringTable.zy(-207260769), StringTable.zy(-207260754), StringTable.zy(-207295218) + ReportWriter.ToHex(value));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset + 1, this.column, StringTable.GetString(-207260769), StringTable.GetString(-207260754), StringTable.GetString(-207295218) + ReportWriter.ToHex(value));
 		this.checksum = (256 - this.checksum % 256) % 256;
 		if (this.checksum != value) {
 			value = (byte)this.checksum;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260786) + ReportWriter.ToHex(value));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207260786) + ReportWriter.ToHex(value));
 			this.valid = false;
 		}
 		bufRem -= this.remaining;
@@ -267,11 +267,11 @@ internal sealed partial class FontDataParser {
 	}
 
 	private void ProcessDescriptor(ref int bufRem, ref int bufOffset) {
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + this.descriptorSize + StringTable.zy(-207257694), StringTable.zy(-207260690));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + this.descriptorSize + StringTable.GetString(-207257694), StringTable.GetString(-207260690));
 		if (this.showBinary) {
 			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, (int)this.descriptorSize, string.Empty, true, false, true, this.cellStyle, this.column);
 		}
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260715), string.Empty, this.descriptorSize.ToString());
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260715), string.Empty, this.descriptorSize.ToString());
 		this.glyphFormat = (GlyphFormat)this.buffer[bufOffset + 1];
 		uint rasterSize;
 		ushort orientation;
@@ -279,25 +279,25 @@ internal sealed partial class FontDataParser {
 		string text;
 		switch (this.glyphFormat) {
 			case GlyphFormat.Bitmap:
-				text = StringTable.zy(-207261124);
+				text = StringTable.GetString(-207261124);
 				break;
 			case GlyphFormat.BitmapCompressed:
-				text = StringTable.zy(-207261140);
+				text = StringTable.GetString(-207261140);
 				break;
 			case GlyphFormat.Intellifont:
-				text = StringTable.zy(-207261173);
+				text = StringTable.GetString(-207261173);
 				break;
 			case GlyphFormat.IntellifontCompound:
-				text = StringTable.zy(-207261086);
+				text = StringTable.GetString(-207261086);
 				break;
 			case GlyphFormat.TrueType:
-				text = StringTable.zy(-207261523);
+				text = StringTable.GetString(-207261523);
 				break;
 			default:
-				text = this.glyphFormat.ToString() + StringTable.zy(-207261559);
+				text = this.glyphFormat.ToString() + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, text);
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261006), string.Empty, text);
 		ushort rowBytes;
 		int extraLength;
 		int nameLength;
@@ -305,44 +305,44 @@ internal sealed partial class FontDataParser {
 			orientation = this.buffer[bufOffset + 2];
 			switch (orientation) {
 				case 0:
-					text = StringTable.zy(-207261009);
+					text = StringTable.GetString(-207261009);
 					break;
 				case 1:
-					text = StringTable.zy(-207261027);
+					text = StringTable.GetString(-207261027);
 					break;
 				case 2:
-					text = StringTable.zy(-207261056);
+					text = StringTable.GetString(-207261056);
 					break;
 				case 3:
-					text = StringTable.zy(-207260946);
+					text = StringTable.GetString(-207260946);
 					break;
 				default:
-					text = orientation.ToString() + StringTable.zy(-207261559);
+					text = orientation.ToString() + StringTable.GetString(-207261559);
 					break;
 			}
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, text);
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260971), string.Empty, text);
 			offset = (short)(this.buffer[bufOffset + 4] * 256 + this.buffer[bufOffset + 5]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, offset.ToString() + StringTable.zy(-207260369));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260360), string.Empty, offset.ToString() + StringTable.GetString(-207260369));
 			offset = (short)(this.buffer[bufOffset + 6] * 256 + this.buffer[bufOffset + 7]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, offset.ToString() + StringTable.zy(-207260369));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260389), string.Empty, offset.ToString() + StringTable.GetString(-207260369));
 			this.rasterWidth = (ushort)(this.buffer[bufOffset + 8] * 256 + this.buffer[bufOffset + 9]);
 			rowBytes = (ushort)(this.rasterWidth / 8);
 			if (this.rasterWidth % 8 != 0) {
 				rowBytes++;
 			}
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, this.rasterWidth.ToString() + StringTable.zy(-207260304) + rowBytes + StringTable.zy(-207260325));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260407), string.Empty, this.rasterWidth.ToString() + StringTable.GetString(-207260304) + rowBytes + StringTable.GetString(-207260325));
 			this.rasterHeight = (ushort)(this.buffer[bufOffset + 10] * 256 + this.buffer[bufOffset + 11]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, this.rasterHeight.ToString() + StringTable.zy(-207260369));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260348), string.Empty, this.rasterHeight.ToString() + StringTable.GetString(-207260369));
 			offset = (short)(this.buffer[bufOffset + 12] * 256 + this.buffer[bufOffset + 13]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260244), string.Empty, offset.ToString() + StringTable.zy(-207260257));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260244), string.Empty, offset.ToString() + StringTable.GetString(-207260257));
 			rasterSize = (uint)(rowBytes * this.rasterHeight);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, rasterSize.ToString() + StringTable.zy(-207260181) + this.rasterHeight + StringTable.zy(-207260205) + rowBytes + StringTable.zy(-207260221));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260285), string.Empty, rasterSize.ToString() + StringTable.GetString(-207260181) + this.rasterHeight + StringTable.GetString(-207260205) + rowBytes + StringTable.GetString(-207260221));
 			if (this.glyphFormat == GlyphFormat.Bitmap && rasterSize != this.totalLength - 2 - this.descriptorSize) {
 				this.valid = false;
 				this.stage = ParseState.Halt;
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + rasterSize + StringTable.zy(-207261311));
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + this.totalLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207260547) + this.descriptorSize + StringTable.zy(-207258242));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207260611) + rasterSize + StringTable.GetString(-207261311));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261215) + this.totalLength + StringTable.GetString(-207260647) + 2 + StringTable.GetString(-207260671));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207260547) + this.descriptorSize + StringTable.GetString(-207258242));
 				return;
 			}
 		} else if (this.fontClass == FontClass.Intellifont) {
@@ -350,14 +350,14 @@ internal sealed partial class FontDataParser {
 			if (extraLength > 0) {
 				this.valid = false;
 				this.stage = ParseState.Halt;
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260575), string.Empty, StringTable.zy(-207261287) + this.descriptorSize + StringTable.zy(-207260587));
-				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset + 2, extraLength, StringTable.zy(-207260506), this.showBinary, false, true, this.cellStyle, this.column);
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260575), string.Empty, StringTable.GetString(-207261287) + this.descriptorSize + StringTable.GetString(-207260587));
+				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset + 2, extraLength, StringTable.GetString(-207260506), this.showBinary, false, true, this.cellStyle, this.column);
 				return;
 			}
 		} else if (this.fontClass == FontClass.TrueType) {
 			nameLength = this.descriptorSize - 2;
 			if (nameLength > 0) {
-				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset + 2, nameLength, StringTable.zy(-207260506), this.showBinary, false, true, this.cellStyle, this.column);
+				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset + 2, nameLength, StringTable.GetString(-207260506), this.showBinary, false, true, this.cellStyle, this.column);
 			}
 		}
 	}
@@ -382,7 +382,7 @@ internal sealed partial class FontDataParser {
 			this.stage = ParseState.Checksum;
 		}
 		if (chunkLength != 0) {
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + chunkLength + StringTable.zy(-207257694), StringTable.zy(-207260535));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + chunkLength + StringTable.GetString(-207257694), StringTable.GetString(-207260535));
 			if (this.showBinary) {
 				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, chunkLength, string.Empty, true, false, true, this.cellStyle, this.column);
 			}
@@ -407,7 +407,7 @@ internal sealed partial class FontDataParser {
 			this.parseState.BeginToken(command, -bufRem);
 			return;
 		}
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + headerLength + StringTable.zy(-207257694), StringTable.zy(-207260434));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + headerLength + StringTable.GetString(-207257694), StringTable.GetString(-207260434));
 		if (this.showBinary) {
 			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, headerLength, string.Empty, true, false, true, this.cellStyle, this.column);
 		}
@@ -417,21 +417,21 @@ internal sealed partial class FontDataParser {
 		if (this.glyphFormat == GlyphFormat.Intellifont) {
 			ushort totalSize = (ushort)(this.buffer[bufOffset] * 256 + this.buffer[bufOffset + 1]);
 			this.blockSize = (ushort)(totalSize - headerLength);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260474), string.Empty, totalSize.ToString() + StringTable.zy(-207259857) + headerLength + StringTable.zy(-207259882) + this.blockSize + StringTable.zy(-207337482));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260474), string.Empty, totalSize.ToString() + StringTable.GetString(-207259857) + headerLength + StringTable.GetString(-207259882) + this.blockSize + StringTable.GetString(-207337482));
 			short value = (short)(this.buffer[bufOffset + 2] * 256 + this.buffer[bufOffset + 3]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259784), string.Empty, value.ToString() + StringTable.zy(-207258242));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259784), string.Empty, value.ToString() + StringTable.GetString(-207258242));
 			value = (short)(this.buffer[bufOffset + 4] * 256 + this.buffer[bufOffset + 5]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259802), string.Empty, value.ToString() + StringTable.zy(-207258242));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259802), string.Empty, value.ToString() + StringTable.GetString(-207258242));
 			value = (short)(this.buffer[bufOffset + 6] * 256 + this.buffer[bufOffset + 7]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259837), string.Empty, value.ToString() + StringTable.zy(-207258242));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259837), string.Empty, value.ToString() + StringTable.GetString(-207258242));
 			value = (short)(this.buffer[bufOffset + 8] * 256 + this.buffer[bufOffset + 9]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259730), string.Empty, value.ToString() + StringTable.zy(-207258242));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259730), string.Empty, value.ToString() + StringTable.GetString(-207258242));
 		} else {
 			short count = (short)(this.buffer[bufOffset] * 256 + this.buffer[bufOffset + 1]);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259760), string.Empty, count.ToString() + StringTable.zy(-207259649));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259760), string.Empty, count.ToString() + StringTable.GetString(-207259649));
 			byte value = this.buffer[bufOffset + 2];
 			this.blockSize = (ushort)(value * 6);
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259677), string.Empty, value.ToString());
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259677), string.Empty, value.ToString());
 		}
 		command = Codes.StreamCommand.None;
 		this.parseState.Reset();
@@ -442,7 +442,7 @@ internal sealed partial class FontDataParser {
 		this.chunkRemaining = this.blockSize;
 		if (this.blockSize + 2 > this.remaining) {
 			this.chunkRemaining = this.remaining;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207259697));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207259697));
 		}
 		this.stage = ParseState.Data;
 	}
@@ -480,7 +480,7 @@ internal sealed partial class FontDataParser {
 			this.stage = ParseState.Complete;
 		}
 		if (chunkLength != 0) {
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + chunkLength + StringTable.zy(-207257694), StringTable.zy(-207260115));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + chunkLength + StringTable.GetString(-207257694), StringTable.GetString(-207260115));
 			if (this.showBinary) {
 				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, chunkLength, string.Empty, true, false, true, this.cellStyle, this.column);
 			}
@@ -508,7 +508,7 @@ internal sealed partial class FontDataParser {
 			this.stage = ParseState.Complete;
 		}
 		if (chunkLength != 0) {
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + chunkLength + StringTable.zy(-207257694), StringTable.zy(-207260115));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + chunkLength + StringTable.GetString(-207257694), StringTable.GetString(-207260115));
 			if (this.showBinary) {
 				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, chunkLength, string.Empty, true, false, true, this.cellStyle, this.column);
 			}
@@ -537,7 +537,7 @@ internal sealed partial class FontDataParser {
 			this.stage = ParseState.Checksum;
 		}
 		if (chunkLength != 0) {
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + chunkLength + StringTable.zy(-207257694), StringTable.zy(-207260151));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + chunkLength + StringTable.GetString(-207257694), StringTable.GetString(-207260151));
 			if (this.showBinary) {
 				CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, chunkLength, string.Empty, true, false, true, this.cellStyle, this.column);
 			}
@@ -557,7 +557,7 @@ internal sealed partial class FontDataParser {
 			this.parseState.BeginToken(command, -bufRem);
 			return;
 		}
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.zy(-207261681), StringTable.zy(-207257675) + headerLength + StringTable.zy(-207257694), StringTable.zy(-207260041));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + headerLength + StringTable.GetString(-207257694), StringTable.GetString(-207260041));
 		if (this.showBinary) {
 			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, headerLength, string.Empty, true, false, true, this.cellStyle, this.column);
 		}
@@ -566,9 +566,9 @@ internal sealed partial class FontDataParser {
 		}
 		ushort totalSize = (ushort)(this.buffer[bufOffset] * 256 + this.buffer[bufOffset + 1]);
 		this.blockSize = (ushort)(totalSize - headerLength);
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, totalSize.ToString() + StringTable.zy(-207259977) + headerLength + StringTable.zy(-207259882) + this.blockSize + StringTable.zy(-207337482));
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260088), string.Empty, totalSize.ToString() + StringTable.GetString(-207259977) + headerLength + StringTable.GetString(-207259882) + this.blockSize + StringTable.GetString(-207337482));
 		short value = (short)(this.buffer[bufOffset + 2] * 256 + this.buffer[bufOffset + 3]);
-		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260001), string.Empty, value.ToString());
+		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260001), string.Empty, value.ToString());
 		command = Codes.StreamCommand.None;
 		this.parseState.Reset();
 		this.remaining -= headerLength;
@@ -578,22 +578,22 @@ internal sealed partial class FontDataParser {
 		this.chunkRemaining = this.blockSize;
 		if (this.blockSize + 2 > this.remaining) {
 			this.chunkRemaining = this.remaining;
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207259697));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207259697));
 		}
 		this.stage = ParseState.Data;
 	}
 
 	private void ShowRasterData(int offset, int length, bool overflow) {
 		if (overflow) {
-			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
+			ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207259909));
 			if (this.rasterHeight > this.maxHeight) {
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + this.rasterHeight + StringTable.zy(-207259955) + this.maxHeight + StringTable.zy(-207260369));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207259950) + this.rasterHeight + StringTable.GetString(-207259955) + this.maxHeight + StringTable.GetString(-207260369));
 			}
 			if (this.rasterWidth > this.maxWidth) {
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + this.rasterWidth + StringTable.zy(-207259955) + this.maxWidth + StringTable.zy(-207260369));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207263432) + this.rasterWidth + StringTable.GetString(-207259955) + this.maxWidth + StringTable.GetString(-207260369));
 			}
 			if (this.blockSize > 2048) {
-				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + this.blockSize + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
+				ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207263446) + this.blockSize + StringTable.GetString(-207259955) + 2048 + StringTable.GetString(-207258242));
 				return;
 			}
 		} else {
@@ -617,15 +617,15 @@ internal sealed partial class FontDataParser {
 						int bits = this.buffer[i];
 						for (int bit = 0; bit < 8; bit++) {
 							if ((bits & 128) != 0) {
-								row += StringTable.zy(-207263451);
+								row += StringTable.GetString(-207263451);
 							} else {
-								row += StringTable.zy(-207320673);
+								row += StringTable.GetString(-207320673);
 							}
 							bits <<= 1;
 						}
 					}
 					if (firstRow) {
-						ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+						ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207260017), row);
 					} else {
 						ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
 					}
@@ -650,16 +650,16 @@ internal sealed partial class FontDataParser {
 						pixels += run;
 						for (int i = 0; i < run; i++) {
 							if (black) {
-								row += StringTable.zy(-207263451);
+								row += StringTable.GetString(-207263451);
 							} else {
-								row += StringTable.zy(-207320673);
+								row += StringTable.GetString(-207320673);
 							}
 						}
 						black = !black;
 					}
 					for (int i = 0; i <= repeat; i++) {
 						if (firstRow) {
-							ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+							ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207260017), row);
 						} else {
 							ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, row);
 						}

@@ -216,10 +216,10 @@ static class FontFileReader
     else if ((dataLength + dataStart) > fileSize)
     {
       result = false;
-      MessageBox.Show(messageStart + StringTable.zy(-207294472) + dataStart +
-                      StringTable.zy(-207294495) + dataLength +
-                      StringTable.zy(-207294507) + fileSize +
-                      StringTable.zy(-207294937) + messageEnd,
+      MessageBox.Show(messageStart + StringTable.GetString(-207294472) + dataStart +
+                      StringTable.GetString(-207294495) + dataLength +
+                      StringTable.GetString(-207294507) + fileSize +
+                      StringTable.GetString(-207294937) + messageEnd,
                       "Problem",
                       MessageBoxButton.OK,
                       MessageBoxImage.Hand);
@@ -233,9 +233,9 @@ static class FontFileReader
       if (recordLength > dataLength)
       {
         result = false;
-        MessageBox.Show(messageStart + StringTable.zy(-207298424) + recordLength +
-                        StringTable.zy(-207298308) + dataLength +
-                        StringTable.zy(-207294937) + messageEnd,
+        MessageBox.Show(messageStart + StringTable.GetString(-207298424) + recordLength +
+                        StringTable.GetString(-207298308) + dataLength +
+                        StringTable.GetString(-207294937) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
@@ -243,9 +243,9 @@ static class FontFileReader
       else if (recordLength != 18)
       {
         result = false;
-        MessageBox.Show(messageStart + StringTable.zy(-207298424) + recordLength +
-                        StringTable.zy(-207297759) + 18 +
-                        StringTable.zy(-207294937) + messageEnd,
+        MessageBox.Show(messageStart + StringTable.GetString(-207298424) + recordLength +
+                        StringTable.GetString(-207297759) + 18 +
+                        StringTable.GetString(-207294937) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);
@@ -290,7 +290,7 @@ static class FontFileReader
       {
         result = false;
         MessageBox.Show(messageStart + " damaged - block number " +
-                        firstCode + StringTable.zy(-207297566) +
+                        firstCode + StringTable.GetString(-207297566) +
                         lastCode +
                         "." + messageEnd,
                         "Problem",
@@ -313,7 +313,7 @@ static class FontFileReader
         result = false;
         MessageBox.Show(messageStart + " damaged - trailer record count of " + dataLength +
                         " does not correspond to the present block count of " +
-                             codeCount + StringTable.zy(-207297945) + messageEnd,
+                             codeCount + StringTable.GetString(-207297945) + messageEnd,
                         "Problem",
                         MessageBoxButton.OK,
                         MessageBoxImage.Hand);

@@ -27,7 +27,7 @@ public Boolean WriteFont(ref String file_path, Boolean bound_flag, Boolean invis
      {
       return_value = false;
 
-      MessageBox.Show(e.ToString(), StringTable.zy(-207253612), MessageBoxButton.OK, MessageBoxImage.Error);
+      MessageBox.Show(e.ToString(), StringTable.GetString(-207253612), MessageBoxButton.OK, MessageBoxImage.Error);
      }
 
    return_value = return_value && bin_writer != null;   // false when the save dialog was cancelled
@@ -51,7 +51,7 @@ public Boolean WriteFont(ref String file_path, Boolean bound_flag, Boolean invis
      {
       return_value = false;
 
-      MessageBox.Show(e.ToString(), StringTable.zy(-207253522), MessageBoxButton.OK, MessageBoxImage.Error);
+      MessageBox.Show(e.ToString(), StringTable.GetString(-207253522), MessageBoxButton.OK, MessageBoxImage.Error);
      }
    }
 
@@ -92,7 +92,7 @@ public void OpenFile(ref String file_path, ref BinaryWriter bin_w,
    String filename;
 
    int works;
-   if ((works = file_path.LastIndexOf(StringTable.zy(-207258497))) <= 0)
+   if ((works = file_path.LastIndexOf(StringTable.GetString(-207258497))) <= 0)
      {
       folder = String.Empty;  
       filename = file_path;
@@ -106,8 +106,8 @@ public void OpenFile(ref String file_path, ref BinaryWriter bin_w,
 
    // Save as font file dialog.
    SaveFileDialog save_dialog = new SaveFileDialog();
-   save_dialog.Filter = StringTable.zy(-207253567);
-   save_dialog.DefaultExt = StringTable.zy(-207253975);
+   save_dialog.Filter = StringTable.GetString(-207253567);
+   save_dialog.DefaultExt = StringTable.GetString(-207253975);
    save_dialog.RestoreDirectory = true;
    save_dialog.InitialDirectory = folder;
    save_dialog.OverwritePrompt = true;

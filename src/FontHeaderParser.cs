@@ -105,7 +105,7 @@ internal sealed partial class FontHeaderParser
 				{
 					_valid = false;
 					_stage = ParseState.Invalid;
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207263513) + _descriptorSize + StringTable.Get(-207263537) + _totalSize + StringTable.Get(-207337482));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263513) + _descriptorSize + StringTable.GetString(-207263537) + _totalSize + StringTable.GetString(-207337482));
 				}
 				else
 				{
@@ -113,7 +113,7 @@ internal sealed partial class FontHeaderParser
 					{
 						_valid = false;
 						_stage = ParseState.Invalid;
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207263513) + _descriptorSize + StringTable.Get(-207262931) + 64 + StringTable.Get(-207337482));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263513) + _descriptorSize + StringTable.GetString(-207262931) + 64 + StringTable.GetString(-207337482));
 					}
 					else
 					{
@@ -211,7 +211,7 @@ internal sealed partial class FontHeaderParser
 		if (_stage == ParseState.Invalid)
 		{
 			_stage = ParseState.Remainder;
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.Get(-207262967));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207262967));
 		}
 		if (_stage == ParseState.Remainder && _remaining != 0)
 		{
@@ -231,7 +231,7 @@ internal sealed partial class FontHeaderParser
 			}
 			if (dumpLength != 0)
 			{
-				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, buffer, fileOffset, bufOffset, dumpLength, StringTable.Get(-207261681), _showBinary, false, true, _cellStyle, _column);
+				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, buffer, fileOffset, bufOffset, dumpLength, StringTable.GetString(-207261681), _showBinary, false, true, _cellStyle, _column);
 				
 				bufRem = bufRem - dumpLength;
 				
@@ -255,7 +255,7 @@ internal sealed partial class FontHeaderParser
 			{
 				_valid = false;
 				_stage = ParseState.Invalid;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207261493));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207261493));
 			}
 		}
 		else
@@ -264,7 +264,7 @@ internal sealed partial class FontHeaderParser
 			{
 				_valid = false;
 				_stage = ParseState.Invalid;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207261493));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207261493));
 			}
 			else
 			{
@@ -278,17 +278,17 @@ internal sealed partial class FontHeaderParser
 					command = Codes.StreamCommand.None;
 					_state.Reset();
 					byte value = _buffer[bufOffset];
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207260742), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.ToHex(value));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.GetString(-207260742), StringTable.GetString(-207260754), StringTable.GetString(-207295218) + ReportWriter.ToHex(value));
 					
 					_checksum += value;
 					value = _buffer[bufOffset + 1];
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset + 1, _column, StringTable.Get(-207260769), StringTable.Get(-207260754), StringTable.Get(-207295218) + ReportWriter.ToHex(value));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset + 1, _column, StringTable.GetString(-207260769), StringTable.GetString(-207260754), StringTable.GetString(-207295218) + ReportWriter.ToHex(value));
 					
 					_checksum = (256 - _checksum % 256) % 256;
 					if (_checksum != value)
 					{
 						value = (byte)_checksum;
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207260786) + ReportWriter.ToHex(value));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207260786) + ReportWriter.ToHex(value));
 						_valid = false;
 					}
 					bufRem = bufRem - _remaining;
@@ -337,7 +337,7 @@ internal sealed partial class FontHeaderParser
 		position = bufOffset;
 		if (_showBinary)
 		{
-			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, StringTable.Get(-207262877), _showBinary, false, true, _cellStyle, _column);
+			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, StringTable.GetString(-207262877), _showBinary, false, true, _cellStyle, _column);
 		}
 		for (int i = 0; i < dataLength; i++)
 		{
@@ -356,7 +356,7 @@ internal sealed partial class FontHeaderParser
 			}
 			if (first)
 			{
-				label = StringTable.Get(-207262877);
+				label = StringTable.GetString(-207262877);
 			}
 			else
 			{
@@ -375,7 +375,7 @@ internal sealed partial class FontHeaderParser
 	private void ProcessDescriptor(ref int bufRem, ref int bufOffset)
 	{
 		ASCIIEncoding ascii = new ASCIIEncoding();
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207261681), StringTable.Get(-207257675) + System.Convert.ToString(_descriptorSize) + StringTable.Get(-207257694), StringTable.Get(-207262892));
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + System.Convert.ToString(_descriptorSize) + StringTable.GetString(-207257694), StringTable.GetString(-207262892));
 		if (_showBinary)
 		{
 			CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, _descriptorSize, string.Empty, _showBinary, false, true, _cellStyle, _column);
@@ -431,7 +431,7 @@ internal sealed partial class FontHeaderParser
 				if (_segmentSize < 1 || _segmentSize > _totalSize)
 				{
 					_valid = false;
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207262799) + _segmentSize + StringTable.Get(-207262840));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207262799) + _segmentSize + StringTable.GetString(-207262840));
 				}
 				else
 				{
@@ -448,7 +448,7 @@ internal sealed partial class FontHeaderParser
 					if (_copyrightSize < 0)
 					{
 						_valid = false;
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207262754));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207262754));
 					}
 				}
 			}
@@ -469,13 +469,13 @@ internal sealed partial class FontHeaderParser
 				else
 				{
 					_valid = false;
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207263178) + _fontType + StringTable.Get(-207263208));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263178) + _fontType + StringTable.GetString(-207263208));
 				}
 			}
 		}
 		if (!_valid)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207263226));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263226));
 			return;
 		}
 		
@@ -488,44 +488,44 @@ internal sealed partial class FontHeaderParser
 		_resolutionX = 300;
 		
 		_resolutionY = 300;
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207260715), string.Empty, System.Convert.ToString(_descriptorSize));
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260715), string.Empty, System.Convert.ToString(_descriptorSize));
 		switch (_fontType)
 		{
 			case FontType.Bitmap:
-				text = StringTable.Get(-207263140);
+				text = StringTable.GetString(-207263140);
 				_isBitmap = true;
 				break;
 			case FontType.IntellifontBound:
-				text = StringTable.Get(-207263168);
+				text = StringTable.GetString(-207263168);
 				_isIntellifont = true;
 				break;
 			case FontType.IntellifontUnbound:
-				text = StringTable.Get(-207263077);
+				text = StringTable.GetString(-207263077);
 				_isIntellifont = true;
 				break;
 			case FontType.TrueType:
-				text = StringTable.Get(-207261523);
+				text = StringTable.GetString(-207261523);
 				_isTrueType = true;
 				break;
 			case FontType.Universal:
-				text = StringTable.Get(-207262992);
+				text = StringTable.GetString(-207262992);
 				break;
 			case FontType.BitmapResSpec:
-				text = StringTable.Get(-207263004);
+				text = StringTable.GetString(-207263004);
 				_isBitmap = true;
 				break;
 			default:
-				text = string.Empty + _fontType + StringTable.Get(-207261559);
+				text = string.Empty + _fontType + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261447), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261447), string.Empty, text);
 		if (_fontType == FontType.IntellifontBound || _fontType == FontType.IntellifontUnbound)
 		{
 			if (_descriptorSize > 67)
 			{
 				value = _buffer[bufOffset + 66] * 256 + _buffer[bufOffset + 67];
 				_resolutionX = value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262402), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207262430));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262402), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207262430));
 			}
 		}
 		else
@@ -534,7 +534,7 @@ internal sealed partial class FontHeaderParser
 			{
 				value = _buffer[bufOffset + 64] * 256 + _buffer[bufOffset + 65];
 				_resolutionX = value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262402), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207262449));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262402), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207262449));
 			}
 		}
 		if (_fontType == FontType.IntellifontBound || _fontType == FontType.IntellifontUnbound)
@@ -543,7 +543,7 @@ internal sealed partial class FontHeaderParser
 			{
 				value = _buffer[bufOffset + 68] * 256 + _buffer[bufOffset + 69];
 				_resolutionY = value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262352), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207262430));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262352), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207262430));
 			}
 		}
 		else
@@ -552,7 +552,7 @@ internal sealed partial class FontHeaderParser
 			{
 				value = _buffer[bufOffset + 66] * 256 + _buffer[bufOffset + 67];
 				_resolutionY = value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262352), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207262449));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262352), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207262449));
 			}
 		}
 		_fontTypeCode = _buffer[bufOffset + 3];
@@ -560,66 +560,66 @@ internal sealed partial class FontHeaderParser
 		switch (_fontTypeCode)
 		{
 			case 0:
-				text = StringTable.Get(-207262364);
+				text = StringTable.GetString(-207262364);
 				break;
 			case 1:
-				text = StringTable.Get(-207262286);
+				text = StringTable.GetString(-207262286);
 				break;
 			case 2:
-				text = StringTable.Get(-207262335);
+				text = StringTable.GetString(-207262335);
 				break;
 			case 3:
-				text = StringTable.Get(-207262260);
+				text = StringTable.GetString(-207262260);
 				break;
 			case 10:
-				text = StringTable.Get(-207262705);
+				text = StringTable.GetString(-207262705);
 				_hasCodeRange = false;
 				break;
 			case 11:
-				text = StringTable.Get(-207262618);
+				text = StringTable.GetString(-207262618);
 				_hasCodeRange = false;
 				break;
 			default:
-				text = string.Empty + _fontTypeCode + StringTable.Get(-207261559);
+				text = string.Empty + _fontTypeCode + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262542), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262542), string.Empty, text);
 		value = _buffer[bufOffset + 36] * 256 + _buffer[bufOffset + 37];
 		part = _buffer[bufOffset + 38] * 256 + _buffer[bufOffset + 39];
 		if (_hasCodeRange)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262557), string.Empty, System.Convert.ToString(value));
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262575), string.Empty, System.Convert.ToString(part));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262557), string.Empty, System.Convert.ToString(value));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262575), string.Empty, System.Convert.ToString(part));
 		}
 		else
 		{
 			if (value != 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207262586) + System.Convert.ToString(value) + StringTable.Get(-207262475));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207262586) + System.Convert.ToString(value) + StringTable.GetString(-207262475));
 			}
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262499), string.Empty, System.Convert.ToString(part) + StringTable.Get(-207262524));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262499), string.Empty, System.Convert.ToString(part) + StringTable.GetString(-207262524));
 		}
 		value = _buffer[bufOffset + 14] * 256 + _buffer[bufOffset + 15];
 		part = value >> 5;
 		extra = (value & 31) + 64;
 		letter = (char)extra;
 		string symbolSet = System.Convert.ToString(part) + letter;
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261899), StringTable.Get(-207261925), System.Convert.ToString(value));
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261938), StringTable.Get(-207261825), symbolSet);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261899), StringTable.GetString(-207261925), System.Convert.ToString(value));
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261938), StringTable.GetString(-207261825), symbolSet);
 		value = _buffer[bufOffset + 13];
 		switch (value)
 		{
 			case 0:
-				text = StringTable.Get(-207261843);
+				text = StringTable.GetString(-207261843);
 				break;
 			case 1:
-				text = StringTable.Get(-207261866);
+				text = StringTable.GetString(-207261866);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261768), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261768), string.Empty, text);
 		if (_fontType == FontType.TrueType || _fontType == FontType.Universal)
 		{
 			if (_descriptorSize > 71)
@@ -629,23 +629,23 @@ internal sealed partial class FontHeaderParser
 				switch (value)
 				{
 					case 0:
-						text = StringTable.Get(-207261781);
+						text = StringTable.GetString(-207261781);
 						_isIntellifont = true;
 						break;
 					case 1:
-						text = StringTable.Get(-207261796);
+						text = StringTable.GetString(-207261796);
 						_isTrueType = true;
 						break;
 					case 254:
-						text = StringTable.Get(-207261822);
+						text = StringTable.GetString(-207261822);
 						_isBitmap = true;
 						break;
 					default:
-						text = string.Empty + value + StringTable.Get(-207261559);
+						text = string.Empty + value + StringTable.GetString(-207261559);
 						break;
 				}
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261712), StringTable.Get(-207261725), text);
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207261743), System.Convert.ToString(part));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261712), StringTable.GetString(-207261725), text);
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207261743), System.Convert.ToString(part));
 			}
 		}
 		_scaleFactor = 1;
@@ -653,7 +653,7 @@ internal sealed partial class FontHeaderParser
 		{
 			value = _buffer[bufOffset + 64] * 256 + _buffer[bufOffset + 65];
 			_scaleFactor = value;
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261760), string.Empty, System.Convert.ToString(_scaleFactor) + StringTable.Get(-207262156));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261760), string.Empty, System.Convert.ToString(_scaleFactor) + StringTable.GetString(-207262156));
 		}
 		value = _buffer[bufOffset + 16] * 256 + _buffer[bufOffset + 17];
 		part = _buffer[bufOffset + 40];
@@ -666,22 +666,22 @@ internal sealed partial class FontHeaderParser
 		{
 			extra = value * 256 + part;
 			number = (1024 * _resolutionX) / (float)extra;
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262189), string.Empty, number.ToString(StringTable.Get(-207262196)) + StringTable.Get(-207262203));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262189), string.Empty, number.ToString(StringTable.GetString(-207262196)) + StringTable.GetString(-207262203));
 			if (!pitchDefined)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207262112));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207262112));
 			}
 		}
 		else
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262130), StringTable.Get(-207262029), System.Convert.ToString(value) + StringTable.Get(-207259649));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262130), StringTable.GetString(-207262029), System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			if (value == 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207262042));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207262042));
 			}
 			if (part != 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207261954));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207261954));
 			}
 		}
 		value = _buffer[bufOffset + 18] * 256 + _buffer[bufOffset + 19];
@@ -691,7 +691,7 @@ internal sealed partial class FontHeaderParser
 			if (_isBitmap)
 			{
 				number = (72 * (value * 256 + part)) / (float)(1024 * _resolutionY);
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262016), string.Empty, number.ToString(StringTable.Get(-207297030)) + StringTable.Get(-207265486));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262016), string.Empty, number.ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207265486));
 			}
 			else
 			{
@@ -700,131 +700,131 @@ internal sealed partial class FontHeaderParser
 					number = value / 8f;
 					if (pitchDefined)
 					{
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207262016), string.Empty, number.ToString(StringTable.Get(-207297030)) + StringTable.Get(-207265508));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262016), string.Empty, number.ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207265508));
 					}
 					else
 					{
-						ReportWriter.AddRow(_table, Codes.MessageKind.None, StringTable.Get(-207262130), StringTable.Get(-207262016), string.Empty, number.ToString(StringTable.Get(-207297030)) + StringTable.Get(-207265508));
+						ReportWriter.AddRow(_table, Codes.MessageKind.None, StringTable.GetString(-207262130), StringTable.GetString(-207262016), string.Empty, number.ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207265508));
 					}
 				}
 			}
 		}
 		value = _buffer[bufOffset + 4] * 256 + _buffer[bufOffset + 23];
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207265412), StringTable.Get(-207265431), System.Convert.ToString(value));
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207265412), StringTable.GetString(-207265431), System.Convert.ToString(value));
 		part = value >> 5 & 31;
 		switch (part)
 		{
 			case 0:
-				text = StringTable.Get(-207265446);
+				text = StringTable.GetString(-207265446);
 				break;
 			case 1:
-				text = StringTable.Get(-207265467);
+				text = StringTable.GetString(-207265467);
 				break;
 			case 2:
-				text = StringTable.Get(-207265376);
+				text = StringTable.GetString(-207265376);
 				break;
 			case 3:
-				text = StringTable.Get(-207265403);
+				text = StringTable.GetString(-207265403);
 				break;
 			case 4:
-				text = StringTable.Get(-207265324);
+				text = StringTable.GetString(-207265324);
 				break;
 			case 5:
-				text = StringTable.Get(-207265743);
+				text = StringTable.GetString(-207265743);
 				break;
 			case 6:
-				text = StringTable.Get(-207265776);
+				text = StringTable.GetString(-207265776);
 				break;
 			case 7:
-				text = StringTable.Get(-207265678);
+				text = StringTable.GetString(-207265678);
 				break;
 			case 8:
-				text = StringTable.Get(-207265720);
+				text = StringTable.GetString(-207265720);
 				break;
 			case 9:
-				text = StringTable.Get(-207265610);
+				text = StringTable.GetString(-207265610);
 				break;
 			case 10:
-				text = StringTable.Get(-207265646);
+				text = StringTable.GetString(-207265646);
 				break;
 			case 11:
-				text = StringTable.Get(-207265538);
+				text = StringTable.GetString(-207265538);
 				break;
 			case 12:
-				text = StringTable.Get(-207265574);
+				text = StringTable.GetString(-207265574);
 				break;
 			case 13:
-				text = StringTable.Get(-207264964);
+				text = StringTable.GetString(-207264964);
 				break;
 			case 14:
-				text = StringTable.Get(-207265004);
+				text = StringTable.GetString(-207265004);
 				break;
 			case 15:
-				text = StringTable.Get(-207264916);
+				text = StringTable.GetString(-207264916);
 				break;
 			case 16:
-				text = StringTable.Get(-207264956);
+				text = StringTable.GetString(-207264956);
 				break;
 			case 17:
-				text = StringTable.Get(-207264853);
+				text = StringTable.GetString(-207264853);
 				break;
 			default:
-				text = StringTable.Get(-207264886);
+				text = StringTable.GetString(-207264886);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207264790), text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207264790), text);
 		part = value >> 2 & 7;
 		switch (part)
 		{
 			case 0:
-				text = StringTable.Get(-207264805);
+				text = StringTable.GetString(-207264805);
 				break;
 			case 1:
-				text = StringTable.Get(-207264821);
+				text = StringTable.GetString(-207264821);
 				break;
 			case 2:
-				text = StringTable.Get(-207265218);
+				text = StringTable.GetString(-207265218);
 				break;
 			case 3:
-				text = StringTable.Get(-207265264);
+				text = StringTable.GetString(-207265264);
 				break;
 			case 4:
-				text = StringTable.Get(-207265153);
+				text = StringTable.GetString(-207265153);
 				break;
 			case 5:
-				text = StringTable.Get(-207265190);
+				text = StringTable.GetString(-207265190);
 				break;
 			case 6:
-				text = StringTable.Get(-207265209);
+				text = StringTable.GetString(-207265209);
 				break;
 			case 7:
-				text = StringTable.Get(-207265119);
+				text = StringTable.GetString(-207265119);
 				break;
 			default:
-				text = StringTable.Get(-207265025);
+				text = StringTable.GetString(-207265025);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207265049), text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207265049), text);
 		part = value & 3;
 		switch (part)
 		{
 			case 0:
-				text = StringTable.Get(-207265072);
+				text = StringTable.GetString(-207265072);
 				break;
 			case 1:
-				text = StringTable.Get(-207265087);
+				text = StringTable.GetString(-207265087);
 				break;
 			case 2:
-				text = StringTable.Get(-207264466);
+				text = StringTable.GetString(-207264466);
 				break;
 			case 3:
-				text = StringTable.Get(-207264394);
+				text = StringTable.GetString(-207264394);
 				break;
 			default:
-				text = StringTable.Get(-207264430);
+				text = StringTable.GetString(-207264430);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207264443), text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207264443), text);
 		value = _buffer[bufOffset + 24];
 		if (value > 127)
 		{
@@ -833,90 +833,90 @@ internal sealed partial class FontHeaderParser
 		switch (value)
 		{
 			case -7:
-				text = StringTable.Get(-207264332);
+				text = StringTable.GetString(-207264332);
 				break;
 			case -6:
-				text = StringTable.Get(-207264359);
+				text = StringTable.GetString(-207264359);
 				break;
 			case -5:
-				text = StringTable.Get(-207264382);
+				text = StringTable.GetString(-207264382);
 				break;
 			case -4:
-				text = StringTable.Get(-207264259);
+				text = StringTable.GetString(-207264259);
 				break;
 			case -3:
-				text = StringTable.Get(-207264281);
+				text = StringTable.GetString(-207264281);
 				break;
 			case -2:
-				text = StringTable.Get(-207264297);
+				text = StringTable.GetString(-207264297);
 				break;
 			case -1:
-				text = StringTable.Get(-207264712);
+				text = StringTable.GetString(-207264712);
 				break;
 			case 0:
-				text = StringTable.Get(-207264723);
+				text = StringTable.GetString(-207264723);
 				break;
 			case 1:
-				text = StringTable.Get(-207264756);
+				text = StringTable.GetString(-207264756);
 				break;
 			case 2:
-				text = StringTable.Get(-207264653);
+				text = StringTable.GetString(-207264653);
 				break;
 			case 3:
-				text = StringTable.Get(-207264666);
+				text = StringTable.GetString(-207264666);
 				break;
 			case 4:
-				text = StringTable.Get(-207264688);
+				text = StringTable.GetString(-207264688);
 				break;
 			case 5:
-				text = StringTable.Get(-207264700);
+				text = StringTable.GetString(-207264700);
 				break;
 			case 6:
-				text = StringTable.Get(-207264585);
+				text = StringTable.GetString(-207264585);
 				break;
 			case 7:
-				text = StringTable.Get(-207264616);
+				text = StringTable.GetString(-207264616);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207264627), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207264627), string.Empty, text);
 		value = _buffer[bufOffset + 26] * 256 + _buffer[bufOffset + 25];
 		part = value & 4095;
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207264522), StringTable.Get(-207264538), System.Convert.ToString(part));
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207264522), StringTable.GetString(-207264538), System.Convert.ToString(part));
 		part = value >> 12 & 15;
 		if (part != 0)
 		{
 			switch (part)
 			{
 				case 0:
-					text = StringTable.Get(-207264555);
+					text = StringTable.GetString(-207264555);
 					break;
 				case 1:
-					text = StringTable.Get(-207263941);
+					text = StringTable.GetString(-207263941);
 					break;
 				case 2:
-					text = StringTable.Get(-207263967);
+					text = StringTable.GetString(-207263967);
 					break;
 				case 3:
-					text = StringTable.Get(-207263991);
+					text = StringTable.GetString(-207263991);
 					break;
 				case 4:
-					text = StringTable.Get(-207263881);
+					text = StringTable.GetString(-207263881);
 					break;
 				case 5:
-					text = StringTable.Get(-207263919);
+					text = StringTable.GetString(-207263919);
 					break;
 				case 6:
-					text = StringTable.Get(-207263816);
+					text = StringTable.GetString(-207263816);
 					break;
 				default:
-					text = string.Empty + part + StringTable.Get(-207263834);
+					text = string.Empty + part + StringTable.GetString(-207263834);
 					break;
 			}
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207263859), text);
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207261825), System.Convert.ToString(value));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207263859), text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207261825), System.Convert.ToString(value));
 		}
 		value = _buffer[bufOffset + 44];
 		part = value >> 7;
@@ -927,65 +927,65 @@ internal sealed partial class FontHeaderParser
 			switch (part)
 			{
 				case 0:
-					text = StringTable.Get(-207263760);
+					text = StringTable.GetString(-207263760);
 					break;
 				case 1:
-					text = StringTable.Get(-207263776);
+					text = StringTable.GetString(-207263776);
 					break;
 				default:
-					text = string.Empty + part + StringTable.Get(-207263785);
+					text = string.Empty + part + StringTable.GetString(-207263785);
 					break;
 			}
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207264197), StringTable.Get(-207263314), text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207264197), StringTable.GetString(-207263314), text);
 			switch (extra)
 			{
 				case 65:
-					text = StringTable.Get(-207264210);
+					text = StringTable.GetString(-207264210);
 					break;
 				case 66:
-					text = StringTable.Get(-207264246);
+					text = StringTable.GetString(-207264246);
 					break;
 				case 67:
-					text = StringTable.Get(-207264142);
+					text = StringTable.GetString(-207264142);
 					break;
 				case 72:
-					text = StringTable.Get(-207264175);
+					text = StringTable.GetString(-207264175);
 					break;
 				case 76:
-					text = StringTable.Get(-207264065);
+					text = StringTable.GetString(-207264065);
 					break;
 				case 77:
-					text = StringTable.Get(-207264091);
+					text = StringTable.GetString(-207264091);
 					break;
 				default:
-					text = string.Empty + extra + StringTable.Get(-207261559);
+					text = string.Empty + extra + StringTable.GetString(-207261559);
 					break;
 			}
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207263859), text);
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207264005), System.Convert.ToString(value));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207263859), text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207264005), System.Convert.ToString(value));
 		}
 		text = ascii.GetString(_buffer, bufOffset + 48, 16);
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207264030), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207264030), string.Empty, text);
 		value = _buffer[bufOffset + 12];
 		switch (value)
 		{
 			case 0:
-				text = StringTable.Get(-207261009);
+				text = StringTable.GetString(-207261009);
 				break;
 			case 1:
-				text = StringTable.Get(-207261027);
+				text = StringTable.GetString(-207261027);
 				break;
 			case 2:
-				text = StringTable.Get(-207261056);
+				text = StringTable.GetString(-207261056);
 				break;
 			case 3:
-				text = StringTable.Get(-207260946);
+				text = StringTable.GetString(-207260946);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207260971), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260971), string.Empty, text);
 		value = _buffer[bufOffset + 27];
 		part = value & 63;
 		extra = value >> 6;
@@ -994,75 +994,75 @@ internal sealed partial class FontHeaderParser
 			switch (extra)
 			{
 				case 0:
-					text = StringTable.Get(-207264555);
+					text = StringTable.GetString(-207264555);
 					break;
 				case 1:
-					text = StringTable.Get(-207264045);
+					text = StringTable.GetString(-207264045);
 					break;
 				case 2:
-					text = StringTable.Get(-207283918);
+					text = StringTable.GetString(-207283918);
 					break;
 				case 3:
-					text = StringTable.Get(-207283937);
+					text = StringTable.GetString(-207283937);
 					break;
 				default:
-					text = string.Empty + extra + StringTable.Get(-207263785);
+					text = string.Empty + extra + StringTable.GetString(-207263785);
 					break;
 			}
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283955), string.Empty, text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283955), string.Empty, text);
 		}
 		switch (part)
 		{
 			case 0:
-				text = StringTable.Get(-207283853);
+				text = StringTable.GetString(-207283853);
 				break;
 			case 1:
-				text = StringTable.Get(-207283874);
+				text = StringTable.GetString(-207283874);
 				break;
 			case 2:
-				text = StringTable.Get(-207283900);
+				text = StringTable.GetString(-207283900);
 				break;
 			case 3:
-				text = StringTable.Get(-207283800);
+				text = StringTable.GetString(-207283800);
 				break;
 			case 4:
-				text = StringTable.Get(-207283824);
+				text = StringTable.GetString(-207283824);
 				break;
 			case 5:
-				text = StringTable.Get(-207283835);
+				text = StringTable.GetString(-207283835);
 				break;
 			case 6:
-				text = StringTable.Get(-207283730);
+				text = StringTable.GetString(-207283730);
 				break;
 			case 7:
-				text = StringTable.Get(-207283759);
+				text = StringTable.GetString(-207283759);
 				break;
 			case 8:
-				text = StringTable.Get(-207284162);
+				text = StringTable.GetString(-207284162);
 				break;
 			case 9:
-				text = StringTable.Get(-207284206);
+				text = StringTable.GetString(-207284206);
 				break;
 			case 10:
-				text = StringTable.Get(-207284099);
+				text = StringTable.GetString(-207284099);
 				break;
 			case 11:
-				text = StringTable.Get(-207284134);
+				text = StringTable.GetString(-207284134);
 				break;
 			case 12:
-				text = StringTable.Get(-207284156);
+				text = StringTable.GetString(-207284156);
 				break;
 			default:
-				text = string.Empty + part + StringTable.Get(-207261559);
+				text = string.Empty + part + StringTable.GetString(-207261559);
 				break;
 		}
 		if (extra == 0)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207284057), string.Empty, text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207284057), string.Empty, text);
 		}
 		else
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207284086), string.Empty, text);
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207284086), string.Empty, text);
 		}
 		value = _buffer[bufOffset + 22];
 		if (value > 127)
@@ -1072,60 +1072,60 @@ internal sealed partial class FontHeaderParser
 		switch (value)
 		{
 			case -5:
-				text = StringTable.Get(-207283975);
+				text = StringTable.GetString(-207283975);
 				break;
 			case -4:
-				text = StringTable.Get(-207283996);
+				text = StringTable.GetString(-207283996);
 				break;
 			case -3:
-				text = StringTable.Get(-207284029);
+				text = StringTable.GetString(-207284029);
 				break;
 			case -2:
-				text = StringTable.Get(-207283430);
+				text = StringTable.GetString(-207283430);
 				break;
 			case -1:
-				text = StringTable.Get(-207283447);
+				text = StringTable.GetString(-207283447);
 				break;
 			case 0:
-				text = StringTable.Get(-207264805);
+				text = StringTable.GetString(-207264805);
 				break;
 			case 1:
-				text = StringTable.Get(-207283447);
+				text = StringTable.GetString(-207283447);
 				break;
 			case 2:
-				text = StringTable.Get(-207283339);
+				text = StringTable.GetString(-207283339);
 				break;
 			case 3:
-				text = StringTable.Get(-207283365);
+				text = StringTable.GetString(-207283365);
 				break;
 			case 4:
-				text = StringTable.Get(-207283389);
+				text = StringTable.GetString(-207283389);
 				break;
 			case 5:
-				text = StringTable.Get(-207283281);
+				text = StringTable.GetString(-207283281);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283317), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283317), string.Empty, text);
 		value = _buffer[bufOffset + 28];
 		switch (value)
 		{
 			case 0:
-				text = StringTable.Get(-207283207);
+				text = StringTable.GetString(-207283207);
 				break;
 			case 1:
-				text = StringTable.Get(-207283234);
+				text = StringTable.GetString(-207283234);
 				break;
 			case 2:
-				text = StringTable.Get(-207283653);
+				text = StringTable.GetString(-207283653);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283677), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283677), string.Empty, text);
 		value = _buffer[bufOffset + 29];
 		if (value > 127)
 		{
@@ -1134,63 +1134,63 @@ internal sealed partial class FontHeaderParser
 		switch (value)
 		{
 			case -1:
-				text = StringTable.Get(-207283694);
+				text = StringTable.GetString(-207283694);
 				break;
 			case 0:
-				text = StringTable.Get(-207264805);
+				text = StringTable.GetString(-207264805);
 				break;
 			case 1:
-				text = StringTable.Get(-207283711);
+				text = StringTable.GetString(-207283711);
 				break;
 			default:
-				text = string.Empty + value + StringTable.Get(-207261559);
+				text = string.Empty + value + StringTable.GetString(-207261559);
 				break;
 		}
-		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283593), string.Empty, text);
+		ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283593), string.Empty, text);
 		value = _buffer[bufOffset + 8] * 256 + _buffer[bufOffset + 9];
 		if (_isBitmap)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283612), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207260369));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283612), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207260369));
 		}
 		else
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283612), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283612), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 		}
 		value = _buffer[bufOffset + 34] * 256 + _buffer[bufOffset + 35];
 		if (value != 0)
 		{
 			if (_isBitmap)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283638), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207283528));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283638), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207283528));
 				number = (4 * _resolutionX) / (float)value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261938), StringTable.Get(-207283540), number.ToString(StringTable.Get(-207283561)) + StringTable.Get(-207262203));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261938), StringTable.GetString(-207283540), number.ToString(StringTable.GetString(-207283561)) + StringTable.GetString(-207262203));
 			}
 			else
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283638), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283638), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			}
 		}
 		value = _buffer[bufOffset + 10] * 256 + _buffer[bufOffset + 11];
 		if (_isBitmap)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283572), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207260369));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283572), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207260369));
 		}
 		else
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283572), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283572), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 		}
 		value = _buffer[bufOffset + 32] * 256 + _buffer[bufOffset + 33];
 		if (value != 0)
 		{
 			if (_isBitmap)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283469), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207283528));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283469), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207283528));
 				number = (4 * _resolutionY) / (float)value;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207261938), StringTable.Get(-207283482), number.ToString(StringTable.Get(-207283561)) + StringTable.Get(-207283511));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261938), StringTable.GetString(-207283482), number.ToString(StringTable.GetString(-207283561)) + StringTable.GetString(-207283511));
 			}
 			else
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283469), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283469), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			}
 		}
 		value = _buffer[bufOffset + 20] * 256 + _buffer[bufOffset + 21];
@@ -1198,11 +1198,11 @@ internal sealed partial class FontHeaderParser
 		{
 			if (_isBitmap)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282893), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207283528));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282893), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207283528));
 			}
 			else
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282893), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282893), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			}
 		}
 		value = _buffer[bufOffset + 42] * 256 + _buffer[bufOffset + 43];
@@ -1210,37 +1210,37 @@ internal sealed partial class FontHeaderParser
 		{
 			if (value == 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282909), string.Empty, StringTable.Get(-207282927));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282909), string.Empty, StringTable.GetString(-207282927));
 			}
 			else
 			{
 				number = value * 100 / 65535f;
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282909), string.Empty, number.ToString(StringTable.Get(-207297030)) + StringTable.Get(-207282830));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282909), string.Empty, number.ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207282830));
 			}
 		}
 		else
 		{
 			if (value != 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282909), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282909), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			}
 		}
 		value = _buffer[bufOffset + 6] * 256 + _buffer[bufOffset + 7];
 		if (_isBitmap)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207282852));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207282852));
 		}
 		else
 		{
 			if (_isIntellifont)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207282754));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207282754));
 			}
 			else
 			{
 				if (_isTrueType && value != 0)
 				{
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207282791));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282836), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207282791));
 				}
 			}
 		}
@@ -1250,11 +1250,11 @@ internal sealed partial class FontHeaderParser
 		{
 			if (_isBitmap)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282815), StringTable.Get(-207282698), System.Convert.ToString(value) + StringTable.Get(-207260369));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282815), StringTable.GetString(-207282698), System.Convert.ToString(value) + StringTable.GetString(-207260369));
 			}
 			else
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282815), StringTable.Get(-207282698), System.Convert.ToString(value) + StringTable.Get(-207282791));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282815), StringTable.GetString(-207282698), System.Convert.ToString(value) + StringTable.GetString(-207282791));
 			}
 		}
 		if (part != 0)
@@ -1269,7 +1269,7 @@ internal sealed partial class FontHeaderParser
 				string underlineLabel;
 				if (value == 0)
 				{
-					underlineLabel = StringTable.Get(-207282815);
+					underlineLabel = StringTable.GetString(-207282815);
 				}
 				else
 				{
@@ -1278,31 +1278,31 @@ internal sealed partial class FontHeaderParser
 				string underlineText;
 				if (value == 0)
 				{
-					underlineText = StringTable.Get(-207282713);
+					underlineText = StringTable.GetString(-207282713);
 				}
 				else
 				{
 					if (part < 0)
 					{
 						part = -part;
-						underlineText = string.Empty + part + StringTable.Get(-207282731);
+						underlineText = string.Empty + part + StringTable.GetString(-207282731);
 					}
 					else
 					{
-						underlineText = string.Empty + part + StringTable.Get(-207283152);
+						underlineText = string.Empty + part + StringTable.GetString(-207283152);
 					}
 				}
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, underlineLabel, StringTable.Get(-207283169), underlineText);
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, underlineLabel, StringTable.GetString(-207283169), underlineText);
 			}
 			else
 			{
 				if (value == 0)
 				{
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282815), StringTable.Get(-207283169), System.Convert.ToString(part) + StringTable.Get(-207282791));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282815), StringTable.GetString(-207283169), System.Convert.ToString(part) + StringTable.GetString(-207282791));
 				}
 				else
 				{
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207283169), System.Convert.ToString(part) + StringTable.Get(-207282791));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207283169), System.Convert.ToString(part) + StringTable.GetString(-207282791));
 				}
 			}
 		}
@@ -1324,38 +1324,38 @@ internal sealed partial class FontHeaderParser
 		}
 		if (extendedUnderline && value != 0)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207282815), StringTable.Get(-207282698), System.Convert.ToString(value) + StringTable.Get(-207259649));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282815), StringTable.GetString(-207282698), System.Convert.ToString(value) + StringTable.GetString(-207259649));
 			if (part > 32767)
 			{
 				part -= 65536;
 			}
 			if (part == 0)
 			{
-				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207283169), StringTable.Get(-207282713));
+				ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207283169), StringTable.GetString(-207282713));
 			}
 			else
 			{
 				if (part < 0)
 				{
 					part = -part;
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207283169), string.Empty + part + StringTable.Get(-207283185));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207283169), string.Empty + part + StringTable.GetString(-207283185));
 				}
 				else
 				{
-					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.Get(-207283169), string.Empty + part + StringTable.Get(-207283102));
+					ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207283169), string.Empty + part + StringTable.GetString(-207283102));
 				}
 			}
 		}
 		if (_isIntellifont && _descriptorSize > 74)
 		{
 			value = _buffer[bufOffset + 74];
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283135), string.Empty, System.Convert.ToString(value) + StringTable.Get(-207259649));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283135), string.Empty, System.Convert.ToString(value) + StringTable.GetString(-207259649));
 		}
 		if (_isIntellifont && _descriptorSize > 76)
 		{
 			value = (short)(_buffer[bufOffset + 76] * 256 + _buffer[bufOffset + 77]);
 			number = value / 32768f;
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207283019), StringTable.Get(-207283047), number.ToString(StringTable.Get(-207283064)));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207283019), StringTable.GetString(-207283047), number.ToString(StringTable.GetString(-207283064)));
 		}
 		if (_fontType == FontType.IntellifontUnbound && _descriptorSize > 85)
 		{
@@ -1391,7 +1391,7 @@ internal sealed partial class FontHeaderParser
 		}
 		if (dataLength != 0)
 		{
-			ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.Get(-207261681), StringTable.Get(-207257675) + System.Convert.ToString(dataLength) + StringTable.Get(-207257694), StringTable.Get(-207283071));
+			ReportWriter.AddRow(_table, Codes.MessageKind.None, _cellStyle, _fileOffset + bufOffset, _column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + System.Convert.ToString(dataLength) + StringTable.GetString(-207257694), StringTable.GetString(-207283071));
 			if (_showBinary)
 			{
 				CodePageWriter.WriteBinaryData(_table, Codes.MessageKind.None, _buffer, _fileOffset, bufOffset, dataLength, string.Empty, _showBinary, false, true, _cellStyle, _column);

@@ -1,8 +1,8 @@
 /// <summary>Font sample options kept by AppSettingsRegistry.</summary>
-internal static class bf
+internal static class FontSampleOptions
 {
     /// <summary>The font variant.</summary>
-    public enum ca
+    public enum FontVariant
     {
         Regular,
         Italic,

@@ -147,7 +147,7 @@ internal sealed class GlyphDataReader
         if (mDecodeState == ReadState.dsUnhandled)
             {
             mDecodeState = ReadState.dsSkipData;
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263459));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207263459));
             }
 
         //  skip the rest of an unrecognised character; if the length is more
@@ -171,7 +171,7 @@ internal sealed class GlyphDataReader
 
             if (dataLen != 0)
                 {
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, fileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), string.Empty);
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, fileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + dataLen + StringTable.GetString(-207257694), string.Empty);
                 bufRem -= dataLen;
                 bufOffset += dataLen;
                 }
@@ -187,7 +187,7 @@ internal sealed class GlyphDataReader
     //
     private void pReadHandler(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + 2 + StringTable.zy(-207257694), StringTable.zy(-207263387));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + 2 + StringTable.GetString(-207257694), StringTable.GetString(-207263387));
 
         if (mShowBinary)
             {
@@ -203,31 +203,31 @@ internal sealed class GlyphDataReader
         switch (mFontType)
             {
             case FontType.Bitmap:
-                message = StringTable.zy(-207263416);
+                message = StringTable.GetString(-207263416);
                 mBitmap = true;
                 mTrueType = false;
                 break;
             case FontType.TrueType:
-                message = StringTable.zy(-207263304);
+                message = StringTable.GetString(-207263304);
                 mBitmap = false;
                 mTrueType = true;
                 break;
             default:
-                message = mFontType.ToString() + StringTable.zy(-207261559);
+                message = mFontType.ToString() + StringTable.GetString(-207261559);
                 mBitmap = false;
                 mTrueType = false;
                 mDecodeResult = false;
                 break;
             }
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263314), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207263314), string.Empty, message);
 
-        message = mClass.ToString() + StringTable.zy(-207261559);
+        message = mClass.ToString() + StringTable.GetString(-207261559);
 
         if (mBitmap)
             {
             if (mClass == FontSubclass.Bitmap)
                 {
-                message = StringTable.zy(-207263416);
+                message = StringTable.GetString(-207263416);
                 mHeaderLength = 8;
                 }
             else
@@ -239,17 +239,17 @@ internal sealed class GlyphDataReader
             {
             if (mClass == FontSubclass.TTFClass0)
                 {
-                message = StringTable.zy(-207263336);
+                message = StringTable.GetString(-207263336);
                 mHeaderLength = 4;
                 }
             else if (mClass == FontSubclass.TTFClass1)
                 {
-                message = StringTable.zy(-207263349);
+                message = StringTable.GetString(-207263349);
                 mHeaderLength = 8;
                 }
             else if (mClass == FontSubclass.TTFClass2)
                 {
-                message = StringTable.zy(-207263237);
+                message = StringTable.GetString(-207263237);
                 mHeaderLength = 10;
                 }
             else
@@ -257,7 +257,7 @@ internal sealed class GlyphDataReader
                 mDecodeResult = false;
                 }
             }
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261006), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261006), string.Empty, message);
 
         bufRem -= 2;
         bufOffset += 2;
@@ -270,7 +270,7 @@ internal sealed class GlyphDataReader
             }
 
         mDecodeState = ReadState.dsUnhandled;
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263266));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207263266));
         }
 
     //
@@ -278,7 +278,7 @@ internal sealed class GlyphDataReader
     //
     private void pBreakDownFH(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + mHeaderLength + StringTable.zy(-207257694), StringTable.zy(-207263684));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + mHeaderLength + StringTable.GetString(-207257694), StringTable.GetString(-207263684));
 
         if (mShowBinary)
             {
@@ -292,10 +292,10 @@ internal sealed class GlyphDataReader
         if (mFontType == FontType.Bitmap)
             {
             value = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260360), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260360), string.Empty, value.ToString() + StringTable.GetString(-207260369));
 
             value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260389), string.Empty, value.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260389), string.Empty, value.ToString() + StringTable.GetString(-207260369));
 
             mGlyphWidth = (ushort)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
             ushort bytesPerRow = (ushort)(mGlyphWidth / 8);
@@ -304,13 +304,13 @@ internal sealed class GlyphDataReader
                 bytesPerRow++;
                 }
 
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260407), string.Empty, mGlyphWidth + StringTable.zy(-207260304) + bytesPerRow + StringTable.zy(-207260325));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260407), string.Empty, mGlyphWidth + StringTable.GetString(-207260304) + bytesPerRow + StringTable.GetString(-207260325));
 
             mGlyphHeight = (ushort)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.zy(-207260369));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260348), string.Empty, mGlyphHeight.ToString() + StringTable.GetString(-207260369));
 
             dataSize = (uint)(bytesPerRow * mGlyphHeight);
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260285), string.Empty, dataSize + StringTable.zy(-207260181) + mGlyphHeight + StringTable.zy(-207260205) + bytesPerRow + StringTable.zy(-207260221));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260285), string.Empty, dataSize + StringTable.GetString(-207260181) + mGlyphHeight + StringTable.GetString(-207260205) + bytesPerRow + StringTable.GetString(-207260221));
 
             //  the bitmap size must agree with the character length less
             //  the format bytes and the header
@@ -318,39 +318,39 @@ internal sealed class GlyphDataReader
                 {
                 mDecodeResult = false;
                 mDecodeState = ReadState.dsUnhandled;
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207260611) + dataSize + StringTable.zy(-207261311));
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207260647) + 2 + StringTable.zy(-207260671));
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207263720) + mHeaderLength + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207260611) + dataSize + StringTable.GetString(-207261311));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261215) + mCharLength + StringTable.GetString(-207260647) + 2 + StringTable.GetString(-207260671));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207263720) + mHeaderLength + StringTable.GetString(-207258242));
                 }
             }
         else if (mTrueType)
             {
             mCharDataSize = (short)(mBuffer[bufOffset] * 256 + mBuffer[bufOffset + 1]);
             wordValue = (ushort)(mCharDataSize - mHeaderLength);
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.zy(-207263731) + mHeaderLength + StringTable.zy(-207259882) + wordValue + StringTable.zy(-207337482));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260088), string.Empty, mCharDataSize.ToString() + StringTable.GetString(-207263731) + mHeaderLength + StringTable.GetString(-207259882) + wordValue + StringTable.GetString(-207337482));
 
             if (mCharDataSize + 2 != mCharLength)
                 {
                 mDecodeResult = false;
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263638) + mCharDataSize + StringTable.zy(-207261311));
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207261215) + mCharLength + StringTable.zy(-207261240) + 2 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263638) + mCharDataSize + StringTable.GetString(-207261311));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207261215) + mCharLength + StringTable.GetString(-207261240) + 2 + StringTable.GetString(-207258242));
                 }
             else
                 {
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3]);
-                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263658), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207263658), string.Empty, value.ToString() + StringTable.GetString(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass1 || mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 4] * 256 + mBuffer[bufOffset + 5]);
-                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263571), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207263571), string.Empty, value.ToString() + StringTable.GetString(-207263553));
                     }
                 if (mClass == FontSubclass.TTFClass2)
                     {
                     value = (short)(mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7]);
-                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263594), string.Empty, value.ToString() + StringTable.zy(-207263553));
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207263594), string.Empty, value.ToString() + StringTable.GetString(-207263553));
                     }
 
                 wordValue = 0;
@@ -366,7 +366,7 @@ internal sealed class GlyphDataReader
                     {
                     wordValue = (ushort)(mBuffer[bufOffset + 8] * 256 + mBuffer[bufOffset + 9]);
                     }
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207263490), string.Empty, wordValue.ToString());
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207263490), string.Empty, wordValue.ToString());
                 }
             }
 
@@ -438,7 +438,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + dataLen + StringTable.GetString(-207257694), StringTable.GetString(-207260115));
 
             if (mShowBinary)
                 {
@@ -481,7 +481,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260115));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + dataLen + StringTable.GetString(-207257694), StringTable.GetString(-207260115));
 
             if (mShowBinary)
                 {
@@ -518,7 +518,7 @@ internal sealed class GlyphDataReader
 
         if (dataLen != 0)
             {
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + dataLen + StringTable.zy(-207257694), StringTable.zy(-207260151));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + dataLen + StringTable.GetString(-207257694), StringTable.GetString(-207260151));
 
             if (mShowBinary)
                 {
@@ -547,21 +547,21 @@ internal sealed class GlyphDataReader
 
         if (sizeIssues)
             {
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259909));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207259909));
 
             if (mGlyphHeight > mGlyphMaxHeight)
                 {
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207259950) + mGlyphHeight + StringTable.zy(-207259955) + mGlyphMaxHeight + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207259950) + mGlyphHeight + StringTable.GetString(-207259955) + mGlyphMaxHeight + StringTable.GetString(-207260369));
                 }
 
             if (mGlyphWidth > mGlyphMaxWidth)
                 {
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), StringTable.zy(-207260017), StringTable.zy(-207263432) + mGlyphWidth + StringTable.zy(-207259955) + mGlyphMaxWidth + StringTable.zy(-207260369));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), StringTable.GetString(-207260017), StringTable.GetString(-207263432) + mGlyphWidth + StringTable.GetString(-207259955) + mGlyphMaxWidth + StringTable.GetString(-207260369));
                 }
 
             if (mGlyphDataLength > 2048)
                 {
-                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207333239), string.Empty, StringTable.zy(-207263446) + mGlyphDataLength + StringTable.zy(-207259955) + 2048 + StringTable.zy(-207258242));
+                ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207263446) + mGlyphDataLength + StringTable.GetString(-207259955) + 2048 + StringTable.GetString(-207258242));
                 return;
                 }
             }
@@ -598,11 +598,11 @@ internal sealed class GlyphDataReader
                         {
                         if ((bits & 128) != 0)
                             {
-                            row += StringTable.zy(-207263451);
+                            row += StringTable.GetString(-207263451);
                             }
                         else
                             {
-                            row += StringTable.zy(-207320673);
+                            row += StringTable.GetString(-207320673);
                             }
                         bits <<= 1;
                         }
@@ -610,7 +610,7 @@ internal sealed class GlyphDataReader
 
                 if (firstRow)
                     {
-                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207260017), row);
+                    ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207260017), row);
                     }
                 else
                     {

@@ -26,15 +26,15 @@ internal sealed class HexDumpDecoder
         options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteChar);
         dataLength = hexLength / 2;
 
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
-            StringTable.Get(-207276950) + hexLength + StringTable.Get(-207279914) + dataLength + StringTable.Get(-207260221));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207258261), string.Empty, StringTable.GetString(-207258282));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207279878));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty,
+            StringTable.GetString(-207276950) + hexLength + StringTable.GetString(-207279914) + dataLength + StringTable.GetString(-207260221));
 
         if (hexLength == 0 || hexLength % 2 != 0)
         {
             invalid = true;
-            ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279309));
+            ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279309));
         }
         else
         {
@@ -94,7 +94,7 @@ internal sealed class HexDumpDecoder
 
             if (invalid)
             {
-                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279349));
+                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279349));
             }
             else
             {
@@ -102,10 +102,10 @@ internal sealed class HexDumpDecoder
             }
         }
 
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
-            StringTable.Get(-207276950) + hexLength + StringTable.Get(-207279914) + dataLength + StringTable.Get(-207260221));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207279233));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty,
+            StringTable.GetString(-207276950) + hexLength + StringTable.GetString(-207279914) + dataLength + StringTable.GetString(-207260221));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207258147), string.Empty, StringTable.GetString(-207258568));
         return invalid;
     }
 
@@ -120,17 +120,17 @@ internal sealed class HexDumpDecoder
         cellStyle = options.GetOffsetFormat();
         options.LoadCharDisplay(ref encodingMap, ref byteKind, ref substituteChar);
 
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258261), string.Empty, StringTable.Get(-207258282));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279878));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
-            StringTable.Get(-207276950) + length + StringTable.Get(-207258242));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207258261), string.Empty, StringTable.GetString(-207258282));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207279878));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty,
+            StringTable.GetString(-207276950) + length + StringTable.GetString(-207258242));
 
         valid = !DecodeRecords(length, start, true);
 
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207279233));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty,
-            StringTable.Get(-207276950) + length + StringTable.Get(-207258242));
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207258147), string.Empty, StringTable.Get(-207258568));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207279233));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty,
+            StringTable.GetString(-207276950) + length + StringTable.GetString(-207258242));
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207258147), string.Empty, StringTable.GetString(-207258568));
         return valid;
     }
 
@@ -145,7 +145,7 @@ internal sealed class HexDumpDecoder
         if (hasLengthPrefix)
         {
             size = 4;
-            WriteRecord(Codes.RecordKind.LengthPrefix, ValueFormatter.ValueKind.Text, start + position, size, StringTable.Get(-207279275), string.Empty);
+            WriteRecord(Codes.RecordKind.LengthPrefix, ValueFormatter.ValueKind.Text, start + position, size, StringTable.GetString(-207279275), string.Empty);
             position += size;
         }
 
@@ -155,7 +155,7 @@ internal sealed class HexDumpDecoder
 
         if (current < 128)
         {
-            WriteRecord(Codes.RecordKind.ShortTag, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.Get(-207279291), description);
+            WriteRecord(Codes.RecordKind.ShortTag, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.GetString(-207279291), description);
             position += size;
 
             while (position < length)
@@ -172,8 +172,8 @@ internal sealed class HexDumpDecoder
                     typeCode = (byte)(current / 4);
                     valueLength = (current & 3) * 256 + data[start + position + 1];
                     ValueFormatter.Format(typeCode, ref description);
-                    description = description + StringTable.Get(-207279189) + valueLength;
-                    WriteRecord(Codes.RecordKind.TypeLength, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.Get(-207279199), description);
+                    description = description + StringTable.GetString(-207279189) + valueLength;
+                    WriteRecord(Codes.RecordKind.TypeLength, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.GetString(-207279199), description);
                     position += size;
                     remaining -= size;
 
@@ -186,12 +186,12 @@ internal sealed class HexDumpDecoder
                         if (typeCode == 4 && valueLength >= 2)
                         {
                             size = 2;
-                            WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.Get(-207279220), string.Empty);
+                            WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.GetString(-207279220), string.Empty);
                             position += size;
                             valueLength -= size;
                         }
                         size = valueLength;
-                        WriteRecord(Codes.RecordKind.Value, (ValueFormatter.ValueKind)typeCode, start + position, size, StringTable.Get(-207279126), string.Empty);
+                        WriteRecord(Codes.RecordKind.Value, (ValueFormatter.ValueKind)typeCode, start + position, size, StringTable.GetString(-207279126), string.Empty);
                         position += size;
                     }
                 }
@@ -199,13 +199,13 @@ internal sealed class HexDumpDecoder
                 if (error)
                 {
                     position = length + 1;
-                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279137));
                 }
             }
         }
         else
         {
-            WriteRecord(Codes.RecordKind.LongTag, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.Get(-207279161), description);
+            WriteRecord(Codes.RecordKind.LongTag, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.GetString(-207279161), description);
             position += size;
             remaining = length - position;
             size = 1;
@@ -219,7 +219,7 @@ internal sealed class HexDumpDecoder
             {
                 current = data[start + position];
                 CharFormatter.Format(current, ref description);
-                WriteRecord(Codes.RecordKind.TagExtension, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.Get(-207279561), description);
+                WriteRecord(Codes.RecordKind.TagExtension, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.GetString(-207279561), description);
                 position += size;
             }
 
@@ -237,8 +237,8 @@ internal sealed class HexDumpDecoder
                     typeCode = (byte)(current / 4);
                     valueLength = (current & 3) * 256 + data[start + position + 1];
                     ValueFormatter.Format(typeCode, ref description);
-                    description = description + StringTable.Get(-207279189) + valueLength;
-                    WriteRecord(Codes.RecordKind.TypeLength, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.Get(-207279199), description);
+                    description = description + StringTable.GetString(-207279189) + valueLength;
+                    WriteRecord(Codes.RecordKind.TypeLength, ValueFormatter.ValueKind.NotApplicable, start + position, size, StringTable.GetString(-207279199), description);
                     position += size;
                     remaining -= size;
 
@@ -251,12 +251,12 @@ internal sealed class HexDumpDecoder
                         if (typeCode == 4 && valueLength >= 2)
                         {
                             size = 2;
-                            WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.Get(-207279220), string.Empty);
+                            WriteRecord(Codes.RecordKind.Value, ValueFormatter.ValueKind.PackedCode, start + position, size, StringTable.GetString(-207279220), string.Empty);
                             position += size;
                             valueLength -= size;
                         }
                         size = valueLength;
-                        WriteRecord(Codes.RecordKind.Value, (ValueFormatter.ValueKind)typeCode, start + position, size, StringTable.Get(-207279126), string.Empty);
+                        WriteRecord(Codes.RecordKind.Value, (ValueFormatter.ValueKind)typeCode, start + position, size, StringTable.GetString(-207279126), string.Empty);
                         position += size;
                     }
                 }
@@ -264,7 +264,7 @@ internal sealed class HexDumpDecoder
                 if (error)
                 {
                     position = length + 1;
-                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279137));
+                    ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279137));
                 }
             }
         }
@@ -432,7 +432,7 @@ internal sealed class HexDumpDecoder
             {
                 if (lastChunk)
                 {
-                    valueText.Append(StringTable.Get(-207279579));
+                    valueText.Append(StringTable.GetString(-207279579));
                 }
             }
             else
@@ -462,7 +462,7 @@ internal sealed class HexDumpDecoder
             {
                 if (lastChunk)
                 {
-                    valueText.Append(StringTable.Get(-207279579));
+                    valueText.Append(StringTable.GetString(-207279579));
                 }
             }
             else
@@ -492,7 +492,7 @@ internal sealed class HexDumpDecoder
             {
                 if (lastChunk)
                 {
-                    valueText.Append(StringTable.Get(-207279489));
+                    valueText.Append(StringTable.GetString(-207279489));
                 }
             }
             else
@@ -504,7 +504,7 @@ internal sealed class HexDumpDecoder
                     bits = bits * 256u + data[position + i];
                 }
                 real = BitConverter.ToSingle(BitConverter.GetBytes(bits), 0);
-                valueText.Append(real.ToString(StringTable.Get(-207277234)));
+                valueText.Append(real.ToString(StringTable.GetString(-207277234)));
             }
         }
         else if (valueKind == ValueFormatter.ValueKind.PackedCode)
@@ -513,7 +513,7 @@ internal sealed class HexDumpDecoder
             int packed = data[position] * 256 + data[position + 1];
             int number = packed >> 5;
             int letter = (packed & 31) + 64;
-            valueText.Append(packed + StringTable.Get(-207279536) + number.ToString() + (char)letter + StringTable.Get(-207337482));
+            valueText.Append(packed + StringTable.GetString(-207279536) + number.ToString() + (char)letter + StringTable.GetString(-207337482));
         }
         else if (valueKind == ValueFormatter.ValueKind.Text)
         {
@@ -527,7 +527,7 @@ internal sealed class HexDumpDecoder
             string hex = ReportWriter.FormatBytes(data, position, step);
             if (valueText.Length == 0)
             {
-                valueText.Append(StringTable.Get(-207257675));
+                valueText.Append(StringTable.GetString(-207257675));
             }
             valueText.Append(hex);
         }
@@ -538,7 +538,7 @@ internal sealed class HexDumpDecoder
             {
                 if (lastChunk)
                 {
-                    valueText.Append(StringTable.Get(-207279537));
+                    valueText.Append(StringTable.GetString(-207279537));
                 }
             }
             else
@@ -550,21 +550,21 @@ internal sealed class HexDumpDecoder
         else if (valueKind == ValueFormatter.ValueKind.Terminator)
         {
             forceRow = true;
-            valueText.Append(StringTable.Get(-207279452));
+            valueText.Append(StringTable.GetString(-207279452));
         }
         else if (valueKind == ValueFormatter.ValueKind.Opaque)
         {
             string hex = ReportWriter.FormatBytes(data, position, step);
             if (valueText.Length == 0)
             {
-                valueText.Append(StringTable.Get(-207257675));
+                valueText.Append(StringTable.GetString(-207257675));
             }
             valueText.Append(hex);
         }
         else
         {
             forceRow = true;
-            valueText.Append(StringTable.Get(-207279697));
+            valueText.Append(StringTable.GetString(-207279697));
         }
 
         rowLength = rowLength + step;
@@ -627,11 +627,11 @@ internal sealed class HexDumpDecoder
                 hexChar = Codes.HexDigits[nibble];
                 digits[count++] = (char)hexChar;
             }
-            text.Append(StringTable.Get(-207295218));
+            text.Append(StringTable.GetString(-207295218));
             text.Append(digits, 0, count);
             if (truncated)
             {
-                text.Append(StringTable.Get(-207279734));
+                text.Append(StringTable.GetString(-207279734));
             }
         }
         return text.ToString();

@@ -87,72 +87,72 @@ internal static class LabelPrinter
 
         fontSize = (short)(10.0f * scale);
         lineStep = (short)((600.0f * scale) / 8);
-        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007),
-            StringTable.zy(-207297173) + fontSize + StringTable.zy(-207238205));
+        BinaryFormat.WriteFont(writer, true, StringTable.GetString(-207281007),
+            StringTable.GetString(-207297173) + fontSize + StringTable.GetString(-207238205));
 
         posX = (short)(840 - offset);
         posY = (short)(1440);
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238607));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238607));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207260971));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207260971));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238617));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238617));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238646));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238646));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238530));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238530));
 
         posY = (short)(1440 + (600.0f * scale));
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238548));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238548));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238508));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238508));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237831));
-
-        posY += lineStep;
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237871));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237820));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237651));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238127));
-        posY += lineStep;
-        posY += lineStep;
-
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238079));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237906));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237831));
 
         posY += lineStep;
         posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237871));
 
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237317));
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237820));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237651));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238127));
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238079));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237906));
+
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237317));
 
         posY += lineStep;
 
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237268));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237268));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237231));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237231));
 
         posY += lineStep;
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237184));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237184));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207237515));
+        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237515));
 
         if (asMacro)
         {
@@ -201,8 +201,8 @@ internal static class LabelPrinter
         short size = (short)(10.0f * scale);
         lineStep = (short)((600.0f * scale) / 8);
 
-        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007),
-           StringTable.zy(-207297183) + (120 / size) + StringTable.zy(-207237546));
+        BinaryFormat.WriteFont(writer, true, StringTable.GetString(-207281007),
+           StringTable.GetString(-207297183) + (120 / size) + StringTable.GetString(-207237546));
 
         posX = (short)(840.0f + (600.0f * scale) - offset);
         posY = (short)(1440);
@@ -213,43 +213,43 @@ internal static class LabelPrinter
 
         posY += lineStep;
         BinaryFormat.WriteText(writer, posX, posY, (short)0, 
-            ((sizeX * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) +
-            (sizeX * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453)));
+            ((sizeX * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) +
+            (sizeX * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453)));
 
         posY += lineStep;
         BinaryFormat.WriteText(writer, posX, posY, (short)0,
-            ((sizeY * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) +
-            (sizeY * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453)));
+            ((sizeY * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) +
+            (sizeY * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453)));
 
         posY += lineStep;
 
         if (caption == string.Empty)
         {
-            BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.zy(-207238398));
+            BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238398));
         }
         else
         {
             BinaryFormat.WriteText(writer, posX, posY, (short)0, caption);
         }
 
-        BinaryFormat.WriteFont(writer, true, StringTable.zy(-207281007), StringTable.zy(-207237461));
+        BinaryFormat.WriteFont(writer, true, StringTable.GetString(-207281007), StringTable.GetString(-207237461));
 
         posY = 840;
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207240934).Substring(0, size));
         BinaryFormat.WritePrintDirection(writer, (short)180);
 
         posY = (short)((sizeY - 840) - 600);
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.zy(-207240934).Substring(0, size));
+        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207240934).Substring(0, size));
 
         posX = boxX;
         posY = (short)(((sizeY - 600) / 2) - 300);

@@ -25,7 +25,7 @@ internal static class LabelWriter
                 if (categoryIndex < LookupTable.GetEntryCount())
                 {
                     categoryName = LookupTable.GetEntryName(categoryIndex);
-                    line = StringTable.zy(-207255499) + commandName + StringTable.zy(-207320673) + categoryName + StringTable.zy(-207255430);
+                    line = StringTable.GetString(-207255499) + commandName + StringTable.GetString(-207320673) + categoryName + StringTable.GetString(-207255430);
                     writer.Write(line.ToCharArray(), 0, line.Length);
                     return;
                 }
@@ -36,22 +36,22 @@ internal static class LabelWriter
                 personality = PjlVariableTable.GetPersonality(variableIndex);
                 if (personality == PjlVariableTable.Personality.Primary)
                 {
-                    personalityPrefix = StringTable.zy(-207255448);
+                    personalityPrefix = StringTable.GetString(-207255448);
                 }
                 else if (personality == PjlVariableTable.Personality.Secondary)
                 {
-                    personalityPrefix = StringTable.zy(-207255457);
+                    personalityPrefix = StringTable.GetString(-207255457);
                 }
                 else if (personality == PjlVariableTable.Personality.Tertiary)
                 {
-                    personalityPrefix = StringTable.zy(-207255486);
+                    personalityPrefix = StringTable.GetString(-207255486);
                 }
                 else
                 {
                     personalityPrefix = string.Empty;
                 }
 
-                line = StringTable.zy(-207255499) + commandName + StringTable.zy(-207320673) + personalityPrefix + variableName + StringTable.zy(-207255430);
+                line = StringTable.GetString(-207255499) + commandName + StringTable.GetString(-207320673) + personalityPrefix + variableName + StringTable.GetString(-207255430);
                 writer.Write(line.ToCharArray(), 0, line.Length);
             }
         }

@@ -17,7 +17,7 @@ internal sealed class LocalizedText
     {
         if (object.ReferenceEquals(resourceManager, null))
         {
-            ResourceManager manager = new ResourceManager(StringTable.Get(-207279363), typeof(LocalizedText).Assembly);
+            ResourceManager manager = new ResourceManager(StringTable.GetString(-207279363), typeof(LocalizedText).Assembly);
             resourceManager = manager;
         }
         return resourceManager;

@@ -66,7 +66,7 @@ internal sealed class OutputSink
         this.options = options;
         this.table = table;
         ParseState state = new ParseState(this, level, 0, Command.OutputWriter.None);
-        return Run(input, startOffset, 0, language, state) | table.Select("Type = '" + StringTable.Get(-207259271) + "'").Length > 0;
+        return Run(input, startOffset, 0, language, state) | table.Select("Type = '" + StringTable.GetString(-207259271) + "'").Length > 0;
     }
 
     /// <summary>Makes an overlay of a print file: a PCL macro (with its id,
@@ -175,7 +175,7 @@ internal sealed class OutputSink
 
     private void Comment(string text)
     {
-        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, text);
+        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, text);
     }
 
     private bool Run(Stream input, long start, int baseOffset, Codes.LanguageKind language, ParseState state)
@@ -324,6 +324,6 @@ internal sealed class OutputSink
 
     private void Error(string text)
     {
-        ReportWriter.AddRow(table, Codes.MessageKind.Illegal, string.Empty, StringTable.Get(-207259271), string.Empty, text);
+        ReportWriter.AddRow(table, Codes.MessageKind.Illegal, string.Empty, StringTable.GetString(-207259271), string.Empty, text);
     }
 }

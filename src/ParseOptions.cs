@@ -425,7 +425,7 @@ public sealed class ParseOptions
 
     public void InitDefaults()
     {
-        SettingsStore.LoadPath(ref settingsPath);
+        SettingsStore.LoadPrintFile(ref settingsPath);
 
         LoadCharDisplaySettings();
         LoadOffsetFormatSettings();
@@ -440,19 +440,19 @@ public sealed class ParseOptions
 
     public void SaveState()
     {
-        SettingsStore.SaveDimensions((int)encodingMap, (int)byteKind, substituteCode);
+        SettingsStore.SaveCharDisplay((int)encodingMap, (int)byteKind, substituteCode);
 
-        SettingsStore.SaveIntWithFlag((int)offsetFormat, enabled);
+        SettingsStore.SaveOffsetFormat((int)offsetFormat, enabled);
 
-        SettingsStore.SaveFlag(hpglShowBinary);
+        SettingsStore.SaveHpglOptions(hpglShowBinary);
 
-        SettingsStore.SaveAllOptions(pclFontHeader, pclFontChar, pclFontDraw, pclFontDrawHeight, pclFontDrawWidth, pclMacroDisplay, pclStyleData, pclShowBinary, pclTypedField, pclColorTable, pclCommandLine, pclHeaderBytes, pclBySubtype, pclStatusRecord, pclExtendedHeader, pclTwoByteRecord, pclSmallRecord, pclTripleRecord, pclCalibrationRecord, pclVariableRecord, pclEightByteRecord);
+        SettingsStore.SavePclOptions(pclFontHeader, pclFontChar, pclFontDraw, pclFontDrawHeight, pclFontDrawWidth, pclMacroDisplay, pclStyleData, pclShowBinary, pclTypedField, pclColorTable, pclCommandLine, pclHeaderBytes, pclBySubtype, pclStatusRecord, pclExtendedHeader, pclTwoByteRecord, pclSmallRecord, pclTripleRecord, pclCalibrationRecord, pclVariableRecord, pclEightByteRecord);
 
-        SettingsStore.SaveOptions(pclxlFontHeader, pclxlFontChar, pclxlFontDraw, pclxlFontDrawHeight, pclxlFontDrawWidth, pclxlStream, pclxlPassThrough, pclxlEmbeddedPcl, pclxlOperatorPosition, pclxlShowBinary, pclxlVerbose);
+        SettingsStore.SavePclxlOptions(pclxlFontHeader, pclxlFontChar, pclxlFontDraw, pclxlFontDrawHeight, pclxlFontDrawWidth, pclxlStream, pclxlPassThrough, pclxlEmbeddedPcl, pclxlOperatorPosition, pclxlShowBinary, pclxlVerbose);
 
-        SettingsStore.SaveFlags(pmlWithinPcl, pmlWithinPjl, pmlVerbose);
+        SettingsStore.SavePmlOptions(pmlWithinPcl, pmlWithinPjl, pmlVerbose);
 
-        SettingsStore.SaveIntWithFlags((int)countsOrder, showCounts, countsByLevel);
+        SettingsStore.SaveCountsOptions((int)countsOrder, showCounts, countsByLevel);
     }
 
     public void ResetPosition(long position)
@@ -593,7 +593,7 @@ public sealed class ParseOptions
         int kindIndex = 0;
         int substitute = 0;
 
-        SettingsStore.LoadDimensions(ref mapIndex, ref kindIndex, ref substitute);
+        SettingsStore.LoadCharDisplay(ref mapIndex, ref kindIndex, ref substitute);
 
         int maxIndex = 3;
         if (mapIndex < 0 || mapIndex >= maxIndex)
@@ -628,7 +628,7 @@ public sealed class ParseOptions
     {
         int styleIndex = 0;
 
-        SettingsStore.LoadIntWithFlag(ref styleIndex, ref enabled);
+        SettingsStore.LoadOffsetFormat(ref styleIndex, ref enabled);
 
         int maxIndex = 2;
         if (styleIndex < 0 || styleIndex >= maxIndex)
@@ -641,29 +641,29 @@ public sealed class ParseOptions
 
     private void LoadHpglSettings()
     {
-        SettingsStore.LoadFlag(ref hpglShowBinary);
+        SettingsStore.LoadHpglOptions(ref hpglShowBinary);
     }
 
     private void LoadPclSettings()
     {
-        SettingsStore.LoadAllOptions(ref pclFontHeader, ref pclFontChar, ref pclFontDraw, ref pclFontDrawHeight, ref pclFontDrawWidth, ref pclMacroDisplay, ref pclStyleData, ref pclShowBinary, ref pclTypedField, ref pclColorTable, ref pclCommandLine, ref pclHeaderBytes, ref pclBySubtype, ref pclStatusRecord, ref pclExtendedHeader, ref pclTwoByteRecord, ref pclSmallRecord, ref pclTripleRecord, ref pclCalibrationRecord, ref pclVariableRecord, ref pclEightByteRecord);
+        SettingsStore.LoadPclOptions(ref pclFontHeader, ref pclFontChar, ref pclFontDraw, ref pclFontDrawHeight, ref pclFontDrawWidth, ref pclMacroDisplay, ref pclStyleData, ref pclShowBinary, ref pclTypedField, ref pclColorTable, ref pclCommandLine, ref pclHeaderBytes, ref pclBySubtype, ref pclStatusRecord, ref pclExtendedHeader, ref pclTwoByteRecord, ref pclSmallRecord, ref pclTripleRecord, ref pclCalibrationRecord, ref pclVariableRecord, ref pclEightByteRecord);
     }
 
     private void LoadPclxlSettings()
     {
-        SettingsStore.LoadOptions(ref pclxlFontHeader, ref pclxlFontChar, ref pclxlFontDraw, ref pclxlFontDrawHeight, ref pclxlFontDrawWidth, ref pclxlStream, ref pclxlPassThrough, ref pclxlEmbeddedPcl, ref pclxlOperatorPosition, ref pclxlShowBinary, ref pclxlVerbose);
+        SettingsStore.LoadPclxlOptions(ref pclxlFontHeader, ref pclxlFontChar, ref pclxlFontDraw, ref pclxlFontDrawHeight, ref pclxlFontDrawWidth, ref pclxlStream, ref pclxlPassThrough, ref pclxlEmbeddedPcl, ref pclxlOperatorPosition, ref pclxlShowBinary, ref pclxlVerbose);
     }
 
     private void LoadPmlSettings()
     {
-        SettingsStore.LoadFlags(ref pmlWithinPcl, ref pmlWithinPjl, ref pmlVerbose);
+        SettingsStore.LoadPmlOptions(ref pmlWithinPcl, ref pmlWithinPjl, ref pmlVerbose);
     }
 
     private void LoadCountsSettings()
     {
         int kindIndex = 0;
 
-        SettingsStore.LoadIntWithFlags(ref kindIndex, ref showCounts, ref countsByLevel);
+        SettingsStore.LoadCountsOptions(ref kindIndex, ref showCounts, ref countsByLevel);
 
         int maxIndex = 2;
         if (kindIndex < 0 || kindIndex >= maxIndex)

@@ -99,9 +99,9 @@ internal sealed class PclCommandParser
 			OperatorEncoder.WriteLiteralTextCommand ( writer, text );
 
 			ReportWriter.AddRow ( dataTable, Codes.MessageKind.Insert, cellStyle, -2, column,
-								  StringTable.Get ( -207277241 ),
-								  StringTable.Get ( -207277143 ),
-								  StringTable.Get ( -207277154 ) + text + StringTable.Get ( -207298301 ) );
+								  StringTable.GetString ( -207277241 ),
+								  StringTable.GetString ( -207277143 ),
+								  StringTable.GetString ( -207277154 ) + text + StringTable.GetString ( -207298301 ) );
 		}
 	}
 
@@ -113,13 +113,13 @@ internal sealed class PclCommandParser
 
 			string desc;
 			if ( flag )
-				desc = StringTable.Get ( -207277065 );
+				desc = StringTable.GetString ( -207277065 );
 			else
-				desc = StringTable.Get ( -207268905 );
+				desc = StringTable.GetString ( -207268905 );
 
 			ReportWriter.AddRow ( dataTable, Codes.MessageKind.Insert, string.Empty,
-								  StringTable.Get ( -207288222 ),
-								  StringTable.Get ( -207277506 ),
+								  StringTable.GetString ( -207288222 ),
+								  StringTable.GetString ( -207277506 ),
 								  desc );
 		}
 
@@ -128,9 +128,9 @@ internal sealed class PclCommandParser
 			OperatorEncoder.WriteEmptyCommand ( writer );
 
 			ReportWriter.AddRow ( dataTable, Codes.MessageKind.Insert, cellStyle, -3, column,
-								  StringTable.Get ( -207288222 ),
-								  StringTable.Get ( -207277515 ),
-								  StringTable.Get ( -207268989 ) );
+								  StringTable.GetString ( -207288222 ),
+								  StringTable.GetString ( -207277515 ),
+								  StringTable.GetString ( -207268989 ) );
 		}
 	}
 
@@ -248,7 +248,7 @@ internal sealed class PclCommandParser
 			}
 
 			CodePageWriter.WriteBinaryData ( table, Codes.MessageKind.None, buf, fileOffset,
-											 bufOffset, dataLen, StringTable.Get ( -207277536 ),
+											 bufOffset, dataLen, StringTable.GetString ( -207277536 ),
 											 showBinaryText, true, true, cellStyle, column );
 
 			if ( embedRemaining == 0 )
@@ -340,8 +340,8 @@ internal sealed class PclCommandParser
 					badSeq = true;
 
 					ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-										  StringTable.Get ( -207259271 ), string.Empty,
-										  StringTable.Get ( -207277554 ) );
+										  StringTable.GetString ( -207259271 ), string.Empty,
+										  StringTable.GetString ( -207277554 ) );
 				}
 
 				langSwitch = true;
@@ -392,8 +392,8 @@ internal sealed class PclCommandParser
 				badSeq = true;
 
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207277477 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207277477 ) );
 
 				showData = true;
 				attrHasValueList = false;
@@ -418,8 +418,8 @@ internal sealed class PclCommandParser
 					if ( embedRemaining < 0 )
 					{
 						ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-											  StringTable.Get ( -207259271 ), string.Empty,
-											  StringTable.Get ( -207277402 ) );
+											  StringTable.GetString ( -207259271 ), string.Empty,
+											  StringTable.GetString ( -207277402 ) );
 
 						embedLen = 0;
 						embedRemaining = 0;
@@ -440,7 +440,7 @@ internal sealed class PclCommandParser
 					}
 
 					CodePageWriter.WriteBinaryData ( table, Codes.MessageKind.None, buf, fileOffset,
-													 bufOffset, embedLen, StringTable.Get ( -207277318 ),
+													 bufOffset, embedLen, StringTable.GetString ( -207277318 ),
 													 showBinaryText, true, true, cellStyle, column );
 
 					bufOffset = bufOffset + embedLen;
@@ -460,8 +460,8 @@ internal sealed class PclCommandParser
 			{
 				badSeq = true;
 
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207259219 ),
-							  StringTable.Get ( -207277344 ), true, fmtTag,
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207259219 ),
+							  StringTable.GetString ( -207277344 ), true, fmtTag,
 							  Codes.MessageKind.Illegal );
 
 				bufOffset = bufOffset + 1;
@@ -488,7 +488,7 @@ internal sealed class PclCommandParser
 		bool known = false;
 		int attrOffset = bufOffset;
 
-		string typePrefix = StringTable.Get ( -207321916 );
+		string typePrefix = StringTable.GetString ( -207321916 );
 		string attrDesc = string.Empty;
 
 		tag = buf[bufOffset];
@@ -595,21 +595,21 @@ internal sealed class PclCommandParser
 			{
 				if ( tag == 0xf8 )
 				{
-					ReportBytes ( bufOffset, 1, StringTable.Get ( -207277376 ),
-								  StringTable.Get ( -207276753 ), true, fmtTag, msgKind );
+					ReportBytes ( bufOffset, 1, StringTable.GetString ( -207277376 ),
+								  StringTable.GetString ( -207276753 ), true, fmtTag, msgKind );
 				}
 				else
 				{
-					ReportBytes ( bufOffset, 1, StringTable.Get ( -207277376 ),
-								  StringTable.Get ( -207276782 ), true, fmtTag, msgKind );
+					ReportBytes ( bufOffset, 1, StringTable.GetString ( -207277376 ),
+								  StringTable.GetString ( -207276782 ), true, fmtTag, msgKind );
 				}
 
-				ReportBytes ( bufOffset + 1, attrIdLen, StringTable.Get ( -207276794 ),
+				ReportBytes ( bufOffset + 1, attrIdLen, StringTable.GetString ( -207276794 ),
 							  typePrefix + attrDesc, true, fmtTag, msgKind );
 			}
 			else
 			{
-				ReportBytes ( bufOffset, attrIdLen + 1, StringTable.Get ( -207276691 ),
+				ReportBytes ( bufOffset, attrIdLen + 1, StringTable.GetString ( -207276691 ),
 							  typePrefix + attrDesc, true, fmtTag, msgKind );
 			}
 
@@ -643,7 +643,7 @@ internal sealed class PclCommandParser
 		bool tagFlag = false;
 		bool invalid = false;
 
-		string typePrefix = StringTable.Get ( -207276713 );
+		string typePrefix = StringTable.GetString ( -207276713 );
 		string typeDesc = string.Empty;
 
 		msgKind = state.GetTerminator ();
@@ -732,8 +732,8 @@ internal sealed class PclCommandParser
 			if ( arrayLen < 0 )
 			{
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276734 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276734 ) );
 				arrayLen = 0;
 			}
 
@@ -756,59 +756,59 @@ internal sealed class PclCommandParser
 
 			if ( !isArray )
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207276629 ),
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207276629 ),
 							  typePrefix + typeDesc, true, fmtTag, msgKind );
 			}
 			else if ( !verbose )
 			{
 				if ( buf[bufOffset + 1] == 0xc0 )
 				{
-					ReportBytes ( bufOffset, 3, StringTable.Get ( -207276629 ),
+					ReportBytes ( bufOffset, 3, StringTable.GetString ( -207276629 ),
 								  typePrefix + typeDesc, true, fmtTag, msgKind );
 				}
 				else if ( buf[bufOffset + 1] == 0xc1 )
 				{
-					ReportBytes ( bufOffset, 4, StringTable.Get ( -207276629 ),
+					ReportBytes ( bufOffset, 4, StringTable.GetString ( -207276629 ),
 								  typePrefix + typeDesc, true, fmtTag, msgKind );
 				}
 				else
 				{
-					ReportBytes ( bufOffset, 2, StringTable.Get ( -207276629 ),
+					ReportBytes ( bufOffset, 2, StringTable.GetString ( -207276629 ),
 								  typePrefix + typeDesc, true, fmtTag, Codes.MessageKind.Illegal );
 
 					ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-										  StringTable.Get ( -207259271 ), string.Empty,
-										  StringTable.Get ( -207276643 ) );
+										  StringTable.GetString ( -207259271 ), string.Empty,
+										  StringTable.GetString ( -207276643 ) );
 				}
 			}
 			else
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207276629 ),
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207276629 ),
 							  typePrefix + typeDesc, true, fmtTag, msgKind );
 
 				if ( buf[bufOffset + 1] == 0xc0 )
 				{
-					ReportBytes ( bufOffset + 1, 1, StringTable.Get ( -207276629 ),
-								  StringTable.Get ( -207276548 ), true, fmtTag, msgKind );
-					ReportBytes ( bufOffset + 2, 1, StringTable.Get ( -207276564 ),
+					ReportBytes ( bufOffset + 1, 1, StringTable.GetString ( -207276629 ),
+								  StringTable.GetString ( -207276548 ), true, fmtTag, msgKind );
+					ReportBytes ( bufOffset + 2, 1, StringTable.GetString ( -207276564 ),
 								  string.Empty, false, fmtArrayLenUByte, msgKind );
 				}
 				else if ( buf[bufOffset + 1] == 0xc1 )
 				{
-					ReportBytes ( bufOffset + 1, 1, StringTable.Get ( -207276629 ),
-								  StringTable.Get ( -207276598 ), true, fmtTag, msgKind );
-					ReportBytes ( bufOffset + 2, 2, StringTable.Get ( -207276564 ),
+					ReportBytes ( bufOffset + 1, 1, StringTable.GetString ( -207276629 ),
+								  StringTable.GetString ( -207276598 ), true, fmtTag, msgKind );
+					ReportBytes ( bufOffset + 2, 2, StringTable.GetString ( -207276564 ),
 								  string.Empty, false, fmtArrayLenUInt16, msgKind );
 				}
 				else
 				{
-					ReportBytes ( bufOffset + 1, 1, StringTable.Get ( -207276629 ),
-								  StringTable.Get ( -207276997 ), true, fmtTag,
+					ReportBytes ( bufOffset + 1, 1, StringTable.GetString ( -207276629 ),
+								  StringTable.GetString ( -207276997 ), true, fmtTag,
 								  Codes.MessageKind.Illegal );
 
 					ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-										  StringTable.Get ( -207259271 ), string.Empty,
-										  StringTable.Get ( -207276643 ) );
+										  StringTable.GetString ( -207259271 ), string.Empty,
+										  StringTable.GetString ( -207276643 ) );
 				}
 			}
 
@@ -876,24 +876,24 @@ internal sealed class PclCommandParser
 
 					if ( matched )
 					{
-						ReportBytes ( bufOffset + hddrLen, valueLen, StringTable.Get ( -207277015 ),
+						ReportBytes ( bufOffset + hddrLen, valueLen, StringTable.GetString ( -207277015 ),
 									  typePrefix + valueDesc, true, fmtTag, msgKind );
 					}
 					else
 					{
 						int indent = fmtDefault.GetIndent ();
 
-						ReportBytes ( bufOffset + hddrLen, valueLen, StringTable.Get ( -207277015 ),
+						ReportBytes ( bufOffset + hddrLen, valueLen, StringTable.GetString ( -207277015 ),
 									  string.Empty, false, fmtDefault, msgKind );
 
 						string desc;
 						if ( indent != 0 )
-							desc = new string ( ' ', indent ) + StringTable.Get ( -207277040 );
+							desc = new string ( ' ', indent ) + StringTable.GetString ( -207277040 );
 						else
-							desc = StringTable.Get ( -207277040 );
+							desc = StringTable.GetString ( -207277040 );
 
 						ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-											  StringTable.Get ( -207259271 ), string.Empty, desc );
+											  StringTable.GetString ( -207259271 ), string.Empty, desc );
 					}
 				}
 
@@ -905,43 +905,43 @@ internal sealed class PclCommandParser
 						{
 							if ( !isArray )
 							{
-								ReportBytes ( bufOffset + hddrLen, 1, StringTable.Get ( -207277015 ),
+								ReportBytes ( bufOffset + hddrLen, 1, StringTable.GetString ( -207277015 ),
 											  string.Empty, false, fmtDefault, msgKind );
 							}
 							else if ( !attrEmbedData )
 							{
 								ReportBytes ( bufOffset + hddrLen, arrayLen * components,
-											  StringTable.Get ( -207277015 ),
+											  StringTable.GetString ( -207277015 ),
 											  string.Empty, false, fmtDefault, msgKind );
 							}
 							else
 							{
 								int dataOffset = bufOffset + hddrLen;
 								int dataLen = arrayLen * components;
-								string sizeText = StringTable.Get ( -207276950 ) + dataLen +
-												  StringTable.Get ( -207258242 );
+								string sizeText = StringTable.GetString ( -207276950 ) + dataLen +
+												  StringTable.GetString ( -207258242 );
 
 								if ( !analyseEmbedded )
 								{
-									ReportBytes ( dataOffset, dataLen, StringTable.Get ( -207277015 ),
+									ReportBytes ( dataOffset, dataLen, StringTable.GetString ( -207277015 ),
 												  string.Empty, false, fmtDefault, msgKind );
 								}
 								else
 								{
 									CodePageWriter.WriteBinaryData ( table, Codes.MessageKind.None, buf,
 																	 fileOffset, dataOffset, dataLen,
-																	 StringTable.Get ( -207277015 ),
+																	 StringTable.GetString ( -207277015 ),
 																	 showBinaryText, true, true,
 																	 cellStyle, column );
 
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207258261 ), string.Empty,
-														  StringTable.Get ( -207258282 ) );
+														  StringTable.GetString ( -207258261 ), string.Empty,
+														  StringTable.GetString ( -207258282 ) );
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207333239 ), string.Empty,
-														  StringTable.Get ( -207276955 ) );
+														  StringTable.GetString ( -207333239 ), string.Empty,
+														  StringTable.GetString ( -207276955 ) );
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207333239 ), string.Empty,
+														  StringTable.GetString ( -207333239 ), string.Empty,
 														  sizeText );
 
 									bool embedFailed = outputSink.AnalyseEmbedded ( buf, ref fileOffset,
@@ -953,21 +953,21 @@ internal sealed class PclCommandParser
 									}
 
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207333239 ), string.Empty,
-														  StringTable.Get ( -207276879 ) );
+														  StringTable.GetString ( -207333239 ), string.Empty,
+														  StringTable.GetString ( -207276879 ) );
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207333239 ), string.Empty,
+														  StringTable.GetString ( -207333239 ), string.Empty,
 														  sizeText );
 									ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-														  StringTable.Get ( -207258147 ), string.Empty,
-														  StringTable.Get ( -207258568 ) );
+														  StringTable.GetString ( -207258147 ), string.Empty,
+														  StringTable.GetString ( -207258568 ) );
 								}
 							}
 						}
 						else
 						{
 							ReportBytes ( bufOffset + hddrLen, arrayLen * components,
-										  StringTable.Get ( -207277015 ),
+										  StringTable.GetString ( -207277015 ),
 										  string.Empty, false, fmtDefault, msgKind );
 						}
 					}
@@ -975,13 +975,13 @@ internal sealed class PclCommandParser
 							  components == 1 && isArray && attrUInt16Text )
 					{
 						ReportBytes ( bufOffset + hddrLen, arrayLen * elemSize,
-									  StringTable.Get ( -207276913 ),
+									  StringTable.GetString ( -207276913 ),
 									  string.Empty, false, fmtDefault, msgKind );
 					}
 					else
 					{
 						ReportBytes ( bufOffset + hddrLen, arrayLen * components * elemSize,
-									  StringTable.Get ( -207277015 ),
+									  StringTable.GetString ( -207277015 ),
 									  string.Empty, false, fmtDefault, msgKind );
 					}
 				}
@@ -1086,8 +1086,8 @@ internal sealed class PclCommandParser
 					invalid = true;
 
 					ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-										  StringTable.Get ( -207259271 ), string.Empty,
-										  StringTable.Get ( -207276821 ) );
+										  StringTable.GetString ( -207259271 ), string.Empty,
+										  StringTable.GetString ( -207276821 ) );
 
 					embedRemaining = buf[bufOffset + 1];
 				}
@@ -1095,16 +1095,16 @@ internal sealed class PclCommandParser
 
 			if ( lenSize == 1 )
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207276629 ),
-							  StringTable.Get ( -207276855 ), true, fmtTag, msgKind );
-				ReportBytes ( bufOffset + 1, 1, StringTable.Get ( -207276246 ),
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207276629 ),
+							  StringTable.GetString ( -207276855 ), true, fmtTag, msgKind );
+				ReportBytes ( bufOffset + 1, 1, StringTable.GetString ( -207276246 ),
 							  string.Empty, false, fmtLenUByte, msgKind );
 			}
 			else
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207276629 ),
-							  StringTable.Get ( -207276272 ), true, fmtTag, msgKind );
-				ReportBytes ( bufOffset + 1, 4, StringTable.Get ( -207276246 ),
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207276629 ),
+							  StringTable.GetString ( -207276272 ), true, fmtTag, msgKind );
+				ReportBytes ( bufOffset + 1, 4, StringTable.GetString ( -207276246 ),
 							  string.Empty, false, fmtLenSInt32, msgKind );
 			}
 
@@ -1114,8 +1114,8 @@ internal sealed class PclCommandParser
 			if ( embedRemaining < 0 )
 			{
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276168 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276168 ) );
 
 				embedLen = 0;
 				embedRemaining = 0;
@@ -1147,7 +1147,7 @@ internal sealed class PclCommandParser
 			}
 
 			CodePageWriter.WriteBinaryData ( table, Codes.MessageKind.None, buf, fileOffset,
-											 bufOffset, embedLen, StringTable.Get ( -207277536 ),
+											 bufOffset, embedLen, StringTable.GetString ( -207277536 ),
 											 showBinaryText, true, true, cellStyle, column );
 
 			bufOffset = bufOffset + embedLen;
@@ -1186,17 +1186,17 @@ internal sealed class PclCommandParser
 
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, cellStyle,
 									  fileOffset + bufOffset, column,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276168 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276168 ) );
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276200 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276200 ) );
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276113 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276113 ) );
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276160 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276160 ) );
 
 				byteOrder = Codes.ByteOrder.LittleEndian;
 				streamHeaderSeen = true;
@@ -1219,8 +1219,8 @@ internal sealed class PclCommandParser
 
 				ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, cellStyle,
 									  fileOffset + bufOffset, column,
-									  StringTable.Get ( -207259271 ), string.Empty,
-									  StringTable.Get ( -207276080 ) );
+									  StringTable.GetString ( -207259271 ), string.Empty,
+									  StringTable.GetString ( -207276080 ) );
 			}
 			else
 			{
@@ -1229,13 +1229,13 @@ internal sealed class PclCommandParser
 				if ( buf[bufOffset] == 0x27 )
 				{
 					byteOrder = Codes.ByteOrder.Ascii;
-					bindDesc = StringTable.Get ( -207276485 );
+					bindDesc = StringTable.GetString ( -207276485 );
 					invalid = true;
 				}
 				else if ( buf[bufOffset] == 0x28 )
 				{
 					byteOrder = Codes.ByteOrder.BigEndian;
-					bindDesc = StringTable.Get ( -207276521 );
+					bindDesc = StringTable.GetString ( -207276521 );
 
 					if ( outputMode == OutputSink.OutputMode.Rewrite )
 					{
@@ -1245,18 +1245,18 @@ internal sealed class PclCommandParser
 				else if ( buf[bufOffset] == 0x29 )
 				{
 					byteOrder = Codes.ByteOrder.LittleEndian;
-					bindDesc = StringTable.Get ( -207276447 );
+					bindDesc = StringTable.GetString ( -207276447 );
 				}
 				else
 				{
 					byteOrder = Codes.ByteOrder.Unknown;
-					bindDesc = StringTable.Get ( -207276368 );
+					bindDesc = StringTable.GetString ( -207276368 );
 					invalid = true;
 				}
 
 				if ( !verbose && !invalid )
 				{
-					ReportBytes ( bufOffset, hddrLen, StringTable.Get ( -207276390 ),
+					ReportBytes ( bufOffset, hddrLen, StringTable.GetString ( -207276390 ),
 								  string.Empty, false, fmtText, Codes.MessageKind.None );
 				}
 				else
@@ -1268,13 +1268,13 @@ internal sealed class PclCommandParser
 
 					ReportWriter.AddRow ( table, Codes.MessageKind.None, cellStyle,
 										  fileOffset + bufOffset, column,
-										  StringTable.Get ( -207276390 ), string.Empty, string.Empty );
+										  StringTable.GetString ( -207276390 ), string.Empty, string.Empty );
 
-					ReportBytes ( bufOffset, 1, StringTable.Get ( -207276416 ),
+					ReportBytes ( bufOffset, 1, StringTable.GetString ( -207276416 ),
 								  bindDesc, true, fmtTag, msgKind );
-					ReportBytes ( bufOffset + 1, 1, StringTable.Get ( -207276300 ),
+					ReportBytes ( bufOffset + 1, 1, StringTable.GetString ( -207276300 ),
 								  string.Empty, true, fmtTag, Codes.MessageKind.None );
-					ReportBytes ( bufOffset + 2, hddrLen - 2, StringTable.Get ( -207276327 ),
+					ReportBytes ( bufOffset + 2, hddrLen - 2, StringTable.GetString ( -207276327 ),
 								  string.Empty, false, fmtText, Codes.MessageKind.None );
 				}
 
@@ -1282,8 +1282,8 @@ internal sealed class PclCommandParser
 					 byteOrder == Codes.ByteOrder.Ascii )
 				{
 					ReportWriter.AddRow ( table, Codes.MessageKind.Illegal, string.Empty,
-										  StringTable.Get ( -207333239 ), string.Empty,
-										  StringTable.Get ( -207276160 ) );
+										  StringTable.GetString ( -207333239 ), string.Empty,
+										  StringTable.GetString ( -207276160 ) );
 
 					byteOrder = Codes.ByteOrder.LittleEndian;
 				}
@@ -1363,22 +1363,22 @@ internal sealed class PclCommandParser
 			if ( outputMode == OutputSink.OutputMode.Rewrite &&
 				 action == Codes.ActionKind.Replace )
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207288222 ), opDesc,
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207288222 ), opDesc,
 							  true, fmtTag, Codes.MessageKind.Remove );
 
 				string lockDesc;
 				if ( state.IsLocked () )
-					lockDesc = StringTable.Get ( -207276352 );
+					lockDesc = StringTable.GetString ( -207276352 );
 				else
-					lockDesc = StringTable.Get ( -207268449 );
+					lockDesc = StringTable.GetString ( -207268449 );
 
 				ReportWriter.AddRow ( table, Codes.MessageKind.Insert, string.Empty,
-									  StringTable.Get ( -207288222 ),
-									  StringTable.Get ( -207279870 ), lockDesc );
+									  StringTable.GetString ( -207288222 ),
+									  StringTable.GetString ( -207279870 ), lockDesc );
 			}
 			else
 			{
-				ReportBytes ( bufOffset, 1, StringTable.Get ( -207288222 ), opDesc,
+				ReportBytes ( bufOffset, 1, StringTable.GetString ( -207288222 ), opDesc,
 							  true, fmtTag, lastMessageKind );
 			}
 
@@ -1390,11 +1390,11 @@ internal sealed class PclCommandParser
 				if ( column == 0 )
 					countText = operatorCount.ToString ();
 				else
-					countText = operatorCount.ToString () + StringTable.Get ( -207279751 ) +
-								outputTarget.ToString () + StringTable.Get ( -207337482 );
+					countText = operatorCount.ToString () + StringTable.GetString ( -207279751 ) +
+								outputTarget.ToString () + StringTable.GetString ( -207337482 );
 
 				ReportWriter.AddRow ( table, Codes.MessageKind.None, string.Empty,
-									  StringTable.Get ( -207279770 ), string.Empty, countText );
+									  StringTable.GetString ( -207279770 ), string.Empty, countText );
 			}
 
 			Command.IncrementStats ( operatorTag, column );
@@ -1459,7 +1459,7 @@ internal sealed class PclCommandParser
 		{
 			ByteClassifier.IncrementStats ( crntByte, column );
 
-			ReportBytes ( bufOffset, 1, StringTable.Get ( -207279793 ), desc,
+			ReportBytes ( bufOffset, 1, StringTable.GetString ( -207279793 ), desc,
 						  true, fmtTag, state.GetTerminator () );
 
 			bufOffset = bufOffset + 1;
@@ -1749,7 +1749,7 @@ internal sealed class PclCommandParser
 
 			if ( overflow )
 			{
-				result.Append ( StringTable.Get ( -207276713 ) + line.ToString () );
+				result.Append ( StringTable.GetString ( -207276713 ) + line.ToString () );
 				lineReady = true;
 			}
 			else
@@ -1759,7 +1759,7 @@ internal sealed class PclCommandParser
 
 				if ( lastChunk && isArray )
 				{
-					line.Append ( StringTable.Get ( -207279690 ) );
+					line.Append ( StringTable.GetString ( -207279690 ) );
 					textLen = textLen + 2;
 				}
 
@@ -1847,7 +1847,7 @@ internal sealed class PclCommandParser
 
 					byte[] rawBytes = BitConverter.GetBytes ( raw );
 					float value = BitConverter.ToSingle ( rawBytes, 0 );
-					string valStr = value.ToString ( StringTable.Get ( -207277234 ) );
+					string valStr = value.ToString ( StringTable.GetString ( -207277234 ) );
 					valLen = valStr.Length;
 
 					if ( valLen > spaceLeft )
@@ -1960,7 +1960,7 @@ internal sealed class PclCommandParser
 
 				if ( lastChunk && isArray )
 				{
-					line.Append ( StringTable.Get ( -207279690 ) );
+					line.Append ( StringTable.GetString ( -207279690 ) );
 					textLen = textLen + 2;
 				}
 
@@ -1982,7 +1982,7 @@ internal sealed class PclCommandParser
 		{
 			unknownType = true;
 			result.Clear ();
-			result.Append ( StringTable.Get ( -207279697 ) );
+			result.Append ( StringTable.GetString ( -207279697 ) );
 			lineReady = true;
 		}
 
@@ -2043,12 +2043,12 @@ internal sealed class PclCommandParser
 				hexChars[charCount++] = (char) hexChar;
 			}
 
-			result.Append ( StringTable.Get ( -207295218 ) );
+			result.Append ( StringTable.GetString ( -207295218 ) );
 			result.Append ( hexChars, 0, charCount );
 
 			if ( truncated )
 			{
-				result.Append ( StringTable.Get ( -207279734 ) );
+				result.Append ( StringTable.GetString ( -207279734 ) );
 			}
 		}
 

@@ -153,7 +153,7 @@ internal sealed class PclStreamParser
 				count = dataRem;
 				dataRem = 0;
 			}
-			CodePageWriter.WriteBinaryData(reportTable, Codes.MessageKind.None, buffer, fileOffset, bufOffset, count, StringTable.Get(-207261681), showBinaryText, false, true, cellStyle, baseLevel);
+			CodePageWriter.WriteBinaryData(reportTable, Codes.MessageKind.None, buffer, fileOffset, bufOffset, count, StringTable.GetString(-207261681), showBinaryText, false, true, cellStyle, baseLevel);
 			if (dataRem == 0)
 			{
 				if (contType == Codes.StreamCommand.BinaryDataInSequence)
@@ -363,11 +363,11 @@ internal sealed class PclStreamParser
 			string text;
 			if (textParsingMethod == 83)
 			{
-				text = StringTable.Get(-207288176);
+				text = StringTable.GetString(-207288176);
 			}
 			else
 			{
-				text = StringTable.Get(-207284407);
+				text = StringTable.GetString(-207284407);
 			}
 			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, false, false, 27, text, textParsingMethod, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 			if (continuation)
@@ -383,7 +383,7 @@ internal sealed class PclStreamParser
 			break;
 		}
 		case Codes.StreamCommand.UnknownData:
-			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.Unknown, buffer, fileOffset, dataRem, ref bufRem, ref bufOffset, ref dummy, true, false, false, 27, StringTable.Get(-207288191), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
+			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.Unknown, buffer, fileOffset, dataRem, ref bufRem, ref bufOffset, ref dummy, true, false, false, 27, StringTable.GetString(-207288191), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 			continuation = false;
 			parseState.Reset();
 			break;
@@ -444,7 +444,7 @@ internal sealed class PclStreamParser
 					}
 					parseState.SetCharset(charset);
 				}
-				string text = ((textParsingMethod != 83) ? StringTable.Get(-207284407) : StringTable.Get(-207288176));
+				string text = ((textParsingMethod != 83) ? StringTable.GetString(-207284407) : StringTable.GetString(-207288176));
 				CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, false, false, 27, text, textParsingMethod, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 				if (parseState.GetEscape() != Codes.ActionKind.None)
 				{
@@ -480,7 +480,7 @@ internal sealed class PclStreamParser
 					simpleFound = ParseSimpleSequence(ref bufRem, ref bufOffset, ref stopAnalysis);
 					if (!simpleFound)
 					{
-						CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref dummy, true, true, false, 27, StringTable.Get(-207284407), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
+						CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref dummy, true, true, false, 27, StringTable.GetString(-207284407), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 					}
 				}
 				continue;
@@ -505,8 +505,8 @@ internal sealed class PclStreamParser
 				continue;
 			}
 			result = true;
-			ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207288075));
-			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, true, false, 27, StringTable.Get(-207284407), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
+			ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207288075));
+			CodePageWriter.WriteSequenceRun(reportTable, Codes.MessageKind.None, parseState, Codes.LanguageKind.PCL, buffer, fileOffset, bufRem, ref bufRem, ref bufOffset, ref continuation, true, true, false, 27, StringTable.GetString(-207284407), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 		}
 		return result;
 	}
@@ -616,23 +616,23 @@ internal sealed class PclStreamParser
 				if (tokenEnd)
 				{
 					tokenEnd = false;
-					fragment = StringTable.Get(-207288118);
+					fragment = StringTable.GetString(-207288118);
 				}
 				else
 				{
 					tokenEnd = true;
 					if (combined)
 					{
-						fragment = StringTable.Get(-207287502);
+						fragment = StringTable.GetString(-207287502);
 					}
 					else
 					{
-						fragment = StringTable.Get(-207287524);
+						fragment = StringTable.GetString(-207287524);
 					}
 				}
 				termChar = 31;
 				i--;
-				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287552) + fragment);
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207287552) + fragment);
 			}
 			else
 			{
@@ -755,7 +755,7 @@ internal sealed class PclStreamParser
 					{
 						invalidChar = true;
 						result = true;
-						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), ((char)crntByte).ToString(), StringTable.Get(-207287463));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), ((char)crntByte).ToString(), StringTable.GetString(-207287463));
 					}
 				}
 			}
@@ -793,18 +793,18 @@ internal sealed class PclStreamParser
 					if (valuePresent)
 					{
 						result = true;
-						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287374));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207287374));
 					}
 				}
 				if (flagSingleGroup && prefixLen != 1)
 				{
 					result = true;
-					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287412));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259609), string.Empty, StringTable.GetString(-207287412));
 				}
 				else if (!flagSingleGroup && prefixLen != 2)
 				{
 					result = true;
-					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259609), string.Empty, StringTable.Get(-207287322));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259609), string.Empty, StringTable.GetString(-207287322));
 				}
 				if (flagResetText)
 				{
@@ -826,7 +826,7 @@ internal sealed class PclStreamParser
 				}
 				if (flagWarn)
 				{
-					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207287354));
 				}
 			}
 			if (seqMode == Codes.LineMode.MacroPop)
@@ -849,7 +849,7 @@ internal sealed class PclStreamParser
 				dispLen = tokenLen + prefixLen;
 				seqOffset = bufOffset;
 				seqPos = fileOffset + seqOffset;
-				prefixText = ((!unknownValue) ? StringTable.Get(-207288254) : StringTable.Get(-207287795));
+				prefixText = ((!unknownValue) ? StringTable.GetString(-207288254) : StringTable.GetString(-207287795));
 			}
 			else
 			{
@@ -880,8 +880,8 @@ internal sealed class PclStreamParser
 			}
 			if (unknownValue)
 			{
-				string msgText = StringTable.Get(-207259185);
-				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287695) + msgText + StringTable.Get(-207337531));
+				string msgText = StringTable.GetString(-207259185);
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207287695) + msgText + StringTable.GetString(-207337531));
 			}
 			if (seqLen > 0)
 			{
@@ -917,7 +917,7 @@ internal sealed class PclStreamParser
 			}
 			else
 			{
-				WriteLines(fileOffset + seqOffset, prefixLen, firstToken, msgKind, prefixText, dispText, StringTable.Get(-207287743), seqText);
+				WriteLines(fileOffset + seqOffset, prefixLen, firstToken, msgKind, prefixText, dispText, StringTable.GetString(-207287743), seqText);
 			}
 			tokenStart += tokenLen;
 			if (combined)
@@ -932,7 +932,7 @@ internal sealed class PclStreamParser
 			{
 				if (!showMacroData)
 				{
-					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287644));
+					ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207287644));
 				}
 				macroLevel++;
 				ReportWriter.SetMacroLevel(showMacroData, macroLevel);
@@ -944,8 +944,8 @@ internal sealed class PclStreamParser
 					if (invalidChar || decimalPoint || negative)
 					{
 						result = true;
-						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207287581));
-						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207286980));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207287581));
+						ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207286980));
 					}
 					else
 					{
@@ -1042,7 +1042,7 @@ internal sealed class PclStreamParser
 		if (firstToken)
 		{
 			prefixWidth = indent;
-			spaces = StringTable.Get(-207337490);
+			spaces = StringTable.GetString(-207337490);
 		}
 		else
 		{
@@ -1059,7 +1059,7 @@ internal sealed class PclStreamParser
 			}
 			else
 			{
-				int pos = description.IndexOf(StringTable.Get(-207337510));
+				int pos = description.IndexOf(StringTable.GetString(-207337510));
 				sliceLen = remLen;
 				if (pos == -1)
 				{
@@ -1067,7 +1067,7 @@ internal sealed class PclStreamParser
 				}
 				else if (seqText.Length == 0)
 				{
-					text = description.Substring(0, pos) + StringTable.Get(-207297824) + description.Substring(pos + 1);
+					text = description.Substring(0, pos) + StringTable.GetString(-207297824) + description.Substring(pos + 1);
 				}
 				else
 				{
@@ -1287,7 +1287,7 @@ internal sealed class PclStreamParser
 				}
 				else
 				{
-					CodePageWriter.WriteSequenceRun(reportTable, msgKind, parseState, Codes.LanguageKind.Unknown, buffer, fileOffset, binLen, ref bufRem, ref bufOffset, ref dummy, true, false, true, 27, StringTable.Get(-207288191), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
+					CodePageWriter.WriteSequenceRun(reportTable, msgKind, parseState, Codes.LanguageKind.Unknown, buffer, fileOffset, binLen, ref bufRem, ref bufOffset, ref dummy, true, false, true, 27, StringTable.GetString(-207288191), 0, byteKind, (byte)codeByte, encodingMap, cellStyle, baseLevel);
 					binLen = 0;
 				}
 			}
@@ -1312,7 +1312,7 @@ internal sealed class PclStreamParser
 				}
 				if (binLen != 0)
 				{
-					CodePageWriter.WriteBinaryData(reportTable, msgKind, buffer, fileOffset, bufOffset, binLen, StringTable.Get(-207261681), showBinaryText, false, true, cellStyle, baseLevel);
+					CodePageWriter.WriteBinaryData(reportTable, msgKind, buffer, fileOffset, bufOffset, binLen, StringTable.GetString(-207261681), showBinaryText, false, true, cellStyle, baseLevel);
 				}
 			}
 		}
@@ -1334,7 +1334,7 @@ internal sealed class PclStreamParser
 		{
 			if (flagWarn)
 			{
-				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207333239), string.Empty, StringTable.Get(-207287354));
+				ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207333239), string.Empty, StringTable.GetString(-207287354));
 			}
 			if (mode == OutputSink.OutputMode.Analysis)
 			{
@@ -1344,7 +1344,7 @@ internal sealed class PclStreamParser
 				msgKind = parseState.GetTerminator();
 			}
 		}
-		ReportWriter.AddRow(reportTable, msgKind, cellStyle, fileOffset + bufOffset, baseLevel, StringTable.Get(-207287025), StringTable.Get(-207337490) + (char)seqChar, description);
+		ReportWriter.AddRow(reportTable, msgKind, cellStyle, fileOffset + bufOffset, baseLevel, StringTable.GetString(-207287025), StringTable.GetString(-207337490) + (char)seqChar, description);
 		bufRem -= 2;
 		bufOffset += 2;
 		return seqKnown;
@@ -1357,116 +1357,116 @@ internal sealed class PclStreamParser
 		switch (num)
 		{
 		case 0:
-			text = StringTable.Get(-207265446);
+			text = StringTable.GetString(-207265446);
 			break;
 		case 1:
-			text = StringTable.Get(-207265467);
+			text = StringTable.GetString(-207265467);
 			break;
 		case 2:
-			text = StringTable.Get(-207265376);
+			text = StringTable.GetString(-207265376);
 			break;
 		case 3:
-			text = StringTable.Get(-207265403);
+			text = StringTable.GetString(-207265403);
 			break;
 		case 4:
-			text = StringTable.Get(-207265324);
+			text = StringTable.GetString(-207265324);
 			break;
 		case 5:
-			text = StringTable.Get(-207265743);
+			text = StringTable.GetString(-207265743);
 			break;
 		case 6:
-			text = StringTable.Get(-207265776);
+			text = StringTable.GetString(-207265776);
 			break;
 		case 7:
-			text = StringTable.Get(-207265678);
+			text = StringTable.GetString(-207265678);
 			break;
 		case 8:
-			text = StringTable.Get(-207265720);
+			text = StringTable.GetString(-207265720);
 			break;
 		case 9:
-			text = StringTable.Get(-207265610);
+			text = StringTable.GetString(-207265610);
 			break;
 		case 10:
-			text = StringTable.Get(-207265646);
+			text = StringTable.GetString(-207265646);
 			break;
 		case 11:
-			text = StringTable.Get(-207265538);
+			text = StringTable.GetString(-207265538);
 			break;
 		case 12:
-			text = StringTable.Get(-207265574);
+			text = StringTable.GetString(-207265574);
 			break;
 		case 13:
-			text = StringTable.Get(-207264964);
+			text = StringTable.GetString(-207264964);
 			break;
 		case 14:
-			text = StringTable.Get(-207265004);
+			text = StringTable.GetString(-207265004);
 			break;
 		case 15:
-			text = StringTable.Get(-207264916);
+			text = StringTable.GetString(-207264916);
 			break;
 		case 16:
-			text = StringTable.Get(-207264956);
+			text = StringTable.GetString(-207264956);
 			break;
 		case 17:
-			text = StringTable.Get(-207264853);
+			text = StringTable.GetString(-207264853);
 			break;
 		default:
-			text = StringTable.Get(-207264886);
+			text = StringTable.GetString(-207264886);
 			break;
 		}
-		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286916), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207286916), string.Empty, text);
 		num = (value >> 2) & 7;
 		switch (num)
 		{
 		case 0:
-			text = StringTable.Get(-207264805);
+			text = StringTable.GetString(-207264805);
 			break;
 		case 1:
-			text = StringTable.Get(-207264821);
+			text = StringTable.GetString(-207264821);
 			break;
 		case 2:
-			text = StringTable.Get(-207265218);
+			text = StringTable.GetString(-207265218);
 			break;
 		case 3:
-			text = StringTable.Get(-207265264);
+			text = StringTable.GetString(-207265264);
 			break;
 		case 4:
-			text = StringTable.Get(-207265153);
+			text = StringTable.GetString(-207265153);
 			break;
 		case 5:
-			text = StringTable.Get(-207265190);
+			text = StringTable.GetString(-207265190);
 			break;
 		case 6:
-			text = StringTable.Get(-207265209);
+			text = StringTable.GetString(-207265209);
 			break;
 		case 7:
-			text = StringTable.Get(-207265119);
+			text = StringTable.GetString(-207265119);
 			break;
 		default:
-			text = StringTable.Get(-207265025);
+			text = StringTable.GetString(-207265025);
 			break;
 		}
-		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286949), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207286949), string.Empty, text);
 		num = value & 3;
 		switch (num)
 		{
 		case 0:
-			text = StringTable.Get(-207265072);
+			text = StringTable.GetString(-207265072);
 			break;
 		case 1:
-			text = StringTable.Get(-207265087);
+			text = StringTable.GetString(-207265087);
 			break;
 		case 2:
-			text = StringTable.Get(-207264466);
+			text = StringTable.GetString(-207264466);
 			break;
 		case 3:
-			text = StringTable.Get(-207264394);
+			text = StringTable.GetString(-207264394);
 			break;
 		default:
-			text = StringTable.Get(-207264430);
+			text = StringTable.GetString(-207264430);
 			break;
 		}
-		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.Get(-207286974), string.Empty, text);
+		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207286974), string.Empty, text);
 	}
 
 	private void ResetLevels()

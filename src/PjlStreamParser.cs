@@ -90,12 +90,12 @@ internal sealed class PjlStreamParser
                 incomplete = true;
                 state.BeginToken(Codes.StreamCommand.Pjl, -remaining);
             }
-            else if (ascii.GetString(buffer, offset, 4) != StringTable.Get(-207279741))
+            else if (ascii.GetString(buffer, offset, 4) != StringTable.GetString(-207279741))
             {
                 errorFound = true;
-                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207284375));
+                ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207284375));
                 CodePageWriter.WriteSequenceRun(table, Codes.MessageKind.None, state, Codes.LanguageKind.PJL, buffer, fileOffset, remaining,
-                    ref remaining, ref offset, ref runFlag, true, true, false, 27, StringTable.Get(-207284407), 0,
+                    ref remaining, ref offset, ref runFlag, true, true, false, 27, StringTable.GetString(-207284407), 0,
                     byteKind, (byte)substituteChar, encodingMap, cellStyle, column);
             }
             else
@@ -131,7 +131,7 @@ internal sealed class PjlStreamParser
         StringBuilder sequenceText = new StringBuilder();
         StringBuilder rawText = new StringBuilder();
 
-        sequenceText.Append(StringTable.Get(-207279741));
+        sequenceText.Append(StringTable.GetString(-207279741));
         hexError = false;
         quoteFound = false;
         lineEnd = false;
@@ -296,13 +296,13 @@ internal sealed class PjlStreamParser
                     firstRow = false;
                     if (!knownCommand)
                     {
-                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279618));
+                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279618));
                     }
                     if (equalsFound)
                     {
-                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.Get(-207259271), string.Empty, StringTable.Get(-207279668));
+                        ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207279668));
                     }
-                    ReportWriter.AddRow(table, Codes.MessageKind.Remove, cellStyle, fileOffset + offset, column, StringTable.Get(-207280005), sequenceText.ToString(), chunk);
+                    ReportWriter.AddRow(table, Codes.MessageKind.Remove, cellStyle, fileOffset + offset, column, StringTable.GetString(-207280005), sequenceText.ToString(), chunk);
                 }
                 else
                 {
@@ -311,35 +311,35 @@ internal sealed class PjlStreamParser
             }
 
             text = valueText.ToString();
-            if (commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207280023)
-                && text.Length > 9 && text.Substring(0, 9) == StringTable.Get(-207280027))
+            if (commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.GetString(-207280023)
+                && text.Length > 9 && text.Substring(0, 9) == StringTable.GetString(-207280027))
             {
                 // the job switches to another printer language
                 exitPjl = true;
                 valueLength = valueText.Length;
                 languageName = text.Substring(9, valueLength - 9);
                 languageLength = languageName.Length;
-                if (languageLength >= 5 && languageName.Substring(0, 5) == StringTable.Get(-207259219))
+                if (languageLength >= 5 && languageName.Substring(0, 5) == StringTable.GetString(-207259219))
                 {
                     language = Codes.LanguageKind.PCLXL;
                 }
-                else if (languageLength >= 7 && languageName.Substring(0, 7) == StringTable.Get(-207259213))
+                else if (languageLength >= 7 && languageName.Substring(0, 7) == StringTable.GetString(-207259213))
                 {
                     language = Codes.LanguageKind.PCL3GUI;
                 }
-                else if (languageLength >= 3 && languageName.Substring(0, 3) == StringTable.Get(-207259323))
+                else if (languageLength >= 3 && languageName.Substring(0, 3) == StringTable.GetString(-207259323))
                 {
                     language = Codes.LanguageKind.PCL;
                 }
-                else if (languageLength >= 10 && languageName.Substring(0, 10) == StringTable.Get(-207280043))
+                else if (languageLength >= 10 && languageName.Substring(0, 10) == StringTable.GetString(-207280043))
                 {
                     language = Codes.LanguageKind.PostScript;
                 }
-                else if (languageLength >= 4 && languageName.Substring(0, 4) == StringTable.Get(-207279942))
+                else if (languageLength >= 4 && languageName.Substring(0, 4) == StringTable.GetString(-207279942))
                 {
                     language = Codes.LanguageKind.HPGL2;
                 }
-                else if (languageLength >= 5 && languageName.Substring(0, 5) == StringTable.Get(-207279951))
+                else if (languageLength >= 5 && languageName.Substring(0, 5) == StringTable.GetString(-207279951))
                 {
                     language = Codes.LanguageKind.XL2HB;
                 }
@@ -348,10 +348,10 @@ internal sealed class PjlStreamParser
                     language = Codes.LanguageKind.Unknown;
                 }
             }
-            else if (interpretPml && ((commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.Get(-207279955))
-                || (commandName.Length == 6 && commandName.Substring(0, 6) == StringTable.Get(-207279975))))
+            else if (interpretPml && ((commandName.Length == 5 && commandName.Substring(0, 5) == StringTable.GetString(-207279955))
+                || (commandName.Length == 6 && commandName.Substring(0, 6) == StringTable.GetString(-207279975))))
             {
-                if (text.Length > 9 && text.Substring(0, 9) == StringTable.Get(-207279990))
+                if (text.Length > 9 && text.Substring(0, 9) == StringTable.GetString(-207279990))
                 {
                     // decode the hex data between the quotes
                     HexDumpDecoder decoder = new HexDumpDecoder();

@@ -46,7 +46,7 @@ internal static class PrintLayout
     /// <summary>Writes the document trailer.</summary>
     static void WriteJobTrailer(BinaryWriter writer, bool asStream)
     {
-        OperatorEncoder.WriteStringTrailer(writer, asStream, StringTable.zy(-207280482));
+        OperatorEncoder.WriteStringTrailer(writer, asStream, StringTable.GetString(-207280482));
     }
 
     /// <summary>Writes the grid lines and the fixed text of the template,
@@ -74,7 +74,7 @@ internal static class PrintLayout
         int pos = 0;
         if (asStream)
         {
-            OperatorEncoder.WriteHeaderBlock(writer, true, StringTable.zy(-207280482));
+            OperatorEncoder.WriteHeaderBlock(writer, true, StringTable.GetString(-207280482));
         }
         OperatorEncoder.AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.ColorSpace, 1);
         OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.SetColorSpace);
@@ -152,44 +152,44 @@ internal static class PrintLayout
         OperatorEncoder.AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.NullPen, 0);
         OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.SetPenSource);
         OperatorEncoder.FlushBuffer(writer, asStream, buffer, ref pos);
-        OperatorEncoder.WriteFontLine(writer, asStream, pointSize, 629, StringTable.zy(-207296737));
+        OperatorEncoder.WriteFontLine(writer, asStream, pointSize, 629, StringTable.GetString(-207296737));
         pointX = 840;
         pointY = 1440;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238607));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238607));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207260971));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207260971));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238617));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238617));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238646));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238646));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238530));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238530));
         pointY = (short)(1440f + 600f * ratio);
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238548));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238548));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207238508));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207238508));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207237831));
-        pointY += delta;
-        pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207237871));
-        pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207240868));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207237831));
         pointY += delta;
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207240890));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207237871));
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207240727));
-        pointY += delta;
-        pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207237317));
-        pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207241165));
-        pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207241113));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207240868));
         pointY += delta;
         pointY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.zy(-207241070));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207240890));
+        pointY += delta;
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207240727));
+        pointY += delta;
+        pointY += delta;
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207237317));
+        pointY += delta;
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207241165));
+        pointY += delta;
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207241113));
+        pointY += delta;
+        pointY += delta;
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.RegularGlyphWidths, pointSize, pointX, pointY, StringTable.GetString(-207241070));
         if (asStream)
         {
             OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.EndStream);
@@ -246,7 +246,7 @@ internal static class PrintLayout
         pos = 0;
         if (asStream == true)
         {
-            OperatorEncoder.AppendStringOperand(ref buffer, ref pos, FontEncoder.OperandCode.StreamName, StringTable.zy(-207280482));
+            OperatorEncoder.AppendStringOperand(ref buffer, ref pos, FontEncoder.OperandCode.StreamName, StringTable.GetString(-207280482));
             OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.ExecStream);
             writer.Write(buffer, 0, pos);
             pos = 0;
@@ -277,32 +277,32 @@ internal static class PrintLayout
         OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.SetBrushSource);
         writer.Write(buffer, 0, pos);
         pos = 0;
-        OperatorEncoder.WriteFontLine(writer, false, pointSize, 629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, pointSize, 629, StringTable.GetString(-207316628));
         posX = (short)(840f + 600f * ratio);
         posY = 1440;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, PaperTable.GetCode(intPageSize));
         posY += delta;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, FontMetrics.GetName(intOrientation));
         posY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, (usPageHeight * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) + (usPageHeight * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, (usPageHeight * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) + (usPageHeight * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453));
         posY += delta;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, (usTemplateWidth * 0.042333333333333334).ToString(StringTable.zy(-207238271)) + StringTable.zy(-207237561) + (usTemplateWidth * 0.0016666666666666668).ToString(StringTable.zy(-207297030)) + StringTable.zy(-207237453));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, (usTemplateWidth * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) + (usTemplateWidth * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453));
         posY += delta;
         if (title == string.Empty)
         {
-            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, StringTable.zy(-207238398));
+            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, StringTable.GetString(-207238398));
         }
         else
         {
             OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, posX, posY, title);
         }
         pointSize = 12;
-        OperatorEncoder.WriteFontLine(writer, false, pointSize, 629, StringTable.zy(-207316718));
+        OperatorEncoder.WriteFontLine(writer, false, pointSize, 629, StringTable.GetString(-207316718));
         posY = 840;
         numLoops = usPageHeight * 10 / 600;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.zy(-207237475).Substring(0, numLoops));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.GetString(-207237475).Substring(0, numLoops));
         posY += 120;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.zy(-207240934).Substring(0, numLoops));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.GetString(-207240934).Substring(0, numLoops));
         OperatorEncoder.AppendShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.PageOrigin, (short)usPageHeight, (short)usTemplateWidth);
         OperatorEncoder.AppendCommand(ref buffer, ref pos, Command.CommandChar.SetPageOrigin);
         OperatorEncoder.AppendShortOperand(ref buffer, ref pos, FontEncoder.OperandCode.PageAngle, 180);
@@ -311,9 +311,9 @@ internal static class PrintLayout
         pos = 0;
         posY = (short)(usTemplateWidth - 840 - 300d);
         numLoops = usPageHeight * 10 / 600;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.zy(-207237475).Substring(0, numLoops));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.GetString(-207237475).Substring(0, numLoops));
         posY += 120;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.zy(-207240934).Substring(0, numLoops));
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, pointSize, 0, posY, StringTable.GetString(-207240934).Substring(0, numLoops));
         posX = currX;
         posY = (short)((usTemplateWidth - 600) / 2);
         WriteCornerMarks(writer, posX, posY);

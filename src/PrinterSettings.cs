@@ -4,121 +4,121 @@ using Microsoft.Win32;
 internal static class PrinterSettings
 {
     private static string defaultFolder = 
-        Environment.GetEnvironmentVariable(StringTable.zy(-207258623));
+        Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
-    public static void LoadName(ref string fileName)
+    public static void LoadOutputFile(ref string fileName)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240390)))
+            rootKey.CreateSubKey(StringTable.GetString(-207240390)))
         {
-            fileName = (string)subKey.GetValue(StringTable.zy(-207234683),
-                (defaultFolder + StringTable.zy(-207240404)));
+            fileName = (string)subKey.GetValue(StringTable.GetString(-207234683),
+                (defaultFolder + StringTable.GetString(-207240404)));
         }
         rootKey.Close();
     }
 
-    public static void LoadNumber(ref int number)
+    public static void LoadPdlIndex(ref int pdlIndex)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240390)))
+            rootKey.CreateSubKey(StringTable.GetString(-207240390)))
         {
-            number = (int)subKey.GetValue(StringTable.zy(-207234615), 0);
+            pdlIndex = (int)subKey.GetValue(StringTable.GetString(-207234615), 0);
         }
         rootKey.Close();
     }
 
-    public static void LoadEntry(string name, ref int valueA, ref int valueB, 
-        ref int valueC, ref int valueD, ref bool enabled)
+    public static void LoadPageOptions(string pdlName, ref int paperSize, ref int paperType, 
+        ref int orientation, ref int plexMode, ref bool formAsMacro)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240435) + name))
+            rootKey.CreateSubKey(StringTable.GetString(-207240435) + pdlName))
         {
             int flag;
 
-            valueA = (int)subKey.GetValue(StringTable.zy(-207235037), 0);
-            valueB = (int)subKey.GetValue(StringTable.zy(-207235051), 0);
-            valueC = (int)subKey.GetValue(StringTable.zy(-207234951), 0);
-            valueD = (int)subKey.GetValue(StringTable.zy(-207240332), 0);
+            paperSize = (int)subKey.GetValue(StringTable.GetString(-207235037), 0);
+            paperType = (int)subKey.GetValue(StringTable.GetString(-207235051), 0);
+            orientation = (int)subKey.GetValue(StringTable.GetString(-207234951), 0);
+            plexMode = (int)subKey.GetValue(StringTable.GetString(-207240332), 0);
 
-            flag = (int)subKey.GetValue(StringTable.zy(-207234980), 1);
+            flag = (int)subKey.GetValue(StringTable.GetString(-207234980), 1);
             if (flag == 0)
             {
-                enabled = false;
+                formAsMacro = false;
             }
             else
             {
-                enabled = true;
+                formAsMacro = true;
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveName(string fileName)
+    public static void SaveOutputFile(string fileName)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240390)))
+            rootKey.CreateSubKey(StringTable.GetString(-207240390)))
         {
             if (fileName != null)
             {
-                subKey.SetValue(StringTable.zy(-207234683), fileName, 
+                subKey.SetValue(StringTable.GetString(-207234683), fileName, 
                         RegistryValueKind.String);
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveNumber(int number)
+    public static void SavePdlIndex(int pdlIndex)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240390)))
+            rootKey.CreateSubKey(StringTable.GetString(-207240390)))
         {
-            subKey.SetValue(StringTable.zy(-207234615), number, 
+            subKey.SetValue(StringTable.GetString(-207234615), pdlIndex, 
                     RegistryValueKind.DWord);
         }
         rootKey.Close();
     }
 
-    public static void SaveEntry(string name, int valueA, int valueB, 
-        int valueC, int valueD, bool enabled)
+    public static void SavePageOptions(string pdlName, int paperSize, int paperType, 
+        int orientation, int plexMode, bool formAsMacro)
     {
         RegistryKey rootKey =
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey =
-            rootKey.CreateSubKey(StringTable.zy(-207240435) + name))
+            rootKey.CreateSubKey(StringTable.GetString(-207240435) + pdlName))
         {
-            subKey.SetValue(StringTable.zy(-207235037), valueA, 
+            subKey.SetValue(StringTable.GetString(-207235037), paperSize, 
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207235051), valueB, 
+            subKey.SetValue(StringTable.GetString(-207235051), paperType, 
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207234951), valueC, 
+            subKey.SetValue(StringTable.GetString(-207234951), orientation, 
                     RegistryValueKind.DWord);
-            subKey.SetValue(StringTable.zy(-207240332), valueD, 
+            subKey.SetValue(StringTable.GetString(-207240332), plexMode, 
                     RegistryValueKind.DWord);
 
-            if (enabled)
+            if (formAsMacro)
             {
-                subKey.SetValue(StringTable.zy(-207234980), 1, 
+                subKey.SetValue(StringTable.GetString(-207234980), 1, 
                         RegistryValueKind.DWord);
             }
             else
             {
-                subKey.SetValue(StringTable.zy(-207234980), 0, 
+                subKey.SetValue(StringTable.GetString(-207234980), 0, 
                         RegistryValueKind.DWord);
             }
         }

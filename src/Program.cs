@@ -100,9 +100,9 @@ internal static class Program
         bool pclxl = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(args[1])).Contains(") HP-PCL XL;");
 
         if (pclxl)
-            UserSettings.LoadTextOptions(ref overlayFile, ref encapsulate, ref restore, ref streamName);
+            UserSettings.LoadPclxlOptions(ref overlayFile, ref encapsulate, ref restore, ref streamName);
         else
-            UserSettings.LoadOptions(ref overlayFile, ref encapsulate, ref restore, ref macroId);
+            UserSettings.LoadPclOptions(ref overlayFile, ref encapsulate, ref restore, ref macroId);
         overlayFile = args[2];
         if (pclxl)
             streamName = Arg(args, 3, streamName);
@@ -111,11 +111,11 @@ internal static class Program
         if (pclxl && streamName.Length == 0)
             return Fail("overlay: the stream name is empty");
 
-        UserSettings.SaveValue(printFile);
+        UserSettings.SavePrintFile(printFile);
         if (pclxl)
-            UserSettings.SaveTextOptions(overlayFile, encapsulate, restore, streamName);
+            UserSettings.SavePclxlOptions(overlayFile, encapsulate, restore, streamName);
         else
-            UserSettings.SaveOptions(overlayFile, encapsulate, restore, macroId);
+            UserSettings.SavePclOptions(overlayFile, encapsulate, restore, macroId);
 
         Console.WriteLine("making a " + (pclxl ? "PCL XL stream '" + streamName + "'" : "PCL macro " + macroId) +
             " from " + printFile + " into " + overlayFile);
@@ -172,7 +172,7 @@ internal static class Program
 
         int paper = 0, type = 0, orientation = 0, plex = 0;
         bool macro = true;
-        PrinterSettings.LoadEntry(language, ref paper, ref type, ref orientation, ref plex, ref macro);
+        PrinterSettings.LoadPageOptions(language, ref paper, ref type, ref orientation, ref plex, ref macro);
         paper = Arg(args, 3, paper);
         type = Arg(args, 4, type);
         orientation = Arg(args, 5, orientation);
@@ -180,9 +180,9 @@ internal static class Program
         if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
             return Fail("printarea: an index is past the end of its table\n" + Tables());
 
-        PrinterSettings.SaveNumber(language == "pcl" ? 0 : 1);
-        PrinterSettings.SaveName(args[2]);
-        PrinterSettings.SaveEntry(language, paper, type, orientation, plex, macro);
+        PrinterSettings.SavePdlIndex(language == "pcl" ? 0 : 1);
+        PrinterSettings.SaveOutputFile(args[2]);
+        PrinterSettings.SavePageOptions(language, paper, type, orientation, plex, macro);
 
         using (BinaryWriter writer = new BinaryWriter(File.Create(args[2])))
         {
@@ -205,13 +205,13 @@ internal static class Program
 
         string fontName = null, download = null;
         double pointSize = 0, pitch = 0;
-        int charOffset = 0, paper = 0, type = 0, orientation = 0, unused = 0, wait = 0;
-        ushort symbolSet = 0, length = 0;
+        int charOffset = 0, paper = 0, type = 0, orientation = 0, unused = 0, mode = 0;
+        ushort symbolSet = 0, fontSymbolSet = 0;
         bool asStream = true, controls = false;
-        bf.ca variant = bf.ca.Regular;
-        AppSettingsRegistry.LoadServerEndpoint(ref fontName, ref pointSize, ref charOffset, ref symbolSet);
-        AppSettingsRegistry.LoadProfile("PCLXL", ref paper, ref type, ref orientation, ref unused, ref asStream, ref controls);
-        AppSettingsRegistry.LoadDeviceState(ref unused, ref variant, ref pitch, ref pitch, ref wait, ref length, ref download);
+        FontSampleOptions.FontVariant variant = FontSampleOptions.FontVariant.Regular;
+        AppSettingsRegistry.LoadSelection(ref fontName, ref pointSize, ref charOffset, ref symbolSet);
+        AppSettingsRegistry.LoadPdlOptions("PCLXL", ref paper, ref type, ref orientation, ref unused, ref asStream, ref controls);
+        AppSettingsRegistry.LoadFontOptions(ref unused, ref variant, ref pitch, ref pitch, ref mode, ref fontSymbolSet, ref download);
 
         fontName = Arg(args, 2, fontName);
         if (args.Length > 3)
@@ -236,10 +236,10 @@ internal static class Program
         if (downloadFont && !File.Exists(download))
             return Fail("fontsample: no such font file: " + download);
 
-        AppSettingsRegistry.SaveDataRootPath(args[1]);
-        AppSettingsRegistry.SaveServerEndpoint(fontName, pointSize, charOffset, symbolSet);
-        AppSettingsRegistry.SaveProfile("PCLXL", paper, type, orientation, unused, asStream, controls);
-        AppSettingsRegistry.SaveDeviceState(unused, variant, pitch, pitch, wait, length, download);
+        AppSettingsRegistry.SaveOutputFile(args[1]);
+        AppSettingsRegistry.SaveSelection(fontName, pointSize, charOffset, symbolSet);
+        AppSettingsRegistry.SavePdlOptions("PCLXL", paper, type, orientation, unused, asStream, controls);
+        AppSettingsRegistry.SaveFontOptions(unused, variant, pitch, pitch, mode, fontSymbolSet, download);
 
         string symbolSetName = RecordStreamWriter.SymbolSetIdToName(symbolSet);
         int result = Run(() =>
@@ -272,10 +272,10 @@ internal static class Program
         int symbolSet = 0, format = 0, typeface = 0, directory = 0;
         bool bound = true, symbolCodes = false, typoMetrics = true, panose = true, usePdb = true;
         ulong complement = 0;
-        RegistrySettings5.LoadFullSettings(ref fontFile, ref symbolSet, ref bound, ref symbolCodes, ref typoMetrics, ref complement);
-        RegistrySettings5.LoadBasicSettings(ref format, ref panose);
-        RegistrySettings5.LoadUserSettings(ref unused, ref typeface, ref usePdb);
-        RegistrySettings5.LoadPathSettings(ref directory, ref outputFile);
+        SoftFontSettings.LoadFontOptions(ref fontFile, ref symbolSet, ref bound, ref symbolCodes, ref typoMetrics, ref complement);
+        SoftFontSettings.LoadFormatOptions(ref format, ref panose);
+        SoftFontSettings.LoadUserSettings(ref unused, ref typeface, ref usePdb);
+        SoftFontSettings.LoadOutputFile(ref directory, ref outputFile);
 
         fontFile = args[1];
         outputFile = args[2];
@@ -297,9 +297,9 @@ internal static class Program
         if (!reader.Open(fontFile, (ushort)symbolSet, symbolCodes))
             return Fail("softfont: " + fontFile + " is not a TrueType font");
 
-        RegistrySettings5.SaveFullSettings(fontFile, symbolSet, bound, symbolCodes, typoMetrics, complement);
-        RegistrySettings5.SaveBasicSettings(format, panose);
-        RegistrySettings5.SavePathSettings(directory, outputFile);
+        SoftFontSettings.SaveFontOptions(fontFile, symbolSet, bound, symbolCodes, typoMetrics, complement);
+        SoftFontSettings.SaveFormatOptions(format, panose);
+        SoftFontSettings.SaveOutputFile(directory, outputFile);
 
         ushort rangeEnd = 0, firstCode = 0, lastCode = 0, idLimit = 0, reserved = 0, scale = 0;
         bool hasDefault = false;
@@ -346,8 +346,8 @@ internal static class Program
         bool hex = false, bound = true, invisible = true, use = false, range = true, rangeDefault = false;
         string donor = null, outputFile = null;
         ulong flags = 1, lastCode = 255;
-        RegistrySettings3.LoadSettings(ref firstCode, ref hex, ref donor);
-        RegistrySettings3.LoadFlags(ref bound, ref invisible, ref use, ref range, ref rangeDefault, ref flags, ref lastCode, ref outputFile);
+        SymbolSetSettings.LoadSettings(ref firstCode, ref hex, ref donor);
+        SymbolSetSettings.LoadFlags(ref bound, ref invisible, ref use, ref range, ref rangeDefault, ref flags, ref lastCode, ref outputFile);
 
         outputFile = args[1];
         ushort setId = args[2].All(char.IsDigit) ? (ushort)Number(args[2], ushort.MaxValue) : RecordStreamWriter.SymbolSetNameToId(args[2]);
@@ -364,8 +364,8 @@ internal static class Program
         if (donor != "none" && !File.Exists(donor))
             return Fail("symset: no such donor symbol set file: " + donor);
 
-        RegistrySettings3.SaveSettings(firstCode, hex, donor);
-        RegistrySettings3.SaveFlags(bound, invisible, use, range, rangeDefault, flags, lastCode, outputFile);
+        SymbolSetSettings.SaveSettings(firstCode, hex, donor);
+        SymbolSetSettings.SaveFlags(bound, invisible, use, range, rangeDefault, flags, lastCode, outputFile);
 
         ushort[] map = new ushort[256];
         for (int code = 0; code < 256; code++)
@@ -376,8 +376,8 @@ internal static class Program
             first + " to " + last + ", mapped " + (donor == "none" ? "each to itself" : "as in " + donor));
         return Run(() =>
         {
-            ushort byteIndex = 0;
-            if (donor != "none" && !FontFileReader.LoadFontFile(donor, ref byteIndex, ref map))
+            ushort donorSetId = 0;
+            if (donor != "none" && !FontFileReader.LoadFontFile(donor, ref donorSetId, ref map))
                 return Fail("symset: the donor symbol set file could not be read");
             if (!new FontFileWriter().WriteFont(ref outputFile, bound, invisible, setId, first, last, flags, map))
                 return Fail("symset: the symbol set file could not be written");
@@ -397,7 +397,7 @@ internal static class Program
         int paper = 0, type = 0, orientation = 0, plex = 0;
         bool macro = true;
         bool[] trays = new bool[TrayTable.GetMaxId() + 1];
-        RegistrySettings2.LoadSettings("PCL", ref paper, ref type, ref orientation, ref plex, ref macro, TrayTable.GetMaxId(), ref trays);
+        TrayMapSettings.LoadSettings("PCL", ref paper, ref type, ref orientation, ref plex, ref macro, TrayTable.GetMaxId(), ref trays);
         paper = Arg(args, 2, paper);
         type = Arg(args, 3, type);
         orientation = Arg(args, 4, orientation);
@@ -419,8 +419,8 @@ internal static class Program
         if (paper >= PaperTable.GetCount() || type >= KindTable.GetCount() || orientation >= FontMetrics.GetCount())
             return Fail("traymap: an index is past the end of its table\n" + Tables());
 
-        RegistrySettings2.SaveSettings("PCL", paper, type, orientation, plex, macro, TrayTable.GetMaxId(), trays);
-        RegistrySettings2.SaveUserValue(Path.GetDirectoryName(Path.GetFullPath(args[1])));
+        TrayMapSettings.SaveSettings("PCL", paper, type, orientation, plex, macro, TrayTable.GetMaxId(), trays);
+        TrayMapSettings.SaveLastFolder(Path.GetDirectoryName(Path.GetFullPath(args[1])));
 
         int count = 0;
         string chosen = string.Empty;
@@ -554,11 +554,11 @@ internal static class Program
         int languageIndex = 0, entity = 0, location = 0, command = 0, category = 0, variable = 0, targetIndex = 0, port = 0;
         string requestFile = null, address = null, reportFile = null;
         bool save = args.Length > 6 && args[6] == "save";
-        AppSettings.LoadIntAndText(ref languageIndex, ref requestFile);
-        AppSettings.LoadIntPair(ref entity, ref location);
-        AppSettings.LoadIntTriple(ref command, ref category, ref variable);
-        RegistrySettings4.LoadIndex(ref targetIndex);
-        RegistrySettings4.LoadEndpoint(ref address, ref port);
+        AppSettings.LoadRequest(ref languageIndex, ref requestFile);
+        AppSettings.LoadPclRequest(ref entity, ref location);
+        AppSettings.LoadPjlRequest(ref command, ref category, ref variable);
+        TargetSettings.LoadTargetIndex(ref targetIndex);
+        TargetSettings.LoadEndpoint(ref address, ref port);
         address = Arg(args, 4, address);
         port = Arg(args, 5, port);
 
@@ -590,10 +590,10 @@ internal static class Program
         }
         writer.Flush();
 
-        AppSettings.SaveIntAndText(languageIndex, requestFile);
-        AppSettings.SaveIntPair(entity, location);
-        AppSettings.SaveIntTriple(command, category, variable);
-        RegistrySettings4.SaveEndpoint(targetIndex, address, port);
+        AppSettings.SaveRequest(languageIndex, requestFile);
+        AppSettings.SavePclRequest(entity, location);
+        AppSettings.SavePjlRequest(command, category, variable);
+        TargetSettings.SaveEndpoint(targetIndex, address, port);
 
         byte[] bytes = request.ToArray();
         File.WriteAllBytes(requestFile, bytes);
@@ -613,13 +613,13 @@ internal static class Program
         if (!save)
             return 0;
 
-        AppSettings.LoadValue(ref reportFile);
+        AppSettings.LoadOutputFile(ref reportFile);
         return Run(() =>
         {
             System.Windows.Controls.TextBox box = new System.Windows.Controls.TextBox();
             box.Text = replyText;
             TextBoxExporter.Save(box, ref reportFile);
-            AppSettings.SaveValue(reportFile);
+            AppSettings.SaveOutputFile(reportFile);
             Console.WriteLine("saved the reply to " + reportFile);
             return 0;
         });
@@ -635,11 +635,11 @@ internal static class Program
 
         int targetIndex = 0, port = 0;
         string address = string.Empty;
-        RegistrySettings4.LoadIndex(ref targetIndex);
-        RegistrySettings4.LoadEndpoint(ref address, ref port);
+        TargetSettings.LoadTargetIndex(ref targetIndex);
+        TargetSettings.LoadEndpoint(ref address, ref port);
         address = Arg(args, 2, address);
         port = Arg(args, 3, port);
-        RegistrySettings4.SaveEndpoint(targetIndex, address, port);
+        TargetSettings.SaveEndpoint(targetIndex, address, port);
 
         using (BinaryReader reader = new BinaryReader(File.OpenRead(args[1])))
         {

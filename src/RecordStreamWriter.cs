@@ -55,14 +55,14 @@ static class RecordStreamWriter {
                 OperatorEncoder.WriteTextCommand(writer, false, fontName);
             }
         }
-        OperatorEncoder.WriteStringTrailer(writer, formAsStream, StringTable.zy(-207280482));
+        OperatorEncoder.WriteStringTrailer(writer, formAsStream, StringTable.GetString(-207280482));
     }
 
     private static void WriteGridOverlay(BinaryWriter writer, bool asStream) {
         byte[] buf = new byte[1024];
         int bufLen = 0;
         if (asStream) {
-            OperatorEncoder.WriteHeaderBlock(writer, true, StringTable.zy(-207280482));  // begin stream
+            OperatorEncoder.WriteHeaderBlock(writer, true, StringTable.GetString(-207280482));  // begin stream
         }
         OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorSpace, (byte)1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetColorSpace);
@@ -245,27 +245,27 @@ static class RecordStreamWriter {
 
         // row and column headings
         float size = 6;
-        OperatorEncoder.WriteFontLine(writer, asStream, 6f, (ushort)629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, asStream, 6f, (ushort)629, StringTable.GetString(-207316628));
         posX = 766;
         posY = 1200;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.zy(-207280936));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280936));
         posX = 4140;
         posY = 5450;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.zy(-207280938));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280938));
         size = 10;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207316628));
         posX = 870;
         posY = 1200;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.zy(-207280509));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280509));
         posX = 850;
         posY = 5450;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.zy(-207234758));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207234758));
         posX = 750;
         posY = 1450;
         int rowIndex;
         string rowLabel;
         for (rowIndex = 0; rowIndex < 16; rowIndex++) {
-            rowLabel = StringTable.zy(-207280338)[rowIndex].ToString() + StringTable.zy(-207280330);
+            rowLabel = StringTable.GetString(-207280338)[rowIndex].ToString() + StringTable.GetString(-207280330);
             OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, rowLabel);
             posY += 250;
         }
@@ -278,9 +278,9 @@ static class RecordStreamWriter {
             startText = (rowStart * 16).ToString();
             startLen = startText.Length;
             if (startLen == 2) {
-                startText = StringTable.zy(-207320673) + startText;
+                startText = StringTable.GetString(-207320673) + startText;
             } else if (startLen == 1) {
-                startText = StringTable.zy(-207321916) + startText;
+                startText = StringTable.GetString(-207321916) + startText;
             }
             OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, startText);
             posY += 250;
@@ -288,31 +288,31 @@ static class RecordStreamWriter {
 
         // captions
         size = 12;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.zy(-207296663));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207296663));
         posX = 700;
         posY = 450;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207234691));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234691));
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207280279));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280279));
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207280283));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280283));
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207280309));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280309));
         posX = 700;
         posY = 5850;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207234718));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234718));
         posX += 200;
         posY += 250;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207234751));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234751));
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207280283));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280283));
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207234634) + 600 + StringTable.zy(-207234655));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234634) + 600 + StringTable.GetString(-207234655));
         size = 6;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.zy(-207296663));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207296663));
         posX = 2300;
         posY = 5850;
-        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.zy(-207280252));
+        OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280252));
         if (asStream) {
             OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.EndStream);
             writer.Write(buf, 0, bufLen);
@@ -329,7 +329,7 @@ static class RecordStreamWriter {
         string scaledText;
         string symSetText = SymbolSetIdToName(symSetId);
         scaledSize = OperatorEncoder.ToDeviceUnits((float)pointSize);
-        scaledText = scaledSize.ToString(StringTable.zy(-207297030));
+        scaledText = scaledSize.ToString(StringTable.GetString(-207297030));
         if (indxOrientation < FontMetrics.GetCount()) {
             OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.Orientation, FontMetrics.GetCode(indxOrientation));
         }
@@ -345,7 +345,7 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPageOrigin);
         if (formAsStream) {
             // run the stored grid
-            OperatorEncoder.AppendStringOperand(ref buf, ref bufLen, OperandCode.StreamName, StringTable.zy(-207280482));
+            OperatorEncoder.AppendStringOperand(ref buf, ref bufLen, OperandCode.StreamName, StringTable.GetString(-207280482));
             OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ExecStream);
             writer.Write(buf, 0, bufLen);
             bufLen = 0;
@@ -359,7 +359,7 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         writer.Write(buf, 0, bufLen);
         bufLen = 0;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
         posX = 1400;
         posY = 450;
         if (downloadFont) {
@@ -368,27 +368,27 @@ static class RecordStreamWriter {
             if (nameLen < 51) {
                 shownName = fontFilename;
             } else {
-                shownName = fontFilename.Substring(0, 23) + StringTable.zy(-207280626) + fontFilename.Substring(nameLen - 23, 23);
+                shownName = fontFilename.Substring(0, 23) + StringTable.GetString(-207280626) + fontFilename.Substring(nameLen - 23, 23);
             }
             OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, shownName);
         } else {
             OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, fontTitle);
         }
         posY += 150;
-        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, pointSize.ToString() + StringTable.zy(-207280518));  // point size
+        OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, pointSize.ToString() + StringTable.GetString(-207280518));  // point size
         posY += 150;
         if (charOffset == 0) {
-            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, symSetText + StringTable.zy(-207313466) + symSetName + StringTable.zy(-207337482));
+            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, symSetText + StringTable.GetString(-207313466) + symSetName + StringTable.GetString(-207337482));
         } else {
-            string offsetText = StringTable.zy(-207280558) + charOffset.ToString(StringTable.zy(-207337923));
-            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, symSetText + StringTable.zy(-207313466) + symSetName + StringTable.zy(-207337482) + offsetText);
+            string offsetText = StringTable.GetString(-207280558) + charOffset.ToString(StringTable.GetString(-207337923));
+            OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, symSetText + StringTable.GetString(-207313466) + symSetName + StringTable.GetString(-207337482) + offsetText);
         }
         size = 8;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
         posY += 150;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, fontDesc);
         size = 12;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.zy(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
         posX = 1900;
         posY = 6100;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, fontName);

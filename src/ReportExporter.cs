@@ -12,7 +12,7 @@ internal static class ReportExporter
     public static void ExportTable(DataTable table, 
             string title, string fileName)
     {
-        if (OpenFile(fileName + StringTable.zy(-207239059)))
+        if (OpenFile(fileName + StringTable.GetString(-207239059)))
         {
             WriteHeader(table, title, fileName);
             WriteRows(table);
@@ -24,26 +24,26 @@ internal static class ReportExporter
     {
         int rowCount;
         string line = string.Empty;
-        string separator = StringTable.zy(-207320673).PadRight(2, ' ');
+        string separator = StringTable.GetString(-207320673).PadRight(2, ' ');
 
         rowCount = table.Rows.Count;
         int i;
 
         DataRow row;
 
-        line = ((StringTable.zy(-207272579).PadRight(10, ' ') + separator) +
-            StringTable.zy(-207235529).PadRight(11, ' ')) +
-            separator + StringTable.zy(-207235552).PadRight(21, ' ')
-            + separator + StringTable.zy(-207235553).PadRight(16, ' ')
-            + separator + StringTable.zy(-207235570);
+        line = ((StringTable.GetString(-207272579).PadRight(10, ' ') + separator) +
+            StringTable.GetString(-207235529).PadRight(11, ' ')) +
+            separator + StringTable.GetString(-207235552).PadRight(21, ' ')
+            + separator + StringTable.GetString(-207235553).PadRight(16, ' ')
+            + separator + StringTable.GetString(-207235570);
 
         writer.WriteLine(line);
 
-        line = ((StringTable.zy(-207284987).PadRight(10, '-') + separator) +
-            StringTable.zy(-207284987).PadRight(11, '-')) +
-            separator + StringTable.zy(-207284987).PadRight(21, '-')
-            + separator + StringTable.zy(-207284987).PadRight(16, '-')
-            + separator + StringTable.zy(-207284987).PadRight(52, '-');
+        line = ((StringTable.GetString(-207284987).PadRight(10, '-') + separator) +
+            StringTable.GetString(-207284987).PadRight(11, '-')) +
+            separator + StringTable.GetString(-207284987).PadRight(21, '-')
+            + separator + StringTable.GetString(-207284987).PadRight(16, '-')
+            + separator + StringTable.GetString(-207284987).PadRight(52, '-');
 
         writer.WriteLine(line);
 
@@ -65,7 +65,7 @@ internal static class ReportExporter
 
     private static void CloseFile()
     {
-        writer.Write(StringTable.zy(-207239085));
+        writer.Write(StringTable.GetString(-207239085));
 
         writer.Close();
         writer = null;
@@ -83,12 +83,12 @@ internal static class ReportExporter
         string dateLine = string.Empty;
         string prefix = string.Empty;
 
-        intro = StringTable.zy(-207238979);
+        intro = StringTable.GetString(-207238979);
         chunkSize = 103;
         writer.Write(intro);
 
-        dateLine = StringTable.zy(-207239020) +
-                DateTime.Now.ToString() + StringTable.zy(-207320681);
+        dateLine = StringTable.GetString(-207239020) +
+                DateTime.Now.ToString() + StringTable.GetString(-207320681);
         writer.Write(dateLine);
 
         first = true;
@@ -100,14 +100,14 @@ internal static class ReportExporter
         {
             if (first)
             {
-                prefix = StringTable.zy(-207238919);
+                prefix = StringTable.GetString(-207238919);
             }
             else
             {
-                prefix = StringTable.zy(-207238942);
+                prefix = StringTable.GetString(-207238942);
             }
             writer.Write(prefix + 
-                all.Substring(pos, chunkSize) + StringTable.zy(-207320681));
+                all.Substring(pos, chunkSize) + StringTable.GetString(-207320681));
                 
             pos += chunkSize;
             first = false;
@@ -117,14 +117,14 @@ internal static class ReportExporter
         {
             if (first)
             {
-                prefix = StringTable.zy(-207238919);
+                prefix = StringTable.GetString(-207238919);
             }
             else
             {
-                prefix = StringTable.zy(-207238942);
+                prefix = StringTable.GetString(-207238942);
             }
             writer.Write(prefix +
-                all.Substring(pos, length - pos) + StringTable.zy(-207320681));
+                all.Substring(pos, length - pos) + StringTable.GetString(-207320681));
         }
 
         first = true;
@@ -136,15 +136,15 @@ internal static class ReportExporter
         {
             if (first)
             {
-                prefix = StringTable.zy(-207238953);
+                prefix = StringTable.GetString(-207238953);
             }
             else
             {
-                prefix = StringTable.zy(-207238344);
+                prefix = StringTable.GetString(-207238344);
             }
 
             writer.Write(prefix +
-                all.Substring(pos, chunkSize) + StringTable.zy(-207320681));
+                all.Substring(pos, chunkSize) + StringTable.GetString(-207320681));
             pos += chunkSize;
             first = false;
         }
@@ -154,17 +154,17 @@ internal static class ReportExporter
             
             if (first)
             {
-                prefix = StringTable.zy(-207238953);
+                prefix = StringTable.GetString(-207238953);
             }
             else
             {
-                prefix = StringTable.zy(-207238344);
+                prefix = StringTable.GetString(-207238344);
             }
             writer.Write(prefix +
-                all.Substring(pos, length - pos) + StringTable.zy(-207320681));
+                all.Substring(pos, length - pos) + StringTable.GetString(-207320681));
         }
 
-        writer.Write(StringTable.zy(-207320681));
+        writer.Write(StringTable.GetString(-207320681));
     }
 
     private static bool OpenFile(string path)
@@ -172,7 +172,7 @@ internal static class ReportExporter
         bool opened = false;
         string fileName, folder;
 
-        int index = path.LastIndexOf(StringTable.zy(-207258497));
+        int index = path.LastIndexOf(StringTable.GetString(-207258497));
 
         if (index <= 0)
         {
@@ -188,8 +188,8 @@ internal static class ReportExporter
 
         Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
         
-        dialog.Filter = StringTable.zy(-207238353);
-        dialog.DefaultExt = StringTable.zy(-207238380);
+        dialog.Filter = StringTable.GetString(-207238353);
+        dialog.DefaultExt = StringTable.GetString(-207238380);
         dialog.RestoreDirectory = true;
         dialog.InitialDirectory = folder;
         dialog.OverwritePrompt = true;

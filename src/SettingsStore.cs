@@ -9,11 +9,11 @@ internal static class SettingsStore
     private const string KeyName = "PrnAnalyse";
 
     private static string defaultFolder =
-        Environment.GetEnvironmentVariable(StringTable.zy(-207258623));
+        Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
     private static RegistryKey OpenKey(string name)
     {
-        using (RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890)))
+        using (RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890)))
             return rootKey.CreateSubKey(name == null ? KeyName : KeyName + "\\" + name);
     }
 
@@ -27,7 +27,7 @@ internal static class SettingsStore
         key.SetValue(name, flag ? 1 : 0, RegistryValueKind.DWord);
     }
 
-    public static void LoadPath(ref string fileName)
+    public static void LoadPrintFile(ref string fileName)
     {
         using (RegistryKey key = OpenKey(null))
         {
@@ -35,7 +35,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void LoadDimensions(ref int encodingMap, ref int byteKind, ref int substitute)
+    public static void LoadCharDisplay(ref int encodingMap, ref int byteKind, ref int substitute)
     {
         using (RegistryKey key = OpenKey(null))
         {
@@ -45,7 +45,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void SaveDimensions(int encodingMap, int byteKind, int substitute)
+    public static void SaveCharDisplay(int encodingMap, int byteKind, int substitute)
     {
         using (RegistryKey key = OpenKey(null))
         {
@@ -55,7 +55,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void LoadIntWithFlag(ref int offsetFormat, ref bool flag)
+    public static void LoadOffsetFormat(ref int offsetFormat, ref bool flag)
     {
         using (RegistryKey key = OpenKey(null))
         {
@@ -64,7 +64,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void SaveIntWithFlag(int offsetFormat, bool flag)
+    public static void SaveOffsetFormat(int offsetFormat, bool flag)
     {
         using (RegistryKey key = OpenKey(null))
         {
@@ -73,30 +73,30 @@ internal static class SettingsStore
         }
     }
 
-    public static void LoadFlag(ref bool flag)
+    public static void LoadHpglOptions(ref bool showBinary)
     {
         using (RegistryKey key = OpenKey("HPGL2"))
         {
-            flag = GetFlag(key, "FlagShowBinary", 0);
+            showBinary = GetFlag(key, "FlagShowBinary", 0);
         }
     }
 
-    public static void SaveFlag(bool flag)
+    public static void SaveHpglOptions(bool showBinary)
     {
         using (RegistryKey key = OpenKey("HPGL2"))
         {
-            SetFlag(key, "FlagShowBinary", flag);
+            SetFlag(key, "FlagShowBinary", showBinary);
         }
     }
 
     /// <summary>The PCL options: which payloads are interpreted, the
     /// glyph display and its limits, and the binary display.</summary>
-    public static void LoadAllOptions(ref bool fontHeader, ref bool fontData,
+    public static void LoadPclOptions(ref bool fontHeader, ref bool fontData,
         ref bool showGlyph, ref int glyphHeight, ref int glyphWidth,
         ref bool macroData, ref bool bitFields, ref bool showBinary,
-        ref bool flag5, ref bool flag6, ref bool flag7, ref bool flag8, ref bool flag9,
-        ref bool flag10, ref bool flag11, ref bool flag12, ref bool flag13, ref bool flag14,
-        ref bool flag15, ref bool flag16, ref bool flag17)
+        ref bool typedField, ref bool colorTable, ref bool commandLine, ref bool headerBytes, ref bool bySubtype,
+        ref bool statusRecord, ref bool extendedHeader, ref bool twoByteRecord, ref bool smallRecord, ref bool tripleRecord,
+        ref bool calibrationRecord, ref bool variableRecord, ref bool eightByteRecord)
     {
         using (RegistryKey key = OpenKey("PCL"))
         {
@@ -108,28 +108,28 @@ internal static class SettingsStore
             macroData = GetFlag(key, "FlagMacroDisplay", 1);
             bitFields = GetFlag(key, "FlagStyleData", 1);
             showBinary = GetFlag(key, "FlagShowBinary", 0);
-            flag5 = GetFlag(key, "FlagTypedField", 1);
-            flag6 = GetFlag(key, "FlagColorTable", 1);
-            flag7 = GetFlag(key, "FlagCommandLine", 1);
-            flag8 = GetFlag(key, "FlagHeaderBytes", 1);
-            flag9 = GetFlag(key, "FlagBySubtype", 1);
-            flag10 = GetFlag(key, "FlagStatusRecord", 1);
-            flag11 = GetFlag(key, "FlagExtendedHeader", 1);
-            flag12 = GetFlag(key, "FlagTwoByteRecord", 1);
-            flag13 = GetFlag(key, "FlagSmallRecord", 1);
-            flag14 = GetFlag(key, "FlagTripleRecord", 1);
-            flag15 = GetFlag(key, "FlagCalibrationRecord", 1);
-            flag16 = GetFlag(key, "FlagVariableRecord", 1);
-            flag17 = GetFlag(key, "FlagEightByteRecord", 1);
+            typedField = GetFlag(key, "FlagTypedField", 1);
+            colorTable = GetFlag(key, "FlagColorTable", 1);
+            commandLine = GetFlag(key, "FlagCommandLine", 1);
+            headerBytes = GetFlag(key, "FlagHeaderBytes", 1);
+            bySubtype = GetFlag(key, "FlagBySubtype", 1);
+            statusRecord = GetFlag(key, "FlagStatusRecord", 1);
+            extendedHeader = GetFlag(key, "FlagExtendedHeader", 1);
+            twoByteRecord = GetFlag(key, "FlagTwoByteRecord", 1);
+            smallRecord = GetFlag(key, "FlagSmallRecord", 1);
+            tripleRecord = GetFlag(key, "FlagTripleRecord", 1);
+            calibrationRecord = GetFlag(key, "FlagCalibrationRecord", 1);
+            variableRecord = GetFlag(key, "FlagVariableRecord", 1);
+            eightByteRecord = GetFlag(key, "FlagEightByteRecord", 1);
         }
     }
 
-    public static void SaveAllOptions(bool fontHeader, bool fontData,
+    public static void SavePclOptions(bool fontHeader, bool fontData,
         bool showGlyph, int glyphHeight, int glyphWidth,
         bool macroData, bool bitFields, bool showBinary,
-        bool flag5, bool flag6, bool flag7, bool flag8, bool flag9,
-        bool flag10, bool flag11, bool flag12, bool flag13, bool flag14,
-        bool flag15, bool flag16, bool flag17)
+        bool typedField, bool colorTable, bool commandLine, bool headerBytes, bool bySubtype,
+        bool statusRecord, bool extendedHeader, bool twoByteRecord, bool smallRecord, bool tripleRecord,
+        bool calibrationRecord, bool variableRecord, bool eightByteRecord)
     {
         using (RegistryKey key = OpenKey("PCL"))
         {
@@ -141,26 +141,26 @@ internal static class SettingsStore
             SetFlag(key, "FlagMacroDisplay", macroData);
             SetFlag(key, "FlagStyleData", bitFields);
             SetFlag(key, "FlagShowBinary", showBinary);
-            SetFlag(key, "FlagTypedField", flag5);
-            SetFlag(key, "FlagColorTable", flag6);
-            SetFlag(key, "FlagCommandLine", flag7);
-            SetFlag(key, "FlagHeaderBytes", flag8);
-            SetFlag(key, "FlagBySubtype", flag9);
-            SetFlag(key, "FlagStatusRecord", flag10);
-            SetFlag(key, "FlagExtendedHeader", flag11);
-            SetFlag(key, "FlagTwoByteRecord", flag12);
-            SetFlag(key, "FlagSmallRecord", flag13);
-            SetFlag(key, "FlagTripleRecord", flag14);
-            SetFlag(key, "FlagCalibrationRecord", flag15);
-            SetFlag(key, "FlagVariableRecord", flag16);
-            SetFlag(key, "FlagEightByteRecord", flag17);
+            SetFlag(key, "FlagTypedField", typedField);
+            SetFlag(key, "FlagColorTable", colorTable);
+            SetFlag(key, "FlagCommandLine", commandLine);
+            SetFlag(key, "FlagHeaderBytes", headerBytes);
+            SetFlag(key, "FlagBySubtype", bySubtype);
+            SetFlag(key, "FlagStatusRecord", statusRecord);
+            SetFlag(key, "FlagExtendedHeader", extendedHeader);
+            SetFlag(key, "FlagTwoByteRecord", twoByteRecord);
+            SetFlag(key, "FlagSmallRecord", smallRecord);
+            SetFlag(key, "FlagTripleRecord", tripleRecord);
+            SetFlag(key, "FlagCalibrationRecord", calibrationRecord);
+            SetFlag(key, "FlagVariableRecord", variableRecord);
+            SetFlag(key, "FlagEightByteRecord", eightByteRecord);
         }
     }
 
     /// <summary>The PCL XL options: which embedded data is analysed, the
     /// glyph display and its limits, and how operators and data are
     /// shown.</summary>
-    public static void LoadOptions(ref bool fontHeader, ref bool fontChar,
+    public static void LoadPclxlOptions(ref bool fontHeader, ref bool fontChar,
         ref bool showGlyph, ref int glyphHeight, ref int glyphWidth,
         ref bool stream, ref bool passThrough, ref bool embedded,
         ref bool operatorPosition, ref bool showBinary, ref bool verbose)
@@ -181,7 +181,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void SaveOptions(bool fontHeader, bool fontChar,
+    public static void SavePclxlOptions(bool fontHeader, bool fontChar,
         bool showGlyph, int glyphHeight, int glyphWidth,
         bool stream, bool passThrough, bool embedded,
         bool operatorPosition, bool showBinary, bool verbose)
@@ -204,7 +204,7 @@ internal static class SettingsStore
 
     /// <summary>The PML options: PML within PCL, PML within PJL, and every
     /// row of a value shown.</summary>
-    public static void LoadFlags(ref bool withinPcl, ref bool withinPjl, ref bool allRows)
+    public static void LoadPmlOptions(ref bool withinPcl, ref bool withinPjl, ref bool allRows)
     {
         using (RegistryKey key = OpenKey("PML"))
         {
@@ -214,7 +214,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void SaveFlags(bool withinPcl, bool withinPjl, bool allRows)
+    public static void SavePmlOptions(bool withinPcl, bool withinPjl, bool allRows)
     {
         using (RegistryKey key = OpenKey("PML"))
         {
@@ -226,7 +226,7 @@ internal static class SettingsStore
 
     /// <summary>The counts: how they are sorted, whether they are
     /// shown, and whether each level is counted apart.</summary>
-    public static void LoadIntWithFlags(ref int sortOrder, ref bool show, ref bool byLevel)
+    public static void LoadCountsOptions(ref int sortOrder, ref bool show, ref bool byLevel)
     {
         using (RegistryKey key = OpenKey("Statistics"))
         {
@@ -236,7 +236,7 @@ internal static class SettingsStore
         }
     }
 
-    public static void SaveIntWithFlags(int sortOrder, bool show, bool byLevel)
+    public static void SaveCountsOptions(int sortOrder, bool show, bool byLevel)
     {
         using (RegistryKey key = OpenKey("Statistics"))
         {

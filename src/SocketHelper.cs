@@ -41,14 +41,14 @@ internal static class SocketHelper
             }
             catch (SocketException e)
             {
-                MessageBox.Show(StringTable.Get(-207278690) + e.Message
-                    + StringTable.Get(-207278596) + e.ErrorCode
-                    + StringTable.Get(-207278624) + e.SocketErrorCode,
-                    StringTable.Get(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(StringTable.GetString(-207278690) + e.Message
+                    + StringTable.GetString(-207278596) + e.ErrorCode
+                    + StringTable.GetString(-207278624) + e.SocketErrorCode,
+                    StringTable.GetString(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             catch (Exception e)
             {
-                MessageBox.Show(StringTable.Get(-207279053) + e.ToString(), StringTable.Get(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(StringTable.GetString(-207279053) + e.ToString(), StringTable.GetString(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
         return result;
@@ -121,17 +121,17 @@ internal static class SocketHelper
             catch (SocketException e)
             {
                 UTF8Encoding encoding = new UTF8Encoding();
-                string message = StringTable.Get(-207279066) + ReceiveTimeout
-                    + StringTable.Get(-207278991) + e.Message
-                    + StringTable.Get(-207278596) + e.ErrorCode
-                    + StringTable.Get(-207278624) + e.SocketErrorCode
-                    + StringTable.Get(-207279018);
+                string message = StringTable.GetString(-207279066) + ReceiveTimeout
+                    + StringTable.GetString(-207278991) + e.Message
+                    + StringTable.GetString(-207278596) + e.ErrorCode
+                    + StringTable.GetString(-207278624) + e.SocketErrorCode
+                    + StringTable.GetString(-207279018);
                 bufferLength = encoding.GetByteCount(message);
                 buffer = encoding.GetBytes(message);
             }
             catch (Exception e)
             {
-                MessageBox.Show(StringTable.Get(-207279025) + e.ToString(), StringTable.Get(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(StringTable.GetString(-207279025) + e.ToString(), StringTable.GetString(-207278642), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
         return result;

@@ -117,7 +117,7 @@ internal sealed class SoftFontDownloader
         if (mDecodeState == DownloadState.dsUnhandled)
             {
             mDecodeState = DownloadState.dsSkipData;
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.zy(-207262967));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, string.Empty, StringTable.GetString(-207262967));
             }
 
         //  skip the rest of an unrecognised block; if the length is more than
@@ -141,7 +141,7 @@ internal sealed class SoftFontDownloader
 
             if (dataLen != 0)
                 {
-                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, buf, fileOffset, bufOffset, dataLen, StringTable.zy(-207263370), mShowBinary, false, true, mOffsetFormat, mLevel);
+                CodePageWriter.WriteBinaryData(mTable, Codes.MessageKind.None, buf, fileOffset, bufOffset, dataLen, StringTable.GetString(-207263370), mShowBinary, false, true, mOffsetFormat, mLevel);
                 bufRem -= dataLen;
                 bufOffset += dataLen;
                 }
@@ -157,7 +157,7 @@ internal sealed class SoftFontDownloader
     //
     private void pReadType(ref int bufRem, ref int bufOffset)
         {
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.zy(-207263370), StringTable.zy(-207257675) + 8.ToString() + StringTable.zy(-207257694), StringTable.zy(-207282972));
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, mOffsetFormat, mFileOffset + bufOffset, mLevel, StringTable.GetString(-207263370), StringTable.GetString(-207257675) + 8.ToString() + StringTable.GetString(-207257694), StringTable.GetString(-207282972));
 
         if (mShowBinary)
             {
@@ -174,12 +174,12 @@ internal sealed class SoftFontDownloader
         else
             {
             mDecodeResult = false;
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263178) + mType + StringTable.zy(-207263208));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263178) + mType + StringTable.GetString(-207263208));
             }
 
         if (!mDecodeResult)
             {
-            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207259271), string.Empty, StringTable.zy(-207263226));
+            ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207263226));
             return;
             }
 
@@ -190,35 +190,35 @@ internal sealed class SoftFontDownloader
 
         if (mType == DownloadKind.Download)
             {
-            message = StringTable.zy(-207282998);
+            message = StringTable.GetString(-207282998);
             }
         else
             {
-            message = mType + StringTable.zy(-207261559);
+            message = mType + StringTable.GetString(-207261559);
             }
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261447), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261447), string.Empty, message);
 
         value = mBuffer[bufOffset + 1];
 
         switch (value)
             {
             case 0:
-                message = StringTable.zy(-207261009);
+                message = StringTable.GetString(-207261009);
                 break;
             case 1:
-                message = StringTable.zy(-207261027);
+                message = StringTable.GetString(-207261027);
                 break;
             case 2:
-                message = StringTable.zy(-207261056);
+                message = StringTable.GetString(-207261056);
                 break;
             case 3:
-                message = StringTable.zy(-207260946);
+                message = StringTable.GetString(-207260946);
                 break;
             default:
-                message = value + StringTable.zy(-207261559);
+                message = value + StringTable.GetString(-207261559);
                 break;
             }
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207260971), string.Empty, message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260971), string.Empty, message);
 
         //  symbol set: number in the top 11 bits, letter in the low 5 bits
         value = mBuffer[bufOffset + 2] * 256 + mBuffer[bufOffset + 3];
@@ -226,8 +226,8 @@ internal sealed class SoftFontDownloader
         letterCode = (value & 31) + 64;
         symSetLetter = (char)letterCode;
         symSet = symSetNo.ToString() + symSetLetter;
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207282382), StringTable.zy(-207261925), value.ToString());
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261938), StringTable.zy(-207261825), symSet);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207282382), StringTable.GetString(-207261925), value.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261938), StringTable.GetString(-207261825), symSet);
 
         format = (FontFormat)mBuffer[bufOffset + 4];
         symSetNo = mBuffer[bufOffset + 5];
@@ -235,20 +235,20 @@ internal sealed class SoftFontDownloader
         switch (format)
             {
             case FontFormat.TrueType:
-                message = StringTable.zy(-207261796);
+                message = StringTable.GetString(-207261796);
                 break;
             case FontFormat.Bitmap:
-                message = StringTable.zy(-207261822);
+                message = StringTable.GetString(-207261822);
                 break;
             default:
-                message = format.ToString() + StringTable.zy(-207261559);
+                message = format.ToString() + StringTable.GetString(-207261559);
                 break;
             }
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207261712), StringTable.zy(-207261725), message);
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.zy(-207261743), symSetNo.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207261712), StringTable.GetString(-207261725), message);
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, string.Empty, StringTable.GetString(-207261743), symSetNo.ToString());
 
         value = mBuffer[bufOffset + 6] * 256 + mBuffer[bufOffset + 7];
-        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.zy(-207262499), string.Empty, value.ToString());
+        ReportWriter.AddRow(mTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207262499), string.Empty, value.ToString());
         }
 
     #region Data-defs

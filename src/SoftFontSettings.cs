@@ -2,28 +2,28 @@ using System;
 using System.Windows;
 using Microsoft.Win32;
 
-static class RegistrySettings5
+static class SoftFontSettings
 {
   static string defaultFolder = 
     Environment.GetEnvironmentVariable("HOMEDRIVE");
 
-  public static void LoadBasicSettings( ref int fromType,
-                                        ref bool fileExtensionSuffix )
+  public static void LoadFormatOptions( ref int format,
+                                        ref bool panose )
   {
     RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software" + "\\" +
                                                                 "PilotEXEUnbound");
     string keyName = "Data";
     using (RegistryKey registryKey2 = registryKey.CreateSubKey(keyName)) 
     {
-      fromType = (int)registryKey2.GetValue("FromType", 0);
+      format = (int)registryKey2.GetValue("FromType", 0);
 
-      int iFileExtensionSuffix = (int)registryKey2.GetValue("FileExtensionSuffix", 1);
+      int flag = (int)registryKey2.GetValue("FileExtensionSuffix", 1);
                                     // The registry is loaded with only
                                     // integer values....
-      if (iFileExtensionSuffix == 0) 
-        fileExtensionSuffix = false;
+      if (flag == 0) 
+        panose = false;
       else
-        fileExtensionSuffix = true;
+        panose = true;
     }
     registryKey.Close();
   }
@@ -57,12 +57,12 @@ static class RegistrySettings5
     key1.Close();
   }
 
-  public static void LoadFullSettings( ref string source, 
-                                       ref int    directory, 
-                                       ref bool   useDll, 
-                                       ref bool   useSubR, 
-                                       ref bool   useCompress, 
-                                       ref UInt64 dbRecord)
+  public static void LoadFontOptions( ref string fontFile, 
+                                       ref int    symbolSet, 
+                                       ref bool   bound, 
+                                       ref bool   symbolCodes, 
+                                       ref bool   typoMetrics, 
+                                       ref UInt64 complement)
   {
                         // Written out last time the app was run
     RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
@@ -70,28 +70,28 @@ static class RegistrySettings5
 
     using (RegistryKey registryKey2 = key1.CreateSubKey(name))
     {
-      source = (string)registryKey2.GetValue("Source", defaultFolder);
-      directory = (int)registryKey2.GetValue("directory", 0);
+      fontFile = (string)registryKey2.GetValue("Source", defaultFolder);
+      symbolSet = (int)registryKey2.GetValue("directory", 0);
       int value = (int)registryKey2.GetValue("UseDll", 1);
       if (value == 0) 
-        useDll = false;
+        bound = false;
       else
-        useDll = true;
+        bound = true;
 
       value = (int)registryKey2.GetValue("UseSubR", 0);
       if (value == 0) 
-        useSubR = false;
+        symbolCodes = false;
       else
-        useSubR = true;
+        symbolCodes = true;
 
       value = (int)registryKey2.GetValue("UseCompress", 1);
       if (value == 0) 
-        useCompress = false;
+        typoMetrics = false;
       else
-        useCompress = true;
+        typoMetrics = true;
 
       Int64 value2 = (long)registryKey2.GetValue("DBRecord", -2L);
-      dbRecord = (UInt64)value2;
+      complement = (UInt64)value2;
     }
     key1.Close();
   }
@@ -117,8 +117,8 @@ static class RegistrySettings5
     key1.Close();
   }
 
-  public static void LoadPathSettings( ref int directory, 
-                                       ref string source)
+  public static void LoadOutputFile( ref int directory, 
+                                       ref string outputFile)
   {
                         // Written out last time the app was run
     RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
@@ -127,22 +127,22 @@ static class RegistrySettings5
     using (RegistryKey registryKey2 = key1.CreateSubKey(name))
     {
       directory = (int)registryKey2.GetValue("directory", 0);
-      source = (string)registryKey2.GetValue("Source", defaultFolder + "\\Data.dat");
+      outputFile = (string)registryKey2.GetValue("Source", defaultFolder + "\\Data.dat");
     }
     key1.Close();
   }
 
-  public static void SaveBasicSettings( int fromType, 
-                                        bool fileExtensionSuffix)
+  public static void SaveFormatOptions( int format, 
+                                        bool panose)
   {
     RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "Data";
 
     using (RegistryKey registryKey2 = key1.CreateSubKey(name))
     {
-      registryKey2.SetValue("FromType", fromType, RegistryValueKind.DWord);
+      registryKey2.SetValue("FromType", format, RegistryValueKind.DWord);
 
-      if (fileExtensionSuffix == true)
+      if (panose == true)
         registryKey2.SetValue("FileExtensionSuffix", 1, RegistryValueKind.DWord);
       else
         registryKey2.SetValue("FileExtensionSuffix", 0, RegistryValueKind.DWord);
@@ -177,12 +177,12 @@ static class RegistrySettings5
     key1.Close();
   }
 
-  public static void SaveFullSettings( string source, 
-                                       int directory,
-                                       bool useDll,
-                                       bool useSubR,
-                                       bool useCompress,
-                                       UInt64 dbRecord)
+  public static void SaveFontOptions( string fontFile, 
+                                       int symbolSet,
+                                       bool bound,
+                                       bool symbolCodes,
+                                       bool typoMetrics,
+                                       UInt64 complement)
   {
     RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "AppState";
@@ -190,26 +190,26 @@ static class RegistrySettings5
 
     using (RegistryKey key2 = key1.CreateSubKey(name))
     {
-      if (source != null)
-        key2.SetValue("Source", source, RegistryValueKind.String);
+      if (fontFile != null)
+        key2.SetValue("Source", fontFile, RegistryValueKind.String);
 
-      key2.SetValue("directory", directory, RegistryValueKind.DWord);
-      if (useDll == true)
+      key2.SetValue("directory", symbolSet, RegistryValueKind.DWord);
+      if (bound == true)
         key2.SetValue("UseDll", 1, RegistryValueKind.DWord);
       else
         key2.SetValue("UseDll", 0, RegistryValueKind.DWord);
 
-      if (useSubR == true)
+      if (symbolCodes == true)
         key2.SetValue("UseSubR", 1, RegistryValueKind.DWord);
       else
         key2.SetValue("UseSubR", 0, RegistryValueKind.DWord);
 
-      if (useCompress == true)
+      if (typoMetrics == true)
         key2.SetValue("UseCompress", 1, RegistryValueKind.DWord);
       else
         key2.SetValue("UseCompress", 0, RegistryValueKind.DWord);
 
-      value = (long)dbRecord;
+      value = (long)complement;
       key2.SetValue("DBRecord", value, RegistryValueKind.QWord);
     }
     key1.Close();
@@ -236,7 +236,7 @@ static class RegistrySettings5
     key1.Close();
   }
 
-  public static void SavePathSettings(int directory, string source)
+  public static void SaveOutputFile(int directory, string outputFile)
   {
     RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "FindBD";
@@ -244,8 +244,8 @@ static class RegistrySettings5
     using (RegistryKey key2 = key1.CreateSubKey(name))
     {
       key2.SetValue("directory", directory, RegistryValueKind.DWord);
-      if (source != null)
-        key2.SetValue("Source", source, RegistryValueKind.String);
+      if (outputFile != null)
+        key2.SetValue("Source", outputFile, RegistryValueKind.String);
     }
     key1.Close();
   }

@@ -926,8 +926,4 @@ internal static class StringTable
             throw new KeyNotFoundException("No string with the number " + id);
         return text;
     }
-
-    public static string Get(int id) => GetString(id);
-
-    public static string zy(int id) => GetString(id);
 }

@@ -1,47 +1,47 @@
 using Microsoft.Win32;
 using System;
 
-static class RegistrySettings4 {
-    private static string tempFolder = System.Environment.GetEnvironmentVariable(StringTable.zy(-207258623));
+static class TargetSettings {
+    private static string defaultFolder = System.Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
-    public static void LoadIndex(ref int index) {
-        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
-        string keyName = StringTable.zy(-207278915);
+    public static void LoadTargetIndex(ref int targetIndex) {
+        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
+        string keyName = StringTable.GetString(-207278915);
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
-            index = (int)subKey.GetValue(StringTable.zy(-207278930), 0);
+            targetIndex = (int)subKey.GetValue(StringTable.GetString(-207278930), 0);
         }
         rootKey.Close();
     }
 
-    public static void LoadEndpoint(ref string name, ref int value) {
-        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
-        string keyName = StringTable.zy(-207278957);
+    public static void LoadEndpoint(ref string address, ref int port) {
+        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
+        string keyName = StringTable.GetString(-207278957);
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
-            name = (string)subKey.GetValue(StringTable.zy(-207278972), StringTable.zy(-207278860));
-            value = (int)subKey.GetValue(StringTable.zy(-207278885), 9100);
+            address = (string)subKey.GetValue(StringTable.GetString(-207278972), StringTable.GetString(-207278860));
+            port = (int)subKey.GetValue(StringTable.GetString(-207278885), 9100);
         }
         rootKey.Close();
     }
 
-    public static void SaveIndex(int index) {
-        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
-        string keyName = StringTable.zy(-207278915);
+    public static void SaveTargetIndex(int targetIndex) {
+        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
+        string keyName = StringTable.GetString(-207278915);
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
-            subKey.SetValue(StringTable.zy(-207278930), index, RegistryValueKind.DWord);
+            subKey.SetValue(StringTable.GetString(-207278930), targetIndex, RegistryValueKind.DWord);
         }
         rootKey.Close();
     }
 
-    public static void SaveEndpoint(int index, string name, int value) {
-        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
-        string keyName = StringTable.zy(-207278915);
+    public static void SaveEndpoint(int targetIndex, string address, int port) {
+        RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
+        string keyName = StringTable.GetString(-207278915);
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
-            subKey.SetValue(StringTable.zy(-207278930), index, RegistryValueKind.DWord);
+            subKey.SetValue(StringTable.GetString(-207278930), targetIndex, RegistryValueKind.DWord);
         }
-        keyName = StringTable.zy(-207278957);
+        keyName = StringTable.GetString(-207278957);
         using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) {
-            subKey.SetValue(StringTable.zy(-207278972), name, RegistryValueKind.String);
-            subKey.SetValue(StringTable.zy(-207278885), value, RegistryValueKind.DWord);
+            subKey.SetValue(StringTable.GetString(-207278972), address, RegistryValueKind.String);
+            subKey.SetValue(StringTable.GetString(-207278885), port, RegistryValueKind.DWord);
         }
         rootKey.Close();
     }

@@ -72,8 +72,8 @@ static Boolean OpenFile(ref String file_path)
 
    // Save as dialog.
    SaveFileDialog save_dialog = new SaveFileDialog();
-   save_dialog.Filter = StringTable.zy(-207238353);
-   save_dialog.DefaultExt = StringTable.zy(-207238380);
+   save_dialog.Filter = StringTable.GetString(-207238353);
+   save_dialog.DefaultExt = StringTable.GetString(-207238380);
    save_dialog.InitialDirectory = folder;
    save_dialog.OverwritePrompt = true;
    save_dialog.FileName = filename;

@@ -14,12 +14,12 @@ internal static class TextLineWriter
 
             if (kind == ItemCatalog.ItemKind.Command)
             {
-                line = StringTable.zy(-207251765) + entity + StringTable.zy(-207251775);
+                line = StringTable.GetString(-207251765) + entity + StringTable.GetString(-207251775);
             }
             else
             {
-                line = StringTable.zy(-207251765) + location + StringTable.zy(-207255239) +
-                    entity + StringTable.zy(-207322369);
+                line = StringTable.GetString(-207251765) + location + StringTable.GetString(-207255239) +
+                    entity + StringTable.GetString(-207322369);
             }
 
             writer.Write(line.ToCharArray(), 0, line.Length);

@@ -20,7 +20,7 @@ public static void Export(String file_path, UInt16 set_id, UInt16[] glyph_ids, U
   {// Procedure to save the report as text.
 
    // Attempt to open the file for writing.
-   if (OpenFile(file_path + StringTable.zy(-207239059)))
+   if (OpenFile(file_path + StringTable.GetString(-207239059)))
      {// Begin the file and save to it.
       WriteHeader(file_path, set_id, first_cp, last_cp, glyph_count, flags, bound_flag, invis_flag);
       WriteTable(glyph_ids, first_cp, last_cp, bound_flag, invis_flag, hex_flag);
@@ -37,7 +37,7 @@ static void CloseFile()
   {// Procedure to terminate the file.
 
    // End writing the report, and close the file.
-   out_writer.Write(StringTable.zy(-207239085));
+   out_writer.Write(StringTable.GetString(-207239085));
    out_writer.Close();
    out_writer = null;
    out_stream.Close();
@@ -58,51 +58,51 @@ static void WriteHeader(String file_path,
 
    String head = String.Empty;
    StringBuilder sb = new StringBuilder();
-   String space = StringTable.zy(-207320673).PadRight(1, ' ');
+   String space = StringTable.GetString(-207320673).PadRight(1, ' ');
 
    // File marker.
-   head = StringTable.zy(-207257294);
+   head = StringTable.GetString(-207257294);
    out_writer.Write(head);
 
    // Date and time.
-   sb.Append(StringTable.zy(-207228387).ToString().PadRight(21, ' ') + space + DateTime.Now.ToString() + StringTable.zy(-207320681));
+   sb.Append(StringTable.GetString(-207228387).ToString().PadRight(21, ' ') + space + DateTime.Now.ToString() + StringTable.GetString(-207320681));
    out_writer.Write(sb.ToString());
 
    // File path.
-   WriteWrapped(StringTable.zy(-207257334), file_path);
+   WriteWrapped(StringTable.GetString(-207257334), file_path);
 
-   out_writer.WriteLine(StringTable.zy(-207257219));
-   out_writer.WriteLine(StringTable.zy(-207232760));
+   out_writer.WriteLine(StringTable.GetString(-207257219));
+   out_writer.WriteLine(StringTable.GetString(-207232760));
    sb.Clear();
 
-   sb.Append(StringTable.zy(-207257249).ToString().PadRight(21, ' ') + space + set_id.ToString() + StringTable.zy(-207275155) + RecordStreamWriter.SymbolSetIdToName(set_id).ToString() + StringTable.zy(-207257158));
+   sb.Append(StringTable.GetString(-207257249).ToString().PadRight(21, ' ') + space + set_id.ToString() + StringTable.GetString(-207275155) + RecordStreamWriter.SymbolSetIdToName(set_id).ToString() + StringTable.GetString(-207257158));
    out_writer.Write(sb);
    sb.Clear();
 
-   sb.Append(StringTable.zy(-207257168).ToString().PadRight(21, ' ') + space + (bound_flag ? StringTable.zy(-207230378) : StringTable.zy(-207230387)) + StringTable.zy(-207320681));
+   sb.Append(StringTable.GetString(-207257168).ToString().PadRight(21, ' ') + space + (bound_flag ? StringTable.GetString(-207230378) : StringTable.GetString(-207230387)) + StringTable.GetString(-207320681));
    out_writer.Write(sb);
    sb.Clear();
 
-   sb.Append(StringTable.zy(-207257185).ToString().PadRight(21, ' ') + space + (invis_flag ? StringTable.zy(-207230378) : StringTable.zy(-207230387)) + StringTable.zy(-207320681));
+   sb.Append(StringTable.GetString(-207257185).ToString().PadRight(21, ' ') + space + (invis_flag ? StringTable.GetString(-207230378) : StringTable.GetString(-207230387)) + StringTable.GetString(-207320681));
    out_writer.Write(sb);
    sb.Clear();
 
    // First character code.
-   sb.Append(StringTable.zy(-207257094).ToString().PadRight(21, ' ') + space + first_cp.ToString().PadRight(5, ' ') + StringTable.zy(-207259048) + first_cp.ToString(StringTable.zy(-207257604)) + StringTable.zy(-207257158));
+   sb.Append(StringTable.GetString(-207257094).ToString().PadRight(21, ' ') + space + first_cp.ToString().PadRight(5, ' ') + StringTable.GetString(-207259048) + first_cp.ToString(StringTable.GetString(-207257604)) + StringTable.GetString(-207257158));
    out_writer.Write(sb);
    sb.Clear();
 
    // Last character code.
-   sb.Append(StringTable.zy(-207257119).ToString().PadRight(21, ' ') + space + last_cp.ToString().PadRight(5, ' ') + StringTable.zy(-207259048) + last_cp.ToString(StringTable.zy(-207257604)) + StringTable.zy(-207257158));
+   sb.Append(StringTable.GetString(-207257119).ToString().PadRight(21, ' ') + space + last_cp.ToString().PadRight(5, ' ') + StringTable.GetString(-207259048) + last_cp.ToString(StringTable.GetString(-207257604)) + StringTable.GetString(-207257158));
    out_writer.Write(sb);
    sb.Clear();
 
-   sb.Append(StringTable.zy(-207257140).ToString().PadRight(21, ' ') + space + glyph_count.ToString().PadRight(5, ' ') + StringTable.zy(-207259048) + glyph_count.ToString(StringTable.zy(-207257604)) + StringTable.zy(-207257158));
+   sb.Append(StringTable.GetString(-207257140).ToString().PadRight(21, ' ') + space + glyph_count.ToString().PadRight(5, ' ') + StringTable.GetString(-207259048) + glyph_count.ToString(StringTable.GetString(-207257604)) + StringTable.GetString(-207257158));
    out_writer.Write(sb);
    sb.Clear();
 
    // Flags.
-   sb.Append(StringTable.zy(-207257557).ToString().PadRight(21, ' ') + space + StringTable.zy(-207295218) + flags.ToString(StringTable.zy(-207230193)) + StringTable.zy(-207320681));
+   sb.Append(StringTable.GetString(-207257557).ToString().PadRight(21, ' ') + space + StringTable.GetString(-207295218) + flags.ToString(StringTable.GetString(-207230193)) + StringTable.GetString(-207320681));
    out_writer.Write(sb);
 
    return;
@@ -117,14 +117,14 @@ static void WriteWrapped(String label, String file_path)
    Boolean first_loop = false;
    String tab = String.Empty;
    String s;
-   String space = StringTable.zy(-207320673).PadRight(1, ' ');
+   String space = StringTable.GetString(-207320673).PadRight(1, ' ');
 
    j = pre_width;
    first_loop = true;
 
    if (file_path == null)
      {
-      s = StringTable.zy(-207271920);
+      s = StringTable.GetString(-207271920);
      }
    else
      {
@@ -138,9 +138,9 @@ static void WriteWrapped(String label, String file_path)
       if (first_loop)
          tab = label;
       else
-         tab = StringTable.zy(-207238344);
+         tab = StringTable.GetString(-207238344);
 
-      out_writer.Write(tab.ToString().PadRight(21, ' ') + space + s.Substring(i, j) + StringTable.zy(-207320681));
+      out_writer.Write(tab.ToString().PadRight(21, ' ') + space + s.Substring(i, j) + StringTable.GetString(-207320681));
 
       i = i + j;
       first_loop = false;
@@ -151,9 +151,9 @@ static void WriteWrapped(String label, String file_path)
       if (first_loop)
          tab = label;
       else
-         tab = StringTable.zy(-207238344);
+         tab = StringTable.GetString(-207238344);
 
-      out_writer.Write(tab.ToString().PadRight(21, ' ') + space + s.Substring(i, len - i) + StringTable.zy(-207320681));
+      out_writer.Write(tab.ToString().PadRight(21, ' ') + space + s.Substring(i, len - i) + StringTable.GetString(-207320681));
      }
 
    return;
@@ -163,7 +163,7 @@ static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Bool
 
    Int32 cp, row;
    Int32 len_min, len_hex;
-   String space = StringTable.zy(-207320673).PadRight(1, ' ');
+   String space = StringTable.GetString(-207320673).PadRight(1, ' ');
    String w_fm, w_fh, w_hd, val;
 
    System.Text.StringBuilder sb = new System.Text.StringBuilder(String.Empty);
@@ -171,9 +171,9 @@ static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Bool
      {
       len_min = 4;
       len_hex = 2;
-      w_fm = StringTable.zy(-207295225);
-      w_fh = StringTable.zy(-207257604);
-      w_hd = StringTable.zy(-207254276);
+      w_fm = StringTable.GetString(-207295225);
+      w_fh = StringTable.GetString(-207257604);
+      w_hd = StringTable.GetString(-207254276);
      }
    else
      {
@@ -181,92 +181,92 @@ static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Bool
       len_hex = 3;
       w_fm = String.Empty;
       w_fh = String.Empty;
-      w_hd = StringTable.zy(-207254302);
+      w_hd = StringTable.GetString(-207254302);
      }
 
    // Table header.
-   out_writer.WriteLine(StringTable.zy(-207257578) + w_hd + StringTable.zy(-207257486));
-   out_writer.WriteLine(StringTable.zy(-207257504));
+   out_writer.WriteLine(StringTable.GetString(-207257578) + w_hd + StringTable.GetString(-207257486));
+   out_writer.WriteLine(StringTable.GetString(-207257504));
    
    if (hex_flag)
      {
       sb.Clear();
-      sb.Append(StringTable.zy(-207320673).PadRight(len_hex, ' ') +
-                StringTable.zy(-207321916) +
+      sb.Append(StringTable.GetString(-207320673).PadRight(len_hex, ' ') +
+                StringTable.GetString(-207321916) +
                 space +
                 space +
-                StringTable.zy(-207257527).PadRight(4, ' ') +
+                StringTable.GetString(-207257527).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257530).PadRight(4, ' ') +
+                StringTable.GetString(-207257530).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257409).PadRight(4, ' ') +
+                StringTable.GetString(-207257409).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257420).PadRight(4, ' ') +
+                StringTable.GetString(-207257420).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257427).PadRight(4, ' ') +
+                StringTable.GetString(-207257427).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257446).PadRight(4, ' ') +
+                StringTable.GetString(-207257446).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257453).PadRight(4, ' ') +
+                StringTable.GetString(-207257453).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257464).PadRight(4, ' ') +
+                StringTable.GetString(-207257464).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257471).PadRight(4, ' ') +
+                StringTable.GetString(-207257471).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257346).PadRight(4, ' ') +
+                StringTable.GetString(-207257346).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257353).PadRight(4, ' ') +
+                StringTable.GetString(-207257353).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257364).PadRight(4, ' ') +
+                StringTable.GetString(-207257364).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257371).PadRight(4, ' ') +
+                StringTable.GetString(-207257371).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257390).PadRight(4, ' ') +
+                StringTable.GetString(-207257390).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257397).PadRight(4, ' ') +
+                StringTable.GetString(-207257397).PadRight(4, ' ') +
                 space +
-                StringTable.zy(-207257408).PadRight(4, ' '));
+                StringTable.GetString(-207257408).PadRight(4, ' '));
                 
       out_writer.WriteLine(sb);
      }
   else
      {
       sb.Clear();
-      sb.Append(StringTable.zy(-207320673).PadRight(len_hex, ' ') +
-                StringTable.zy(-207321916) +
+      sb.Append(StringTable.GetString(-207320673).PadRight(len_hex, ' ') +
+                StringTable.GetString(-207321916) +
                 space +
                 space +
-                StringTable.zy(-207256775).PadRight(5, ' ') +
+                StringTable.GetString(-207256775).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256777).PadRight(5, ' ') +
+                StringTable.GetString(-207256777).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256787).PadRight(5, ' ') +
+                StringTable.GetString(-207256787).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256805).PadRight(5, ' ') +
+                StringTable.GetString(-207256805).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256815).PadRight(5, ' ') +
+                StringTable.GetString(-207256815).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256817).PadRight(5, ' ') +
+                StringTable.GetString(-207256817).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256827).PadRight(5, ' ') +
+                StringTable.GetString(-207256827).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256717).PadRight(5, ' ') +
+                StringTable.GetString(-207256717).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256727).PadRight(5, ' ') +
+                StringTable.GetString(-207256727).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207256729).PadRight(5, ' ') +
+                StringTable.GetString(-207256729).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254916).PadRight(5, ' ') +
+                StringTable.GetString(-207254916).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254934).PadRight(5, ' ') +
+                StringTable.GetString(-207254934).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254944).PadRight(5, ' ') +
+                StringTable.GetString(-207254944).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254946).PadRight(5, ' ') +
+                StringTable.GetString(-207254946).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254956).PadRight(5, ' ') +
+                StringTable.GetString(-207254956).PadRight(5, ' ') +
                 space +
-                StringTable.zy(-207254974).PadRight(5, ' '));
+                StringTable.GetString(-207254974).PadRight(5, ' '));
                 
       out_writer.WriteLine(sb);
      }
@@ -282,7 +282,7 @@ static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Bool
        if (hex_flag)
          {
           sb.Append((cp.ToString(w_fm).Substring(0, 1) +
-                     StringTable.zy(-207280330)).
+                     StringTable.GetString(-207280330)).
                                          PadLeft(len_hex, ' ') + space + space);
          }
       else
@@ -296,7 +296,7 @@ static void WriteTable(UInt16[] glyph_ids, UInt16 first_cp, UInt16 last_cp, Bool
 
           if (cp2 < first_cp || cp2 > last_cp)
             {
-             val = StringTable.zy(-207320673).PadLeft(len_min, ' ');
+             val = StringTable.GetString(-207320673).PadLeft(len_min, ' ');
             }
           else if (invis_flag && (cp2 >= 128 && cp2 <= 159))
             {
@@ -322,7 +322,7 @@ static Boolean OpenFile(String file_path)
    String folder = String.Empty;
    String filename = String.Empty;
 
-   int works = file_path.LastIndexOf(StringTable.zy(-207258497));
+   int works = file_path.LastIndexOf(StringTable.GetString(-207258497));
 
    if (works <= 0)
      {
@@ -338,8 +338,8 @@ static Boolean OpenFile(String file_path)
 
    // Save as dialog.
    SaveFileDialog save_dialog = new SaveFileDialog();
-   save_dialog.Filter = StringTable.zy(-207238353);
-   save_dialog.DefaultExt = StringTable.zy(-207238380);
+   save_dialog.Filter = StringTable.GetString(-207238353);
+   save_dialog.DefaultExt = StringTable.GetString(-207238380);
    save_dialog.RestoreDirectory = true;
    save_dialog.InitialDirectory = folder;
    save_dialog.OverwritePrompt = true;

@@ -2,12 +2,12 @@ using System;
 using Microsoft.Win32;
 
 /// <summary>Helper class to store/retrieve settings values to/from Registry.</summary>
-internal static class RegistrySettings2 {
+internal static class TrayMapSettings {
     // Helper class to store/retrieve settings values to/from Registry.
     static string userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
 
     /// <summary>Retrieve path of last used folder</summary>
-    public static void LoadUserValue(ref string path) {
+    public static void LoadLastFolder(ref string path) {
         using (RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\")) {
             using (RegistryKey lastfolderkey = newkey.CreateSubKey("path_to_last_folder")) {
                 path = (string)lastfolderkey.GetValue("path_to_last_folder", userProfile + "\\Desktop");
@@ -15,41 +15,41 @@ internal static class RegistrySettings2 {
         }
     }
     /// <summary>Retrieve last stored number</summary>
-    public static void LoadUserNumber(ref int last_equipment_type) {
+    public static void LoadPdlIndex(ref int pdl_index) {
         using (RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\")) {
             using (RegistryKey lastfolderkey = newkey.CreateSubKey("path_to_last_folder")) {
-                last_equipment_type = (int)lastfolderkey.GetValue("etype", 0);
+                pdl_index = (int)lastfolderkey.GetValue("etype", 0);
             }
         }
     }
     
     /// <summary>Retrieve settings stored under the given key</summary>
-    public static void LoadSettings(string equipment_key,ref int machinevals,ref int currentvals,ref int radius,ref int wraps,ref bool ismonochrome,int numsupplies_to_check,ref bool[] suppliescheckbox) {
+    public static void LoadSettings(string pdl_name,ref int paper_size,ref int paper_type,ref int orientation,ref int plex_mode,ref bool form_as_macro,int max_tray,ref bool[] trays) {
         Microsoft.Win32.RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\");
-        byte[] regsupplystartcheck;
-        using (RegistryKey supplieskey = newkey.CreateSubKey("Supplies_" + equipment_key)) {
-            machinevals   = (int)supplieskey.GetValue("machinevalues", 0);
-            currentvals   = (int)supplieskey.GetValue("currentvalues", 0);
-            radius        = (int)supplieskey.GetValue("radius", 0);
-            wraps         = (int)supplieskey.GetValue("wraps", 0);
-            int intmono      = (int)supplieskey.GetValue("ismonochrome", 1);
-            if (intmono == 0) { ismonochrome = false; } else { ismonochrome = true; }
-            regsupplystartcheck=(byte[])supplieskey.GetValue("supplystartcheck");
+        byte[] stored_trays;
+        using (RegistryKey trays_key = newkey.CreateSubKey("Supplies_" + pdl_name)) {
+            paper_size   = (int)trays_key.GetValue("machinevalues", 0);
+            paper_type   = (int)trays_key.GetValue("currentvalues", 0);
+            orientation        = (int)trays_key.GetValue("radius", 0);
+            plex_mode         = (int)trays_key.GetValue("wraps", 0);
+            int flag      = (int)trays_key.GetValue("ismonochrome", 1);
+            if (flag == 0) { form_as_macro = false; } else { form_as_macro = true; }
+            stored_trays=(byte[])trays_key.GetValue("supplystartcheck");
         }
-        int checkarraysize;
-        if (regsupplystartcheck == null) {
-            checkarraysize = 0;
+        int stored_length;
+        if (stored_trays == null) {
+            stored_length = 0;
         } else {
-            checkarraysize = regsupplystartcheck.Length;
+            stored_length = stored_trays.Length;
         }
-        if (checkarraysize>0) {
-            int sarraymaxval=checkarraysize*8-1;
-            if (sarraymaxval>numsupplies_to_check) { sarraymaxval=numsupplies_to_check; }  
-            for (int k=0;k<=sarraymaxval;k++) {
+        if (stored_length>0) {
+            int last_tray=stored_length*8-1;
+            if (last_tray>max_tray) { last_tray=max_tray; }  
+            for (int k=0;k<=last_tray;k++) {
                 int m=k/8;
                 int l=(k-8*m);
-                if ((regsupplystartcheck[m] & (1<<(7-l)))!=0) {
-                    suppliescheckbox[k]=true;
+                if ((stored_trays[m] & (1<<(7-l)))!=0) {
+                    trays[k]=true;
                 }
             }                               
         }
@@ -57,7 +57,7 @@ internal static class RegistrySettings2 {
     }
 
     /// <summary>Store last path used</summary>
-    public static void SaveUserValue(string path) {
+    public static void SaveLastFolder(string path) {
         using (RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\")) {
             using (RegistryKey lastfolderkey = newkey.CreateSubKey("path_to_last_folder")) {
                 if (path != null) {
@@ -68,44 +68,43 @@ internal static class RegistrySettings2 {
     }
 
     /// <summary>Store number</summary>
-    public static void SaveUserNumber(int equipment_type) {
+    public static void SavePdlIndex(int pdl_index) {
         using (RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\")) {
             using (RegistryKey lastfolderkey = newkey.CreateSubKey("path_to_last_folder")) {
-                lastfolderkey.SetValue("etype", equipment_type, Microsoft.Win32.RegistryValueKind.DWord);
+                lastfolderkey.SetValue("etype", pdl_index, Microsoft.Win32.RegistryValueKind.DWord);
             }
         }
     }
 
     /// <summary>Store settings under the given key</summary>
-    public static void SaveSettings(string equipment_key,int machinevals,int currentvals,int radius,int wraps,bool ismonochrome,int numsupplies_to_check,bool[] suppliescheckbox) {
+    public static void SaveSettings(string pdl_name,int paper_size,int paper_type,int orientation,int plex_mode,bool form_as_macro,int max_tray,bool[] trays) {
         Microsoft.Win32.RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\");
-        string key = "Supplies_" + equipment_key;
-        int copynumsuppliestocheck=numsupplies_to_check;
-        int bytesrequired=copynumsuppliestocheck/8;
-        if (copynumsuppliestocheck>=(8*bytesrequired)) { bytesrequired=bytesrequired+1; }
+        string key = "Supplies_" + pdl_name;
+        int bytesrequired=max_tray/8;
+        if (max_tray>=(8*bytesrequired)) { bytesrequired=bytesrequired+1; }
         int i;
-        byte[] supplystartcheck = new byte[bytesrequired];
+        byte[] tray_bits = new byte[bytesrequired];
         for (i=0;i<bytesrequired;i++) {
-            supplystartcheck[i]=0;
+            tray_bits[i]=0;
         }
-        for (i=0;i<=copynumsuppliestocheck;i++) {
-            if (suppliescheckbox[i]==true) {
+        for (i=0;i<=max_tray;i++) {
+            if (trays[i]==true) {
                 int m=i/8;
                 int l=(i-8*m);
-                supplystartcheck[m]|=(byte)(1<<(7-l));
+                tray_bits[m]|=(byte)(1<<(7-l));
             }
         }
-        using (RegistryKey supplieskey = newkey.CreateSubKey(key)) {
-            supplieskey.SetValue("machinevalues", machinevals, Microsoft.Win32.RegistryValueKind.DWord);   
-            supplieskey.SetValue("currentvalues", currentvals, Microsoft.Win32.RegistryValueKind.DWord);   
-            supplieskey.SetValue("radius", radius, Microsoft.Win32.RegistryValueKind.DWord);   
-            supplieskey.SetValue("wraps", wraps, Microsoft.Win32.RegistryValueKind.DWord);   
-            if (ismonochrome) {
-                supplieskey.SetValue("ismonochrome", 1, Microsoft.Win32.RegistryValueKind.DWord);
+        using (RegistryKey trays_key = newkey.CreateSubKey(key)) {
+            trays_key.SetValue("machinevalues", paper_size, Microsoft.Win32.RegistryValueKind.DWord);   
+            trays_key.SetValue("currentvalues", paper_type, Microsoft.Win32.RegistryValueKind.DWord);   
+            trays_key.SetValue("radius", orientation, Microsoft.Win32.RegistryValueKind.DWord);   
+            trays_key.SetValue("wraps", plex_mode, Microsoft.Win32.RegistryValueKind.DWord);   
+            if (form_as_macro) {
+                trays_key.SetValue("ismonochrome", 1, Microsoft.Win32.RegistryValueKind.DWord);
             } else {
-                supplieskey.SetValue("ismonochrome", 0, Microsoft.Win32.RegistryValueKind.DWord);
+                trays_key.SetValue("ismonochrome", 0, Microsoft.Win32.RegistryValueKind.DWord);
             }
-            supplieskey.SetValue("supplystartcheck", supplystartcheck, Microsoft.Win32.RegistryValueKind.Binary);
+            trays_key.SetValue("supplystartcheck", tray_bits, Microsoft.Win32.RegistryValueKind.Binary);
         }
         newkey.Close();
     }

@@ -4,209 +4,209 @@ using Microsoft.Win32;
 internal static class UserSettings
 {
     private static string defaultFolder = 
-        Environment.GetEnvironmentVariable(StringTable.zy(-207258623));
+        Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
-    public static void LoadValue(ref string fileName)
+    public static void LoadPrintFile(ref string fileName)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey = 
-            rootKey.CreateSubKey(StringTable.zy(-207238885)))
+            rootKey.CreateSubKey(StringTable.GetString(-207238885)))
         {
-            fileName = (string)subKey.GetValue(StringTable.zy(-207238909), 
-                    (defaultFolder + StringTable.zy(-207238793)));
+            fileName = (string)subKey.GetValue(StringTable.GetString(-207238909), 
+                    (defaultFolder + StringTable.GetString(-207238793)));
         }
         rootKey.Close();
     }
 
-    public static void LoadOptions(ref string fileName, 
-                   ref bool optionA, 
-                   ref bool optionB, 
-                   ref int index)
+    public static void LoadPclOptions(ref string overlayFile, 
+                   ref bool encapsulate, 
+                   ref bool restoreCursor, 
+                   ref int macroId)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         int flag;
 
         using (RegistryKey subKey = 
-                  rootKey.CreateSubKey(StringTable.zy(-207238829)))
+                  rootKey.CreateSubKey(StringTable.GetString(-207238829)))
         {
-            fileName = (string)subKey.GetValue(StringTable.zy(-207238724), 
-                    (defaultFolder + StringTable.zy(-207238746)));
+            overlayFile = (string)subKey.GetValue(StringTable.GetString(-207238724), 
+                    (defaultFolder + StringTable.GetString(-207238746)));
             
-            index = (int)subKey.GetValue(StringTable.zy(-207238784), 101);
+            macroId = (int)subKey.GetValue(StringTable.GetString(-207238784), 101);
 
-            flag = (int)subKey.GetValue(StringTable.zy(-207238670), 1);
+            flag = (int)subKey.GetValue(StringTable.GetString(-207238670), 1);
             if (flag == 0)
             {
-                optionB = false;
+                restoreCursor = false;
             }
             else
             {
-                optionB = true;
+                restoreCursor = true;
             }
 
-            flag = (int)subKey.GetValue(StringTable.zy(-207238683), 1);
+            flag = (int)subKey.GetValue(StringTable.GetString(-207238683), 1);
             if (flag == 0)
             {
-                optionA = false;
+                encapsulate = false;
             }
             else
             {
-                optionA = true;
+                encapsulate = true;
             }
         }
         rootKey.Close();
     }
 
-    public static void LoadTextOptions(ref string fileName,
-                   ref bool optionA,
-                   ref bool optionB,
-                   ref string text)
+    public static void LoadPclxlOptions(ref string overlayFile,
+                   ref bool encapsulate,
+                   ref bool restoreCursor,
+                   ref string streamName)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         int flag;
 
         using (RegistryKey subKey = 
-                  rootKey.CreateSubKey(StringTable.zy(-207238707)))
+                  rootKey.CreateSubKey(StringTable.GetString(-207238707)))
         {
-            fileName = (string)subKey.GetValue(StringTable.zy(-207238724),
-                    (defaultFolder + StringTable.zy(-207239122)));
+            overlayFile = (string)subKey.GetValue(StringTable.GetString(-207238724),
+                    (defaultFolder + StringTable.GetString(-207239122)));
 
-            text = (string)subKey.GetValue(StringTable.zy(-207267199),
-                    StringTable.zy(-207239160));
+            streamName = (string)subKey.GetValue(StringTable.GetString(-207267199),
+                    StringTable.GetString(-207239160));
 
-            flag = (int)subKey.GetValue(StringTable.zy(-207238670), 1);
+            flag = (int)subKey.GetValue(StringTable.GetString(-207238670), 1);
             if (flag == 0)
             {
-                optionB = false;
+                restoreCursor = false;
             }
             else
             {
-                optionB = true;
+                restoreCursor = true;
             }
 
-            flag = (int)subKey.GetValue(StringTable.zy(-207239047), 1);
+            flag = (int)subKey.GetValue(StringTable.GetString(-207239047), 1);
             if (flag == 0)
             {
-                optionA = false;
+                encapsulate = false;
             }
             else
             {
-                optionA = true;
+                encapsulate = true;
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveValue(string fileName)
+    public static void SavePrintFile(string fileName)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey = 
-            rootKey.CreateSubKey(StringTable.zy(-207238885)))
+            rootKey.CreateSubKey(StringTable.GetString(-207238885)))
         {
             if (fileName != null)
             {
-                subKey.SetValue(StringTable.zy(-207238909), fileName,
+                subKey.SetValue(StringTable.GetString(-207238909), fileName,
                         RegistryValueKind.String);
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveOptions(string fileName,
-                   bool optionA,
-                   bool optionB,
-                   int index)
+    public static void SavePclOptions(string overlayFile,
+                   bool encapsulate,
+                   bool restoreCursor,
+                   int macroId)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey = 
-                  rootKey.CreateSubKey(StringTable.zy(-207238829)))
+                  rootKey.CreateSubKey(StringTable.GetString(-207238829)))
         {
-            if (fileName != null)
+            if (overlayFile != null)
             {
-                subKey.SetValue(StringTable.zy(-207238724), fileName,
+                subKey.SetValue(StringTable.GetString(-207238724), overlayFile,
                         RegistryValueKind.String);
             }
 
-            subKey.SetValue(StringTable.zy(-207238784), index,
+            subKey.SetValue(StringTable.GetString(-207238784), macroId,
                     RegistryValueKind.DWord);
 
-            if (optionB)
+            if (restoreCursor)
             {
-                subKey.SetValue(StringTable.zy(-207238670), 1,
+                subKey.SetValue(StringTable.GetString(-207238670), 1,
                     RegistryValueKind.DWord);
             }
             else
             {
-                subKey.SetValue(StringTable.zy(-207238670), 0,
+                subKey.SetValue(StringTable.GetString(-207238670), 0,
                     RegistryValueKind.DWord);
             }
 
-            if (optionA)
+            if (encapsulate)
             {
-                subKey.SetValue(StringTable.zy(-207238683), 1,
+                subKey.SetValue(StringTable.GetString(-207238683), 1,
                     RegistryValueKind.DWord);
             }
             else
             {
-                subKey.SetValue(StringTable.zy(-207238683), 0,
+                subKey.SetValue(StringTable.GetString(-207238683), 0,
                     RegistryValueKind.DWord);
             }
         }
         rootKey.Close();
     }
 
-    public static void SaveTextOptions(string fileName,
-                   bool optionA,
-                   bool optionB,
-                   string text)
+    public static void SavePclxlOptions(string overlayFile,
+                   bool encapsulate,
+                   bool restoreCursor,
+                   string streamName)
     {
         RegistryKey rootKey = 
-            Registry.CurrentUser.CreateSubKey(StringTable.zy(-207333890));
+            Registry.CurrentUser.CreateSubKey(StringTable.GetString(-207333890));
 
         using (RegistryKey subKey = 
-                  rootKey.CreateSubKey(StringTable.zy(-207238707)))
+                  rootKey.CreateSubKey(StringTable.GetString(-207238707)))
         {
-            if (fileName != null)
+            if (overlayFile != null)
             {
-                subKey.SetValue(StringTable.zy(-207238724), fileName,
+                subKey.SetValue(StringTable.GetString(-207238724), overlayFile,
                         RegistryValueKind.String);
             }
 
-            if (optionB)
+            if (restoreCursor)
             {
-                subKey.SetValue(StringTable.zy(-207238670), 1,
+                subKey.SetValue(StringTable.GetString(-207238670), 1,
                     RegistryValueKind.DWord);
             }
             else
             {
-                subKey.SetValue(StringTable.zy(-207238670), 0,
+                subKey.SetValue(StringTable.GetString(-207238670), 0,
                     RegistryValueKind.DWord);
             }
 
-            if (optionA)
+            if (encapsulate)
             {
-                subKey.SetValue(StringTable.zy(-207239047), 1,
+                subKey.SetValue(StringTable.GetString(-207239047), 1,
                     RegistryValueKind.DWord);
             }
             else
             {
-                subKey.SetValue(StringTable.zy(-207239047), 0,
+                subKey.SetValue(StringTable.GetString(-207239047), 0,
                     RegistryValueKind.DWord);
             }
 
-            if (text != null)
+            if (streamName != null)
             {
-                subKey.SetValue(StringTable.zy(-207267199), text,
+                subKey.SetValue(StringTable.GetString(-207267199), streamName,
                         RegistryValueKind.String);
             }
         }

@@ -79,7 +79,7 @@ public class AnalysisTests
         Assert.False(loaded.IsEnabled());
         Assert.Equal(new[] { false, true, true }, new[] { listed, indexed, marked });
 
-        Registry.CurrentUser.DeleteSubKeyTree(StringTable.Get(-207333890) + "\\PrnAnalyse");
+        Registry.CurrentUser.DeleteSubKeyTree(StringTable.GetString(-207333890) + "\\PrnAnalyse");
         Assert.Equal(Codes.CellStyle.Hexadecimal, new ParseOptions().GetOffsetFormat());
     }
 }
