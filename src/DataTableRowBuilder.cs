@@ -6,7 +6,7 @@ using System.Windows;
 /// problem or code without a glyph.</summary>
 internal static class DataTableRowBuilder
 {
-    /// <summary>A new log, in the columns that ReportExporter3 writes.</summary>
+    /// <summary>A new log, in the columns that SoftFontReportExporter writes.</summary>
     public static DataTable NewTable()
     {
         DataTable table = new DataTable();

@@ -85,7 +85,7 @@ internal static class StringTable
         { -207239677, "General\\PCLXL" },
         { -207239569, "FlagUsePCLXL" },
 
-        // Settings: symbol sets (RegistrySettings3).
+        // Settings: symbol sets (SymbolSetSettings).
         { -207253977, "SymbolSetGenerate" },
         { -207229796, "FlagBrowse" },
         { -207254013, "DonorFile" },
@@ -99,7 +99,7 @@ internal static class StringTable
         { -207253794, "TypeFlagsDefault" },
         { -207253809, "FolderOutput" },
 
-        // Settings: target printer (RegistrySettings4).
+        // Settings: target printer (TargetSettings).
         { -207278915, "Target" },
         { -207278930, "IndexTarget" },
         { -207278957, "Target\\Network" },

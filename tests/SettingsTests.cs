@@ -71,7 +71,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void RegistrySettings2KeepsValues()
+    public void TrayMapSettingsKeepsValues()
     {
         bool[] trays = { true, false, false, true, false, false, false, false, false, true };
         TrayMapSettings.SaveSettings("PCL", 1, 2, 3, 4, false, 9, trays);
@@ -85,7 +85,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void RegistrySettings3KeepsValues()
+    public void SymbolSetSettingsKeepsValues()
     {
         SymbolSetSettings.SaveFlags(false, true, true, false, true, 0x1234UL, 7UL, "out");
         bool a = true, b = false, c = false, d = true, e = false;
@@ -97,7 +97,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void RegistrySettings4KeepsValues()
+    public void TargetSettingsKeepsValues()
     {
         TargetSettings.SaveEndpoint(2, "127.0.0.1", 9101);
         int index = 0, port = 0;
@@ -108,7 +108,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void RegistrySettings5KeepsValues()
+    public void SoftFontSettingsKeepsValues()
     {
         SoftFontSettings.SaveFontOptions("font.ttf", 3, false, true, false, 42UL);
         string source = null;
