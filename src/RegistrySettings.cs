@@ -4,7 +4,7 @@ using System;
 /// registry.</summary>
 internal static class RegistrySettings
 {
-    static string strArgument = Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
+    static string defaultFolder = Environment.GetEnvironmentVariable(StringTable.GetString(-207258623));
 
     /// <summary>Loads a stored index and its text; the text defaults to a
     /// value built from an environment variable.</summary>
@@ -15,7 +15,7 @@ internal static class RegistrySettings
         using (Microsoft.Win32.RegistryKey key = RegistryKey.CreateSubKey(SoftwareKey))
         {
             numPageSize = (int)key.GetValue(StringTable.GetString(-207240114), 0);
-            strPageSizeText = (string)key.GetValue(StringTable.GetString(-207240003), strArgument + StringTable.GetString(-207240030));
+            strPageSizeText = (string)key.GetValue(StringTable.GetString(-207240003), defaultFolder + StringTable.GetString(-207240030));
         }
         RegistryKey.Close();
     }
