@@ -301,7 +301,7 @@ static class FontFileReader
       {
         result = false;
         MessageBox.Show(messageStart + " incorrectly sized - expected " +
-                        "fewer than 255 codes " +
+                        "fewer than 255 blocks " +
                         "but found " + lastCode +
                         "." + messageEnd,
                         "Problem",
