@@ -864,7 +864,7 @@ internal sealed class PclStreamParser
 				parseState.SetEscape(action);
 				parseState.SetStrikeout(stateFlag);
 				parseState.SetMetrics(prefixLen, paramChar, groupChar);
-				stopAnalysis = RecordSerializer.ApplyRowChanges(combined, seqComplete, value, seqOffset, analysisLen, (long)fileOffset, parseState, reportTable, cellStyle);
+				stopAnalysis = RecordSerializer.ApplyRowChanges(combined, seqComplete, value, seqOffset, analysisLen, fileOffset, parseState, reportTable, cellStyle);
 				action = parseState.GetEscape();
 				msgKind = parseState.GetTerminator();
 				if (action == Codes.ActionKind.Transient)
@@ -1339,7 +1339,7 @@ internal sealed class PclStreamParser
 			if (mode == OutputSink.OutputMode.Analysis)
 			{
 				parseState.SetEscape(action);
-				stopAnalysis = RecordSerializer.ApplyRowChanges(false, true, -1, bufOffset, 2, (long)fileOffset, parseState, reportTable, cellStyle);
+				stopAnalysis = RecordSerializer.ApplyRowChanges(false, true, -1, bufOffset, 2, fileOffset, parseState, reportTable, cellStyle);
 				action = parseState.GetEscape();
 				msgKind = parseState.GetTerminator();
 			}

@@ -168,7 +168,7 @@ static class RecordSerializer
                         reader.Read(buffer, 0, count);
 
                         // Write an escape prefix when the sequence does not start with one.
-                        if (buffer[0] != (byte)0x1B)
+                        if (buffer[0] != 0x1B)
                         {
                             prefixLength = 0;
                             first = 0x20;

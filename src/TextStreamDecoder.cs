@@ -240,7 +240,7 @@ internal sealed class TextStreamDecoder
 
                 ReportWriter.AddRow(table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207259271), string.Empty, StringTable.GetString(-207284375));
 
-                CodePageWriter.WriteSequenceRun(table, Codes.MessageKind.None, state, Codes.LanguageKind.HPGL2, buffer, fileOffset, bufRemaining, ref bufRemaining, ref bufPosition, ref dummy, true, false, false, (byte)27, StringTable.GetString(-207284407), 0, byteKind, (byte)substituteCode, encodingMap, cellStyle, rowLevel);
+                CodePageWriter.WriteSequenceRun(table, Codes.MessageKind.None, state, Codes.LanguageKind.HPGL2, buffer, fileOffset, bufRemaining, ref bufRemaining, ref bufPosition, ref dummy, true, false, false, 27, StringTable.GetString(-207284407), 0, byteKind, (byte)substituteCode, encodingMap, cellStyle, rowLevel);
             }
         }
 
