@@ -529,7 +529,7 @@ internal sealed class BinaryLogDecoder
                 AddField(offset + 16 + pos, StringTable.GetString(-207285744), Hex32(longValue));
 
                 uint tableOffset = ReadUInt32(dataOffset + 20 + pos);
-                uint absOffset = (uint)(tableBase + (long)tableOffset);
+                uint absOffset = (uint)(tableBase + tableOffset);
 
                 if (tableOffset == 0)
                     AddField(offset + 20 + pos, StringTable.GetString(-207285638), StringTable.GetString(-207297824));
@@ -546,11 +546,11 @@ internal sealed class BinaryLogDecoder
                 else
                 {
                     padLen = 4 - padLen;
-                    uint paddedLen = (uint)(tableLen + (long)padLen);
+                    uint paddedLen = (uint)(tableLen + padLen);
                     AddField(offset + 24 + pos, StringTable.GetString(-207285693), tableLen.ToString() + StringTable.GetString(-207285583) + paddedLen.ToString() + StringTable.GetString(-207337482));
                 }
 
-                if ((long)tableOffset > segSize || (long)(tableOffset + tableLen) > segSize)
+                if (tableOffset > segSize || tableOffset + tableLen > segSize)
                     ReportError(StringTable.GetString(-207285608), string.Empty, string.Empty);
             }
         }

@@ -269,7 +269,7 @@ internal sealed partial class FontDataParser {
 	private void ProcessDescriptor(ref int bufRem, ref int bufOffset) {
 		ReportWriter.AddRow(this.table, Codes.MessageKind.None, this.cellStyle, this.baseOffset + bufOffset, this.column, StringTable.GetString(-207261681), StringTable.GetString(-207257675) + this.descriptorSize + StringTable.GetString(-207257694), StringTable.GetString(-207260690));
 		if (this.showBinary) {
-			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, (int)this.descriptorSize, string.Empty, true, false, true, this.cellStyle, this.column);
+			CodePageWriter.WriteBinaryData(this.table, Codes.MessageKind.None, this.buffer, this.baseOffset, bufOffset, this.descriptorSize, string.Empty, true, false, true, this.cellStyle, this.column);
 		}
 		ReportWriter.AddRow(this.table, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207260715), string.Empty, this.descriptorSize.ToString());
 		this.glyphFormat = (GlyphFormat)this.buffer[bufOffset + 1];
