@@ -98,7 +98,7 @@ internal static class BinaryFormat
         if (filled)
             Write(writer, Position(x, y) + Box(width, height));
         else
-            WriteRectangle(writer, x, y, width, height, (short)4);
+            WriteRectangle(writer, x, y, width, height, 4);
     }
 
     /// <summary>An outlined rectangle with rules of the given thickness.</summary>

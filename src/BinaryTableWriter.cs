@@ -42,7 +42,7 @@ static void WriteStart(BinaryWriter bin_w, Int32 paper, Int32 paperType, Int32 o
   }
 static void WriteEnd(BinaryWriter bin_w, Boolean use_macro)
   {
-   BinaryFormat.WriteJobTrailer(bin_w, use_macro, (Int16)1);
+   BinaryFormat.WriteJobTrailer(bin_w, use_macro, 1);
 
    return;
   }
@@ -50,48 +50,48 @@ static void WriteFrame(BinaryWriter bin_w, Boolean use_macro)
   {
    if (use_macro)
      {
-      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.StartDefinition);
+      BinaryFormat.WriteMacroControl(bin_w, 1, BinaryFormat.DrawMode.StartDefinition);
      }
 
    // Construct header block 1.
    Int16 pos_x = 758;
    Int16 pos_y = 600;
    BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207281009));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207257059));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207257059));
 
    // Construct header block 2.
    pos_y = 1350;
    BinaryFormat.WriteFont(bin_w, true, String.Empty, StringTable.GetString(-207256968));
 
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256969));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207256969));
    pos_y += 600;
 
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256998));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207256998));
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207257016));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207257016));
 
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207260971));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207260971));
 
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256898));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207256898));
    pos_y += 600;
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256926));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207256926));
 
    // Construct header block 3.
    pos_x = 2458;
    pos_y = 4550;
    BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207256938));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207256840));
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207256840));
 
    // Construct header block 4.
    pos_x = 2200;
    pos_y -= 400;
-   BinaryFormat.WriteRectangle(bin_w, pos_x, pos_y, (Int16)300, (Int16)2000, (Int16)3);
+   BinaryFormat.WriteRectangle(bin_w, pos_x, pos_y, 300, 2000, 3);
 
    if (use_macro)
      {
-      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.StopDefinition);
+      BinaryFormat.WriteMacroControl(bin_w, 1, BinaryFormat.DrawMode.StopDefinition);
      }
 
    return;
@@ -108,7 +108,7 @@ static void WriteEntry(BinaryWriter bin_w,
 
    if (use_macro)
      {
-      BinaryFormat.WriteMacroControl(bin_w, (Int16)1, BinaryFormat.DrawMode.Call);
+      BinaryFormat.WriteMacroControl(bin_w, 1, BinaryFormat.DrawMode.Call);
      }
    else
      {
@@ -118,50 +118,50 @@ static void WriteEntry(BinaryWriter bin_w,
    Int16 pos_y = 1350;
 
    BinaryFormat.WriteFont(bin_w, true, StringTable.GetString(-207281007), StringTable.GetString(-207256881));
-   BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, ordinal.ToString() + StringTable.GetString(-207236649) + total.ToString());
+   BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, ordinal.ToString() + StringTable.GetString(-207236649) + total.ToString());
    pos_y = (Int16)(pos_y + 600);
 
    if (paper >= PaperTable.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207276368));
      }
    else
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, PaperTable.GetCode(paper));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, PaperTable.GetCode(paper));
      }
    pos_y = (Int16)(pos_y + 600);
 
    if (paperType >= KindTable.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207276368));
      }
    else if (KindTable.GetKind(paperType) == KindTable.EntryKind.NotSet)
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207317899));
      }
    else
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, KindTable.GetName(paperType));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, KindTable.GetName(paperType));
      }
    pos_y = (Int16)(pos_y + 600);
 
    if (orientation >= FontMetrics.GetCount())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207276368));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207276368));
      }
    else
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, FontMetrics.GetName(orientation));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, FontMetrics.GetName(orientation));
      }
    pos_y = (Int16)(pos_y + 600);
 
    if (tray == TrayTable.GetNoTrayId())
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, StringTable.GetString(-207317899));
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, StringTable.GetString(-207317899));
      }
    else
      {
-      BinaryFormat.WriteText(bin_w, pos_x, pos_y, (Int16)0, tray.ToString());
+      BinaryFormat.WriteText(bin_w, pos_x, pos_y, 0, tray.ToString());
      }
 
    BinaryFormat.WriteFormFeed(bin_w);

@@ -38,7 +38,7 @@ internal static class LabelPrinter
 
     private static void WriteJobEnd(BinaryWriter writer, bool useMacro)
     {
-        BinaryFormat.WriteJobTrailer(writer, useMacro, (short)1);
+        BinaryFormat.WriteJobTrailer(writer, useMacro, 1);
     }
 
     private static void DrawTemplate(BinaryWriter writer,
@@ -56,34 +56,34 @@ internal static class LabelPrinter
 
         if (asMacro)
         {
-            BinaryFormat.WriteMacroControl(writer, (short)1, BinaryFormat.DrawMode.StartDefinition);
+            BinaryFormat.WriteMacroControl(writer, 1, BinaryFormat.DrawMode.StartDefinition);
         }
 
         posX = (short)(600 - offset);
-        posY = (short)600;
+        posY = 600;
 
         BinaryFormat.WriteHorizontalRule(writer, posX, posY, lengthX, thickness);
         posX += 600;
 
         for (int i = 0; i < countX; i++)
         {
-            BinaryFormat.WriteVerticalRule(writer, posX, posY, (short)120, thickness);
+            BinaryFormat.WriteVerticalRule(writer, posX, posY, 120, thickness);
             posX += 600;
         }
 
         posX = (short)(600 - offset);
-        posY = (short)600;
+        posY = 600;
 
         BinaryFormat.WriteVerticalRule(writer, posX, posY, lengthY, thickness);
         posY += 600;
 
         for (int j = 0; j < countY; j++)
         {
-            BinaryFormat.WriteHorizontalRule(writer, posX, posY, (short)120, thickness);
+            BinaryFormat.WriteHorizontalRule(writer, posX, posY, 120, thickness);
             posY += 600;
         }
 
-        BinaryFormat.WriteVerticalRule(writer, (short)0, (short)600, lengthY, thickness);
+        BinaryFormat.WriteVerticalRule(writer, 0, 600, lengthY, thickness);
 
         fontSize = (short)(10.0f * scale);
         lineStep = (short)((600.0f * scale) / 8);
@@ -91,72 +91,72 @@ internal static class LabelPrinter
             StringTable.GetString(-207297173) + fontSize + StringTable.GetString(-207238205));
 
         posX = (short)(840 - offset);
-        posY = (short)(1440);
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238607));
+        posY = 1440;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238607));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207260971));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207260971));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238617));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238617));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238646));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238646));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238530));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238530));
 
         posY = (short)(1440 + (600.0f * scale));
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238548));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238548));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238508));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238508));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237831));
-
-        posY += lineStep;
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237871));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237820));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237651));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238127));
-        posY += lineStep;
-        posY += lineStep;
-
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238079));
-
-        posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237906));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237831));
 
         posY += lineStep;
         posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237871));
 
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237317));
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237820));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237651));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238127));
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238079));
+
+        posY += lineStep;
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237906));
+
+        posY += lineStep;
+        posY += lineStep;
+
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237317));
 
         posY += lineStep;
 
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237268));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237268));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237231));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237231));
 
         posY += lineStep;
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237184));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237184));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207237515));
+        BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207237515));
 
         if (asMacro)
         {
-            BinaryFormat.WriteMacroControl(writer, (short)0, BinaryFormat.DrawMode.StopDefinition);
+            BinaryFormat.WriteMacroControl(writer, 0, BinaryFormat.DrawMode.StopDefinition);
         }
     }
 
@@ -168,7 +168,7 @@ internal static class LabelPrinter
     {
         if (useMacro)
         {
-            BinaryFormat.WriteMacroControl(writer, (short)1, BinaryFormat.DrawMode.Call);
+            BinaryFormat.WriteMacroControl(writer, 1, BinaryFormat.DrawMode.Call);
         }
         else
         {
@@ -205,19 +205,19 @@ internal static class LabelPrinter
            StringTable.GetString(-207297183) + (120 / size) + StringTable.GetString(-207237546));
 
         posX = (short)(840.0f + (600.0f * scale) - offset);
-        posY = (short)(1440);
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, PaperTable.GetCode(paperIndex));
+        posY = 1440;
+        BinaryFormat.WriteText(writer, posX, posY, 0, PaperTable.GetCode(paperIndex));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, FontMetrics.GetName(orientation));
+        BinaryFormat.WriteText(writer, posX, posY, 0, FontMetrics.GetName(orientation));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0, 
+        BinaryFormat.WriteText(writer, posX, posY, 0, 
             ((sizeX * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) +
             (sizeX * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453)));
 
         posY += lineStep;
-        BinaryFormat.WriteText(writer, posX, posY, (short)0,
+        BinaryFormat.WriteText(writer, posX, posY, 0,
             ((sizeY * 0.042333333333333334).ToString(StringTable.GetString(-207238271)) + StringTable.GetString(-207237561) +
             (sizeY * 0.0016666666666666668).ToString(StringTable.GetString(-207297030)) + StringTable.GetString(-207237453)));
 
@@ -225,11 +225,11 @@ internal static class LabelPrinter
 
         if (caption == string.Empty)
         {
-            BinaryFormat.WriteText(writer, posX, posY, (short)0, StringTable.GetString(-207238398));
+            BinaryFormat.WriteText(writer, posX, posY, 0, StringTable.GetString(-207238398));
         }
         else
         {
-            BinaryFormat.WriteText(writer, posX, posY, (short)0, caption);
+            BinaryFormat.WriteText(writer, posX, posY, 0, caption);
         }
 
         BinaryFormat.WriteFont(writer, true, StringTable.GetString(-207281007), StringTable.GetString(-207237461));
@@ -237,19 +237,19 @@ internal static class LabelPrinter
         posY = 840;
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, 0, posY, 0, StringTable.GetString(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207240934).Substring(0, size));
-        BinaryFormat.WritePrintDirection(writer, (short)180);
+        BinaryFormat.WriteText(writer, 0, posY, 0, StringTable.GetString(-207240934).Substring(0, size));
+        BinaryFormat.WritePrintDirection(writer, 180);
 
         posY = (short)((sizeY - 840) - 600);
         size = (short)((sizeX * 10) / 600);
 
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207237475).Substring(0, size));
+        BinaryFormat.WriteText(writer, 0, posY, 0, StringTable.GetString(-207237475).Substring(0, size));
 
         posY += 120;
-        BinaryFormat.WriteText(writer, (short)0, posY, (short)0, StringTable.GetString(-207240934).Substring(0, size));
+        BinaryFormat.WriteText(writer, 0, posY, 0, StringTable.GetString(-207240934).Substring(0, size));
 
         posX = boxX;
         posY = (short)(((sizeY - 600) / 2) - 300);
@@ -264,21 +264,21 @@ internal static class LabelPrinter
         short posX = x;
         short posY = y;
 
-        BinaryFormat.WriteRectangle(writer, posX, posY, (short)600, (short)600, false);
+        BinaryFormat.WriteRectangle(writer, posX, posY, 600, 600, false);
 
         posX += 200;
         posY += 200;
 
-        BinaryFormat.WriteRectangle(writer, posX, posY, (short)200, (short)200, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, 200, 200, true);
 
         posX = (short)(x + 280);
         posY = y;
 
-        BinaryFormat.WriteRectangle(writer, posX, posY, (short)200, (short)40, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, 200, 40, true);
 
         posX = x;
         posY = (short)(y + 280);
 
-        BinaryFormat.WriteRectangle(writer, posX, posY, (short)40, (short)200, true);
+        BinaryFormat.WriteRectangle(writer, posX, posY, 40, 200, true);
     }
 }

@@ -6,7 +6,7 @@ internal static class OperatorEncoder
 {
 	public static readonly byte[] ZeroPadding = new byte[3];
 
-	public static readonly byte[] FillMarker = new byte[2] { (byte)0xFF, (byte)0x00 };
+	public static readonly byte[] FillMarker = new byte[2] { 0xFF, 0x00 };
 
 	public static readonly short[] RegularGlyphWidths = new short[]
 		{
@@ -34,19 +34,19 @@ internal static class OperatorEncoder
 
 	public static void AppendFloatOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, float value)
 	{
-		buffer[pos++] = (byte)0xC5;
+		buffer[pos++] = 0xC5;
 		byte[] bytes = BitConverter.GetBytes(value);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		buffer[pos++] = bytes[2];
 		buffer[pos++] = bytes[3];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendFloatPairOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, float first, float second)
 	{
-		buffer[pos++] = (byte)0xD5;
+		buffer[pos++] = 0xD5;
 
 		byte[] bytes = BitConverter.GetBytes(first);
 		buffer[pos++] = bytes[0];
@@ -60,24 +60,24 @@ internal static class OperatorEncoder
 		buffer[pos++] = bytes[2];
 		buffer[pos++] = bytes[3];
 		
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendShortOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short value)
 	{
-		buffer[pos++] = (byte)0xC3;
+		buffer[pos++] = 0xC3;
 		byte[] bytes = BitConverter.GetBytes(value);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendShortArrayOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short count, short[] values)
 	{
-		buffer[pos++] = (byte)0xCB;
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xCB;
+		buffer[pos++] = 0xC1;
 		byte[] bytes = BitConverter.GetBytes(count);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
@@ -87,13 +87,13 @@ internal static class OperatorEncoder
 			buffer[pos++] = bytes[1];
 		}
 		
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendFourShortOperands(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short first, short second, short third, short fourth)
 	{
-		buffer[pos++] = (byte)0xE3;
+		buffer[pos++] = 0xE3;
 		byte[] bytes = BitConverter.GetBytes(first);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
@@ -110,35 +110,35 @@ internal static class OperatorEncoder
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendShortPairOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short first, short second)
 	{
-		buffer[pos++] = (byte)0xD3;
+		buffer[pos++] = 0xD3;
 		byte[] bytes = BitConverter.GetBytes(first);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		bytes = BitConverter.GetBytes(second);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendByteOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, byte value)
 	{
-		buffer[pos++] = (byte)0xC0;
+		buffer[pos++] = 0xC0;
 		buffer[pos++] = value;
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendTaggedShortArray(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short count, short[] values)
 	{
-		buffer[pos++] = (byte)0xC8;
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xC8;
+		buffer[pos++] = 0xC1;
 		byte[] bytes = BitConverter.GetBytes(count);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
@@ -146,28 +146,28 @@ internal static class OperatorEncoder
 			bytes = BitConverter.GetBytes(values[i]);
 			buffer[pos++] = bytes[0];
 		}
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendByteArrayOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short count, byte[] values)
 	{
-		buffer[pos++] = (byte)0xC8;
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xC8;
+		buffer[pos++] = 0xC1;
 		byte[] bytes = BitConverter.GetBytes(count);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		for (int i = 0; i < count; i++) {
 			buffer[pos++] = values[i];
 		}
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendStringOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, string text)
 	{
-		buffer[pos++] = (byte)0xC8;
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xC8;
+		buffer[pos++] = 0xC1;
 		byte[] bytes;
 		short length = (short)text.Length;
 		bytes = BitConverter.GetBytes(length);
@@ -176,24 +176,24 @@ internal static class OperatorEncoder
 		for (int i = 0; i < length; i++) {
 			buffer[pos++] = (byte)text[i];
 		}
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendUShortOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, ushort value)
 	{
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xC1;
 		byte[] bytes = BitConverter.GetBytes(value);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendUShortArrayOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, short count, ushort[] values)
 	{
-		buffer[pos++] = (byte)0xC9;
-		buffer[pos++] = (byte)0xC1;
+		buffer[pos++] = 0xC9;
+		buffer[pos++] = 0xC1;
 		byte[] bytes = BitConverter.GetBytes(count);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
@@ -202,13 +202,13 @@ internal static class OperatorEncoder
 			buffer[pos++] = bytes[0];
 			buffer[pos++] = bytes[1];
 		}
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendFourUShortOperands(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, ushort first, ushort second, ushort third, ushort fourth)
 	{
-		buffer[pos++] = (byte)0xE1;
+		buffer[pos++] = 0xE1;
 		byte[] bytes = BitConverter.GetBytes(first);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
@@ -224,32 +224,32 @@ internal static class OperatorEncoder
 		bytes = BitConverter.GetBytes(fourth);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendUShortPairOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, ushort first, ushort second)
 	{
-		buffer[pos++] = (byte)0xD1;
+		buffer[pos++] = 0xD1;
 		byte[] bytes = BitConverter.GetBytes(first);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		bytes = BitConverter.GetBytes(second);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
 	public static void AppendUIntOperand(ref byte[] buffer, ref int pos, FontEncoder.OperandCode attribute, uint value)
 	{
-		buffer[pos++] = (byte)0xC2;
+		buffer[pos++] = 0xC2;
 		byte[] bytes = BitConverter.GetBytes(value);
 		buffer[pos++] = bytes[0];
 		buffer[pos++] = bytes[1];
 		buffer[pos++] = bytes[2];
 		buffer[pos++] = bytes[3];
-		buffer[pos++] = (byte)0xF8;
+		buffer[pos++] = 0xF8;
 		buffer[pos++] = (byte)attribute;
 	}
 
@@ -257,10 +257,10 @@ internal static class OperatorEncoder
 	{
 		byte[] bytes = BitConverter.GetBytes(value);
 		if (value < 256) {
-			buffer[pos++] = (byte)0xFB;
+			buffer[pos++] = 0xFB;
 			buffer[pos++] = bytes[0];
 		} else {
-			buffer[pos++] = (byte)0xFA;
+			buffer[pos++] = 0xFA;
 			buffer[pos++] = bytes[0];
 			buffer[pos++] = bytes[1];
 			buffer[pos++] = bytes[2];
@@ -408,7 +408,7 @@ internal static class OperatorEncoder
 				AppendStringOperand(ref buffer, ref pos, FontEncoder.OperandCode.MediaType, KindTable.GetName(kindIndex));
 			}
 			if (isDefault) {
-				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.SimplexPageMode, (byte)0);
+				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.SimplexPageMode, 0);
 			}
 		}
 
@@ -417,15 +417,15 @@ internal static class OperatorEncoder
 			byte duplexMode = FormatTable.GetCode(formatIndex, isLandscape);
 			AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DuplexPageMode, duplexMode);
 			if (frontSide) {
-				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DuplexPageSide, (byte)0);
+				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DuplexPageSide, 0);
 			} else {
-				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DuplexPageSide, (byte)1);
+				AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DuplexPageSide, 1);
 			}
 		}
 
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.BeginPage);
 
-		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.PageOrigin, (ushort)0, (ushort)0);
+		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.PageOrigin, 0, 0);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.SetPageOrigin);
 
 		writer.Write(buffer, 0, pos);
@@ -456,12 +456,12 @@ internal static class OperatorEncoder
 		writer.Write(text.ToCharArray(), 0, text.Length);
 
 		int pos = 0;
-		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.Measure, (byte)0);
-		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.UnitsPerMeasure, (ushort)600, (ushort)600); // Units of Measure
-		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.ErrorReport, (byte)2);
+		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.Measure, 0);
+		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.UnitsPerMeasure, 600, 600); // Units of Measure
+		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.ErrorReport, 2);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.BeginSession);
-		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.SourceType, (byte)0);
-		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DataOrg, (byte)1);
+		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.SourceType, 0);
+		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.DataOrg, 1);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.OpenDataSource);
 		writer.Write(buffer, 0, pos);
 	}
@@ -478,15 +478,15 @@ internal static class OperatorEncoder
 		
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.CloseDataSource);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.EndSession);
-		buffer[pos++] = (byte)27;
-		buffer[pos++] = (byte)37;
-		buffer[pos++] = (byte)45;
-		buffer[pos++] = (byte)49;
-		buffer[pos++] = (byte)50;
-		buffer[pos++] = (byte)51;
-		buffer[pos++] = (byte)52;
-		buffer[pos++] = (byte)53;
-		buffer[pos++] = (byte)88;
+		buffer[pos++] = 27;
+		buffer[pos++] = 37;
+		buffer[pos++] = 45;
+		buffer[pos++] = 49;
+		buffer[pos++] = 50;
+		buffer[pos++] = 51;
+		buffer[pos++] = 52;
+		buffer[pos++] = 53;
+		buffer[pos++] = 88;
 		writer.Write(buffer, 0, pos);
 	}
 
@@ -527,33 +527,33 @@ internal static class OperatorEncoder
 			pos = 0;
 		}
 
-		buffer[pos++] = (byte)0x29;
-		buffer[pos++] = (byte)0x20;
-		buffer[pos++] = (byte)0x48;
-		buffer[pos++] = (byte)0x50;
-		buffer[pos++] = (byte)0x2D;
-		buffer[pos++] = (byte)0x50;
-		buffer[pos++] = (byte)0x43;
-		buffer[pos++] = (byte)0x4C;
-		buffer[pos++] = (byte)0x20;
-		buffer[pos++] = (byte)0x58;
-		buffer[pos++] = (byte)0x4C;
-		buffer[pos++] = (byte)0x3B;
-		buffer[pos++] = (byte)0x32;
-		buffer[pos++] = (byte)0x3B;
-		buffer[pos++] = (byte)0x30;
-		buffer[pos++] = (byte)0x3B;
-		buffer[pos++] = (byte)0x63;
-		buffer[pos++] = (byte)0x6F;
-		buffer[pos++] = (byte)0x6D;
-		buffer[pos++] = (byte)0x6D;
-		buffer[pos++] = (byte)0x65;
-		buffer[pos++] = (byte)0x6E;
-		buffer[pos++] = (byte)0x74;
-		buffer[pos++] = (byte)10;
+		buffer[pos++] = 0x29;
+		buffer[pos++] = 0x20;
+		buffer[pos++] = 0x48;
+		buffer[pos++] = 0x50;
+		buffer[pos++] = 0x2D;
+		buffer[pos++] = 0x50;
+		buffer[pos++] = 0x43;
+		buffer[pos++] = 0x4C;
+		buffer[pos++] = 0x20;
+		buffer[pos++] = 0x58;
+		buffer[pos++] = 0x4C;
+		buffer[pos++] = 0x3B;
+		buffer[pos++] = 0x32;
+		buffer[pos++] = 0x3B;
+		buffer[pos++] = 0x30;
+		buffer[pos++] = 0x3B;
+		buffer[pos++] = 0x63;
+		buffer[pos++] = 0x6F;
+		buffer[pos++] = 0x6D;
+		buffer[pos++] = 0x6D;
+		buffer[pos++] = 0x65;
+		buffer[pos++] = 0x6E;
+		buffer[pos++] = 0x74;
+		buffer[pos++] = 10;
 
-		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.UnitsPerMeasure, (ushort)600, (ushort)600); // Units of Measure
-		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.Measure, (byte)0);
+		AppendUShortPairOperand(ref buffer, ref pos, FontEncoder.OperandCode.UnitsPerMeasure, 600, 600); // Units of Measure
+		AppendByteOperand(ref buffer, ref pos, FontEncoder.OperandCode.Measure, 0);
 		AppendCommand(ref buffer, ref pos, Command.CommandChar.SetPageScale);
 
 		FlushBuffer(writer, inStream, buffer, ref pos);

@@ -64,62 +64,62 @@ static class RecordStreamWriter {
         if (asStream) {
             OperatorEncoder.WriteHeaderBlock(writer, true, StringTable.GetString(-207280482));  // begin stream
         }
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorSpace, (byte)1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorSpace, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetColorSpace);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullBrush, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullBrush, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPenSource);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PenWidth, (byte)8);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PenWidth, 8);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPenWidth);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // outer box
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.NewPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)700, (short)1050);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 700, 1050);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursor);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)0, (short)250);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 0, 250);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)3600, (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 3600, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)4000);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, 4000);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-3600), (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, -3600, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-4000));
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, -4000);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // inner box
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.NewPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)700, (short)1050);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 700, 1050);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursor);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)200, (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 200, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursorRel);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)3200, (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 3200, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)4500);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, 4500);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-3200), (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, -3200, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-4500));
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, -4500);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // top left corner
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, (byte)224);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, 224);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.NewPath);
-        OperatorEncoder.AppendFourShortOperands(ref buf, ref bufLen, OperandCode.BoundingBox, (short)700, (short)1050, (short)1100, (short)1550);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.StartPoint, (short)900, (short)1050);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)700, (short)1300);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, (byte)1);
+        OperatorEncoder.AppendFourShortOperands(ref buf, ref bufLen, OperandCode.BoundingBox, 700, 1050, 1100, 1550);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.StartPoint, 900, 1050);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 700, 1300);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ArcPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)200, (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 200, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)(-250));
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, -250);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
@@ -133,22 +133,22 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendFourShortOperands(ref buf, ref bufLen, OperandCode.BoundingBox, posX, posY, (short)(posX + 400), (short)(posY + 500));
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.StartPoint, (short)(posX + 200), (short)(posY + 500));
         OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(posX + 400), (short)(posY + 250));
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, (byte)1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ArcDirection, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ArcPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)(-200), (short)0);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, -200, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, (short)0, (short)250);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.EndPoint, 0, 250);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.LineRelPath);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.PaintPath);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // horizontal grid lines
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullBrush, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullBrush, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PenWidth, (byte)1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PenWidth, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPenWidth);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.NewPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)700, (short)1050);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 700, 1050);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursor);
         posX = 0;
         posY = 500;
@@ -170,7 +170,7 @@ static class RecordStreamWriter {
 
         // vertical grid lines
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.NewPath);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, (short)700, (short)1050);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.Point, 700, 1050);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetCursor);
         posX = 400;
         posY = 0;
@@ -190,26 +190,26 @@ static class RecordStreamWriter {
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // shading pattern for the highlighted rows
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorSpace, (byte)1);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PaletteDepth, (byte)2);
-        OperatorEncoder.AppendByteArrayOperand(ref buf, ref bufLen, OperandCode.PaletteData, (short)2, OperatorEncoder.FillMarker);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorSpace, 1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PaletteDepth, 2);
+        OperatorEncoder.AppendByteArrayOperand(ref buf, ref bufLen, OperandCode.PaletteData, 2, OperatorEncoder.FillMarker);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetColorSpace);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullPen, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.NullPen, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPenSource);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.TxMode, (byte)1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.TxMode, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPatternTxMode);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorMapping, (byte)1);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorDepth, (byte)0);
-        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.SourceWidth, (ushort)24);
-        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.SourceHeight, (ushort)24);
-        OperatorEncoder.AppendUShortPairOperand(ref buf, ref bufLen, OperandCode.DestinationSize, (ushort)24, (ushort)24);
-        OperatorEncoder.AppendShortOperand(ref buf, ref bufLen, OperandCode.PatternDefineID, (short)1);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PatternPersistence, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorMapping, 1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.ColorDepth, 0);
+        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.SourceWidth, 24);
+        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.SourceHeight, 24);
+        OperatorEncoder.AppendUShortPairOperand(ref buf, ref bufLen, OperandCode.DestinationSize, 24, 24);
+        OperatorEncoder.AppendShortOperand(ref buf, ref bufLen, OperandCode.PatternDefineID, 1);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PatternPersistence, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.BeginRastPattern);
-        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.StartLine, (ushort)0);
-        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.BlockHeight, (ushort)24);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.CompressMode, (byte)0);
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PadBytesMultiple, (byte)1);
+        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.StartLine, 0);
+        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.BlockHeight, 24);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.CompressMode, 0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.PadBytesMultiple, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.ReadRastPattern);
         OperatorEncoder.AppendIntOperand(ref buf, ref bufLen, 72);
         byte[] patternRows = { 0, 12, 0, 0, 192, 192, 12, 0, 12, 192, 0, 0, 12, 0, 12, 0, 192, 192 };
@@ -224,8 +224,8 @@ static class RecordStreamWriter {
             }
         }
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.EndRastPattern);
-        OperatorEncoder.AppendShortOperand(ref buf, ref bufLen, OperandCode.PatternSelectID, (short)1);
-        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.PatternOrigin, (short)0, (short)0);
+        OperatorEncoder.AppendShortOperand(ref buf, ref bufLen, OperandCode.PatternSelectID, 1);
+        OperatorEncoder.AppendShortPairOperand(ref buf, ref bufLen, OperandCode.PatternOrigin, 0, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         posX = 900;
         posY = 1300;
@@ -239,13 +239,13 @@ static class RecordStreamWriter {
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.Rectangle);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, (byte)128);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, 128);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         OperatorEncoder.FlushBuffer(writer, asStream, buf, ref bufLen);
 
         // row and column headings
         float size = 6;
-        OperatorEncoder.WriteFontLine(writer, asStream, 6f, (ushort)629, StringTable.GetString(-207316628));
+        OperatorEncoder.WriteFontLine(writer, asStream, 6f, 629, StringTable.GetString(-207316628));
         posX = 766;
         posY = 1200;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280936));
@@ -253,7 +253,7 @@ static class RecordStreamWriter {
         posY = 5450;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280938));
         size = 10;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207316628));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, 629, StringTable.GetString(-207316628));
         posX = 870;
         posY = 1200;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, StringTable.GetString(-207280509));
@@ -288,7 +288,7 @@ static class RecordStreamWriter {
 
         // captions
         size = 12;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207296663));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, 629, StringTable.GetString(-207296663));
         posX = 700;
         posY = 450;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234691));
@@ -309,7 +309,7 @@ static class RecordStreamWriter {
         posY += 150;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207234634) + 600 + StringTable.GetString(-207234655));
         size = 6;
-        OperatorEncoder.WriteFontLine(writer, asStream, size, (ushort)629, StringTable.GetString(-207296663));
+        OperatorEncoder.WriteFontLine(writer, asStream, size, 629, StringTable.GetString(-207296663));
         posX = 2300;
         posY = 5850;
         OperatorEncoder.WriteGlyphRun(writer, asStream, OperatorEncoder.BoldGlyphWidths, size, posX, posY, StringTable.GetString(-207280252));
@@ -339,9 +339,9 @@ static class RecordStreamWriter {
         if ((indxPaperType < KindTable.GetCount()) && (KindTable.GetKind(indxPaperType) != KindTable.EntryKind.NotSet)) {
             OperatorEncoder.AppendStringOperand(ref buf, ref bufLen, OperandCode.MediaType, KindTable.GetName(indxPaperType));
         }
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.SimplexPageMode, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.SimplexPageMode, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.BeginPage);
-        OperatorEncoder.AppendUShortPairOperand(ref buf, ref bufLen, OperandCode.PageOrigin, (ushort)0, (ushort)0);
+        OperatorEncoder.AppendUShortPairOperand(ref buf, ref bufLen, OperandCode.PageOrigin, 0, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetPageOrigin);
         if (formAsStream) {
             // run the stored grid
@@ -355,11 +355,11 @@ static class RecordStreamWriter {
             WriteGridOverlay(writer, false);
         }
         size = 12;
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         writer.Write(buf, 0, bufLen);
         bufLen = 0;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, 629, StringTable.GetString(-207316628));
         posX = 1400;
         posY = 450;
         if (downloadFont) {
@@ -384,11 +384,11 @@ static class RecordStreamWriter {
             OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, symSetText + StringTable.GetString(-207313466) + symSetName + StringTable.GetString(-207337482) + offsetText);
         }
         size = 8;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, 629, StringTable.GetString(-207316628));
         posY += 150;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, fontDesc);
         size = 12;
-        OperatorEncoder.WriteFontLine(writer, false, size, (ushort)629, StringTable.GetString(-207316628));
+        OperatorEncoder.WriteFontLine(writer, false, size, 629, StringTable.GetString(-207316628));
         posX = 1900;
         posY = 6100;
         OperatorEncoder.WriteGlyphRun(writer, false, OperatorEncoder.MonospaceGlyphWidths, size, posX, posY, fontName);
@@ -399,7 +399,7 @@ static class RecordStreamWriter {
 
         // sample characters in the requested font
         size = (float)pointSize;
-        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, (byte)0);
+        OperatorEncoder.AppendByteOperand(ref buf, ref bufLen, OperandCode.GrayLevel, 0);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.SetBrushSource);
         writer.Write(buf, 0, bufLen);
         bufLen = 0;
@@ -430,21 +430,21 @@ static class RecordStreamWriter {
                 for (byteIndex = 0; byteIndex < 16; byteIndex++) {
                     byteCodes[byteIndex] = (byte)((row * 16) + byteIndex);
                 }
-                OperatorEncoder.AppendByteArrayOperand(ref buf, ref bufLen, OperandCode.TextData, (short)16, byteCodes);
+                OperatorEncoder.AppendByteArrayOperand(ref buf, ref bufLen, OperandCode.TextData, 16, byteCodes);
             } else {
                 wordCodes = new ushort[16];
                 for (wordIndex = 0; wordIndex < 16; wordIndex++) {
                     wordCodes[wordIndex] = (ushort)(charOffset + (row * 16) + wordIndex);
                 }
-                OperatorEncoder.AppendUShortArrayOperand(ref buf, ref bufLen, OperandCode.TextData, (short)16, wordCodes);
+                OperatorEncoder.AppendUShortArrayOperand(ref buf, ref bufLen, OperandCode.TextData, 16, wordCodes);
             }
-            OperatorEncoder.AppendTaggedShortArray(ref buf, ref bufLen, OperandCode.XSpacingData, (short)16, spacing);
+            OperatorEncoder.AppendTaggedShortArray(ref buf, ref bufLen, OperandCode.XSpacingData, 16, spacing);
             OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.Text);
             posY += 250;
             writer.Write(buf, 0, bufLen);
             bufLen = 0;
         }
-        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.PageCopies, (ushort)1);
+        OperatorEncoder.AppendUShortOperand(ref buf, ref bufLen, OperandCode.PageCopies, 1);
         OperatorEncoder.AppendCommand(ref buf, ref bufLen, CommandChar.EndPage);
         writer.Write(buf, 0, bufLen);
     }
