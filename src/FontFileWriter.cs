@@ -163,7 +163,7 @@ void WriteHeader(UInt16 set_id, UInt16 first_cp, UInt16 last_cp, UInt64 flags)
    prime_hdr[2]  = High(set_id);
    prime_hdr[3]  = Low(set_id);
 
-   prime_hdr[4] = (byte)3;
+   prime_hdr[4] = 3;
 
    prime_hdr[5] = set_type;
 

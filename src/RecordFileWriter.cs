@@ -98,7 +98,7 @@ internal sealed class RecordFileWriter {
                             copyright);
 
                 if (returned_result && hasDefaultEntry) {
-                    WriteEntry((ushort)65535, (ushort)0, (ushort)0, (ushort)0, idLimit);
+                    WriteEntry(65535, 0, 0, 0, idLimit);
                 }
 
                 if (returned_result) { WriteEntries(idLimit, codeCount, unbound); }
@@ -265,7 +265,7 @@ internal sealed class RecordFileWriter {
                 } else if (this.activeIds.Contains(componentId)) {
                     throw new InvalidDataException("Composite entry " + id + " refers back to entry " + componentId + ".");
                 } else {
-                    WriteEntry((ushort)65535, (ushort)0, componentId, (ushort)(depth + 1), idLimit);
+                    WriteEntry(65535, 0, componentId, (ushort)(depth + 1), idLimit);
                 }
 
                 index += 4;
@@ -312,7 +312,7 @@ internal sealed class RecordFileWriter {
             found = this.reader.TryGetGlyph(code, ref mappedCode, ref id);
 
             if (found) {
-                WriteEntry(code, mappedCode, id, (ushort)0, idLimit);
+                WriteEntry(code, mappedCode, id, 0, idLimit);
             } else if (!unbound) {
                 if (this.symbolCodes || mappedCode != 65535) {
                     if (mappedCode >= 0x20) {
@@ -427,8 +427,8 @@ internal sealed class RecordFileWriter {
         } else {
             BinaryFormat.WriteFontHeader(this.binaryWriter, (uint)blockLength);
 
-            header[0] = GetHigherByte((ushort)72);
-            header[1] = GetLowerByte((ushort)72);
+            header[0] = GetHigherByte(72);
+            header[1] = GetLowerByte(72);
             header[2] = formatCode;
             header[3] = typeCode;
             header[4] = GetHigherByte(style);
