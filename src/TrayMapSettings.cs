@@ -61,7 +61,7 @@ internal static class TrayMapSettings {
         using (RegistryKey newkey = Registry.CurrentUser.CreateSubKey("Software\\com.hp.pcl.paraphernalia\\")) {
             using (RegistryKey lastfolderkey = newkey.CreateSubKey("path_to_last_folder")) {
                 if (path != null) {
-                    lastfolderkey.SetValue("path_to_last_folder", (object)path, Microsoft.Win32.RegistryValueKind.String);
+                    lastfolderkey.SetValue("path_to_last_folder", path, Microsoft.Win32.RegistryValueKind.String);
                 }
             }
         }
