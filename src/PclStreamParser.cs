@@ -1052,7 +1052,7 @@ internal sealed class PclStreamParser
 		maxLen = 16 - prefixWidth;
 		while (remLen > 0)
 		{
-			string text2;
+			string sliceText;
 			if (remLen > maxLen)
 			{
 				sliceLen = maxLen;
@@ -1074,7 +1074,7 @@ internal sealed class PclStreamParser
 					text = description.Substring(0, pos) + seqText + description.Substring(pos + 1);
 				}
 			}
-			text2 = dispText.Substring(sliceStart, sliceLen);
+			sliceText = dispText.Substring(sliceStart, sliceLen);
 			if (first)
 			{
 				rowOffset = offset + sliceStart;
@@ -1085,7 +1085,7 @@ internal sealed class PclStreamParser
 				rowOffset = offset + sliceStart + 1;
 				rowPrefixText = string.Empty;
 			}
-			ReportWriter.AddRow(reportTable, msgKind, cellStyle, rowOffset, baseLevel, rowPrefixText, spaces + text2, text);
+			ReportWriter.AddRow(reportTable, msgKind, cellStyle, rowOffset, baseLevel, rowPrefixText, spaces + sliceText, text);
 			remLen -= sliceLen;
 			sliceStart += sliceLen;
 			prefixWidth = indent + prefixLen;
@@ -1352,9 +1352,9 @@ internal sealed class PclStreamParser
 
 	private void DescribeBitFields(int value)
 	{
-		int num = (value >> 5) & 0x1F;
+		int field = (value >> 5) & 0x1F;
 		string text;
-		switch (num)
+		switch (field)
 		{
 		case 0:
 			text = StringTable.GetString(-207265446);
@@ -1415,8 +1415,8 @@ internal sealed class PclStreamParser
 			break;
 		}
 		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207286916), string.Empty, text);
-		num = (value >> 2) & 7;
-		switch (num)
+		field = (value >> 2) & 7;
+		switch (field)
 		{
 		case 0:
 			text = StringTable.GetString(-207264805);
@@ -1447,8 +1447,8 @@ internal sealed class PclStreamParser
 			break;
 		}
 		ReportWriter.AddRow(reportTable, Codes.MessageKind.None, string.Empty, StringTable.GetString(-207286949), string.Empty, text);
-		num = value & 3;
-		switch (num)
+		field = value & 3;
+		switch (field)
 		{
 		case 0:
 			text = StringTable.GetString(-207265072);
