@@ -10,14 +10,14 @@ static class SoftFontSettings
   public static void LoadFormatOptions( ref int format,
                                         ref bool panose )
   {
-    RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software" + "\\" +
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software" + "\\" +
                                                                 "PilotEXEUnbound");
     string keyName = "Data";
-    using (RegistryKey registryKey2 = registryKey.CreateSubKey(keyName)) 
+    using (RegistryKey subKey = rootKey.CreateSubKey(keyName)) 
     {
-      format = (int)registryKey2.GetValue("FromType", 0);
+      format = (int)subKey.GetValue("FromType", 0);
 
-      int flag = (int)registryKey2.GetValue("FileExtensionSuffix", 1);
+      int flag = (int)subKey.GetValue("FileExtensionSuffix", 1);
                                     // The registry is loaded with only
                                     // integer values....
       if (flag == 0) 
@@ -25,7 +25,7 @@ static class SoftFontSettings
       else
         panose = true;
     }
-    registryKey.Close();
+    rootKey.Close();
   }
 
   public static void LoadExtendedSettings( ref int    toType,
@@ -33,28 +33,28 @@ static class SoftFontSettings
                                            ref bool   isSubRoutine,
                                            ref string targetLocation)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "Options";
 
-    using (RegistryKey registryKey2 = key1.CreateSubKey(name)) 
+    using (RegistryKey subKey = rootKey.CreateSubKey(name)) 
     {
-      toType = (int)registryKey2.GetValue("ToType", 0);
-      int value = (int)registryKey2.GetValue("MultipleSelect", 0);
+      toType = (int)subKey.GetValue("ToType", 0);
+      int value = (int)subKey.GetValue("MultipleSelect", 0);
 
       if (value == 0) 
         multipleSelect = false;
       else
         multipleSelect = true;
 
-      value = (int)registryKey2.GetValue("IsSubRoutine", 0);
+      value = (int)subKey.GetValue("IsSubRoutine", 0);
       if (value == 0) 
         isSubRoutine = false;
       else
         isSubRoutine = true;
 
-      targetLocation = (string)registryKey2.GetValue("TargetLocation", defaultFolder + "\\");
+      targetLocation = (string)subKey.GetValue("TargetLocation", defaultFolder + "\\");
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void LoadFontOptions( ref string fontFile, 
@@ -65,35 +65,35 @@ static class SoftFontSettings
                                        ref UInt64 complement)
   {
                         // Written out last time the app was run
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "AppState";
 
-    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      fontFile = (string)registryKey2.GetValue("Source", defaultFolder);
-      symbolSet = (int)registryKey2.GetValue("directory", 0);
-      int value = (int)registryKey2.GetValue("UseDll", 1);
+      fontFile = (string)subKey.GetValue("Source", defaultFolder);
+      symbolSet = (int)subKey.GetValue("directory", 0);
+      int value = (int)subKey.GetValue("UseDll", 1);
       if (value == 0) 
         bound = false;
       else
         bound = true;
 
-      value = (int)registryKey2.GetValue("UseSubR", 0);
+      value = (int)subKey.GetValue("UseSubR", 0);
       if (value == 0) 
         symbolCodes = false;
       else
         symbolCodes = true;
 
-      value = (int)registryKey2.GetValue("UseCompress", 1);
+      value = (int)subKey.GetValue("UseCompress", 1);
       if (value == 0) 
         typoMetrics = false;
       else
         typoMetrics = true;
 
-      Int64 value2 = (long)registryKey2.GetValue("DBRecord", -2L);
-      complement = (UInt64)value2;
+      Int64 storedComplement = (long)subKey.GetValue("DBRecord", -2L);
+      complement = (UInt64)storedComplement;
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void LoadUserSettings( ref string source, 
@@ -101,53 +101,53 @@ static class SoftFontSettings
                                        ref bool   usePdb)
   {
                         // Written out last time the app was run
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "FindPackage";
 
-    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      source = (string)registryKey2.GetValue("Source", defaultFolder);
-      directory = (int)registryKey2.GetValue("directory", 0);
-      int value = (int)registryKey2.GetValue("UsePDB", 1);
+      source = (string)subKey.GetValue("Source", defaultFolder);
+      directory = (int)subKey.GetValue("directory", 0);
+      int value = (int)subKey.GetValue("UsePDB", 1);
       if (value == 0) 
         usePdb = false;
       else
         usePdb = true;
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void LoadOutputFile( ref int directory, 
                                        ref string outputFile)
   {
                         // Written out last time the app was run
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "FindBD";
 
-    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      directory = (int)registryKey2.GetValue("directory", 0);
-      outputFile = (string)registryKey2.GetValue("Source", defaultFolder + "\\Data.dat");
+      directory = (int)subKey.GetValue("directory", 0);
+      outputFile = (string)subKey.GetValue("Source", defaultFolder + "\\Data.dat");
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void SaveFormatOptions( int format, 
                                         bool panose)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "Data";
 
-    using (RegistryKey registryKey2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      registryKey2.SetValue("FromType", format, RegistryValueKind.DWord);
+      subKey.SetValue("FromType", format, RegistryValueKind.DWord);
 
       if (panose == true)
-        registryKey2.SetValue("FileExtensionSuffix", 1, RegistryValueKind.DWord);
+        subKey.SetValue("FileExtensionSuffix", 1, RegistryValueKind.DWord);
       else
-        registryKey2.SetValue("FileExtensionSuffix", 0, RegistryValueKind.DWord);
+        subKey.SetValue("FileExtensionSuffix", 0, RegistryValueKind.DWord);
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void SaveExtendedSettings( int toType, 
@@ -155,26 +155,26 @@ static class SoftFontSettings
                                            bool isSubRoutine, 
                                            string targetLocation)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "Options";
 
-    using (RegistryKey key2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      key2.SetValue("ToType", toType, RegistryValueKind.DWord);
+      subKey.SetValue("ToType", toType, RegistryValueKind.DWord);
       if (multipleSelect == true)
-        key2.SetValue("MultipleSelect", 1, RegistryValueKind.DWord);
+        subKey.SetValue("MultipleSelect", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("MultipleSelect", 0, RegistryValueKind.DWord);
+        subKey.SetValue("MultipleSelect", 0, RegistryValueKind.DWord);
 
       if (isSubRoutine == true)
-        key2.SetValue("IsSubRoutine", 1, RegistryValueKind.DWord);
+        subKey.SetValue("IsSubRoutine", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("IsSubRoutine", 0, RegistryValueKind.DWord);
+        subKey.SetValue("IsSubRoutine", 0, RegistryValueKind.DWord);
 
       if (targetLocation != null)
-        key2.SetValue("TargetLocation", targetLocation, RegistryValueKind.String);
+        subKey.SetValue("TargetLocation", targetLocation, RegistryValueKind.String);
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void SaveFontOptions( string fontFile, 
@@ -184,69 +184,69 @@ static class SoftFontSettings
                                        bool typoMetrics,
                                        UInt64 complement)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "AppState";
     long value;
 
-    using (RegistryKey key2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
       if (fontFile != null)
-        key2.SetValue("Source", fontFile, RegistryValueKind.String);
+        subKey.SetValue("Source", fontFile, RegistryValueKind.String);
 
-      key2.SetValue("directory", symbolSet, RegistryValueKind.DWord);
+      subKey.SetValue("directory", symbolSet, RegistryValueKind.DWord);
       if (bound == true)
-        key2.SetValue("UseDll", 1, RegistryValueKind.DWord);
+        subKey.SetValue("UseDll", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("UseDll", 0, RegistryValueKind.DWord);
+        subKey.SetValue("UseDll", 0, RegistryValueKind.DWord);
 
       if (symbolCodes == true)
-        key2.SetValue("UseSubR", 1, RegistryValueKind.DWord);
+        subKey.SetValue("UseSubR", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("UseSubR", 0, RegistryValueKind.DWord);
+        subKey.SetValue("UseSubR", 0, RegistryValueKind.DWord);
 
       if (typoMetrics == true)
-        key2.SetValue("UseCompress", 1, RegistryValueKind.DWord);
+        subKey.SetValue("UseCompress", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("UseCompress", 0, RegistryValueKind.DWord);
+        subKey.SetValue("UseCompress", 0, RegistryValueKind.DWord);
 
       value = (long)complement;
-      key2.SetValue("DBRecord", value, RegistryValueKind.QWord);
+      subKey.SetValue("DBRecord", value, RegistryValueKind.QWord);
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void SaveUserSettings( string source, 
                                        int directory, 
                                        bool usePdb)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "FindPackage";
 
-    using (RegistryKey key2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
       if (source != null)
-        key2.SetValue("Source", source, RegistryValueKind.String);
+        subKey.SetValue("Source", source, RegistryValueKind.String);
 
-      key2.SetValue("directory", directory, RegistryValueKind.DWord);
+      subKey.SetValue("directory", directory, RegistryValueKind.DWord);
       if (usePdb == true)
-        key2.SetValue("UsePDB", 1, RegistryValueKind.DWord);
+        subKey.SetValue("UsePDB", 1, RegistryValueKind.DWord);
       else
-        key2.SetValue("UsePDB", 0, RegistryValueKind.DWord);
+        subKey.SetValue("UsePDB", 0, RegistryValueKind.DWord);
     }
-    key1.Close();
+    rootKey.Close();
   }
 
   public static void SaveOutputFile(int directory, string outputFile)
   {
-    RegistryKey key1 = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
+    RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software\\PilotEXEUnbound");
     string name = "FindBD";
 
-    using (RegistryKey key2 = key1.CreateSubKey(name))
+    using (RegistryKey subKey = rootKey.CreateSubKey(name))
     {
-      key2.SetValue("directory", directory, RegistryValueKind.DWord);
+      subKey.SetValue("directory", directory, RegistryValueKind.DWord);
       if (outputFile != null)
-        key2.SetValue("Source", outputFile, RegistryValueKind.String);
+        subKey.SetValue("Source", outputFile, RegistryValueKind.String);
     }
-    key1.Close();
+    rootKey.Close();
   }
 }
